@@ -1,0 +1,7 @@
+using Shared;
+
+public sealed class ColorSetting
+{
+    public ColorFunc ColorFunction;
+    public string Caption = string.Empty;
+}

@@ -1,0 +1,12 @@
+public sealed class FileRecord
+{
+	public string Title = string.Empty;
+
+	public string Label = string.Empty;
+
+	public int Start;
+
+	public int End;
+
+	public RecordGroup Group;
+}

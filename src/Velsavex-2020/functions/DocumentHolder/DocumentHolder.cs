@@ -1,0 +1,4 @@
+public sealed class DocumentHolder {
+        private MarkupTree items;
+        public MarkupTree Items { get { return this.items; } set { this.items = value; } }
+}

@@ -1,0 +1,14 @@
+public sealed class NamedText
+{
+    private string name;
+
+    public NamedText()
+    {
+    }
+
+    public string Name
+    {
+        get => name;
+        set => name = value;
+    }
+}

@@ -1,0 +1,141 @@
+internal sealed class ByteValue : TypedValue
+{
+    private byte byteValue;
+
+    public ByteValue() : base(23)
+    {
+    }
+
+    public byte GetValue()
+    {
+        return byteValue;
+    }
+
+    public void SetValue(byte b)
+    {
+        byteValue = b;
+    }
+
+    public override TypedValue __n6baff48dab610b28a68ef53b()
+    {
+        ByteValue b = new ByteValue();
+        b.SetValue(byteValue);
+        b.cdr(nsf());
+        return b;
+    }
+
+    public override object GetBoxedValue()
+    {
+        return GetValue();
+    }
+
+    public override void SetBoxedValue(object b)
+    {
+        if (b is short)
+        {
+            SetValue((byte)(short)b);
+            return;
+        }
+
+        if (b is int)
+        {
+            SetValue((byte)(int)b);
+            return;
+        }
+
+        if (b is long)
+        {
+            SetValue((byte)(long)b);
+            return;
+        }
+
+        if (b is ushort)
+        {
+            SetValue((byte)(ushort)b);
+            return;
+        }
+
+        if (b is uint)
+        {
+            SetValue((byte)(uint)b);
+            return;
+        }
+
+        if (b is ulong)
+        {
+            SetValue((byte)(ulong)b);
+            return;
+        }
+
+        if (b is float)
+        {
+            SetValue((byte)(float)b);
+            return;
+        }
+
+        if (b is double)
+        {
+            SetValue((byte)(double)b);
+            return;
+        }
+
+        SetValue(System.Convert.ToByte(b));
+    }
+
+    public override TypedValue AssignFrom(TypedValue b)
+    {
+        this.cdr(b.nsf());
+        switch (b.cdr())
+        {
+            case 19:
+                SetValue(System.Convert.ToByte(((BoolVariant)b).Value));
+                break;
+            case 23:
+                SetValue(((ByteValue)b).GetValue());
+                break;
+            case 20:
+                SetValue((byte)((ShortNode)b).GetShort());
+                break;
+            case 15:
+                SetValue((byte)((Int32Value)b).GetValue());
+                break;
+            case 26:
+                SetValue((byte)((ByteVariant)b).cpy());
+                break;
+            case 18:
+                SetValue((byte)((DecimalVariant)b).ank());
+                break;
+            case 10:
+                SetValue(System.Convert.ToByte((object)((EnumValue)b).GetValue()));
+                break;
+            case 11:
+                SetValue((byte)((DoubleValue)b).GetValue());
+                break;
+            case 24:
+                SetValue((byte)((SingleVariant)b).GetValue());
+                break;
+            case 22:
+                SetValue((byte)(int)((IntPtrValue)b).GetValue());
+                break;
+            case 14:
+                SetValue((byte)(uint)((UnsignedSizeVariant)b).Size);
+                break;
+            case 9:
+                SetValue((byte)((UnsignedShortValue)b).GetRawValue());
+                break;
+            case 21:
+                SetValue((byte)((UIntValue)b).GetValue());
+                break;
+            case 17:
+                SetValue((byte)((IntValue)b).so());
+                break;
+            case 7:
+                SetValue(System.Convert.ToByte(((ArrayNode)b).cvl()));
+                break;
+            default:
+                throw new System.ArgumentOutOfRangeException();
+        }
+
+        return this;
+    }
+}

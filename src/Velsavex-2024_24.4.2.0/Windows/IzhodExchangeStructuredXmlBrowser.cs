@@ -1,0 +1,14 @@
+internal sealed class TestEntry : ObjectBase
+{
+	private string testName;
+
+	private bool isIncoming;
+
+	private bool isProcessed;
+
+	private ValueEntry[] values;
+
+	private int orderNumber = -1;
+
+	private int admissionNumber = -1;
+}

@@ -1,0 +1,105 @@
+using System;
+
+internal sealed class EnumValue : TypedValue
+{
+    private enum DefaultHolder
+    {
+        Value,
+    }
+
+    private Enum enumValue;
+
+    public EnumValue() : base(10)
+    {
+    }
+
+    public EnumValue(Enum @enum) : this()
+    {
+        this.enumValue = @enum ?? DefaultHolder.Value;
+    }
+
+    public Enum GetValue()
+    {
+        return this.enumValue;
+    }
+
+    public void SetValue(Enum @enum)
+    {
+        if (@enum == null)
+        {
+            throw new ArgumentException();
+        }
+
+        this.enumValue = @enum;
+    }
+
+    public override object Value3()
+    {
+        return this.GetValue();
+    }
+
+    public override void Value2(object @object)
+    {
+        this.SetValue((Enum)Enum.Parse(this.GetValue().GetType(), @object.ToString()));
+    }
+
+    public override TypedValue CopyFrom(TypedValue item)
+    {
+        this.cdr(item.nsf());
+        int id = item.cdr();
+        switch (id)
+        {
+            case 10:
+                {
+                    Type type = this.enumValue.GetType();
+                    Enum obj = ((EnumValue)item).GetValue();
+                    if (obj.GetType() == type)
+                    {
+                        this.SetValue(obj);
+                    }
+                    else
+                    {
+                        this.SetValue((Enum)Enum.ToObject(type, obj));
+                    }
+                    break;
+                }
+            case 20:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ShortNode)item).GetShort()));
+                break;
+            case 15:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((Int32Value)item).GetValue()));
+                break;
+            case 26:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ByteVariant)item).cpy()));
+                break;
+            case 9:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((UnsignedShortValue)item).GetRawValue()));
+                break;
+            case 21:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((UIntValue)item).GetValue()));
+                break;
+            case 17:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((IntValue)item).so()));
+                break;
+            case 18:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((DecimalVariant)item).ank()));
+                break;
+            case 23:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ByteValue)item).GetValue()));
+                break;
+            case 7:
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ArrayNode)item).cvl()));
+                break;
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+        return this;
+    }
+
+    public override TypedValue __n6baff48dab610b28a68ef53b()
+    {
+        EnumValue copy = new EnumValue(this.enumValue);
+        copy.cdr(this.nsf());
+        return copy;
+    }
+}

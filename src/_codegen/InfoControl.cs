@@ -1,0 +1,11 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace App.Records
+{
+    public sealed partial class InfoControl : UserControl
+    {
+        public InfoControl()
+            => InitializeComponent();
+    }
+}

@@ -1,0 +1,7 @@
+[MarkerAttribute]
+internal sealed class SkipMarkerAttribute : System.Attribute
+{
+    public SkipMarkerAttribute()
+    {
+    }
+}
