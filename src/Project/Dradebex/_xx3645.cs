@@ -23,7 +23,7 @@ internal static class PartialTrustChecker
    }
    else
    {
-    Assembly assembly = typeof(Serializer).Assembly;
+    Assembly assembly = typeof(PartialTrustChecker).Assembly;
     Assembly assembly2 = typeof(SecurityCriticalAttribute).Assembly;
     bool flag = false;
     foreach (object obj in assembly.GetCustomAttributes(false))
