@@ -57,6 +57,50 @@ CREATE TABLE `LOGTABLE` (
   `SyncID` VARCHAR(40)
 );
 
+CREATE TABLE `lists` (
+  `ListPath` VARCHAR(60),
+  `ListTitle` VARCHAR(100),
+  `ListSubtitle` VARCHAR(100),
+  `FromClause` VARCHAR(255),
+  `WhereClause` VARCHAR(255),
+  `GroupClause` VARCHAR(255),
+  `OrderClause` VARCHAR(255),
+  `PageSize` INTEGER,
+  `LinkTemplate` VARCHAR(255),
+  `ColorFunction` VARCHAR(60),
+  `SelectionFunction` VARCHAR(60),
+  `SearchEnabled` VARCHAR(5),
+  `CloseEnabled` VARCHAR(5)
+);
+
+CREATE TABLE `listcolumns` (
+  `ColumnList` VARCHAR(60),
+  `ColumnNo` INTEGER,
+  `Expression` VARCHAR(255),
+  `ColumnCaption` VARCHAR(60),
+  `ColumnDescription` VARCHAR(100),
+  `DataType` VARCHAR(1),
+  `ColumnWidth` INTEGER,
+  `DefaultWidth` INTEGER,
+  `ColumnFormat` VARCHAR(20),
+  `HasTotal` INTEGER,
+  `IsFilterable` INTEGER
+);
+
+CREATE TABLE `listactions` (
+  `ActionList` VARCHAR(60),
+  `ActionCode` VARCHAR(3),
+  `FunctionName` VARCHAR(60),
+  `ActionCaption` VARCHAR(60),
+  `ActionIcon` VARCHAR(100)
+);
+
+CREATE TABLE `listrights` (
+  `RightList` VARCHAR(60),
+  `RightUser` VARCHAR(20),
+  `Rights` VARCHAR(5)
+);
+
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
 INSERT INTO `users` (`UserCode`, `Password`, `FullName`, `IsActive`, `ImageFolder`, `ImagePath`)
 VALUES ('sa', 'tfftvlz&', 'Administrator', 1, 'Images', '.\\');
