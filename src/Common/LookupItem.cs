@@ -10,11 +10,17 @@ public class LookupItem
     public string Unit() { return UnitText; }
 }
 
-/// <summary>How CommonHelpers.FindItemIndex matches a value: against the item code, or against the text.</summary>
+/// <summary>What CommonHelpers.FindItemIndex compares a value with: the item's code or the item's text.</summary>
 public enum MatchMode
 {
-    Exact,
-    StartsWith,
-    iEdi = Exact,
-    GetIndexByItem = Exact,
+    /// <summary>The value is an item code (LookupItem.Item).</summary>
+    ByItem = 0,
+
+    /// <summary>The value is an item text (LookupItem.Desc).</summary>
+    ByDesc = 1,
+
+    Exact = ByItem,
+    iEdi = ByItem,
+    GetIndexByItem = ByItem,
+    StartsWith = ByDesc,
 }
