@@ -19,7 +19,7 @@ sealed class TypedStringValue : TypedValue
         text = value;
     }
 
-    public override object BoxedValue
+    public object BoxedValue
     {
         get
         {
@@ -30,6 +30,10 @@ sealed class TypedStringValue : TypedValue
             Text((string)value);
         }
     }
+
+    public override object ObjectValue() => BoxedValue;
+
+    public override void ObjectValue(object value) => BoxedValue = value;
 
     public override TypedValue
         CopyFrom(TypedValue value)

@@ -12,11 +12,11 @@ internal sealed class UnsignedShortValue : TypedValue
 	{
 		rawValue = value;
 	}
-	public override object GetValueObject()
+	public override object ObjectValue()
 	{
 		return GetRawValue();
 	}
-	public override void SetValueObject(object value)
+	public override void ObjectValue(object value)
 	{
 		if (value is short)
 		{
@@ -62,13 +62,13 @@ internal sealed class UnsignedShortValue : TypedValue
 		copy.SetName(GetName());
 		return copy;
 	}
-	public override TypedValue AssignFrom(TypedValue other)
+	public override TypedValue CopyFrom(TypedValue other)
 	{
 		this.SetName(other.GetName());
 		switch (other.GetKind())
 		{
 		case 19:
-			SetRawValue((ushort)System.Convert.ToByte(((BoolVariant)other).Value));
+			SetRawValue((ushort)System.Convert.ToByte(((BoolVariant)other).Value()));
 			break;
 		case 23:
 			SetRawValue((ushort)((ByteValue)other).GetValue());
@@ -104,7 +104,7 @@ internal sealed class UnsignedShortValue : TypedValue
 			SetRawValue((ushort)(int)((IntPtrValue)other).GetValue());
 			break;
 		case 14:
-			SetRawValue((ushort)(uint)((UnsignedSizeVariant)other).Size);
+			SetRawValue((ushort)(uint)((UnsignedSizeVariant)other).Size());
 			break;
 		case 24:
 			SetRawValue((ushort)((SingleVariant)other).GetValue());

@@ -33,12 +33,12 @@ internal sealed class EnumValue : TypedValue
         this.enumValue = @enum;
     }
 
-    public override object Value3()
+    public override object ObjectValue()
     {
         return this.GetValue();
     }
 
-    public override void Value2(object @object)
+    public override void ObjectValue(object @object)
     {
         this.SetValue((Enum)Enum.Parse(this.GetValue().GetType(), @object.ToString()));
     }
@@ -96,7 +96,7 @@ internal sealed class EnumValue : TypedValue
         return this;
     }
 
-    public override TypedValue __n6baff48dab610b28a68ef53b()
+    public override TypedValue Clone()
     {
         EnumValue copy = new EnumValue(this.enumValue);
         copy.cdr(this.nsf());

@@ -27,13 +27,13 @@ internal sealed class Int32Value : TypedValue
  }
 
  [SpecialName]
- public override object GetObjectValue()
+ public override object ObjectValue()
  {
   return GetValue();
  }
 
  [SpecialName]
- public override void SetObjectValue(object b)
+ public override void ObjectValue(object b)
  {
   if (b is long)
   {
@@ -88,7 +88,7 @@ internal sealed class Int32Value : TypedValue
   switch (other.GetKind())
   {
    case 19:
-    this.SetValue((int)Convert.ToByte(((BoolVariant)other).Value));
+    this.SetValue((int)Convert.ToByte(((BoolVariant)other).Value()));
     break;
 
    case 23:
@@ -128,7 +128,7 @@ internal sealed class Int32Value : TypedValue
     break;
 
    case 14:
-    SetValue((int)(uint)((UnsignedSizeVariant)other).Size);
+    SetValue((int)(uint)((UnsignedSizeVariant)other).Size());
     break;
 
    case 24:

@@ -16,7 +16,7 @@ internal sealed class ByteValue : TypedValue
         byteValue = b;
     }
 
-    public override TypedValue __n6baff48dab610b28a68ef53b()
+    public override TypedValue Clone()
     {
         ByteValue b = new ByteValue();
         b.SetValue(byteValue);
@@ -24,12 +24,12 @@ internal sealed class ByteValue : TypedValue
         return b;
     }
 
-    public override object GetBoxedValue()
+    public override object ObjectValue()
     {
         return GetValue();
     }
 
-    public override void SetBoxedValue(object b)
+    public override void ObjectValue(object b)
     {
         if (b is short)
         {
@@ -82,13 +82,13 @@ internal sealed class ByteValue : TypedValue
         SetValue(System.Convert.ToByte(b));
     }
 
-    public override TypedValue AssignFrom(TypedValue b)
+    public override TypedValue CopyFrom(TypedValue b)
     {
         this.cdr(b.nsf());
         switch (b.cdr())
         {
             case 19:
-                SetValue(System.Convert.ToByte(((BoolVariant)b).Value));
+                SetValue(System.Convert.ToByte(((BoolVariant)b).Value()));
                 break;
             case 23:
                 SetValue(((ByteValue)b).GetValue());
@@ -118,7 +118,7 @@ internal sealed class ByteValue : TypedValue
                 SetValue((byte)(int)((IntPtrValue)b).GetValue());
                 break;
             case 14:
-                SetValue((byte)(uint)((UnsignedSizeVariant)b).Size);
+                SetValue((byte)(uint)((UnsignedSizeVariant)b).Size());
                 break;
             case 9:
                 SetValue((byte)((UnsignedShortValue)b).GetRawValue());

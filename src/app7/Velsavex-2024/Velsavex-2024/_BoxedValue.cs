@@ -21,11 +21,11 @@ internal sealed class BoxedValue : TypedValue
         }
         this.value = value;
     }
-    public override object ReadValue()
+    public override object ObjectValue()
     {
         return this.GetBoxedValue();
     }
-    public override void WriteValue(object value)
+    public override void ObjectValue(object value)
     {
         this.SetBoxedValue(value);
     }
