@@ -6,7 +6,7 @@ internal sealed class TestEntry : ObjectBase
 
 	private bool isProcessed;
 
-	private ValueEntry[] values;
+	private MeasurementRecord[] values;
 
 	private int orderNumber = -1;
 

@@ -1,4 +1,4 @@
-[MarkerAttribute]
+[SkipMarker]
 internal sealed class SkipMarkerAttribute : System.Attribute
 {
     public SkipMarkerAttribute()
