@@ -9,43 +9,27 @@ public sealed class ProfileInfo
     {
     }
 
-    public string Name()
+    public string Name
     {
-        return name;
+        get { return name; }
+        set { name = value; }
     }
 
-    public void Name(string b)
+    public string Host
     {
-        name = b;
+        get { return host; }
+        set { host = value; }
     }
 
-    public string Host()
+    public string Path
     {
-        return host;
+        get { return path; }
+        set { path = value; }
     }
 
-    public void Host(string b)
+    public bool Selected
     {
-        host = b;
-    }
-
-    public string Path()
-    {
-        return path;
-    }
-
-    public void Path(string b)
-    {
-        path = b;
-    }
-
-    public bool Enabled()
-    {
-        return enabled;
-    }
-
-    public void Enabled(bool b)
-    {
-        enabled = b;
+        get { return enabled; }
+        set { enabled = value; }
     }
 }

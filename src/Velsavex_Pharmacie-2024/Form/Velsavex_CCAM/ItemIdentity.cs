@@ -28,4 +28,9 @@ internal sealed class ItemIdentity
     {
         name = b;
     }
+
+    public void SetValue(string b)
+    {
+        Name(b);
+    }
 }
