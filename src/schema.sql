@@ -101,6 +101,231 @@ CREATE TABLE `listrights` (
   `Rights` VARCHAR(5)
 );
 
+CREATE TABLE `constants` (
+  `ConstName` VARCHAR(100),
+  `ConstValue` VARCHAR(100)
+);
+
+CREATE TABLE `items` (
+  `Quantity` DECIMAL(15,2),
+  `Code` VARCHAR(100),
+  `Name` VARCHAR(100),
+  `Caption` VARCHAR(100),
+  `CompanyCode` VARCHAR(100),
+  `ItemKind` VARCHAR(100),
+  `Mode` VARCHAR(100),
+  `Section` VARCHAR(100),
+  `GroupCode` DATE,
+  `TypeCode` VARCHAR(100)
+);
+
+CREATE TABLE `ratecards` (
+  `RateName` VARCHAR(100),
+  `RateYear` VARCHAR(100),
+  `Rate` DECIMAL(15,2),
+  `RateCount` DECIMAL(15,2)
+);
+
+CREATE TABLE `calendar` (
+  `CalendarYear` INTEGER,
+  `CalendarMonth` INTEGER,
+  `Day01` VARCHAR(100),
+  `Day02` VARCHAR(100),
+  `Day03` VARCHAR(100),
+  `Day04` VARCHAR(100),
+  `Day05` VARCHAR(100),
+  `Day06` VARCHAR(100),
+  `Day07` VARCHAR(100),
+  `Day08` VARCHAR(100),
+  `Day09` VARCHAR(100),
+  `Day10` VARCHAR(100),
+  `Day11` VARCHAR(100),
+  `Day12` VARCHAR(100),
+  `Day13` VARCHAR(100),
+  `Day14` VARCHAR(100),
+  `Day15` VARCHAR(100),
+  `Day16` VARCHAR(100),
+  `Day17` VARCHAR(100),
+  `Day18` VARCHAR(100),
+  `Day19` VARCHAR(100),
+  `Day20` VARCHAR(100),
+  `Day21` VARCHAR(100),
+  `Day22` VARCHAR(100),
+  `Day23` VARCHAR(100),
+  `Day24` VARCHAR(100),
+  `Day25` VARCHAR(100),
+  `Day26` VARCHAR(100),
+  `Day27` VARCHAR(100),
+  `Day28` VARCHAR(100),
+  `Day29` VARCHAR(100),
+  `Day30` VARCHAR(100),
+  `Day31` VARCHAR(100)
+);
+
+CREATE TABLE `ledger` (
+  `LedgerYear` VARCHAR(100),
+  `LedgerPeriod` VARCHAR(100),
+  `LedgerAccount` VARCHAR(100),
+  `LedgerText` VARCHAR(100),
+  `LedgerNote` VARCHAR(100)
+);
+
+CREATE TABLE `postings` (
+  `EmployeeId` VARCHAR(100),
+  `Year` DECIMAL(15,2),
+  `Month` DECIMAL(15,2),
+  `EntryKind` VARCHAR(100),
+  `Account` VARCHAR(100),
+  `Debit` DECIMAL(15,2),
+  `Credit` DECIMAL(15,2),
+  `Units` DECIMAL(15,2),
+  `OverrideAmount` DECIMAL(15,2),
+  `FirstTarget` DECIMAL(15,2),
+  `SecondTarget` DECIMAL(15,2),
+  `LineText` VARCHAR(100),
+  `Reference` VARCHAR(100),
+  `Remark1` VARCHAR(100),
+  `Remark2` VARCHAR(100)
+);
+
+CREATE TABLE `overtime` (
+  `PersonId` VARCHAR(100),
+  `PeriodYear` INTEGER,
+  `PeriodMonth` INTEGER,
+  `Project` VARCHAR(100),
+  `DayFrom` DECIMAL(15,2),
+  `DayTo` DECIMAL(15,2),
+  `Posted` BIT(1),
+  `DayCode` VARCHAR(100)
+);
+
+CREATE TABLE `monthtotals` (
+  `TotalPerson` VARCHAR(100),
+  `TotalYear` VARCHAR(100),
+  `TotalMonth` VARCHAR(100),
+  `TotalGroup` VARCHAR(100),
+  `TotalKind` DATE,
+  `Hours` DECIMAL(15,2),
+  `TotalAccount` DECIMAL(15,2),
+  `Fee` DECIMAL(15,2),
+  `MonthTotal` DECIMAL(15,2)
+);
+
+CREATE TABLE `expenses` (
+  `PersonId` VARCHAR(100),
+  `PeriodYear` INTEGER,
+  `PeriodMonth` INTEGER,
+  `Meals` DECIMAL(15,2),
+  `Fuel` DECIMAL(15,2),
+  `Parking` DECIMAL(15,2),
+  `Hotel` DECIMAL(15,2),
+  `Tolls` DECIMAL(15,2),
+  `OtherCosts` DECIMAL(15,2),
+  `Travel` DECIMAL(15,2),
+  `Mobile` DECIMAL(15,2),
+  `Taxi` DECIMAL(15,2),
+  `Internet` DECIMAL(15,2),
+  `Postage` DECIMAL(15,2),
+  `Tariff` DECIMAL(15,2),
+  `FlatRate` DECIMAL(15,2),
+  `Airtime` DECIMAL(15,2),
+  `CarUse` DECIMAL(15,2),
+  `Freight` DECIMAL(15,2)
+);
+
+CREATE TABLE `leaves` (
+  `LeaveCode` VARCHAR(100),
+  `LeaveFrom` DATE,
+  `LeaveTo` DATE,
+  `LeaveDays` DECIMAL(15,2)
+);
+
+CREATE TABLE `assignments` (
+  `AssignName` VARCHAR(100),
+  `AssignFrom` DATE,
+  `AssignTo` DATE,
+  `AssignOwner` VARCHAR(100),
+  `AssignRole` VARCHAR(100)
+);
+
+CREATE TABLE `dosages` (
+  `DosageItem` VARCHAR(100),
+  `DosageForm` VARCHAR(100),
+  `DosageGroup` VARCHAR(100),
+  `DosageAmount` DECIMAL(15,2),
+  `DosagePrice` DECIMAL(15,2)
+);
+
+CREATE TABLE `stockitems` (
+  `StockStore` VARCHAR(100),
+  `StockShelf` VARCHAR(100),
+  `StockItem` VARCHAR(100),
+  `StockCategory` VARCHAR(100),
+  `StockQuantity` DECIMAL(15,2),
+  `StockPrice` DECIMAL(15,2),
+  `StockValue` DECIMAL(15,2)
+);
+
+CREATE TABLE `allowances` (
+  `AllowPerson` VARCHAR(100),
+  `AllowYear` VARCHAR(100),
+  `AllowKind` VARCHAR(100),
+  `AllowSeq` DATE,
+  `AllowAmount` DECIMAL(15,2)
+);
+
+CREATE TABLE `transactions` (
+  `TransBook` VARCHAR(100),
+  `TransYear` VARCHAR(100),
+  `TransNo` VARCHAR(100),
+  `TransLine` VARCHAR(100),
+  `TransCategory` VARCHAR(100),
+  `TransSub` VARCHAR(100),
+  `TransDebit` DECIMAL(15,2),
+  `TransCredit` DECIMAL(15,2)
+);
+
+CREATE TABLE `tariffs` (
+  `TariffCode` VARCHAR(100),
+  `TariffRate` DECIMAL(15,2),
+  `TariffAccount` VARCHAR(100)
+);
+
+CREATE TABLE `projects` (
+  `ProjectCode` VARCHAR(100),
+  `ProjectYear` VARCHAR(100),
+  `ProjectOwner` VARCHAR(100),
+  `ProjectRate` DECIMAL(15,2),
+  `ProjectAccount` VARCHAR(100),
+  `ProjectName` VARCHAR(100),
+  `ProjectGroup` VARCHAR(100)
+);
+
+CREATE TABLE `HesapPlanlari` (
+  `Donem` VARCHAR(100),
+  `KonutTipi` VARCHAR(100),
+  `SiteKodu` VARCHAR(100),
+  `BlokKodu` VARCHAR(100),
+  `Tarih` DATE,
+  `Gecikme1` DECIMAL(15,2),
+  `Gecikme2` DECIMAL(15,2),
+  `Gecikme3` DECIMAL(15,2),
+  `GecikmeSonuAdet` DECIMAL(15,2),
+  `DesHesapKodu` VARCHAR(20),
+  `DesMerkezKodu` VARCHAR(20)
+);
+
+CREATE TABLE `accounts` (
+  `AccountCode` VARCHAR(100),
+  `AccountName` VARCHAR(100)
+);
+
+CREATE TABLE `series` (
+  `SeriesPrefix` VARCHAR(100),
+  `SeriesNumber` VARCHAR(100),
+  `SeriesName` VARCHAR(100)
+);
+
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
 INSERT INTO `users` (`UserCode`, `Password`, `FullName`, `IsActive`, `ImageFolder`, `ImagePath`)
 VALUES ('sa', 'tfftvlz&', 'Administrator', 1, 'Images', '.\\');
