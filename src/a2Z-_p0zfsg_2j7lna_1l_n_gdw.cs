@@ -241,19 +241,6 @@ public sealed class PdfTextFont
 	public HPdfFont Font;
 }
 
-internal sealed class WeakPair
-{
-	public WeakReference primaryRef;
-
-	public WeakReference secondaryRef;
-
-	public Holder holder;
-
-	public WeakPair()
-	{
-	}
-}
-
 internal sealed class WindowLauncher
 {
 	public WindowLauncher()
@@ -634,21 +621,6 @@ internal sealed class WindowLauncher
 		catch
 		{
 		}
-	}
-}
-
-public sealed class ShortcutBinding2
-{
-	public Key key;
-
-	public KeyHandler handler;
-
-	public Context context;
-
-	public Button trigger;
-
-	public ShortcutBinding2()
-	{
 	}
 }
 
