@@ -24,7 +24,7 @@ internal sealed class ItemIdentity
         return name;
     }
 
-    public void Name(string b)
+    public void SetValue(string b)
     {
         name = b;
     }
