@@ -24,7 +24,7 @@ internal sealed class ItemIdentity
         return name;
     }
 
-    public void SetValue(string b)
+    public void Name(string b)
     {
         name = b;
     }
