@@ -19,142 +19,142 @@ public sealed class LayoutMetrics
     {
     }
 
-    public string GetLabel()
+    public string Name()
     {
         return label;
     }
 
-    public void SetLabel(string b)
+    public void Name(string b)
     {
         label = b;
     }
 
-    public int GetIndex()
+    public int Count()
     {
         return index;
     }
 
-    public void SetIndex(int b)
+    public void Count(int b)
     {
         index = b;
     }
 
-    public double GetValue1()
+    public double Gross()
     {
         return value1;
     }
 
-    public void SetValue1(double b)
+    public void Gross(double b)
     {
         value1 = b;
     }
 
-    public double GetValue2()
+    public double Deductions()
     {
         return value2;
     }
 
-    public void SetValue2(double b)
+    public void Deductions(double b)
     {
         value2 = b;
     }
 
-    public double GetValue3()
+    public double Adjustments()
     {
         return value3;
     }
 
-    public void SetValue3(double b)
+    public void Adjustments(double b)
     {
         value3 = b;
     }
 
-    public double GetValue4()
+    public double OtherIncome()
     {
         return value4;
     }
 
-    public void SetValue4(double b)
+    public void OtherIncome(double b)
     {
         value4 = b;
     }
 
-    public double GetValue5()
+    public double OtherDeductions()
     {
         return value5;
     }
 
-    public void SetValue5(double b)
+    public void OtherDeductions(double b)
     {
         value5 = b;
     }
 
-    public double GetValue6()
+    public double Withholdings()
     {
         return value6;
     }
 
-    public void SetValue6(double b)
+    public void Withholdings(double b)
     {
         value6 = b;
     }
 
-    public double GetValue7()
+    public double Net()
     {
         return value7;
     }
 
-    public void SetValue7(double b)
+    public void Net(double b)
     {
         value7 = b;
     }
 
-    public double GetValue8()
+    public double Allowances()
     {
         return value8;
     }
 
-    public void SetValue8(double b)
+    public void Allowances(double b)
     {
         value8 = b;
     }
 
-    public double GetValue9()
+    public double Advances()
     {
         return value9;
     }
 
-    public void SetValue9(double b)
+    public void Advances(double b)
     {
         value9 = b;
     }
 
-    public double GetValue10()
+    public double Additions()
     {
         return value10;
     }
 
-    public void SetValue10(double b)
+    public void Additions(double b)
     {
         value10 = b;
     }
 
-    public double GetValue11()
+    public double Payable()
     {
         return value11;
     }
 
-    public void SetValue11(double b)
+    public void Payable(double b)
     {
         value11 = b;
     }
 
-    public double GetValue12()
+    public double Total()
     {
         return value12;
     }
 
-    public void SetValue12(double b)
+    public void Total(double b)
     {
         value12 = b;
     }
