@@ -185,7 +185,9 @@ CREATE TABLE `postings` (
   `LineText` VARCHAR(100),
   `Reference` VARCHAR(100),
   `Remark1` VARCHAR(100),
-  `Remark2` VARCHAR(100)
+  `Remark2` VARCHAR(100),
+  `PeriodFrom` DATE,
+  `PeriodTo` DATE
 );
 
 CREATE TABLE `overtime` (
@@ -196,7 +198,8 @@ CREATE TABLE `overtime` (
   `DayFrom` DECIMAL(15,2),
   `DayTo` DECIMAL(15,2),
   `Posted` BIT(1),
-  `DayCode` VARCHAR(100)
+  `DayCode` VARCHAR(100),
+  `ShiftNote` VARCHAR(100)
 );
 
 CREATE TABLE `monthtotals` (
@@ -324,6 +327,101 @@ CREATE TABLE `series` (
   `SeriesPrefix` VARCHAR(100),
   `SeriesNumber` VARCHAR(100),
   `SeriesName` VARCHAR(100)
+);
+
+CREATE TABLE `attendance` (
+  `AttPerson` VARCHAR(100),
+  `AttDate` DATE,
+  `AttType` VARCHAR(100),
+  `StartTime` VARCHAR(100),
+  `WorkHours` DECIMAL(15,2),
+  `AttAccount` VARCHAR(100),
+  `AttName` VARCHAR(100),
+  `AttRate` DECIMAL(15,2),
+  `AttTariff` DECIMAL(15,2),
+  `AttGroup` VARCHAR(100),
+  `PlannedCode` VARCHAR(100),
+  `WorkCode` VARCHAR(100),
+  `Absence` VARCHAR(100),
+  `EndTime` VARCHAR(100)
+);
+
+CREATE TABLE `payslips` (
+  `CarriedHours` DECIMAL(15,2),
+  `SlipEmployee` VARCHAR(100),
+  `SlipYear` INTEGER,
+  `PeriodFrom` DATE,
+  `CompanyCode` VARCHAR(100),
+  `SlipMonth` INTEGER,
+  `SlipKind` VARCHAR(100),
+  `PeriodTo` DATE
+);
+
+CREATE TABLE `persons` (
+  `Code` VARCHAR(100),
+  `CompanyCode` VARCHAR(100),
+  `TypeCode` VARCHAR(100),
+  `{0}` VARCHAR(100),
+  `Name` VARCHAR(100),
+  `Caption` VARCHAR(100),
+  `BirthDate` DATE,
+  `BirthPlace` VARCHAR(100),
+  `IdNumber` VARCHAR(100),
+  `Street` VARCHAR(100),
+  `HouseNo` VARCHAR(100),
+  `FlatNo` VARCHAR(100),
+  `ZipCode` VARCHAR(100),
+  `CityName` VARCHAR(100),
+  `PersonCity` INTEGER,
+  `HireDate` DATE,
+  `EntryDate` DATE,
+  `Position` VARCHAR(100),
+  `Salary` DECIMAL(15,2),
+  `Bonus` DECIMAL(15,2),
+  `Allowance` DECIMAL(15,2)
+);
+
+CREATE TABLE `payments` (
+  `EmployeeId` VARCHAR(100),
+  `Year` DECIMAL(15,2),
+  `Month` DECIMAL(15,2),
+  `EntryKind` VARCHAR(100),
+  `Debit` DECIMAL(15,2),
+  `Credit` DECIMAL(15,2)
+);
+
+CREATE TABLE `events` (
+  `EventCode` VARCHAR(100),
+  `EventPeriod` VARCHAR(100),
+  `EventGroup` VARCHAR(100),
+  `EventCategory` VARCHAR(100)
+);
+
+CREATE TABLE `reportsettings` (
+  `RsCode` VARCHAR(100),
+  `Details` VARCHAR(100),
+  `Title` VARCHAR(100)
+);
+
+CREATE TABLE `shifts` (
+  `ShiftCode` VARCHAR(100),
+  `Details` VARCHAR(100),
+  `Title` VARCHAR(100),
+  `ShiftStart` VARCHAR(100),
+  `ShiftEnd` VARCHAR(100),
+  `ShiftAbsence` VARCHAR(100),
+  `ShiftNote` VARCHAR(100)
+);
+
+CREATE TABLE `accountlines` (
+  `LineAccount` VARCHAR(100),
+  `LineCode` VARCHAR(100),
+  `LineName` VARCHAR(100)
+);
+
+CREATE TABLE `cities` (
+  `CityCode` VARCHAR(100),
+  `CityName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
