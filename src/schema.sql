@@ -187,7 +187,8 @@ CREATE TABLE `postings` (
   `Remark1` VARCHAR(100),
   `Remark2` VARCHAR(100),
   `PeriodFrom` DATE,
-  `PeriodTo` DATE
+  `PeriodTo` DATE,
+  `Total` DECIMAL(15,2)
 );
 
 CREATE TABLE `overtime` (
@@ -354,7 +355,8 @@ CREATE TABLE `payslips` (
   `CompanyCode` VARCHAR(100),
   `SlipMonth` INTEGER,
   `SlipKind` VARCHAR(100),
-  `PeriodTo` DATE
+  `PeriodTo` DATE,
+  `SlipTotal` DECIMAL(15,2)
 );
 
 CREATE TABLE `persons` (
@@ -378,7 +380,13 @@ CREATE TABLE `persons` (
   `Position` VARCHAR(100),
   `Salary` DECIMAL(15,2),
   `Bonus` DECIMAL(15,2),
-  `Allowance` DECIMAL(15,2)
+  `Allowance` DECIMAL(15,2),
+  `PayType` VARCHAR(100),
+  `FixedPay` DECIMAL(15,2),
+  `WorkDays` DECIMAL(15,2),
+  `LeaveDate` DATE,
+  `LeaveBalance` DECIMAL(15,2),
+  `PartTime` VARCHAR(100)
 );
 
 CREATE TABLE `payments` (
@@ -417,6 +425,33 @@ CREATE TABLE `accountlines` (
   `LineAccount` VARCHAR(100),
   `LineCode` VARCHAR(100),
   `LineName` VARCHAR(100)
+);
+
+CREATE TABLE `wages` (
+  `WageEmployee` VARCHAR(100),
+  `WageYear` VARCHAR(100),
+  `WageMonth` VARCHAR(100),
+  `WageAmount` DECIMAL(15,2)
+);
+
+CREATE TABLE `history` (
+  `HistPerson` VARCHAR(100),
+  `HistDate` DATE,
+  `HistName` VARCHAR(100),
+  `HistAmount` DECIMAL(15,2),
+  `HistPlace` VARCHAR(100),
+  `HistDays` DECIMAL(15,2),
+  `HistRate` DECIMAL(15,2),
+  `HistEmployer` VARCHAR(100),
+  `HistStreet` VARCHAR(100),
+  `HistHouse` VARCHAR(100),
+  `HistCity` VARCHAR(100),
+  `HistNote` VARCHAR(100)
+);
+
+CREATE TABLE `notes` (
+  `NotePerson` VARCHAR(100),
+  `NoteText` VARCHAR(255)
 );
 
 CREATE TABLE `cities` (
