@@ -7,5 +7,7 @@ namespace App.Records
     {
         public InfoControl()
             => InitializeComponent();
+
+        public TextBlock MessageText => statusLabel;
     }
 }

@@ -1,3 +1,4 @@
+global using RecordForm = FormController;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -114,6 +115,14 @@ public sealed class FormController
 			SaveButton.Content = strings.Localize(StringTable.Get(-598057789));
 		}
 		SaveButton.Click += OnSaveButtonClick;
+		if (CancelButton != null)
+		{
+			CancelButton.Click += OnCancelButtonClick;
+		}
+		if (DeleteButton != null)
+		{
+			DeleteButton.Click += OnDeleteButtonClick;
+		}
 		this.OnLoad?.Invoke();
 		foreach (InputField field in Fields)
 		{
@@ -920,19 +929,19 @@ public sealed class FormController
 		CurrentFieldName = string.Empty;
 	}
 
-	public InputField CreateField(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules, TextBox hint)
+	public InputField CreateField(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null)
 	{
 		string text = helpers.FormatDate(value);
 		return CreateField(name, text, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 	}
 
-	public InputField CreateField(string name, double value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules, TextBox hint)
+	public InputField CreateField(string name, double value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null)
 	{
 		string text = value.ToString(StringTable.Get(-598201720) + maxLength, System.Globalization.CultureInfo.InvariantCulture);
 		return CreateField(name, text, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 	}
 
-	public InputField CreateField(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules, TextBox hint)
+	public InputField CreateField(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null)
 	{
 		InputField field = new InputField
 		{
@@ -954,19 +963,19 @@ public sealed class FormController
 		return field;
 	}
 
-	public InputField CreateField(string name, DateTime value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules, TextBox hint)
+	public InputField CreateField(string name, DateTime value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null)
 	{
 		string text = ((value.Year != 1) ? helpers.FormatDate(value) : string.Empty);
 		return CreateField(name, text, validator, label, editor, rules, hint);
 	}
 
-	public InputField CreateField(string name, double value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules, TextBox hint)
+	public InputField CreateField(string name, double value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null)
 	{
 		string text = ((value == 0.0) ? string.Empty : value.ToString()).Replace(StringTable.Get(-598178689), StringTable.Get(-598184861));
 		return CreateField(name, text, validator, label, editor, rules, hint);
 	}
 
-	public InputField CreateField(string name, string value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules, TextBox hint)
+	public InputField CreateField(string name, string value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null)
 	{
 		if (Section == null)
 		{
@@ -1043,4 +1052,320 @@ public sealed class FormController
 		}
 		return null;
 	}
+
+	// The other names that the windows give the form's parts and steps.
+
+	public Button CancelButton;
+
+	public Button DeleteButton;
+
+	public SaveHandler OnCancel;
+
+	public SaveHandler OnDelete;
+
+	private void OnCancelButtonClick(object sender, RoutedEventArgs e)
+	{
+		if (OnCancel == null || OnCancel())
+		{
+			Owner.Close();
+		}
+	}
+
+	private void OnDeleteButtonClick(object sender, RoutedEventArgs e)
+	{
+		if (OnDelete != null && OnDelete())
+		{
+			Owner.Close();
+		}
+	}
+
+	public SaveHandler DeleteCallback { get => OnDelete; set => OnDelete = value; }
+
+	public Window Window { get => Owner; set => Owner = value; }
+
+	public Window OwnerWindow { get => Owner; set => Owner = value; }
+
+	public Window ParentWindow { get => Owner; set => Owner = value; }
+
+	public Window HostWindow { get => Owner; set => Owner = value; }
+
+	public Window Host { get => Owner; set => Owner = value; }
+
+	public Window FormWindow { get => Owner; set => Owner = value; }
+
+	public Window FormBaseWindow { get => Owner; set => Owner = value; }
+
+	public Window View { get => Owner; set => Owner = value; }
+
+	public Window ownWindow { get => Owner; set => Owner = value; }
+
+	public Window btw { get => Owner; set => Owner = value; }
+
+	public string Title { get => TableName; set => TableName = value; }
+
+	public string SettingsName { get => TableName; set => TableName = value; }
+
+	public string FormBaseID { get => TableName; set => TableName = value; }
+
+	public string SourceName { get => TableName; set => TableName = value; }
+
+	public string TableCode { get => TableName; set => TableName = value; }
+
+	public string tmpMaskName { get => TableName; set => TableName = value; }
+
+	public string btn { get => TableName; set => TableName = value; }
+
+	public int CurrentField { get => CurrentIndex; set => CurrentIndex = value; }
+
+	public int btx { get => CurrentIndex; set => CurrentIndex = value; }
+
+	public EditMode FormSwitch { get => Mode; set => Mode = value; }
+
+	public EditMode MethodId { get => Mode; set => Mode = value; }
+
+	public EditMode buf { get => Mode; set => Mode = value; }
+
+	public LoadHandler LoadAction { get => OnLoad; set => OnLoad = value; }
+
+	public LoadHandler LoadCallback { get => OnLoad; set => OnLoad = value; }
+
+	public LoadHandler Loader { get => OnLoad; set => OnLoad = value; }
+
+	public LoadHandler OnRefresh { get => OnLoad; set => OnLoad = value; }
+
+	public LoadHandler Refresh { get => OnLoad; set => OnLoad = value; }
+
+	public LoadHandler RefreshMethod { get => OnLoad; set => OnLoad = value; }
+
+	public LoadHandler OnPrepare { get => OnLoad; set => OnLoad = value; }
+
+	public LoadHandler clsHelper { get => OnLoad; set => OnLoad = value; }
+
+	public LoadHandler bua { get => OnLoad; set => OnLoad = value; }
+
+	public SaveHandler Save { get => OnSave; set => OnSave = value; }
+
+	public SaveHandler SaveAction { get => OnSave; set => OnSave = value; }
+
+	public SaveHandler SaveCallback { get => OnSave; set => OnSave = value; }
+
+	public SaveHandler SaveMethod { get => OnSave; set => OnSave = value; }
+
+	public SaveHandler Saver { get => OnSave; set => OnSave = value; }
+
+	public SaveHandler catchAction { get => OnSave; set => OnSave = value; }
+
+	public SaveHandler btz { get => OnSave; set => OnSave = value; }
+
+	public App.Records.InfoControl Info { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl InfoBar { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl InfoControl { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl InfoPane { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl MessagePanel { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl StatusBar { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl StatusControl { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl StatusInfo { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl StatusPane { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl StatusPanel { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl Toolbar { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl ButtonBar { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl ExtraHost { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl PreviewControl { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl ParentForm { get => InfoPanel; set => InfoPanel = value; }
+
+	public App.Records.InfoControl bub { get => InfoPanel; set => InfoPanel = value; }
+
+	public Button ActionButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button ConfirmButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button ConfirmControl { get => SaveButton; set => SaveButton = value; }
+
+	public Button OkButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button SubmitButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button SubmitControl { get => SaveButton; set => SaveButton = value; }
+
+	public Button SaveControl { get => SaveButton; set => SaveButton = value; }
+
+	public Button CommitButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button DefaultButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button CheckButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button ExecuteButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button ExitButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button ExtraButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button CloseButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button closeButton { get => SaveButton; set => SaveButton = value; }
+
+	public Button CurrentComponent { get => SaveButton; set => SaveButton = value; }
+
+	public Button buc { get => SaveButton; set => SaveButton = value; }
+
+	public List<InputField> bud { get => Fields; set => Fields = value; }
+
+	public List<InputField> FormComponents { get => Fields; set => Fields = value; }
+
+	public List<InputField> Parameters { get => Fields; set => Fields = value; }
+
+	public List<InputField> lfInput { get => Fields; set => Fields = value; }
+
+	public void Build() => Initialize();
+
+	public void Start() => Initialize();
+
+	public void InitializeFields() => Initialize();
+
+	public void FormReady() => Initialize();
+
+	public void CreateField() => Initialize();
+
+	public void buh() => Initialize();
+
+	public void buh(string name, string value) => SetValue(name, value);
+
+	public void SetFieldValue(string name, string value) => SetValue(name, value);
+
+	public InputField buh(string name, string value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, validator, label, editor, rules, hint);
+
+	public InputField buh(string name, double value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, validator, label, editor, rules, hint);
+
+	public InputField buh(string name, DateTime value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, validator, label, editor, rules, hint);
+
+	public InputField buh(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField buh(string name, double value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField buh(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField AddField(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField CreateDateField(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public string GetFieldText(string name) => GetText(name);
+
+	public string GetFieldValue(string name) => GetText(name);
+
+	public string GetValue(string name) => GetText(name);
+
+	public string GetString(string name) => GetText(name);
+
+	public string GetTextValue(string name) => GetText(name);
+
+	public string GetFieldData(string name) => GetText(name);
+
+	public string GetOriginalValue(string name) => GetText(name);
+
+	public string FormComponent(string name) => GetText(name);
+
+	public string bui(string name) => GetText(name);
+
+	public string nqc(string name) => GetText(name);
+
+	public double GetDouble(string name) => GetNumber(name);
+
+	public double GetNumericValue(string name) => GetNumber(name);
+
+	public double GetFieldDouble(string name) => GetNumber(name);
+
+	public double GetNumberText(string name) => GetNumber(name);
+
+	public double nqd(string name) => GetNumber(name);
+
+	public DateTime GetDateValue(string name) => GetDate(name);
+
+	public DateTime GetFieldDate(string name) => GetDate(name);
+
+	public DateTime nqe(string name) => GetDate(name);
+
+	public int IndexOfField(string name) => IndexOf(name);
+
+	public int FieldIndex(string name) => IndexOf(name);
+
+	public int FindField(string name) => IndexOf(name);
+
+	public int nqf(string name) => IndexOf(name);
+
+	public string GetFieldCaption(string name) => GetLabelText(name);
+
+	public string GetLabel(string name) => GetLabelText(name);
+
+	public string GetCaption(string name) => GetLabelText(name);
+
+	public bool PickDate() => PickDateForCurrent();
+
+	public bool OpenPicker() => PickDateForCurrent();
+
+	public bool ShowCalendar() => PickDateForCurrent();
+
+	public bool OnDatePickerKey() => PickDateForCurrent();
+
+	public bool npz() => PickDateForCurrent();
+
+	public bool bui() => ValidateDate();
+
+	public bool ValidateClock() => ValidateTime();
+
+	public bool AcceptAny() => AlwaysValid();
+
+	public bool AcceptText() => AlwaysValid();
+
+	public bool AcceptValue() => AlwaysValid();
+
+	public bool DefaultAction() => AlwaysValid();
+
+	public bool ValidateOptional() => AlwaysValid();
+
+	public bool CheckOptional() => AlwaysValid();
+
+	public bool ValidateDefault() => AlwaysValid();
+
+	public bool ValidateField() => ValidateRequired();
+
+	public bool ValidateText() => ValidateRequired();
+
+	public bool ValidateNotEmpty() => ValidateRequired();
+
+	public bool CheckRequired() => ValidateRequired();
+
+	public bool RequireText() => ValidateRequired();
+
+	public bool RequireValue() => ValidateRequired();
+
+	public bool ValidateInput() => ValidateRequired();
+
+	public bool CheckField() => ValidateRequired();
+
+	public bool ValidateCode() => ValidateRequired();
+
+	public bool CheckCode() => ValidateRequired();
+
+	public bool ValidateNumber() => ValidateRequired();
+
+	public bool ValidateDecimal() => ValidateRequired();
+
+	public bool ValidateAmount() => ValidateRequired();
+
+	public bool ValidateInteger() => ValidateRequired();
 }

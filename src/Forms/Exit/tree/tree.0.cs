@@ -1,3 +1,4 @@
+global using RecordContext = QueryView;
 using System;
 using System.Collections;
 using System.Collections.Generic;

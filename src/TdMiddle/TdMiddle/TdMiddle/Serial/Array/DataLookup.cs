@@ -1,3 +1,4 @@
+global using LookupService = DataLookup;
 using System;
 using System.Collections.Generic;
 using System.Data;
