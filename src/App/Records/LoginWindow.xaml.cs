@@ -16,7 +16,7 @@ namespace App.Records
         static MyConnect sql1;
         QueryService queryService;
         RecordForm form;
-        private readonly Localizer localizer = new Localizer((string)DataHelper.GetSharedValue("UpdateResult"));
+        private readonly Localizer localizer = new Localizer((string)DataHelper.GetSharedValue("Language"));
         private readonly DataHelper helper = new DataHelper();
         private readonly string registryPath = StringTable.Get(-598088933);
 
