@@ -2,9 +2,21 @@ using System;
 
 internal abstract partial class ByteStreamBase : IDisposable
 {
-    public abstract bool CanSeek();
+    public abstract bool CanRead { get; }
 
-    public abstract void Position(long value);
+    public abstract bool CanSeek { get; }
+
+    public abstract bool CanWrite { get; }
+
+    public abstract long Length { get; }
+
+    public abstract long Position { get; set; }
+
+    public abstract void Flush2();
+
+    public abstract int Read(byte[] buffer, int offset, int count);
+
+    public abstract void Write(byte[] buffer, int offset, int count);
 
     public abstract long Seek2(long offset, int origin);
 

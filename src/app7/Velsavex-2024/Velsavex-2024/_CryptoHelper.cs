@@ -28,7 +28,7 @@ internal static class CryptoHelper
         else
         {
             int iterations = CryptoHelper.GetIterationCount(remainder);
-            byte[] filler = new DerivedKeyBytes(data, key, iterations).GetBytes(blockSize);
+            byte[] filler = new KeyDerivation(data, key, iterations).GetBytes(blockSize);
             if (blockCount == 1)
             {
                 padded = filler;

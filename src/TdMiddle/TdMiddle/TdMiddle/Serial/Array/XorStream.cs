@@ -75,7 +75,7 @@ internal sealed class XorStream : ByteStreamBase
 		return (byte)((int)(value ^ (byte)mask));
 	}
 
-	public override void Write2(byte[] buffer, int offset, int count)
+	public override void Write(byte[] buffer, int offset, int count)
 	{
 		uint start = (uint)this.Position;
 		byte[] output = new byte[count];
@@ -86,7 +86,7 @@ internal sealed class XorStream : ByteStreamBase
 		this.GetStream().Write(output, 0, count);
 	}
 
-	public override int Read2(byte[] buffer, int offset, int count)
+	public override int Read(byte[] buffer, int offset, int count)
 	{
 		uint position = (uint)this.Position;
 		int read = this.GetStream().Read(buffer, offset, count);

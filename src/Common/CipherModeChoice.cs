@@ -1,0 +1,7 @@
+/// <summary>
+/// The chaining mode of a SymmetricCipher.
+/// </summary>
+internal enum CipherModeChoice
+{
+    Cbc
+}
