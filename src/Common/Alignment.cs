@@ -1,0 +1,7 @@
+// The way a report page is turned.
+public enum Alignment
+{
+    Portrait,
+    Landscape,
+    Left = Portrait
+}
