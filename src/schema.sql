@@ -179,6 +179,7 @@ CREATE TABLE `postings` (
   `Debit` DECIMAL(15,2),
   `Credit` DECIMAL(15,2),
   `Units` DECIMAL(15,2),
+  `PeriodFrom` DATE,
   `OverrideAmount` DECIMAL(15,2),
   `FirstTarget` DECIMAL(15,2),
   `SecondTarget` DECIMAL(15,2),
@@ -186,7 +187,6 @@ CREATE TABLE `postings` (
   `Reference` VARCHAR(100),
   `Remark1` VARCHAR(100),
   `Remark2` VARCHAR(100),
-  `PeriodFrom` DATE,
   `PeriodTo` DATE,
   `Total` DECIMAL(15,2)
 );
@@ -336,14 +336,14 @@ CREATE TABLE `attendance` (
   `AttType` VARCHAR(100),
   `StartTime` VARCHAR(100),
   `WorkHours` DECIMAL(15,2),
+  `AttRate` DECIMAL(15,2),
+  `Absence` VARCHAR(100),
   `AttAccount` VARCHAR(100),
   `AttName` VARCHAR(100),
-  `AttRate` DECIMAL(15,2),
   `AttTariff` DECIMAL(15,2),
   `AttGroup` VARCHAR(100),
   `PlannedCode` VARCHAR(100),
   `WorkCode` VARCHAR(100),
-  `Absence` VARCHAR(100),
   `EndTime` VARCHAR(100)
 );
 
@@ -438,20 +438,48 @@ CREATE TABLE `history` (
   `HistPerson` VARCHAR(100),
   `HistDate` DATE,
   `HistName` VARCHAR(100),
-  `HistAmount` DECIMAL(15,2),
-  `HistPlace` VARCHAR(100),
-  `HistDays` DECIMAL(15,2),
-  `HistRate` DECIMAL(15,2),
+  `MinValue` DECIMAL(15,2),
+  `Unit` VARCHAR(100),
+  `MaxValue` DECIMAL(15,2),
+  `Scale` DECIMAL(15,2),
   `HistEmployer` VARCHAR(100),
   `HistStreet` VARCHAR(100),
   `HistHouse` VARCHAR(100),
   `HistCity` VARCHAR(100),
-  `HistNote` VARCHAR(100)
+  `Category` VARCHAR(100),
+  `Remark` VARCHAR(100),
+  `Origin` VARCHAR(100)
 );
 
 CREATE TABLE `notes` (
   `NotePerson` VARCHAR(100),
   `NoteText` VARCHAR(255)
+);
+
+CREATE TABLE `limits` (
+  `LimitTitle` VARCHAR(100),
+  `LimitGroup` VARCHAR(100),
+  `LimitCode` VARCHAR(100),
+  `LimitUnit` VARCHAR(100),
+  `LimitMin` DECIMAL(15,2),
+  `LimitMax` DECIMAL(15,2),
+  `LimitScale` DECIMAL(15,2),
+  `LimitNote` VARCHAR(100),
+  `LimitSource` VARCHAR(100),
+  `LimitCategory` VARCHAR(100),
+  `LimitOffset` DECIMAL(15,2)
+);
+
+CREATE TABLE `gradelimits` (
+  `LimitTitle` VARCHAR(100),
+  `GradeCode` VARCHAR(100),
+  `GradeUnit` VARCHAR(100),
+  `GradeMin` DECIMAL(15,2),
+  `GradeMax` DECIMAL(15,2),
+  `GradeScale` DECIMAL(15,2),
+  `GradeNote` VARCHAR(100),
+  `GradeSource` VARCHAR(100),
+  `GradeCategory` VARCHAR(100)
 );
 
 CREATE TABLE `cities` (
