@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.IO;
+using System.Net;
+using System.Text;
 using System.Threading.Tasks;
 using Stubs;
 using Xunit;
@@ -50,5 +53,31 @@ public class SpineTests
 
         Assert.NotEqual(StringTable.Get(-598194948), reply);
         Assert.Equal(string.Empty, reply);
+    }
+
+    [Fact]
+    public async Task LicenceEntriesAndCredentialsReachTheServerAsAForm()
+    {
+        using (HttpListener echo = new HttpListener())
+        {
+            echo.Prefixes.Add(LicenceServerAddress());
+            echo.Start();
+            Task serve = Task.Run(async () =>
+            {
+                HttpListenerContext context = await echo.GetContextAsync();
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                byte[] reply = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath + " " + context.Request.Headers["Authorization"] + " " + body);
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
+                context.Response.Close();
+            });
+            SessionClient client = new SessionClient();
+            client.SetCredentials("records-client", "secret");
+
+            string reply = await client.PostEntriesAsync(StringTable.Get(-598088868), LicenceEntries());
+            await serve;
+
+            string credentials = Convert.ToBase64String(Encoding.UTF8.GetBytes("records-client:secret"));
+            Assert.Equal("/" + StringTable.Get(-598088868) + " Basic " + credentials + " user=Any+Company&code=0000-0000-0000", reply);
+        }
     }
 }
