@@ -52,7 +52,7 @@ namespace App.Records
             {
                 string pwd = rk.GetValue("PWD") == null ?
                     string.Empty : rk.GetValue("PWD").ToString();
-                Session.LoadTheme(rk.GetValue("DATA") == null ?
+                Velsavex.ThemeLoader.LoadTheme(rk.GetValue("DATA") == null ?
                 string.Empty : rk.GetValue("DATA").ToString());
 
                 if (pwd != null && pwd.Length != 0)
@@ -143,7 +143,7 @@ namespace App.Records
                     DataHelper.SetSharedValue("Atomafter5", queryService.SaveEntry(
                         "Atomafter5", null, null, null));
 
-                    ProfileRecord userInfo = queryService.LoadRecordDetails(
+                    AccountRecord userInfo = queryService.LoadRecordDetails(
                         null, userBox.Text);
                     ret = userInfo != null;
                     if (ret)
