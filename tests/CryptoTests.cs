@@ -214,4 +214,41 @@ public class CryptoTests
         Assert.Equal(Convert.ToBase64String(Encoding.UTF8.GetBytes(text)), encoded);
         Assert.Equal(text, Encoding.UTF8.DecodeBase64(encoded));
     }
+    private static byte[] KeysChain()
+    {
+        return new byte[] { 7, 2, 15, 0, 11, 4, 9, 13, 1, 6, 14, 3, 10, 5, 12, 8, 2, 0, 3, 1 };
+    }
+
+    [Fact]
+    public void BlockTransform2RoundTripsBytesAndPrimitiveArrays()
+    {
+        var schedule = new KeySchedule(0x01234567u, 0x89abcdefu, 0xdeadbeefu, 0x0badf00du);
+        byte[] plain = Bytes(39, 3);
+        byte[] mixed = BlockTransform2.TransformBytes(plain, schedule, KeysChain);
+        Assert.NotEqual(plain, mixed);
+        Assert.Equal(plain, BlockTransform2.TransformArray<byte>(mixed, 0, schedule, KeysChain, false));
+
+        int[] numbers = { 1, -2, 300000, int.MaxValue, 42 };
+        byte[] mixedNumbers = BlockTransform2.TransformBytes(numbers, schedule, KeysChain);
+        Assert.Equal(numbers, BlockTransform2.TransformArray<int>(mixedNumbers, 0, schedule, KeysChain, true));
+    }
+
+    [Fact]
+    public void SecureTextValueKeepsEachByteAndFillsGapsWithZero()
+    {
+        using (var value = new SecureTextValue())
+        {
+            byte first = 255;
+            byte later = 0;
+            value.WriteAt(0, ref first);
+            later = 17;
+            value.WriteAt(3, ref later);
+            Assert.Equal(4, value.Length);
+            value.ReadAt(0, out byte read0);
+            value.ReadAt(2, out byte read2);
+            value.ReadAt(3, out byte read3);
+            Assert.Equal(new byte[] { 255, 0, 17 }, new[] { read0, read2, read3 });
+            Assert.Throws<ArgumentOutOfRangeException>(() => value.ReadAt(4, out byte _));
+        }
+    }
 }
