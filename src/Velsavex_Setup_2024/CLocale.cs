@@ -1,3 +1,4 @@
+global using Localizer = LocalizedStrings;
 using System;
 using System.Linq;
 using System.Windows;
@@ -34,4 +35,6 @@ public sealed class LocalizedStrings
 
         return result;
     }
+
+    public string col(string b) { return Localize(b); }
 }

@@ -7,23 +7,15 @@ public sealed class QueryParameter
     {
     }
 
-    public string Name()
+    public string Name
     {
-        return name;
+        get { return name; }
+        set { name = value; }
     }
 
-    public void Name(string b)
+    public string Value
     {
-        name = b;
-    }
-
-    public string Value()
-    {
-        return value;
-    }
-
-    public void Value(string b)
-    {
-        value = b;
+        get { return this.value; }
+        set { this.value = value; }
     }
 }

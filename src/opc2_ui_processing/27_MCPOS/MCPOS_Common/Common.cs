@@ -1,3 +1,5 @@
+global using DataHelper = CommonHelpers;
+global using LogFormatter = CommonHelpers;
 using System;
 using System.Collections.Generic;
 using System.Text;
