@@ -1,0 +1,464 @@
+-- Database of the App.Records client (MySQL / MariaDB).
+-- Create it with:  mariadb < src/schema.sql
+CREATE DATABASE IF NOT EXISTS `records` CHARACTER SET utf8mb4;
+USE `records`;
+
+-- Login account of the database server (the same user and password as the program's user below).
+CREATE USER IF NOT EXISTS 'sa'@'localhost' IDENTIFIED BY 'records';
+GRANT ALL PRIVILEGES ON `records`.* TO 'sa'@'localhost';
+
+CREATE TABLE `settings` (
+  `SettingCode` VARCHAR(40) NOT NULL PRIMARY KEY,
+  `SettingName` VARCHAR(100),
+  `SettingValue` VARCHAR(100),
+  `SettingNote` VARCHAR(50)
+);
+
+CREATE TABLE `users` (
+  `UserCode` VARCHAR(20) NOT NULL PRIMARY KEY,
+  `Password` VARCHAR(8),
+  `FullName` VARCHAR(60),
+  `Department` VARCHAR(40),
+  `JobTitle` VARCHAR(40),
+  `CachePath` VARCHAR(255),
+  `Phone` VARCHAR(30),
+  `Email` VARCHAR(80),
+  `LanguageCode` VARCHAR(10),
+  `IsActive` BIT(1),
+  `UserNote` VARCHAR(255),
+  `DataPath` VARCHAR(255),
+  `ImageFolder` VARCHAR(60),
+  `ImagePath` VARCHAR(255)
+);
+
+CREATE TABLE `menu` (
+  `MenuId` INTEGER NOT NULL PRIMARY KEY,
+  `MenuCode` VARCHAR(8) NOT NULL,
+  `MenuTitle` VARCHAR(60),
+  `MenuPrefix` VARCHAR(2),
+  `Signature` VARCHAR(100),
+  `IconFile` VARCHAR(100),
+  `ImageFile` VARCHAR(100)
+);
+
+CREATE TABLE `rights` (
+  `RightUser` VARCHAR(20) NOT NULL,
+  `MenuNo` INTEGER NOT NULL,
+  `Rights` VARCHAR(5),
+  PRIMARY KEY (`RightUser`, `MenuNo`)
+);
+
+CREATE TABLE `LOGTABLE` (
+  `CreatedAt` DATETIME,
+  `CreatedDate` VARCHAR(8),
+  `MachineName` VARCHAR(60),
+  `UserName` VARCHAR(20),
+  `Description` VARCHAR(255),
+  `SyncID` VARCHAR(40)
+);
+
+CREATE TABLE `lists` (
+  `ListPath` VARCHAR(60),
+  `ListTitle` VARCHAR(100),
+  `ListSubtitle` VARCHAR(100),
+  `FromClause` VARCHAR(255),
+  `WhereClause` VARCHAR(255),
+  `GroupClause` VARCHAR(255),
+  `OrderClause` VARCHAR(255),
+  `PageSize` INTEGER,
+  `LinkTemplate` VARCHAR(255),
+  `ColorFunction` VARCHAR(60),
+  `SelectionFunction` VARCHAR(60),
+  `SearchEnabled` VARCHAR(5),
+  `CloseEnabled` VARCHAR(5)
+);
+
+CREATE TABLE `listcolumns` (
+  `ColumnList` VARCHAR(60),
+  `ColumnNo` INTEGER,
+  `Expression` VARCHAR(255),
+  `ColumnCaption` VARCHAR(60),
+  `ColumnDescription` VARCHAR(100),
+  `DataType` VARCHAR(1),
+  `ColumnWidth` INTEGER,
+  `DefaultWidth` INTEGER,
+  `ColumnFormat` VARCHAR(20),
+  `HasTotal` INTEGER,
+  `IsFilterable` INTEGER
+);
+
+CREATE TABLE `listactions` (
+  `ActionList` VARCHAR(60),
+  `ActionCode` VARCHAR(3),
+  `FunctionName` VARCHAR(60),
+  `ActionCaption` VARCHAR(60),
+  `ActionIcon` VARCHAR(100)
+);
+
+CREATE TABLE `listrights` (
+  `RightList` VARCHAR(60),
+  `RightUser` VARCHAR(20),
+  `Rights` VARCHAR(5)
+);
+
+CREATE TABLE `constants` (
+  `ConstName` VARCHAR(100),
+  `ConstValue` VARCHAR(100)
+);
+
+CREATE TABLE `items` (
+  `Quantity` DECIMAL(15,2),
+  `Code` VARCHAR(100),
+  `Name` VARCHAR(100),
+  `Caption` VARCHAR(100),
+  `CompanyCode` VARCHAR(100),
+  `ItemKind` VARCHAR(100),
+  `Mode` VARCHAR(100),
+  `Section` VARCHAR(100),
+  `GroupCode` DATE,
+  `TypeCode` VARCHAR(100)
+);
+
+CREATE TABLE `ratecards` (
+  `RateName` VARCHAR(100),
+  `RateYear` VARCHAR(100),
+  `Rate` DECIMAL(15,2),
+  `RateCount` DECIMAL(15,2)
+);
+
+CREATE TABLE `calendar` (
+  `CalendarYear` INTEGER,
+  `CalendarMonth` INTEGER,
+  `Day01` VARCHAR(100),
+  `Day02` VARCHAR(100),
+  `Day03` VARCHAR(100),
+  `Day04` VARCHAR(100),
+  `Day05` VARCHAR(100),
+  `Day06` VARCHAR(100),
+  `Day07` VARCHAR(100),
+  `Day08` VARCHAR(100),
+  `Day09` VARCHAR(100),
+  `Day10` VARCHAR(100),
+  `Day11` VARCHAR(100),
+  `Day12` VARCHAR(100),
+  `Day13` VARCHAR(100),
+  `Day14` VARCHAR(100),
+  `Day15` VARCHAR(100),
+  `Day16` VARCHAR(100),
+  `Day17` VARCHAR(100),
+  `Day18` VARCHAR(100),
+  `Day19` VARCHAR(100),
+  `Day20` VARCHAR(100),
+  `Day21` VARCHAR(100),
+  `Day22` VARCHAR(100),
+  `Day23` VARCHAR(100),
+  `Day24` VARCHAR(100),
+  `Day25` VARCHAR(100),
+  `Day26` VARCHAR(100),
+  `Day27` VARCHAR(100),
+  `Day28` VARCHAR(100),
+  `Day29` VARCHAR(100),
+  `Day30` VARCHAR(100),
+  `Day31` VARCHAR(100)
+);
+
+CREATE TABLE `ledger` (
+  `LedgerYear` VARCHAR(100),
+  `LedgerPeriod` VARCHAR(100),
+  `LedgerAccount` VARCHAR(100),
+  `LedgerText` VARCHAR(100),
+  `LedgerNote` VARCHAR(100)
+);
+
+CREATE TABLE `postings` (
+  `EmployeeId` VARCHAR(100),
+  `Year` DECIMAL(15,2),
+  `Month` DECIMAL(15,2),
+  `EntryKind` VARCHAR(100),
+  `Account` VARCHAR(100),
+  `Debit` DECIMAL(15,2),
+  `Credit` DECIMAL(15,2),
+  `Units` DECIMAL(15,2),
+  `OverrideAmount` DECIMAL(15,2),
+  `FirstTarget` DECIMAL(15,2),
+  `SecondTarget` DECIMAL(15,2),
+  `LineText` VARCHAR(100),
+  `Reference` VARCHAR(100),
+  `Remark1` VARCHAR(100),
+  `Remark2` VARCHAR(100),
+  `PeriodFrom` DATE,
+  `PeriodTo` DATE,
+  `Total` DECIMAL(15,2)
+);
+
+CREATE TABLE `overtime` (
+  `PersonId` VARCHAR(100),
+  `PeriodYear` INTEGER,
+  `PeriodMonth` INTEGER,
+  `Project` VARCHAR(100),
+  `DayFrom` DECIMAL(15,2),
+  `DayTo` DECIMAL(15,2),
+  `Posted` BIT(1),
+  `DayCode` VARCHAR(100),
+  `ShiftNote` VARCHAR(100)
+);
+
+CREATE TABLE `monthtotals` (
+  `TotalPerson` VARCHAR(100),
+  `TotalYear` VARCHAR(100),
+  `TotalMonth` VARCHAR(100),
+  `TotalGroup` VARCHAR(100),
+  `TotalKind` DATE,
+  `Hours` DECIMAL(15,2),
+  `TotalAccount` DECIMAL(15,2),
+  `Fee` DECIMAL(15,2),
+  `MonthTotal` DECIMAL(15,2)
+);
+
+CREATE TABLE `expenses` (
+  `PersonId` VARCHAR(100),
+  `PeriodYear` INTEGER,
+  `PeriodMonth` INTEGER,
+  `Meals` DECIMAL(15,2),
+  `Fuel` DECIMAL(15,2),
+  `Parking` DECIMAL(15,2),
+  `Hotel` DECIMAL(15,2),
+  `Tolls` DECIMAL(15,2),
+  `OtherCosts` DECIMAL(15,2),
+  `Travel` DECIMAL(15,2),
+  `Mobile` DECIMAL(15,2),
+  `Taxi` DECIMAL(15,2),
+  `Internet` DECIMAL(15,2),
+  `Postage` DECIMAL(15,2),
+  `Tariff` DECIMAL(15,2),
+  `FlatRate` DECIMAL(15,2),
+  `Airtime` DECIMAL(15,2),
+  `CarUse` DECIMAL(15,2),
+  `Freight` DECIMAL(15,2)
+);
+
+CREATE TABLE `leaves` (
+  `LeaveCode` VARCHAR(100),
+  `LeaveFrom` DATE,
+  `LeaveTo` DATE,
+  `LeaveDays` DECIMAL(15,2)
+);
+
+CREATE TABLE `assignments` (
+  `AssignName` VARCHAR(100),
+  `AssignFrom` DATE,
+  `AssignTo` DATE,
+  `AssignOwner` VARCHAR(100),
+  `AssignRole` VARCHAR(100)
+);
+
+CREATE TABLE `dosages` (
+  `DosageItem` VARCHAR(100),
+  `DosageForm` VARCHAR(100),
+  `DosageGroup` VARCHAR(100),
+  `DosageAmount` DECIMAL(15,2),
+  `DosagePrice` DECIMAL(15,2)
+);
+
+CREATE TABLE `stockitems` (
+  `StockStore` VARCHAR(100),
+  `StockShelf` VARCHAR(100),
+  `StockItem` VARCHAR(100),
+  `StockCategory` VARCHAR(100),
+  `StockQuantity` DECIMAL(15,2),
+  `StockPrice` DECIMAL(15,2),
+  `StockValue` DECIMAL(15,2)
+);
+
+CREATE TABLE `allowances` (
+  `AllowPerson` VARCHAR(100),
+  `AllowYear` VARCHAR(100),
+  `AllowKind` VARCHAR(100),
+  `AllowSeq` DATE,
+  `AllowAmount` DECIMAL(15,2)
+);
+
+CREATE TABLE `transactions` (
+  `TransBook` VARCHAR(100),
+  `TransYear` VARCHAR(100),
+  `TransNo` VARCHAR(100),
+  `TransLine` VARCHAR(100),
+  `TransCategory` VARCHAR(100),
+  `TransSub` VARCHAR(100),
+  `TransDebit` DECIMAL(15,2),
+  `TransCredit` DECIMAL(15,2)
+);
+
+CREATE TABLE `tariffs` (
+  `TariffCode` VARCHAR(100),
+  `TariffRate` DECIMAL(15,2),
+  `TariffAccount` VARCHAR(100)
+);
+
+CREATE TABLE `projects` (
+  `ProjectCode` VARCHAR(100),
+  `ProjectYear` VARCHAR(100),
+  `ProjectOwner` VARCHAR(100),
+  `ProjectRate` DECIMAL(15,2),
+  `ProjectAccount` VARCHAR(100),
+  `ProjectName` VARCHAR(100),
+  `ProjectGroup` VARCHAR(100)
+);
+
+CREATE TABLE `HesapPlanlari` (
+  `Donem` VARCHAR(100),
+  `KonutTipi` VARCHAR(100),
+  `SiteKodu` VARCHAR(100),
+  `BlokKodu` VARCHAR(100),
+  `Tarih` DATE,
+  `Gecikme1` DECIMAL(15,2),
+  `Gecikme2` DECIMAL(15,2),
+  `Gecikme3` DECIMAL(15,2),
+  `GecikmeSonuAdet` DECIMAL(15,2),
+  `DesHesapKodu` VARCHAR(20),
+  `DesMerkezKodu` VARCHAR(20)
+);
+
+CREATE TABLE `accounts` (
+  `AccountCode` VARCHAR(100),
+  `AccountName` VARCHAR(100)
+);
+
+CREATE TABLE `series` (
+  `SeriesPrefix` VARCHAR(100),
+  `SeriesNumber` VARCHAR(100),
+  `SeriesName` VARCHAR(100)
+);
+
+CREATE TABLE `attendance` (
+  `AttPerson` VARCHAR(100),
+  `AttDate` DATE,
+  `AttType` VARCHAR(100),
+  `StartTime` VARCHAR(100),
+  `WorkHours` DECIMAL(15,2),
+  `AttAccount` VARCHAR(100),
+  `AttName` VARCHAR(100),
+  `AttRate` DECIMAL(15,2),
+  `AttTariff` DECIMAL(15,2),
+  `AttGroup` VARCHAR(100),
+  `PlannedCode` VARCHAR(100),
+  `WorkCode` VARCHAR(100),
+  `Absence` VARCHAR(100),
+  `EndTime` VARCHAR(100)
+);
+
+CREATE TABLE `payslips` (
+  `CarriedHours` DECIMAL(15,2),
+  `SlipEmployee` VARCHAR(100),
+  `SlipYear` INTEGER,
+  `PeriodFrom` DATE,
+  `CompanyCode` VARCHAR(100),
+  `SlipMonth` INTEGER,
+  `SlipKind` VARCHAR(100),
+  `PeriodTo` DATE,
+  `SlipTotal` DECIMAL(15,2)
+);
+
+CREATE TABLE `persons` (
+  `Code` VARCHAR(100),
+  `CompanyCode` VARCHAR(100),
+  `TypeCode` VARCHAR(100),
+  `{0}` VARCHAR(100),
+  `Name` VARCHAR(100),
+  `Caption` VARCHAR(100),
+  `BirthDate` DATE,
+  `BirthPlace` VARCHAR(100),
+  `IdNumber` VARCHAR(100),
+  `Street` VARCHAR(100),
+  `HouseNo` VARCHAR(100),
+  `FlatNo` VARCHAR(100),
+  `ZipCode` VARCHAR(100),
+  `CityName` VARCHAR(100),
+  `PersonCity` INTEGER,
+  `HireDate` DATE,
+  `EntryDate` DATE,
+  `Position` VARCHAR(100),
+  `Salary` DECIMAL(15,2),
+  `Bonus` DECIMAL(15,2),
+  `Allowance` DECIMAL(15,2),
+  `PayType` VARCHAR(100),
+  `FixedPay` DECIMAL(15,2),
+  `WorkDays` DECIMAL(15,2),
+  `LeaveDate` DATE,
+  `LeaveBalance` DECIMAL(15,2),
+  `PartTime` VARCHAR(100)
+);
+
+CREATE TABLE `payments` (
+  `EmployeeId` VARCHAR(100),
+  `Year` DECIMAL(15,2),
+  `Month` DECIMAL(15,2),
+  `EntryKind` VARCHAR(100),
+  `Debit` DECIMAL(15,2),
+  `Credit` DECIMAL(15,2)
+);
+
+CREATE TABLE `events` (
+  `EventCode` VARCHAR(100),
+  `EventPeriod` VARCHAR(100),
+  `EventGroup` VARCHAR(100),
+  `EventCategory` VARCHAR(100)
+);
+
+CREATE TABLE `reportsettings` (
+  `RsCode` VARCHAR(100),
+  `Details` VARCHAR(100),
+  `Title` VARCHAR(100)
+);
+
+CREATE TABLE `shifts` (
+  `ShiftCode` VARCHAR(100),
+  `Details` VARCHAR(100),
+  `Title` VARCHAR(100),
+  `ShiftStart` VARCHAR(100),
+  `ShiftEnd` VARCHAR(100),
+  `ShiftAbsence` VARCHAR(100),
+  `ShiftNote` VARCHAR(100)
+);
+
+CREATE TABLE `accountlines` (
+  `LineAccount` VARCHAR(100),
+  `LineCode` VARCHAR(100),
+  `LineName` VARCHAR(100)
+);
+
+CREATE TABLE `wages` (
+  `WageEmployee` VARCHAR(100),
+  `WageYear` VARCHAR(100),
+  `WageMonth` VARCHAR(100),
+  `WageAmount` DECIMAL(15,2)
+);
+
+CREATE TABLE `history` (
+  `HistPerson` VARCHAR(100),
+  `HistDate` DATE,
+  `HistName` VARCHAR(100),
+  `HistAmount` DECIMAL(15,2),
+  `HistPlace` VARCHAR(100),
+  `HistDays` DECIMAL(15,2),
+  `HistRate` DECIMAL(15,2),
+  `HistEmployer` VARCHAR(100),
+  `HistStreet` VARCHAR(100),
+  `HistHouse` VARCHAR(100),
+  `HistCity` VARCHAR(100),
+  `HistNote` VARCHAR(100)
+);
+
+CREATE TABLE `notes` (
+  `NotePerson` VARCHAR(100),
+  `NoteText` VARCHAR(255)
+);
+
+CREATE TABLE `cities` (
+  `CityCode` VARCHAR(100),
+  `CityName` VARCHAR(100)
+);
+
+-- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
+INSERT INTO `users` (`UserCode`, `Password`, `FullName`, `IsActive`, `ImageFolder`, `ImagePath`)
+VALUES ('sa', 'tfftvlz&', 'Administrator', 1, 'Images', '.\\');
