@@ -188,7 +188,9 @@ CREATE TABLE `postings` (
   `Remark1` VARCHAR(100),
   `Remark2` VARCHAR(100),
   `PeriodTo` DATE,
-  `Total` DECIMAL(15,2)
+  `Total` DECIMAL(15,2),
+  `ChangedBy` VARCHAR(100),
+  `ChangedOn` DATE
 );
 
 CREATE TABLE `overtime` (
@@ -200,7 +202,10 @@ CREATE TABLE `overtime` (
   `DayTo` DECIMAL(15,2),
   `Posted` BIT(1),
   `DayCode` VARCHAR(100),
-  `ShiftNote` VARCHAR(100)
+  `ShiftNote` VARCHAR(100),
+  `ItemCode` VARCHAR(100),
+  `IsManual` VARCHAR(100),
+  `RangeFlag` VARCHAR(100)
 );
 
 CREATE TABLE `monthtotals` (
@@ -316,7 +321,12 @@ CREATE TABLE `HesapPlanlari` (
   `Gecikme3` DECIMAL(15,2),
   `GecikmeSonuAdet` DECIMAL(15,2),
   `DesHesapKodu` VARCHAR(20),
-  `DesMerkezKodu` VARCHAR(20)
+  `DesMerkezKodu` VARCHAR(20),
+  `UpdatedOn` DATE,
+  `FirstLineAmount` DECIMAL(15,2),
+  `EntryOn` DATE,
+  `WeightedAmount` DECIMAL(15,2),
+  `SecondLineAmount` DECIMAL(15,2)
 );
 
 CREATE TABLE `accounts` (
@@ -356,7 +366,69 @@ CREATE TABLE `payslips` (
   `SlipMonth` INTEGER,
   `SlipKind` VARCHAR(100),
   `PeriodTo` DATE,
-  `SlipTotal` DECIMAL(15,2)
+  `SlipTotal` DECIMAL(15,2),
+  `SlipActive` VARCHAR(100),
+  `SlipPayType` VARCHAR(100),
+  `SecondExtra` DECIMAL(15,2),
+  `FirstExtra` DECIMAL(15,2),
+  `SlipBank` VARCHAR(100),
+  `BaseAmount` DECIMAL(15,2),
+  `TaxFlag` VARCHAR(100),
+  `SlipStatus` VARCHAR(100),
+  `Subcategory` VARCHAR(100),
+  `InsuranceFlag` VARCHAR(100),
+  `NoteCode` VARCHAR(100),
+  `SlipGroup` VARCHAR(100),
+  `CategoryCode` VARCHAR(100),
+  `CostCenter` VARCHAR(100),
+  `PensionFlag` VARCHAR(100),
+  `TaxClass` VARCHAR(100),
+  `TaxOffice` VARCHAR(100),
+  `HealthFlag` VARCHAR(100),
+  `SocialFlag` VARCHAR(100),
+  `UnemploymentFlag` VARCHAR(100),
+  `ChurchTaxFlag` VARCHAR(100),
+  `StatusCode` DECIMAL(15,2),
+  `RegionCode` VARCHAR(100),
+  `Region` VARCHAR(100),
+  `Quarter` DECIMAL(15,2),
+  `LeaveKind` INTEGER,
+  `GroupNote` INTEGER,
+  `RemarkCode` VARCHAR(100),
+  `KindCode` INTEGER,
+  `ValueType` VARCHAR(100),
+  `ContractCode` INTEGER,
+  `PositionCode` VARCHAR(100),
+  `Percentage` DECIMAL(15,2),
+  `InputKind` VARCHAR(100),
+  `IsManual` VARCHAR(100),
+  `ScheduleKey` VARCHAR(100),
+  `ScheduleCode` VARCHAR(100),
+  `EmploymentType` VARCHAR(100),
+  `DayCount` DECIMAL(15,2),
+  `MainRate` DECIMAL(15,2),
+  `MainAmount` DECIMAL(15,2),
+  `SickLeaveHours` DECIMAL(15,2),
+  `HolidayDays` DECIMAL(15,2),
+  `SickLeaveDays` DECIMAL(15,2),
+  `UnpaidHours` DECIMAL(15,2),
+  `UnpaidDays` DECIMAL(15,2),
+  `HolidayHours` DECIMAL(15,2),
+  `StandbyDays` DECIMAL(15,2),
+  `PaidLeaveHours` DECIMAL(15,2),
+  `PaidLeaveDays` DECIMAL(15,2),
+  `CarriedRate` DECIMAL(15,2),
+  `CarriedAmount` DECIMAL(15,2),
+  `StandbyHours` DECIMAL(15,2),
+  `NightHours` DECIMAL(15,2),
+  `OvertimeHours` DECIMAL(15,2),
+  `WorkedDays` DECIMAL(15,2),
+  `WorkedHours` DECIMAL(15,2),
+  `PostalCode` VARCHAR(100),
+  `RangeFlag` VARCHAR(100),
+  `DepartmentCode` DECIMAL(15,2),
+  `AbsenceDays` DECIMAL(15,2),
+  `StaffCategory` VARCHAR(100)
 );
 
 CREATE TABLE `persons` (
@@ -386,7 +458,35 @@ CREATE TABLE `persons` (
   `WorkDays` DECIMAL(15,2),
   `LeaveDate` DATE,
   `LeaveBalance` DECIMAL(15,2),
-  `PartTime` VARCHAR(100)
+  `PartTime` VARCHAR(100),
+  `BankAccount` VARCHAR(100),
+  `EmpStatus` VARCHAR(100),
+  `EmpSubcategory` VARCHAR(100),
+  `AltGroup` VARCHAR(100),
+  `EmpGroup` VARCHAR(100),
+  `ProjectGroup` VARCHAR(100),
+  `EmpCostCenter` VARCHAR(100),
+  `EmpStatusCode` INTEGER,
+  `EmpRegionCode` VARCHAR(100),
+  `EmpRegion` VARCHAR(100),
+  `EmpKindCode` VARCHAR(100),
+  `EmpPlace` VARCHAR(100),
+  `AltRef` VARCHAR(100),
+  `EmpInputKind` VARCHAR(100),
+  `ManualEntry` VARCHAR(100),
+  `ManualDefault` VARCHAR(100),
+  `EmpScheduleKey` VARCHAR(100),
+  `AltPostalCode` VARCHAR(100),
+  `EmpPostalCode` VARCHAR(100),
+  `EmpRangeFlag` VARCHAR(100),
+  `RangeStart` VARCHAR(100),
+  `AltStaffCategory` VARCHAR(100),
+  `EmpStaffCategory` VARCHAR(100),
+  `EmpPayFlag` VARCHAR(100),
+  `FirstFrom` DATE,
+  `FirstTo` DATE,
+  `SecondFrom` DATE,
+  `SecondTo` DATE
 );
 
 CREATE TABLE `payments` (
@@ -402,7 +502,41 @@ CREATE TABLE `events` (
   `EventCode` VARCHAR(100),
   `EventPeriod` VARCHAR(100),
   `EventGroup` VARCHAR(100),
-  `EventCategory` VARCHAR(100)
+  `EventCategory` VARCHAR(100),
+  `Item1Code` VARCHAR(100),
+  `Item1From` VARCHAR(100),
+  `Item1To` VARCHAR(100),
+  `Item2Code` VARCHAR(100),
+  `Item2From` VARCHAR(100),
+  `Item2To` VARCHAR(100),
+  `Item3Code` VARCHAR(100),
+  `Item3From` VARCHAR(100),
+  `Item3To` VARCHAR(100),
+  `Item4Code` VARCHAR(100),
+  `Item4From` VARCHAR(100),
+  `Item4To` VARCHAR(100),
+  `Item5Code` VARCHAR(100),
+  `Item5From` VARCHAR(100),
+  `Item5To` VARCHAR(100),
+  `Item6Code` VARCHAR(100),
+  `Item6From` VARCHAR(100),
+  `Item6To` VARCHAR(100),
+  `Start1` INTEGER,
+  `End1` INTEGER,
+  `Start2` VARCHAR(100),
+  `End2` VARCHAR(100),
+  `Start3` VARCHAR(100),
+  `End3` VARCHAR(100),
+  `WeightedDays1` DECIMAL(15,2),
+  `WeightedDays2` DECIMAL(15,2),
+  `EventRef` VARCHAR(100),
+  `EventDate` DATE,
+  `EventMonth` VARCHAR(100),
+  `EventStart` VARCHAR(100),
+  `EventEnd` VARCHAR(100),
+  `EventNote` VARCHAR(100),
+  `EventPlace` VARCHAR(100),
+  `EventActive` VARCHAR(100)
 );
 
 CREATE TABLE `reportsettings` (
@@ -437,18 +571,20 @@ CREATE TABLE `wages` (
 CREATE TABLE `history` (
   `HistPerson` VARCHAR(100),
   `HistDate` DATE,
+  `HistEmployer` VARCHAR(100),
   `HistName` VARCHAR(100),
   `MinValue` DECIMAL(15,2),
   `Unit` VARCHAR(100),
   `MaxValue` DECIMAL(15,2),
   `Scale` DECIMAL(15,2),
-  `HistEmployer` VARCHAR(100),
   `HistStreet` VARCHAR(100),
   `HistHouse` VARCHAR(100),
   `HistCity` VARCHAR(100),
   `Category` VARCHAR(100),
   `Remark` VARCHAR(100),
-  `Origin` VARCHAR(100)
+  `Origin` VARCHAR(100),
+  `HistCode` VARCHAR(100),
+  `HistValue` VARCHAR(100)
 );
 
 CREATE TABLE `notes` (
@@ -482,9 +618,50 @@ CREATE TABLE `gradelimits` (
   `GradeCategory` VARCHAR(100)
 );
 
+CREATE TABLE `payrollsettings` (
+  `PsEmployee` VARCHAR(100),
+  `PsYear` VARCHAR(100),
+  `PsMonth` VARCHAR(100),
+  `PsKind` VARCHAR(100),
+  `PsTaxOffice` VARCHAR(100),
+  `PsValueType` VARCHAR(100),
+  `PsTaxClass` VARCHAR(100),
+  `PsChurchTax` VARCHAR(100),
+  `PsHealth` VARCHAR(100),
+  `PsTax` VARCHAR(100),
+  `PsPension` VARCHAR(100),
+  `PsSocial` VARCHAR(100),
+  `PsInsurance` VARCHAR(100),
+  `PsUnemployment` VARCHAR(100),
+  `PsNote` VARCHAR(100)
+);
+
+CREATE TABLE `slipmembers` (
+  `SmEmployee` VARCHAR(100),
+  `SmYear` VARCHAR(100),
+  `SmMonth` VARCHAR(100),
+  `SmKind` VARCHAR(100),
+  `SmMember` VARCHAR(100),
+  `SmCode` VARCHAR(100),
+  `SmValue` VARCHAR(100)
+);
+
 CREATE TABLE `cities` (
   `CityCode` VARCHAR(100),
   `CityName` VARCHAR(100)
+);
+
+CREATE TABLE `extralines` (
+  `EmployeeId` VARCHAR(100),
+  `Year` DECIMAL(15,2),
+  `Month` DECIMAL(15,2),
+  `EntryKind` VARCHAR(100),
+  `Account` VARCHAR(100),
+  `Debit` DECIMAL(15,2),
+  `Units` DECIMAL(15,2),
+  `LineText` VARCHAR(100),
+  `ChangedBy` VARCHAR(100),
+  `ChangedOn` DATE
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
