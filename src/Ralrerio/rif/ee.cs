@@ -1,3 +1,4 @@
+global using ShortcutBinding = Velsavex.ShortcutBinding;
 using System.Windows.Controls;
 using System.Windows.Input;
 
