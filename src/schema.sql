@@ -179,13 +179,16 @@ CREATE TABLE `postings` (
   `Debit` DECIMAL(15,2),
   `Credit` DECIMAL(15,2),
   `Units` DECIMAL(15,2),
+  `PeriodFrom` DATE,
   `OverrideAmount` DECIMAL(15,2),
   `FirstTarget` DECIMAL(15,2),
   `SecondTarget` DECIMAL(15,2),
   `LineText` VARCHAR(100),
   `Reference` VARCHAR(100),
   `Remark1` VARCHAR(100),
-  `Remark2` VARCHAR(100)
+  `Remark2` VARCHAR(100),
+  `PeriodTo` DATE,
+  `Total` DECIMAL(15,2)
 );
 
 CREATE TABLE `overtime` (
@@ -196,7 +199,8 @@ CREATE TABLE `overtime` (
   `DayFrom` DECIMAL(15,2),
   `DayTo` DECIMAL(15,2),
   `Posted` BIT(1),
-  `DayCode` VARCHAR(100)
+  `DayCode` VARCHAR(100),
+  `ShiftNote` VARCHAR(100)
 );
 
 CREATE TABLE `monthtotals` (
@@ -324,6 +328,163 @@ CREATE TABLE `series` (
   `SeriesPrefix` VARCHAR(100),
   `SeriesNumber` VARCHAR(100),
   `SeriesName` VARCHAR(100)
+);
+
+CREATE TABLE `attendance` (
+  `AttPerson` VARCHAR(100),
+  `AttDate` DATE,
+  `AttType` VARCHAR(100),
+  `StartTime` VARCHAR(100),
+  `WorkHours` DECIMAL(15,2),
+  `AttRate` DECIMAL(15,2),
+  `Absence` VARCHAR(100),
+  `AttAccount` VARCHAR(100),
+  `AttName` VARCHAR(100),
+  `AttTariff` DECIMAL(15,2),
+  `AttGroup` VARCHAR(100),
+  `PlannedCode` VARCHAR(100),
+  `WorkCode` VARCHAR(100),
+  `EndTime` VARCHAR(100)
+);
+
+CREATE TABLE `payslips` (
+  `CarriedHours` DECIMAL(15,2),
+  `SlipEmployee` VARCHAR(100),
+  `SlipYear` INTEGER,
+  `PeriodFrom` DATE,
+  `CompanyCode` VARCHAR(100),
+  `SlipMonth` INTEGER,
+  `SlipKind` VARCHAR(100),
+  `PeriodTo` DATE,
+  `SlipTotal` DECIMAL(15,2)
+);
+
+CREATE TABLE `persons` (
+  `Code` VARCHAR(100),
+  `CompanyCode` VARCHAR(100),
+  `TypeCode` VARCHAR(100),
+  `{0}` VARCHAR(100),
+  `Name` VARCHAR(100),
+  `Caption` VARCHAR(100),
+  `BirthDate` DATE,
+  `BirthPlace` VARCHAR(100),
+  `IdNumber` VARCHAR(100),
+  `Street` VARCHAR(100),
+  `HouseNo` VARCHAR(100),
+  `FlatNo` VARCHAR(100),
+  `ZipCode` VARCHAR(100),
+  `CityName` VARCHAR(100),
+  `PersonCity` INTEGER,
+  `HireDate` DATE,
+  `EntryDate` DATE,
+  `Position` VARCHAR(100),
+  `Salary` DECIMAL(15,2),
+  `Bonus` DECIMAL(15,2),
+  `Allowance` DECIMAL(15,2),
+  `PayType` VARCHAR(100),
+  `FixedPay` DECIMAL(15,2),
+  `WorkDays` DECIMAL(15,2),
+  `LeaveDate` DATE,
+  `LeaveBalance` DECIMAL(15,2),
+  `PartTime` VARCHAR(100)
+);
+
+CREATE TABLE `payments` (
+  `EmployeeId` VARCHAR(100),
+  `Year` DECIMAL(15,2),
+  `Month` DECIMAL(15,2),
+  `EntryKind` VARCHAR(100),
+  `Debit` DECIMAL(15,2),
+  `Credit` DECIMAL(15,2)
+);
+
+CREATE TABLE `events` (
+  `EventCode` VARCHAR(100),
+  `EventPeriod` VARCHAR(100),
+  `EventGroup` VARCHAR(100),
+  `EventCategory` VARCHAR(100)
+);
+
+CREATE TABLE `reportsettings` (
+  `RsCode` VARCHAR(100),
+  `Details` VARCHAR(100),
+  `Title` VARCHAR(100)
+);
+
+CREATE TABLE `shifts` (
+  `ShiftCode` VARCHAR(100),
+  `Details` VARCHAR(100),
+  `Title` VARCHAR(100),
+  `ShiftStart` VARCHAR(100),
+  `ShiftEnd` VARCHAR(100),
+  `ShiftAbsence` VARCHAR(100),
+  `ShiftNote` VARCHAR(100)
+);
+
+CREATE TABLE `accountlines` (
+  `LineAccount` VARCHAR(100),
+  `LineCode` VARCHAR(100),
+  `LineName` VARCHAR(100)
+);
+
+CREATE TABLE `wages` (
+  `WageEmployee` VARCHAR(100),
+  `WageYear` VARCHAR(100),
+  `WageMonth` VARCHAR(100),
+  `WageAmount` DECIMAL(15,2)
+);
+
+CREATE TABLE `history` (
+  `HistPerson` VARCHAR(100),
+  `HistDate` DATE,
+  `HistName` VARCHAR(100),
+  `MinValue` DECIMAL(15,2),
+  `Unit` VARCHAR(100),
+  `MaxValue` DECIMAL(15,2),
+  `Scale` DECIMAL(15,2),
+  `HistEmployer` VARCHAR(100),
+  `HistStreet` VARCHAR(100),
+  `HistHouse` VARCHAR(100),
+  `HistCity` VARCHAR(100),
+  `Category` VARCHAR(100),
+  `Remark` VARCHAR(100),
+  `Origin` VARCHAR(100)
+);
+
+CREATE TABLE `notes` (
+  `NotePerson` VARCHAR(100),
+  `NoteText` VARCHAR(255)
+);
+
+CREATE TABLE `limits` (
+  `LimitTitle` VARCHAR(100),
+  `LimitGroup` VARCHAR(100),
+  `LimitCode` VARCHAR(100),
+  `LimitUnit` VARCHAR(100),
+  `LimitMin` DECIMAL(15,2),
+  `LimitMax` DECIMAL(15,2),
+  `LimitScale` DECIMAL(15,2),
+  `LimitNote` VARCHAR(100),
+  `LimitSource` VARCHAR(100),
+  `LimitCategory` VARCHAR(100),
+  `LimitOffset` DECIMAL(15,2)
+);
+
+CREATE TABLE `gradelimits` (
+  `LimitTitle` VARCHAR(100),
+  `GradeCode` VARCHAR(100),
+  `GradeUnit` VARCHAR(100),
+  `GradeMin` DECIMAL(15,2),
+  `GradeMax` DECIMAL(15,2),
+  `GradeScale` DECIMAL(15,2),
+  `GradeNote` VARCHAR(100),
+  `GradeSource` VARCHAR(100),
+  `GradeCategory` VARCHAR(100)
+);
+
+CREATE TABLE `cities` (
+  `CityCode` VARCHAR(100),
+  `CityName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
