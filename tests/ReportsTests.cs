@@ -1,0 +1,94 @@
+using System.IO;
+using System.Linq;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using Xunit;
+
+public class ReportsTests
+{
+    private static DocumentFormat.OpenXml.Spreadsheet.Alignment Aligned(HorizontalAlignmentValues horizontal)
+    {
+        return new DocumentFormat.OpenXml.Spreadsheet.Alignment { Horizontal = horizontal, Vertical = VerticalAlignmentValues.Center };
+    }
+
+    [Fact]
+    public void SpreadsheetExportWritesAWorkbookThatReadsBack()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xlsx");
+        try
+        {
+            SpreadsheetWriter writer = new SpreadsheetWriter();
+            Assert.True(writer.Create(path) && writer.Initialize());
+            writer.CreateStylesheet();
+            uint font = writer.AddFont("bold", 12, "Calibri");
+            uint fill = writer.AddFill("DDEBF7");
+            uint border = writer.AddBorder();
+            uint textStyle = writer.AddCellFormat(font, fill, border, Aligned(HorizontalAlignmentValues.Left));
+            uint numberStyle = writer.AddCellFormat(font, fill, border, Aligned(HorizontalAlignmentValues.Right));
+            ((OpenXmlPartRootElement)writer.Stylesheet).Save();
+            writer.CreateSheet("Sales: 2026/12");
+            SheetData sheet = writer.GetSheetData();
+            Row header = new Row { RowIndex = 1 };
+            Cell cell = writer.CreateCell(header);
+            writer.WriteCell(header, 1, cell, "Item", textStyle, CellValues.String);
+            writer.WriteCell(header, 27, cell, "Amount", numberStyle, CellValues.String);
+            sheet.Append(header);
+            Row line = new Row { RowIndex = 2 };
+            writer.WriteCell(line, 1, cell, "Tea", textStyle, CellValues.String);
+            writer.WriteCell(line, 27, cell, "1234.5", numberStyle, CellValues.Number);
+            sheet.Append(line);
+            writer.Save();
+
+            using SpreadsheetDocument read = SpreadsheetDocument.Open(path, false);
+            WorkbookPart workbook = read.WorkbookPart;
+            Sheet first = workbook.Workbook.Sheets.Elements<Sheet>().Single();
+            Assert.Equal("Sales 202612", first.Name.Value);
+            Cell[] cells = ((WorksheetPart)workbook.GetPartById(first.Id)).Worksheet.Descendants<Cell>().ToArray();
+            Assert.Equal(new[] { "A1", "AA1", "A2", "AA2" }, cells.Select(c => c.CellReference.Value));
+            Assert.Equal("Tea", cells[2].CellValue.Text);
+            Assert.Equal(CellValues.Number, cells[3].DataType.Value);
+            Assert.Equal(1234.5, double.Parse(cells[3].CellValue.Text, System.Globalization.CultureInfo.InvariantCulture));
+
+            Stylesheet styles = workbook.WorkbookStylesPart.Stylesheet;
+            CellFormat number = styles.CellFormats.Elements<CellFormat>().ElementAt((int)cells[3].StyleIndex.Value);
+            Assert.Equal(HorizontalAlignmentValues.Right, number.Alignment.Horizontal.Value);
+            Fill solid = styles.Fills.Elements<Fill>().ElementAt((int)number.FillId.Value);
+            Assert.Equal("FFDDEBF7", solid.PatternFill.ForegroundColor.Rgb.Value);
+            Assert.NotNull(styles.Fonts.Elements<Font>().ElementAt((int)number.FontId.Value).Bold);
+            Assert.Equal(BorderStyleValues.Thin, styles.Borders.Elements<Border>().ElementAt((int)number.BorderId.Value).LeftBorder.Style.Value);
+            Assert.Equal(PatternValues.Gray125, styles.Fills.Elements<Fill>().ElementAt(1).PatternFill.PatternType.Value);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void SpreadsheetNumberCellThatIsNoNumberIsWrittenAsText()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xlsx");
+        try
+        {
+            SpreadsheetWriter writer = new SpreadsheetWriter();
+            writer.Create(path);
+            writer.Initialize();
+            writer.CreateStylesheet();
+            writer.CreateSheet("Report");
+            Row row = new Row { RowIndex = 1 };
+            writer.WriteCell(row, 1, writer.CreateCell(row), "n/a", 0, CellValues.Number);
+            writer.GetSheetData().Append(row);
+            writer.Save();
+
+            using SpreadsheetDocument read = SpreadsheetDocument.Open(path, false);
+            Cell cell = read.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Cell>().Single();
+            Assert.Equal(CellValues.String, cell.DataType.Value);
+            Assert.Equal("n/a", cell.CellValue.Text);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+}
