@@ -251,4 +251,16 @@ public class CryptoTests
             Assert.Throws<ArgumentOutOfRangeException>(() => value.ReadAt(4, out byte _));
         }
     }
+    [Fact]
+    public void CryptoHelpersProtectsAStringThatThisRunCanReadBack()
+    {
+        string text = "user=admin;pass=Tr0ub4dor&3;db=records";
+        byte[] protectedBytes = CryptoHelpers.EncryptString(text);
+        Assert.NotEqual(Encoding.UTF8.GetBytes(text), protectedBytes);
+
+        Func<byte[]> chain = () => (byte[])ResourceLoader.GetContext().ReadObject(ResourceLoader.GetResourceStream(), "RESOURCE_PASSWORD_PLACEHOLDER", null);
+        byte[] plain = BlockTransform2.TransformArray<byte>(protectedBytes, 0, TransformSettings.GetDefault(), chain, false);
+        Assert.Equal(text, Encoding.UTF8.GetString(plain));
+        Assert.Equal(new byte[0], CryptoHelpers.EncryptString(string.Empty));
+    }
 }
