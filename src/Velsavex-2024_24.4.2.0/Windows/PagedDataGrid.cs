@@ -1189,6 +1189,8 @@ public sealed class FormController
 
 	public App.Records.InfoControl bub { get => InfoPanel; set => InfoPanel = value; }
 
+	public App.Records.InfoControl FormWindowClick { get => InfoPanel; set => InfoPanel = value; }
+
 	public Button ActionButton { get => SaveButton; set => SaveButton = value; }
 
 	public Button ConfirmButton { get => SaveButton; set => SaveButton = value; }
@@ -1239,6 +1241,10 @@ public sealed class FormController
 
 	public void FormReady() => Initialize();
 
+	public void Activate() => Initialize();
+
+	public void PrepareFields() => Initialize();
+
 	public void CreateField() => Initialize();
 
 	public void buh() => Initialize();
@@ -1261,6 +1267,10 @@ public sealed class FormController
 
 	public InputField AddField(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
+	public InputField FormComponent(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField FormComponent(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
 	public InputField CreateDateField(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
 	public string GetFieldText(string name) => GetText(name);
@@ -1276,8 +1286,6 @@ public sealed class FormController
 	public string GetFieldData(string name) => GetText(name);
 
 	public string GetOriginalValue(string name) => GetText(name);
-
-	public string FormComponent(string name) => GetText(name);
 
 	public string bui(string name) => GetText(name);
 
@@ -1323,7 +1331,19 @@ public sealed class FormController
 
 	public bool npz() => PickDateForCurrent();
 
+	public bool ShowLookup() => PickDateForCurrent();
+
 	public bool bui() => ValidateDate();
+
+	public bool buj() => ValidateOptionalDate();
+
+	public bool buk() => PadCurrentLeft();
+
+	public bool bun() => ValidateTime();
+
+	public bool bup() => AlwaysValid();
+
+	public bool bur() => ValidateRequired();
 
 	public bool ValidateClock() => ValidateTime();
 
@@ -1340,6 +1360,14 @@ public sealed class FormController
 	public bool CheckOptional() => AlwaysValid();
 
 	public bool ValidateDefault() => AlwaysValid();
+
+	public bool DefaultValidate() => AlwaysValid();
+
+	public bool DefaultValidation() => AlwaysValid();
+
+	public bool DefaultValidator() => AlwaysValid();
+
+	public bool TextValidator() => AlwaysValid();
 
 	public bool ValidateField() => ValidateRequired();
 
@@ -1368,4 +1396,8 @@ public sealed class FormController
 	public bool ValidateAmount() => ValidateRequired();
 
 	public bool ValidateInteger() => ValidateRequired();
+
+	public bool ValidateDigits() => ValidateRequired();
+
+	public bool ValidateYear() => ValidateRequired();
 }

@@ -655,8 +655,8 @@ public sealed class QueryView
         Image icon = null;
         List<QueryParameter> parameters = new List<QueryParameter>();
         QueryParameter pathParameter = new QueryParameter();
-        pathParameter.Name(StringTable.Get(-598059493));
-        pathParameter.Value(ConfigPath);
+        pathParameter.Name = StringTable.Get(-598059493);
+        pathParameter.Value = ConfigPath;
         parameters.Add(pathParameter);
         string iconFile;
         Grid.ContextMenu = new ContextMenu();
@@ -1115,16 +1115,16 @@ public sealed class QueryView
             int.TryParse((string)CommonHelpers.GetSharedValue(StringTable.Get(-598084320)), out fontSize);
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter pathParameter = new QueryParameter();
-            pathParameter.Name(StringTable.Get(-598058242));
-            pathParameter.Value(ConfigPath);
+            pathParameter.Name = StringTable.Get(-598058242);
+            pathParameter.Value = ConfigPath;
             parameters.Add(pathParameter);
             MyQuery definition = Connection.AddQuery(StringTable.Get(-598020012), parameters, true);
             if (definition.Status)
             {
                 parameters.Clear();
                 QueryParameter columnParameter = new QueryParameter();
-                columnParameter.Name(StringTable.Get(-598058872));
-                columnParameter.Value(ConfigPath);
+                columnParameter.Name = StringTable.Get(-598058872);
+                columnParameter.Value = ConfigPath;
                 parameters.Add(columnParameter);
                 string columnSql = StringTable.Get(-598020091);
                 MyQuery columns = Connection.AddQuery(columnSql, parameters, true);
@@ -1383,8 +1383,8 @@ public sealed class QueryView
                         }
                         child.whereClause += StringTable.Get(-598180746);
                         QueryParameter parameter = new QueryParameter();
-                        parameter.Name(parameterName);
-                        parameter.Value(value);
+                        parameter.Name = parameterName;
+                        parameter.Value = value;
                         parameters.Add(parameter);
                         open++;
                         close++;
@@ -1616,8 +1616,8 @@ public sealed class QueryView
         {
             ExtraClause = ExtraClause + connector + string.Format(formats[0], column, operators[operatorIndex], value);
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(column);
-            parameter.Value(value);
+            parameter.Name = column;
+            parameter.Value = value;
             UserFilters.Add(parameter);
         }
         return string.Empty;
