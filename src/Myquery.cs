@@ -78,10 +78,10 @@ namespace Shared
         foreach (QueryParameter o in parameter)
         {
           QueryParameter p = new QueryParameter();
-          p.Name(o.Name());
-          p.Value(o.Value());
+          p.Name = o.Name;
+          p.Value = o.Value;
           PassedParamToFilters.Add(p);
-          SQLQueryCommand.Parameters.Add(new OleDbParameter(o.Name(), o.Value()));
+          SQLQueryCommand.Parameters.Add(new OleDbParameter(o.Name, o.Value));
         }
         OleReader = SQLQueryCommand.ExecuteReader();
         db.OpenedQuery.Add(this);
@@ -117,10 +117,10 @@ namespace Shared
         foreach (QueryParameter o in parameter)
         {
           QueryParameter p = new QueryParameter();
-          p.Name(o.Name());
-          p.Value(o.Value());
+          p.Name = o.Name;
+          p.Value = o.Value;
           PassedParamToFilters.Add(p);
-          SQLQueryCommand.Parameters.Add(new OleDbParameter(o.Name(), o.Value()));
+          SQLQueryCommand.Parameters.Add(new OleDbParameter(o.Name, o.Value));
         }
         SQLQueryCommand.Transaction = transaction.GetTransaction();
         OleReader = SQLQueryCommand.ExecuteReader();
@@ -155,8 +155,8 @@ namespace Shared
       foreach (QueryParameter o in par)
       {
         QueryParameter p = new QueryParameter();
-        p.Name(o.Name());
-        p.Value(o.Value());
+        p.Name = o.Name;
+        p.Value = o.Value;
         PassedParamToFilters.Add(p);
       }
     }
@@ -170,8 +170,8 @@ namespace Shared
       foreach (QueryParameter o in par)
       {
         QueryParameter p = new QueryParameter();
-        p.Name(o.Name());
-        p.Value(o.Value());
+        p.Name = o.Name;
+        p.Value = o.Value;
         UserFilterParameter.Add(p);
       }
     }
@@ -192,11 +192,11 @@ namespace Shared
         SQLQueryCommand.UpdatedRowSource = UpdateRowSource.Both;
         foreach (QueryParameter o in PassedParamToFilters)
         {
-          SQLQueryCommand.Parameters.Add(new OleDbParameter(o.Name(), o.Value()));
+          SQLQueryCommand.Parameters.Add(new OleDbParameter(o.Name, o.Value));
         }
         foreach (QueryParameter o in UserFilterParameter)
         {
-          SQLQueryCommand.Parameters.Add(new OleDbParameter(o.Name(), o.Value()));
+          SQLQueryCommand.Parameters.Add(new OleDbParameter(o.Name, o.Value));
         }
         OleReader = SQLQueryCommand.ExecuteReader();
         RowCount = OleReader.RecordsAffected;
@@ -735,7 +735,7 @@ namespace Shared
         }
         foreach (QueryParameter o in par)
         {
-          Comando.Parameters.Add(new OleDbParameter(o.Name(), o.Value()));
+          Comando.Parameters.Add(new OleDbParameter(o.Name, o.Value));
         }
         CursorCloseOnCommit(transaction);
         RowsAffected = Comando.ExecuteNonQuery();
@@ -765,7 +765,7 @@ namespace Shared
         maxCmd.Transaction = transaction.GetTransaction();
         foreach (QueryParameter o in par)
         {
-          maxCmd.Parameters.Add(new OleDbParameter(o.Name(), o.Value()));
+          maxCmd.Parameters.Add(new OleDbParameter(o.Name, o.Value));
         }
         RowsAffected = maxCmd.ExecuteNonQuery();
         Status = true;
@@ -792,7 +792,7 @@ namespace Shared
         maxCmd.Transaction = transaction.GetTransaction();
         foreach (QueryParameter o in par)
         {
-          maxCmd.Parameters.Add(new OleDbParameter(o.Name(), o.Value()));
+          maxCmd.Parameters.Add(new OleDbParameter(o.Name, o.Value));
         }
         RowsAffected = maxCmd.ExecuteNonQuery();
         Status = true;

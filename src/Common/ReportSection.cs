@@ -9,9 +9,14 @@ public sealed class ReportSection
 {
     private readonly List<InputField> items = new List<InputField>();
 
+    private readonly List<TableIndex> indexes = new List<TableIndex>();
+
     public string Table;
 
     public string Description;
 
     public List<InputField> GetSectionItems() { return items; }
+
+    /// <summary>The table's indexes (MyConnect.CreateTable makes them).</summary>
+    public List<TableIndex> GetNotes() { return indexes; }
 }

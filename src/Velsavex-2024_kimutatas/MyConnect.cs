@@ -28,7 +28,7 @@ namespace Shared
         private string publicPassword = string.Empty;
         private readonly string LocalOlesettings = string.Empty;
         public char[] Separator = new char[] { '"', '`', '`', '`', '`', '`' };
-        private readonly string[] databaseConnectionString = new string[] { "<connection string 0>", "<connection string 1>", "<connection string 2>", "<connection string 3>", "<connection string 4>", "<connection string 5>" };
+        private readonly string[] databaseConnectionString = new string[] { "Provider=SQLOLEDB;Data Source={0};Initial Catalog={1};User ID={2};Password={3};", "Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};", "Provider=MSDASQL;Driver={{MySQL ODBC 8.0 Unicode Driver}};Server={0};Database={1};User={2};Password={3};Option=3;", "Provider=MSDASQL;Driver={{Firebird/InterBase(r) driver}};Dbname={0};DIALECT=3;CHARSET=UTF8;", "Provider=MSDASQL;Driver={{IBM DB2 ODBC DRIVER}};Database={0};", "Provider=PBIXLP.4.0;Data Source={0};" };
         public int DATABASE = 1;
         private string databaseTypeLower = string.Empty;
 
@@ -70,7 +70,7 @@ namespace Shared
                 if (fl.Open(FileMode.OpenOrCreate))
                 {
                     LogFormatter dt = new LogFormatter();
-                    string ls = dt.FormatDateTimeFull(System.DateTime.Now) + ";" + System.Environment.MachineName + ";" + (string)LogFormatter.GetSharedValue("<user key>") + ";" + msg + ";Algus"+System.Environment.NewLine;
+                    string ls = dt.FormatDateTimeFull(System.DateTime.Now) + ";" + System.Environment.MachineName + ";" + (string)LogFormatter.GetSharedValue("DataName") + ";" + msg + ";Algus"+System.Environment.NewLine;
                     byte[] test = System.Text.Encoding.Default.GetBytes(ls);
                     fl.Seek(0, SeekOrigin.End);
                     fl.Write(test, 0, test.Length);
@@ -90,7 +90,7 @@ namespace Shared
                 my.FieldPut("CreatedAt", System.DateTime.Now);
                 my.FieldPut("CreatedDate", dt.FormatTime(System.DateTime.Now));
                 my.FieldPut("MachineName", System.Environment.MachineName);
-                my.FieldPut("UserName",(string)LogFormatter.GetSharedValue("<user key>"));
+                my.FieldPut("UserName",(string)LogFormatter.GetSharedValue("DataName"));
                 my.FieldPut("Description",msg);
                 my.FieldPut("SyncID",GeneralFunction.FN_SYNCID);
                 my.Insert("LOGTABLE",transaction);
@@ -308,7 +308,7 @@ namespace Shared
                     this.DATABASE = 3;
                     if (this.LocalOlesettings != string.Empty)
                     {
-                        this.db.ConnectionString = string.Format(this.databaseConnectionString[this.DATABASE], this.DatabaseName).Replace("<default ole settings>", this.LocalOlesettings);
+                        this.db.ConnectionString = string.Format(this.databaseConnectionString[this.DATABASE], this.DatabaseName).Replace("DIALECT=3;CHARSET=UTF8;", this.LocalOlesettings);
                     }
                     else
                     {
@@ -372,14 +372,14 @@ namespace Shared
         /// </summary>
         /// <param name="data">Tábla definíció</param>
         /// <returns>Sikeresség</returns>
-        public bool CreateTable(TableDefinition data,DbTransactionHandle transaction)
+        public bool CreateTable(ReportSection data,DbTransactionHandle transaction)
         {
             string sql="";
             string CreateSql = string.Empty;
             try
             {
                 CreateSql = "CREATE TABLE `" + data.Table + "` (";
-                foreach (ColumnDefinition item in data.GetSectionItems())
+                foreach (InputField item in data.GetSectionItems())
                 {
                     if(item.GetCaption() == GeneralFunction.FN_AUTOINCREMENT)
                     {
@@ -418,7 +418,7 @@ namespace Shared
                             sql = string.Format("`{0}`,", item.Name);
                         }
                     }
-                    else if (item.GetCaption() == "<logical>")
+                    else if (item.GetCaption() == "logical")
                     {
                         if (this.databaseTypeLower == "microsoft.jet.oledb.4.0")
                         {
@@ -433,13 +433,13 @@ namespace Shared
                             sql = string.Empty;
                         }
                     }
-                    else if (item.GetCaption() == "<text>")
+                    else if (item.GetCaption() == "text")
                     {
                         if (this.databaseTypeLower == "mysql")
                         {
                             sql = string.Format("`{0}` {1},", item.Name, item.IsRequired() ? "NOT NULL" : string.Empty);
                         }
-                        else if (this.databaseTypeLower == "<other provider>")
+                        else if (this.databaseTypeLower == "sqldb")
                         {
                             sql = string.Format("`{0}` {1},", item.Name, item.IsRequired() ? "NOT NULL" : string.Empty);
                         }
