@@ -315,6 +315,9 @@ CREATE TABLE `HesapPlanlari` (
   `KonutTipi` VARCHAR(100),
   `SiteKodu` VARCHAR(100),
   `BlokKodu` VARCHAR(100),
+  `FirstLineAmount` DECIMAL(15,2),
+  `SecondLineAmount` DECIMAL(15,2),
+  `WeightedAmount` DECIMAL(15,2),
   `Tarih` DATE,
   `Gecikme1` DECIMAL(15,2),
   `Gecikme2` DECIMAL(15,2),
@@ -323,10 +326,11 @@ CREATE TABLE `HesapPlanlari` (
   `DesHesapKodu` VARCHAR(20),
   `DesMerkezKodu` VARCHAR(20),
   `UpdatedOn` DATE,
-  `FirstLineAmount` DECIMAL(15,2),
   `EntryOn` DATE,
-  `WeightedAmount` DECIMAL(15,2),
-  `SecondLineAmount` DECIMAL(15,2)
+  `HpNote1` VARCHAR(100),
+  `HpNote2` VARCHAR(100),
+  `HpNote3` VARCHAR(100),
+  `HpNote4` VARCHAR(100)
 );
 
 CREATE TABLE `accounts` (
@@ -436,6 +440,7 @@ CREATE TABLE `persons` (
   `CompanyCode` VARCHAR(100),
   `TypeCode` VARCHAR(100),
   `{0}` VARCHAR(100),
+  `ListNo` DATE,
   `Name` VARCHAR(100),
   `Caption` VARCHAR(100),
   `BirthDate` DATE,
@@ -486,7 +491,13 @@ CREATE TABLE `persons` (
   `FirstFrom` DATE,
   `FirstTo` DATE,
   `SecondFrom` DATE,
-  `SecondTo` DATE
+  `SecondTo` DATE,
+  `ExitDate` DATE,
+  `Disabled` VARCHAR(1),
+  `GroupCode` DATE,
+  `Section` VARCHAR(100),
+  `PersonText1` VARCHAR(100),
+  `PersonText2` VARCHAR(100)
 );
 
 CREATE TABLE `payments` (
@@ -646,6 +657,67 @@ CREATE TABLE `slipmembers` (
   `SmValue` VARCHAR(100)
 );
 
+CREATE TABLE `reportlines` (
+  `RlItem` VARCHAR(100),
+  `RlCode` VARCHAR(100),
+  `RlYear` VARCHAR(100),
+  `RlType` VARCHAR(100),
+  `RlCategory` VARCHAR(100),
+  `RvKey` VARCHAR(100),
+  `RlLine` INTEGER,
+  `RlText` VARCHAR(255)
+);
+
+CREATE TABLE `reportvalues` (
+  `RlCode` VARCHAR(100),
+  `RlYear` VARCHAR(100),
+  `RvKey` VARCHAR(100),
+  `RvValue` DECIMAL(15,2)
+);
+
+CREATE TABLE `surgeries` (
+  `CaseCost` DECIMAL(15,2),
+  `SurgHospital` VARCHAR(100),
+  `SurgMaster` VARCHAR(100),
+  `SurgType` VARCHAR(100)
+);
+
+CREATE TABLE `surveys` (
+  `SurveyHospital` VARCHAR(100),
+  `SurveyMaster` VARCHAR(100)
+);
+
+CREATE TABLE `reportlists` (
+  `RlsCode` VARCHAR(100),
+  `RlsHost` VARCHAR(100),
+  `RlsSelected` VARCHAR(1)
+);
+
+CREATE TABLE `insurance` (
+  `InsEmployee` VARCHAR(100),
+  `InsYear` VARCHAR(100),
+  `InsMonth` VARCHAR(100),
+  `InsText1` VARCHAR(100),
+  `InsDate1` DATE,
+  `InsDate2` DATE,
+  `InsDate3` DATE,
+  `InsDate4` DATE,
+  `InsText2` VARCHAR(100),
+  `InsText3` VARCHAR(100),
+  `InsText4` VARCHAR(100),
+  `InsText5` VARCHAR(100),
+  `InsValue1` DECIMAL(15,2),
+  `InsValue2` DECIMAL(15,2),
+  `InsDate5` DATE,
+  `InsDate6` DATE,
+  `InsText6` VARCHAR(100),
+  `InsText7` VARCHAR(100),
+  `InsDate7` DATE,
+  `InsDate8` DATE,
+  `InsDate9` DATE,
+  `InsDate10` DATE
+);
+
 CREATE TABLE `cities` (
   `CityCode` VARCHAR(100),
   `CityName` VARCHAR(100)
@@ -662,6 +734,11 @@ CREATE TABLE `extralines` (
   `LineText` VARCHAR(100),
   `ChangedBy` VARCHAR(100),
   `ChangedOn` DATE
+);
+
+CREATE TABLE `positions` (
+  `PosCode` VARCHAR(100),
+  `PosFlag` VARCHAR(1)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
