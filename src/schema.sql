@@ -181,6 +181,7 @@ CREATE TABLE `postings` (
   `Units` DECIMAL(15,2),
   `PeriodFrom` DATE,
   `OverrideAmount` DECIMAL(15,2),
+  `PostingType` VARCHAR(100),
   `FirstTarget` DECIMAL(15,2),
   `SecondTarget` DECIMAL(15,2),
   `LineText` VARCHAR(100),
@@ -716,6 +717,13 @@ CREATE TABLE `insurance` (
   `InsDate8` DATE,
   `InsDate9` DATE,
   `InsDate10` DATE
+);
+
+CREATE TABLE `ledgerreport` (
+  `LrPartner` VARCHAR(100),
+  `LrSection` VARCHAR(100),
+  `LrField` VARCHAR(100),
+  `LrValue` VARCHAR(100)
 );
 
 CREATE TABLE `cities` (
