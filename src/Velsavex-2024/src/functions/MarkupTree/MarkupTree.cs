@@ -214,12 +214,12 @@ public sealed class MarkupTree
 			try
 			{
 				var writer = new FileWriter(path, 512);
-				if (writer.bbv(FileMode.Create))
+				if (writer.Open(FileMode.Create))
 				{
-					if (useUtf8) writer.bbv(Encoding.UTF8); else writer.bbv(Encoding.Default);
+					if (useUtf8) writer.SetEncoding(Encoding.UTF8); else writer.SetEncoding(Encoding.Default);
 					var depth = 0;
 					result = this.WriteNodes(writer, this.rootNodes, ref depth);
-					writer.bbv();
+					writer.Close();
 					result = true;
 				}
 			}
@@ -246,7 +246,7 @@ public sealed class MarkupTree
 						if (this.bodySource != null)
 						{
 							var header = this.bodySource.Replace(this.GetCharset(), StringTable.akd(-598029135));
-							writer.bbv(header, 0, header.Length);
+							writer.Write(header, 0, header.Length);
 						}
 						tag = string.Format(rootFormat, node.ham(), this.title);
 						headerDone = true;
@@ -254,7 +254,7 @@ public sealed class MarkupTree
 					else if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.ham());
 					else tag = string.Format(openFormat, node.ham());
 					line = line + tag + newLine;
-					writer.bbv(line, 0, line.Length);
+					writer.Write(line, 0, line.Length);
 					//----------------------
 					depth++;
 					// recursion
@@ -266,7 +266,7 @@ public sealed class MarkupTree
 					if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), node.ham());
 					else tag = string.Format(closeFormat, node.ham());
 					line = line + tag + newLine;
-					writer.bbv(line, 0, line.Length);
+					writer.Write(line, 0, line.Length);
 				}
 				else
 				{	// add items
@@ -289,7 +289,7 @@ public sealed class MarkupTree
 					}
 					// encode all xml
 					line = line + tag + newLine;
-					writer.bbv(line, 0, line.Length);
+					writer.Write(line, 0, line.Length);
 				}
 			}
 			return true;
@@ -300,12 +300,12 @@ public sealed class MarkupTree
 		public bool LoadFile(string path)	// open XML
 		{
 			var reader = new FileWriter(path, 512);
-			if (reader.bbv(FileMode.Open))
+			if (reader.Open(FileMode.Open))
 			{
 				this.filePath = path;
-				var data = reader.nmj(); this.ParseBytes(data, 16);
+				var data = Encoding.UTF8.GetBytes(reader.ReadAll()); this.ParseBytes(data, 16);
 			}
-			reader.bbv();
+			reader.Close();
 			return true;
 		}
 		//--------------------------------------------------------------------------------
@@ -404,7 +404,7 @@ public sealed class MarkupTree
 			}
 			catch (Exception ex)
 			{
-				FileWriter.nml(StringTable.akd(-598029473) + ex.Message);
+				FileWriter.WriteError(StringTable.akd(-598029473) + ex.Message);
 			}
 			return result;
 		}

@@ -9,4 +9,8 @@ public sealed class FileRecord
 	public int End;
 
 	public RecordGroup Group;
+
+	public int PageIndex;
+
+	public int PageSize { get { return Start; } set { Start = value; } }
 }
