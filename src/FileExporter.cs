@@ -84,7 +84,7 @@ sealed class FileExporter
             writer.AddCellFormat(cellFont,
                 defaultFill,
                 border,
-                new Alignment()
+                new DocumentFormat.OpenXml.Spreadsheet.Alignment()
                 {
                     Horizontal = HorizontalAlignmentValues.Left,
                     Vertical = VerticalAlignmentValues.Center
@@ -94,7 +94,7 @@ sealed class FileExporter
                 headerStyle = writer.AddCellFormat(headerFont,
                     headerFill,
                     border,
-                    new Alignment()
+                    new DocumentFormat.OpenXml.Spreadsheet.Alignment()
                     {
                         Horizontal = HorizontalAlignmentValues.Left,
                         Vertical = VerticalAlignmentValues.Center
@@ -102,7 +102,7 @@ sealed class FileExporter
                 textStyle = writer.AddCellFormat(cellFont,
                     valueFill,
                     border,
-                    new Alignment()
+                    new DocumentFormat.OpenXml.Spreadsheet.Alignment()
                     {
                         Horizontal = HorizontalAlignmentValues.Left,
                         Vertical = VerticalAlignmentValues.Center
@@ -110,7 +110,7 @@ sealed class FileExporter
                 floatHeaderStyle = writer.AddCellFormat(headerFont,
                     headerFill,
                     border,
-                    new Alignment()
+                    new DocumentFormat.OpenXml.Spreadsheet.Alignment()
                     {
                         Horizontal = HorizontalAlignmentValues.Right,
                         Vertical = VerticalAlignmentValues.Center
@@ -118,7 +118,7 @@ sealed class FileExporter
                 floatStyle = writer.AddCellFormat(cellFont,
                     valueFill,
                     border,
-                    new Alignment()
+                    new DocumentFormat.OpenXml.Spreadsheet.Alignment()
                     {
                         Horizontal = HorizontalAlignmentValues.Right,
                         Vertical = VerticalAlignmentValues.Center

@@ -52,7 +52,7 @@ public sealed partial class ReportBuilder
         AddRow(StringTable.akd(-598125751), SaveEntry(StringTable.akd(-598192009), null, null, null));
         AddRow(StringTable.akd(-598125731), string.Format(StringTable.akd(-598203503), SaveEntry(StringTable.akd(-598188806), null, null, null), SaveEntry(StringTable.akd(-598192124), null, null, null)));  
         AddRow(StringTable.akd(-598125727), formatted);
-        AddRow(StringTable.akd(-598125815), string.Format(StringTable.akd(-598203503), SaveEntry(StringTable.akd(-598188806), null, null, null), formatter.bro(date)));
+        AddRow(StringTable.akd(-598125815), string.Format(StringTable.akd(-598203503), SaveEntry(StringTable.akd(-598188806), null, null, null), formatter.FormatDate(date)));
         AddRow(StringTable.akd(-598195034), labels.col(StringTable.akd(-598195034)));
         AddRow(StringTable.akd(-598125797), string.Empty); 
         AddRow(StringTable.akd(-598125784), string.Empty);

@@ -153,7 +153,7 @@ public sealed partial class ReportBuilder
         rows.Add(row);
 
         row = new ReportRow2 { Id = StringTable.akd(-598204929) };
-        row.cto(string.Format(StringTable.akd(-598203503), SaveEntry(StringTable.akd(-598188806), null, null, null), formatter.bro(date)));
+        row.cto(string.Format(StringTable.akd(-598203503), SaveEntry(StringTable.akd(-598188806), null, null, null), formatter.FormatDate(date)));
         rows.Add(row);
 
         row = new ReportRow2 { Id = StringTable.akd(-598131367) };

@@ -19,6 +19,9 @@ internal sealed partial class AttendanceReport
     readonly LocalizedStrings Config = new LocalizedStrings((string)CommonHelpers.GetSharedValue("h"));
     readonly ReportBuilder Resolver = new ReportBuilder();
     readonly DataLookup Writer = new DataLookup();
+    MyConnect QueryService => connection;
+    CommonHelpers ValueConverter => Dates;
+    ReportBuilder DbExecutor => Resolver;
     public AttendanceReport() { }
     int PostLineAmount(List<ReportRow> rows, string code, double amount, FieldKind kind)
     {
