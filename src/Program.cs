@@ -72,5 +72,20 @@ namespace App.Records
     {
       base.EndInit();
     }
+
+    // Selects the row, brings it into view and gives it the keyboard focus (a grid window does this when it opens).
+    public void SelectRow(int index)
+    {
+      if (index >= 0 && index < Items.Count)
+      {
+        SelectedIndex = index;
+        ScrollIntoView(Items[index]);
+        UpdateLayout();
+        DataGridRow row = (DataGridRow)ItemContainerGenerator.ContainerFromIndex(index);
+        row?.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+      }
+    }
+
+    public void jum(int index) => SelectRow(index);
   }
 }

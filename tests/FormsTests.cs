@@ -160,4 +160,22 @@ public class FormsTests
         Assert.Equal(-1, helpers.FindItemIndex("Cash", items, MatchMode.GetIndexByItem));
         Assert.Equal(-1, helpers.FindItemIndex(null, items, MatchMode.Exact));
     }
+
+    [Fact]
+    public void TimeFieldTextIsHoursAndMinutes()
+    {
+        CommonHelpers helpers = Helpers();
+
+        Assert.Equal("01:02:05", helpers.FormatSecondsAsClock(3725, true));
+        Assert.Equal("26:00", helpers.FormatSecondsAsClock(93600, false));
+        Assert.Equal(5400, helpers.ParseClockToSeconds("01:30"));
+        Assert.Equal(0, helpers.ParseClockToSeconds("0130"));
+    }
+
+    [Fact]
+    public void NumberFieldShowsGroupedDecimals()
+    {
+        Assert.Equal("1,234.50", Helpers().FormatDecimalInvariant(1234.5, 2));
+        Assert.Equal("-3", Helpers().FormatDecimalInvariant(-3, 0));
+    }
 }
