@@ -838,7 +838,7 @@ namespace Shared
         ExcelApplication oExcel = (ExcelApplication)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
         if (oExcel == null)
         {
-          DialogService.ShowMessage(Parent, lText.Localize("hError"), lText.Localize("hExcelNotFound"), MessageIcon.Error);
+          MessageHelper.ShowMessage(Parent, lText.Localize("hError"), lText.Localize("hExcelNotFound"), MessageIcon.Error);
           return false;
         }
         int i = 1;
@@ -870,7 +870,7 @@ namespace Shared
         Marshal.ReleaseComObject(worksheet);
         Marshal.ReleaseComObject(oBook);
         Marshal.ReleaseComObject(oExcel);
-        if (DialogService.ConfirmMessage(Parent, lText.Localize("hQuestion"), string.Format(lText.Localize("hStartExcel"), FullFileName), MessageIcon.Question))
+        if (MessageHelper.ConfirmMessage(Parent, lText.Localize("hQuestion"), string.Format(lText.Localize("hStartExcel"), FullFileName), MessageIcon.Question))
         {
           System.Diagnostics.Process.Start(FullFileName);
         }
@@ -879,7 +879,7 @@ namespace Shared
       {
         LastError = eError.Message;
         FileWriter.WriteError(eError.Message + "\r\n" + FullFileName);
-        DialogService.ShowMessage(Parent, lText.Localize("hError"), eError.Message, MessageIcon.Error);
+        MessageHelper.ShowMessage(Parent, lText.Localize("hError"), eError.Message, MessageIcon.Error);
         ret = false;
       }
       return ret;
