@@ -167,7 +167,13 @@ CREATE TABLE `ledger` (
   `LedgerPeriod` VARCHAR(100),
   `LedgerAccount` VARCHAR(100),
   `LedgerText` VARCHAR(100),
-  `LedgerNote` VARCHAR(100)
+  `LedgerStatus` VARCHAR(1),
+  `LedgerNote` VARCHAR(100),
+  `LedgerDebit` DECIMAL(15,2),
+  `LedgerAmount` DECIMAL(15,2),
+  `LedgerCredit` DECIMAL(15,2),
+  `LedgerRounded` DECIMAL(15,2),
+  `LedgerRef` VARCHAR(100)
 );
 
 CREATE TABLE `postings` (
@@ -608,26 +614,30 @@ CREATE TABLE `limits` (
   `LimitTitle` VARCHAR(100),
   `LimitGroup` VARCHAR(100),
   `LimitCode` VARCHAR(100),
+  `LimitCategory` VARCHAR(100),
+  `LimitKind` VARCHAR(100),
   `LimitUnit` VARCHAR(100),
   `LimitMin` DECIMAL(15,2),
   `LimitMax` DECIMAL(15,2),
   `LimitScale` DECIMAL(15,2),
   `LimitNote` VARCHAR(100),
   `LimitSource` VARCHAR(100),
-  `LimitCategory` VARCHAR(100),
-  `LimitOffset` DECIMAL(15,2)
+  `LimitOffset` DECIMAL(15,2),
+  `LimitAccount` VARCHAR(100)
 );
 
 CREATE TABLE `gradelimits` (
   `LimitTitle` VARCHAR(100),
   `GradeCode` VARCHAR(100),
+  `LimitGroup` VARCHAR(100),
   `GradeUnit` VARCHAR(100),
   `GradeMin` DECIMAL(15,2),
   `GradeMax` DECIMAL(15,2),
   `GradeScale` DECIMAL(15,2),
   `GradeNote` VARCHAR(100),
   `GradeSource` VARCHAR(100),
-  `GradeCategory` VARCHAR(100)
+  `GradeCategory` VARCHAR(100),
+  `GradeAccount` VARCHAR(100)
 );
 
 CREATE TABLE `payrollsettings` (
@@ -685,7 +695,23 @@ CREATE TABLE `surgeries` (
 
 CREATE TABLE `surveys` (
   `SurveyHospital` VARCHAR(100),
-  `SurveyMaster` VARCHAR(100)
+  `SurveyMaster` VARCHAR(100),
+  `SurveyValue1` DECIMAL(15,2),
+  `SurveyValue2` DECIMAL(15,2),
+  `SurveyValue3` DECIMAL(15,2),
+  `SurveyValue4` DECIMAL(15,2),
+  `SurveyValue5` DECIMAL(15,2),
+  `SurveyValue6` DECIMAL(15,2),
+  `SurveyValue7` DECIMAL(15,2),
+  `SurveyValue8` DECIMAL(15,2),
+  `SurveyValue9` DECIMAL(15,2),
+  `SurveyValue10` DECIMAL(15,2),
+  `SurveyValue11` DECIMAL(15,2),
+  `SurveyValue12` DECIMAL(15,2),
+  `SurveyValue13` DECIMAL(15,2),
+  `SurveyValue14` DECIMAL(15,2),
+  `SurveyValue15` DECIMAL(15,2),
+  `SurveyValue16` DECIMAL(15,2)
 );
 
 CREATE TABLE `reportlists` (
@@ -726,6 +752,28 @@ CREATE TABLE `ledgerreport` (
   `LrValue` VARCHAR(100)
 );
 
+CREATE TABLE `documents` (
+  `Year` DECIMAL(15,2),
+  `Month` DECIMAL(15,2),
+  `Account` VARCHAR(100),
+  `DocStatus` VARCHAR(1),
+  `EntryDate` DATE,
+  `AccountName` VARCHAR(100),
+  `DocReference` VARCHAR(100),
+  `ItemKind` VARCHAR(100),
+  `DocAccount` VARCHAR(100),
+  `DocAmount` DECIMAL(15,2),
+  `Name` VARCHAR(100),
+  `EntryKind` VARCHAR(100),
+  `ContraAccount` DATE
+);
+
+CREATE TABLE `postingtexts` (
+  `PtCode` VARCHAR(100),
+  `PtName` VARCHAR(100),
+  `PtAccount` VARCHAR(100)
+);
+
 CREATE TABLE `cities` (
   `CityCode` VARCHAR(100),
   `CityName` VARCHAR(100)
@@ -747,6 +795,11 @@ CREATE TABLE `extralines` (
 CREATE TABLE `positions` (
   `PosCode` VARCHAR(100),
   `PosFlag` VARCHAR(1)
+);
+
+CREATE TABLE `periods` (
+  `PeriodCode` VARCHAR(100),
+  `PeriodName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
