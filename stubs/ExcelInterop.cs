@@ -55,6 +55,8 @@ namespace Microsoft.Office.Interop.Excel
     public interface Range
     {
         dynamic this[object RowIndex, object ColumnIndex] { get; set; }
+        object Value2 { get; set; }
+        object get_Value(object RangeValueDataType);
         Interior Interior { get; }
         object AutoFit();
     }

@@ -5,3 +5,4 @@ global using ExcelWorkbook = Microsoft.Office.Interop.Excel.Workbook;
 global using ExcelFileFormat = Microsoft.Office.Interop.Excel.XlFileFormat;
 global using ExcelFlag = Microsoft.Office.Interop.Excel.XlSaveAsAccessMode;
 global using ExcelConstants = Microsoft.Office.Interop.Excel.XlPlatform;
+global using CellAccessor = Microsoft.Office.Interop.Excel.Range;
