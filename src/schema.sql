@@ -359,13 +359,14 @@ CREATE TABLE `attendance` (
   `WorkHours` DECIMAL(15,2),
   `AttRate` DECIMAL(15,2),
   `Absence` VARCHAR(100),
-  `AttAccount` VARCHAR(100),
-  `AttName` VARCHAR(100),
-  `AttTariff` DECIMAL(15,2),
-  `AttGroup` VARCHAR(100),
-  `PlannedCode` VARCHAR(100),
   `WorkCode` VARCHAR(100),
-  `EndTime` VARCHAR(100)
+  `AttName` VARCHAR(100),
+  `AttGroup` VARCHAR(100),
+  `AttAccount` VARCHAR(100),
+  `AttTariff` DECIMAL(15,2),
+  `PlannedCode` VARCHAR(100),
+  `EndTime` VARCHAR(100),
+  `AttTotal` DECIMAL(15,2)
 );
 
 CREATE TABLE `payslips` (
@@ -439,7 +440,11 @@ CREATE TABLE `payslips` (
   `RangeFlag` VARCHAR(100),
   `DepartmentCode` DECIMAL(15,2),
   `AbsenceDays` DECIMAL(15,2),
-  `StaffCategory` VARCHAR(100)
+  `StaffCategory` VARCHAR(100),
+  `RelationId` VARCHAR(100),
+  `SlipAccount` VARCHAR(100),
+  `FlaggedDays` DECIMAL(15,2),
+  `UnflaggedDays` DECIMAL(15,2)
 );
 
 CREATE TABLE `persons` (
@@ -504,7 +509,8 @@ CREATE TABLE `persons` (
   `GroupCode` DATE,
   `Section` VARCHAR(100),
   `PersonText1` VARCHAR(100),
-  `PersonText2` VARCHAR(100)
+  `PersonText2` VARCHAR(100),
+  `PartnerAccount` VARCHAR(100)
 );
 
 CREATE TABLE `payments` (
@@ -616,14 +622,17 @@ CREATE TABLE `limits` (
   `LimitCode` VARCHAR(100),
   `LimitCategory` VARCHAR(100),
   `LimitKind` VARCHAR(100),
+  `LimitScale` DECIMAL(15,2),
   `LimitUnit` VARCHAR(100),
   `LimitMin` DECIMAL(15,2),
   `LimitMax` DECIMAL(15,2),
-  `LimitScale` DECIMAL(15,2),
   `LimitNote` VARCHAR(100),
   `LimitSource` VARCHAR(100),
   `LimitOffset` DECIMAL(15,2),
-  `LimitAccount` VARCHAR(100)
+  `LimitAccount` VARCHAR(100),
+  `LimitValue` DECIMAL(15,2),
+  `LimitLabel` VARCHAR(100),
+  `LimitText` VARCHAR(100)
 );
 
 CREATE TABLE `gradelimits` (
