@@ -123,7 +123,9 @@ CREATE TABLE `ratecards` (
   `RateName` VARCHAR(100),
   `RateYear` VARCHAR(100),
   `Rate` DECIMAL(15,2),
-  `RateCount` DECIMAL(15,2)
+  `RateCount` DECIMAL(15,2),
+  `BaseRate` DECIMAL(15,2),
+  `ExtraRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `calendar` (
@@ -310,6 +312,7 @@ CREATE TABLE `tariffs` (
 CREATE TABLE `projects` (
   `ProjectCode` VARCHAR(100),
   `ProjectYear` VARCHAR(100),
+  `ProjectPayType` VARCHAR(100),
   `ProjectOwner` VARCHAR(100),
   `ProjectRate` DECIMAL(15,2),
   `ProjectAccount` VARCHAR(100),
@@ -377,6 +380,8 @@ CREATE TABLE `payslips` (
   `CompanyCode` VARCHAR(100),
   `SlipMonth` INTEGER,
   `SlipKind` VARCHAR(100),
+  `MainAmount` DECIMAL(15,2),
+  `MainRate` DECIMAL(15,2),
   `PeriodTo` DATE,
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
@@ -418,8 +423,6 @@ CREATE TABLE `payslips` (
   `ScheduleCode` VARCHAR(100),
   `EmploymentType` VARCHAR(100),
   `DayCount` DECIMAL(15,2),
-  `MainRate` DECIMAL(15,2),
-  `MainAmount` DECIMAL(15,2),
   `SickLeaveHours` DECIMAL(15,2),
   `HolidayDays` DECIMAL(15,2),
   `SickLeaveDays` DECIMAL(15,2),
@@ -589,7 +592,10 @@ CREATE TABLE `wages` (
   `WageEmployee` VARCHAR(100),
   `WageYear` VARCHAR(100),
   `WageMonth` VARCHAR(100),
-  `WageAmount` DECIMAL(15,2)
+  `WageDay` VARCHAR(100),
+  `WageAmount` DECIMAL(15,2),
+  `WageValue` DECIMAL(15,2),
+  `WageDivisor` DECIMAL(15,2)
 );
 
 CREATE TABLE `history` (
