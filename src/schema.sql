@@ -513,7 +513,69 @@ CREATE TABLE `persons` (
   `Section` VARCHAR(100),
   `PersonText1` VARCHAR(100),
   `PersonText2` VARCHAR(100),
-  `PartnerAccount` VARCHAR(100)
+  `PartnerAccount` VARCHAR(100),
+  `IID` VARCHAR(20),
+  `ID0` VARCHAR(100),
+  `ID1` VARCHAR(100),
+  `ID2` VARCHAR(100),
+  `ID3` VARCHAR(100),
+  `BIRTHDAY` DATE,
+  `FILES` VARCHAR(100),
+  `CHKSYS` VARCHAR(20),
+  `NAME` VARCHAR(100),
+  `CHILD0` VARCHAR(100),
+  `CHILD1` VARCHAR(100),
+  `MOBILE` VARCHAR(30),
+  `PHONE1` VARCHAR(30),
+  `PHONE` VARCHAR(30),
+  `EMAIL` VARCHAR(80),
+  `UPDATE_DATE1` VARCHAR(255),
+  `SP_QLAUDIT` VARCHAR(1),
+  `CardValue` VARCHAR(100),
+  `CreditLimit` VARCHAR(100),
+  `CardRate` VARCHAR(100),
+  `CardScale` VARCHAR(100),
+  `Width` VARCHAR(100),
+  `Height` VARCHAR(100),
+  `Depth` VARCHAR(100),
+  `CardItemCode` VARCHAR(100),
+  `CardItemNote` VARCHAR(100),
+  `CardPostalCode` VARCHAR(100),
+  `CardRegion` VARCHAR(100),
+  `FileNumber` VARCHAR(100),
+  `CardNote` VARCHAR(100),
+  `TaxCode` VARCHAR(100),
+  `Discount` DATE,
+  `ExpiryDate` DATE,
+  `Review` VARCHAR(100),
+  `Closed` DATE,
+  `ApprovedAmount` DECIMAL(15,2),
+  `ShipVia` VARCHAR(100),
+  `RefundAmount` DECIMAL(15,2),
+  `Quantity` DECIMAL(15,2),
+  `OpeningBalance` VARCHAR(100),
+  `CurrentBalance` VARCHAR(100),
+  `UnitPrice` DECIMAL(15,2),
+  `CardDeposit` VARCHAR(100),
+  `CardCredit` VARCHAR(100),
+  `CardTurnover` VARCHAR(100),
+  `CardInterest` VARCHAR(100),
+  `CardFee` VARCHAR(100),
+  `FirstFlag` VARCHAR(100),
+  `SecondFlag` VARCHAR(100),
+  `CardStatus` VARCHAR(100),
+  `CardKind` VARCHAR(100),
+  `Contact1` VARCHAR(100),
+  `Contact2` VARCHAR(100),
+  `Active` VARCHAR(100),
+  `CardType` VARCHAR(100),
+  `CardStatusCode` VARCHAR(100),
+  `LastChange` DATE,
+  `ExemptFlag` VARCHAR(100),
+  `ContraAccount` DATE,
+  `Mode` VARCHAR(100),
+  `ItemKind` VARCHAR(100),
+  `HistoryTime` VARCHAR(100)
 );
 
 CREATE TABLE `payments` (
@@ -789,6 +851,50 @@ CREATE TABLE `postingtexts` (
   `PtAccount` VARCHAR(100)
 );
 
+CREATE TABLE `personhistory` (
+  `HistoryNo` INTEGER,
+  `ExpiryDate` DATE,
+  `HireDate` DATE,
+  `EntryDate` DATE,
+  `EmpCostCenter` VARCHAR(100),
+  `LastChange` DATE,
+  `LeaveDate` DATE,
+  `HistoryTime` VARCHAR(100),
+  `Code` VARCHAR(100),
+  `IID` VARCHAR(20),
+  `UPDATE_DATE1` VARCHAR(255),
+  `ID1` VARCHAR(100),
+  `Quantity` DECIMAL(15,2),
+  `OpeningBalance` VARCHAR(100),
+  `CurrentBalance` VARCHAR(100),
+  `RefundAmount` DECIMAL(15,2),
+  `UnitPrice` DECIMAL(15,2),
+  `Bonus` DECIMAL(15,2),
+  `Allowance` DECIMAL(15,2),
+  `FixedPay` DECIMAL(15,2),
+  `CardDeposit` VARCHAR(100),
+  `CardCredit` VARCHAR(100),
+  `CardTurnover` VARCHAR(100),
+  `CardInterest` VARCHAR(100),
+  `CardFee` VARCHAR(100),
+  `LeaveBalance` DECIMAL(15,2),
+  `BIRTHDAY` DATE,
+  `PrevFirstFlag` VARCHAR(100),
+  `PrevRangeStart` VARCHAR(100),
+  `PrevStatus` VARCHAR(100),
+  `PrevShipVia` VARCHAR(100),
+  `PrevEmail` VARCHAR(100),
+  `PrevKind` VARCHAR(100),
+  `PrevDepth` VARCHAR(100),
+  `PrevContact1` VARCHAR(100),
+  `PrevContact2` VARCHAR(100),
+  `EmpScheduleKey` VARCHAR(100),
+  `FirstFlag` VARCHAR(100),
+  `ManualDefault` VARCHAR(100),
+  `SecondFlag` VARCHAR(100),
+  `RangeStart` VARCHAR(100)
+);
+
 CREATE TABLE `cities` (
   `CityCode` VARCHAR(100),
   `CityName` VARCHAR(100)
@@ -815,6 +921,11 @@ CREATE TABLE `positions` (
 CREATE TABLE `periods` (
   `PeriodCode` VARCHAR(100),
   `PeriodName` VARCHAR(100)
+);
+
+CREATE TABLE `paytypes` (
+  `PayTypeCode` VARCHAR(100),
+  `PayTypeName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
