@@ -115,7 +115,7 @@ CREATE TABLE `items` (
   `ItemKind` VARCHAR(100),
   `Mode` VARCHAR(100),
   `Section` VARCHAR(100),
-  `GroupCode` DATE,
+  `GroupCode` VARCHAR(100),
   `TypeCode` VARCHAR(100)
 );
 
@@ -222,7 +222,7 @@ CREATE TABLE `monthtotals` (
   `TotalYear` VARCHAR(100),
   `TotalMonth` VARCHAR(100),
   `TotalGroup` VARCHAR(100),
-  `TotalKind` DATE,
+  `TotalKind` VARCHAR(100),
   `Hours` DECIMAL(15,2),
   `TotalAccount` DECIMAL(15,2),
   `Fee` DECIMAL(15,2),
@@ -288,7 +288,7 @@ CREATE TABLE `allowances` (
   `AllowPerson` VARCHAR(100),
   `AllowYear` VARCHAR(100),
   `AllowKind` VARCHAR(100),
-  `AllowSeq` DATE,
+  `AllowSeq` VARCHAR(100),
   `AllowAmount` DECIMAL(15,2)
 );
 
@@ -454,8 +454,7 @@ CREATE TABLE `persons` (
   `Code` VARCHAR(100),
   `CompanyCode` VARCHAR(100),
   `TypeCode` VARCHAR(100),
-  `{0}` VARCHAR(100),
-  `ListNo` DATE,
+  `ListNo` INTEGER,
   `Name` VARCHAR(100),
   `Caption` VARCHAR(100),
   `BirthDate` DATE,
@@ -509,7 +508,7 @@ CREATE TABLE `persons` (
   `SecondTo` DATE,
   `ExitDate` DATE,
   `Disabled` VARCHAR(1),
-  `GroupCode` DATE,
+  `GroupCode` VARCHAR(100),
   `Section` VARCHAR(100),
   `PersonText1` VARCHAR(100),
   `PersonText2` VARCHAR(100),
@@ -522,7 +521,6 @@ CREATE TABLE `persons` (
   `BIRTHDAY` DATE,
   `FILES` VARCHAR(100),
   `CHKSYS` VARCHAR(20),
-  `NAME` VARCHAR(100),
   `CHILD0` VARCHAR(100),
   `CHILD1` VARCHAR(100),
   `MOBILE` VARCHAR(30),
@@ -572,7 +570,7 @@ CREATE TABLE `persons` (
   `CardStatusCode` VARCHAR(100),
   `LastChange` DATE,
   `ExemptFlag` VARCHAR(100),
-  `ContraAccount` DATE,
+  `ContraAccount` VARCHAR(100),
   `Mode` VARCHAR(100),
   `ItemKind` VARCHAR(100),
   `HistoryTime` VARCHAR(100)
@@ -842,7 +840,7 @@ CREATE TABLE `documents` (
   `DocAmount` DECIMAL(15,2),
   `Name` VARCHAR(100),
   `EntryKind` VARCHAR(100),
-  `ContraAccount` DATE
+  `ContraAccount` VARCHAR(100)
 );
 
 CREATE TABLE `postingtexts` (
