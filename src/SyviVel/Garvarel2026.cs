@@ -233,8 +233,8 @@ public sealed partial class ReportBuilder
     private static QueryParameter CreateParameter(string name, string value)
     {
         QueryParameter par = new QueryParameter();
-        par.Name(name);
-        par.Value(value);
+        par.Name = name;
+        par.Value = value;
         return par;
     }
 }

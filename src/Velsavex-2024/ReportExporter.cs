@@ -85,8 +85,8 @@ public sealed partial class ReportExporter
                 {
                     parameters.Clear();
                     QueryParameter recordParameter = new QueryParameter();
-                    recordParameter.Name(StringTable.akd(-598192960));
-                    recordParameter.Value(item.Id);
+                    recordParameter.Name = StringTable.akd(-598192960);
+                    recordParameter.Value = item.Id;
                     parameters.Add(recordParameter);
                     record = connection.AddQuery(recordQueryText, parameters, true);
                     if (record.Status)
@@ -108,24 +108,24 @@ public sealed partial class ReportExporter
                         tree.AddNode(bodyNodes, new TreeNode(nodeTag, nodeAttribute, StringTable.akd(-598161949) + formatter.PadNumber(recordNumber, 4) + StringTable.akd(-598163117), record.FieldGet(StringTable.akd(-598163089)), null));
                         parameters.Clear();
                         QueryParameter idParameter = new QueryParameter();
-                        idParameter.Name(StringTable.akd(-598163075));
-                        idParameter.Value(item.Id);
+                        idParameter.Name = StringTable.akd(-598163075);
+                        idParameter.Value = item.Id;
                         parameters.Add(idParameter);
                         QueryParameter yearParameter = new QueryParameter();
-                        yearParameter.Name(StringTable.akd(-598163189));
-                        yearParameter.Value(year);
+                        yearParameter.Name = StringTable.akd(-598163189);
+                        yearParameter.Value = year;
                         parameters.Add(yearParameter);
                         QueryParameter monthParameter = new QueryParameter();
-                        monthParameter.Name(StringTable.akd(-598163175));
-                        monthParameter.Value(month);
+                        monthParameter.Name = StringTable.akd(-598163175);
+                        monthParameter.Value = month;
                         parameters.Add(monthParameter);
                         monthData = connection.AddQuery(monthQueryText, parameters, true);
                         if (monthData.Status)
                         {
                             parameters.Clear();
                             QueryParameter checkParameter = new QueryParameter();
-                            checkParameter.Name(StringTable.akd(-598163177));
-                            checkParameter.Value(item.Id);
+                            checkParameter.Name = StringTable.akd(-598163177);
+                            checkParameter.Value = item.Id;
                             parameters.Add(checkParameter);
                             checkData = connection.AddQuery(checkQueryText, parameters, true);
                             if (checkData.Status && checkData.FieldGetDouble(StringTable.akd(-598179961)) >= 3.0)

@@ -30,23 +30,23 @@ internal sealed partial class AttendanceReport
 		List<QueryParameter> selectParameters = new List<QueryParameter>();
 
 		QueryParameter periodParameter = new QueryParameter();
-		periodParameter.Name(StringTable.akd(-598118541));
-		periodParameter.Value(periodId);
+		periodParameter.Name = StringTable.akd(-598118541);
+		periodParameter.Value = periodId;
 		selectParameters.Add(periodParameter);
 
 		QueryParameter fromParameter = new QueryParameter();
-		fromParameter.Name(StringTable.akd(-598118655));
-		fromParameter.Value(fromDate);
+		fromParameter.Name = StringTable.akd(-598118655);
+		fromParameter.Value = fromDate;
 		selectParameters.Add(fromParameter);
 
 		QueryParameter toParameter = new QueryParameter();
-		toParameter.Name(StringTable.akd(-598118625));
-		toParameter.Value(toDate);
+		toParameter.Name = StringTable.akd(-598118625);
+		toParameter.Value = toDate;
 		selectParameters.Add(toParameter);
 
 		QueryParameter sourceParameter = new QueryParameter();
-		sourceParameter.Name(StringTable.akd(-598118611));
-		sourceParameter.Value(sourceId);
+		sourceParameter.Name = StringTable.akd(-598118611);
+		sourceParameter.Value = sourceId;
 		selectParameters.Add(sourceParameter);
 
 		parameters = selectParameters;
@@ -76,18 +76,18 @@ internal sealed partial class AttendanceReport
 					parameters.Clear();
 
 					QueryParameter keyPeriodParameter = new QueryParameter();
-					keyPeriodParameter.Name(StringTable.akd(-598199479));
-					keyPeriodParameter.Value(periodId);
+					keyPeriodParameter.Name = StringTable.akd(-598199479);
+					keyPeriodParameter.Value = periodId;
 					parameters.Add(keyPeriodParameter);
 
 					QueryParameter keyPersonParameter = new QueryParameter();
-					keyPersonParameter.Name(StringTable.akd(-598118850));
-					keyPersonParameter.Value(personId);
+					keyPersonParameter.Name = StringTable.akd(-598118850);
+					keyPersonParameter.Value = personId;
 					parameters.Add(keyPersonParameter);
 
 					QueryParameter keySourceParameter = new QueryParameter();
-					keySourceParameter.Name(StringTable.akd(-598118708));
-					keySourceParameter.Value(sourceId);
+					keySourceParameter.Name = StringTable.akd(-598118708);
+					keySourceParameter.Value = sourceId;
 					parameters.Add(keySourceParameter);
 
 					Shared.MyQuery existingQuery = connection.AddQuery(transaction, StringTable.akd(-598118694) + whereClause, parameters, true);
@@ -130,18 +130,18 @@ internal sealed partial class AttendanceReport
 		List<QueryParameter> parameters = new List<QueryParameter>();
 
 		QueryParameter fromParameter = new QueryParameter();
-		fromParameter.Name(StringTable.akd(-598119163));
-		fromParameter.Value(fromValue);
+		fromParameter.Name = StringTable.akd(-598119163);
+		fromParameter.Value = fromValue;
 		parameters.Add(fromParameter);
 
 		QueryParameter toParameter = new QueryParameter();
-		toParameter.Name(StringTable.akd(-598119149));
-		toParameter.Value(toValue);
+		toParameter.Name = StringTable.akd(-598119149);
+		toParameter.Value = toValue;
 		parameters.Add(toParameter);
 
 		QueryParameter codeParameter = new QueryParameter();
-		codeParameter.Name(StringTable.akd(-598119135));
-		codeParameter.Value(code);
+		codeParameter.Name = StringTable.akd(-598119135);
+		codeParameter.Value = code;
 		parameters.Add(codeParameter);
 
 		query = connection.AddQuery(transaction, queryName, parameters, true);
@@ -168,23 +168,23 @@ internal sealed partial class AttendanceReport
 		List<QueryParameter> parameters = new List<QueryParameter>();
 
 		QueryParameter personParameter = new QueryParameter();
-		personParameter.Name(StringTable.akd(-598195073));
-		personParameter.Value(personId);
+		personParameter.Name = StringTable.akd(-598195073);
+		personParameter.Value = personId;
 		parameters.Add(personParameter);
 
 		QueryParameter startParameter = new QueryParameter();
-		startParameter.Name(StringTable.akd(-598195187));
-		startParameter.Value(periodStart.ToString());
+		startParameter.Name = StringTable.akd(-598195187);
+		startParameter.Value = periodStart.ToString();
 		parameters.Add(startParameter);
 
 		QueryParameter endParameter = new QueryParameter();
-		endParameter.Name(StringTable.akd(-598195187));
-		endParameter.Value(periodEnd.ToString());
+		endParameter.Name = StringTable.akd(-598195187);
+		endParameter.Value = periodEnd.ToString();
 		parameters.Add(endParameter);
 
 		QueryParameter statusParameter = new QueryParameter();
-		statusParameter.Name(StringTable.akd(-598191675));
-		statusParameter.Value(status);
+		statusParameter.Name = StringTable.akd(-598191675);
+		statusParameter.Value = status;
 		parameters.Add(statusParameter);
 
 		Shared.MyQuery query = connection.AddQuery(queryName, parameters, true, transaction);

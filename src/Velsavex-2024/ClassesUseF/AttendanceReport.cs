@@ -115,7 +115,7 @@ internal sealed partial class AttendanceReport
 			new QueryParameter { Name = StringTable.akd(-598195187), Value = Dates.FormatDateSlashed(endDate) },
 			new QueryParameter { Name = StringTable.akd(-598191675), Value = relationId }
 		};
-		MyQuery query = connection.AddQuery(transaction, commandText, parameters, bCountTopRecords: true);
+		MyQuery query = connection.AddQuery(transaction, commandText, parameters, true);
 		if (query.Status)
 		{
 			firstTotal = query.FieldGetDouble(StringTable.akd(-598155123));
@@ -183,7 +183,7 @@ internal sealed partial class AttendanceReport
 		parameters.Add(new QueryParameter { Name = StringTable.akd(-598195187), Value = year });
 		parameters.Add(new QueryParameter { Name = StringTable.akd(-598195187), Value = Dates.FormatFixed(Dates.ParseIntOrZero(month), 0) });
 		parameters.Add(new QueryParameter { Name = StringTable.akd(-598191675), Value = relationId });
-		MyQuery flagQuery = connection.AddQuery(transaction, flagSql, parameters, bCountTopRecords: true);
+		MyQuery flagQuery = connection.AddQuery(transaction, flagSql, parameters, true);
 		while (flagQuery.Status)
 		{
 			if (flagQuery.FieldGet(StringTable.akd(-598174122)) == StringTable.akd(-598180542))
@@ -205,7 +205,7 @@ internal sealed partial class AttendanceReport
 		parameters.Add(new QueryParameter { Name = StringTable.akd(-598195187), Value = year });
 		parameters.Add(new QueryParameter { Name = StringTable.akd(-598195187), Value = Dates.FormatFixed(Dates.ParseIntOrZero(month), 0) });
 		parameters.Add(new QueryParameter { Name = StringTable.akd(-598191675), Value = relationId });
-		MyQuery itemsQuery = connection.AddQuery(transaction, itemsSql, parameters, bCountTopRecords: true);
+		MyQuery itemsQuery = connection.AddQuery(transaction, itemsSql, parameters, true);
 		if (itemsQuery.Status)
 		{
 			while (itemsQuery.Status)
@@ -224,7 +224,7 @@ internal sealed partial class AttendanceReport
 			if (isNew)
 			{
 				parameters.Clear();
-				MyQuery lineQuery = connection.AddQuery(transaction, lineSql, parameters, bCountTopRecords: true);
+				MyQuery lineQuery = connection.AddQuery(transaction, lineSql, parameters, true);
 				lineQuery.ClearFieldsInfo();
 				lineQuery.FieldPut(StringTable.akd(-598192230), employeeId);
 				lineQuery.FieldPut(StringTable.akd(-598179845), year);
@@ -289,7 +289,7 @@ internal sealed partial class AttendanceReport
 				{
 					string mainSql = string.Format(templateSql + StringTable.akd(-598117956), StringTable.akd(-598118310));
 					parameters.Clear();
-					MyQuery mainQuery = connection.AddQuery(transaction, mainSql, parameters, bCountTopRecords: true);
+					MyQuery mainQuery = connection.AddQuery(transaction, mainSql, parameters, true);
 					mainQuery.ClearFieldsInfo();
 					mainQuery.FieldPut(StringTable.akd(-598192244), employeeId);
 					mainQuery.FieldPut(StringTable.akd(-598192216), year);
@@ -323,7 +323,7 @@ internal sealed partial class AttendanceReport
 						parameters.Clear();
 						parameters.Add(new QueryParameter { Name = StringTable.akd(-598114746), Value = employeeId });
 						parameters.Add(new QueryParameter { Name = StringTable.akd(-598114732), Value = relationId });
-						MyQuery relationQuery = connection.AddQuery(transaction, relationSql, parameters, bCountTopRecords: true);
+						MyQuery relationQuery = connection.AddQuery(transaction, relationSql, parameters, true);
 						if (relationQuery.Status)
 						{
 							mainQuery.FieldPut(StringTable.akd(-598191472), relationQuery.FieldGet(StringTable.akd(-598118341)));
@@ -389,7 +389,7 @@ internal sealed partial class AttendanceReport
 			else
 			{
 				parameters.Clear();
-				MyQuery lineQuery = connection.AddQuery(transaction, lineSql, parameters, bCountTopRecords: true);
+				MyQuery lineQuery = connection.AddQuery(transaction, lineSql, parameters, true);
 				lineQuery.ClearFieldsInfo();
 				lineQuery.FieldPut(StringTable.akd(-598180492), grossTotal, 0, false);
 				lineQuery.FieldPutDate(StringTable.akd(-598118005), now);
@@ -428,7 +428,7 @@ internal sealed partial class AttendanceReport
 				{
 					string mainSql = string.Format(templateSql + StringTable.akd(-598117956), StringTable.akd(-598118310));
 					parameters.Clear();
-					MyQuery mainQuery = connection.AddQuery(transaction, mainSql, parameters, bCountTopRecords: true);
+					MyQuery mainQuery = connection.AddQuery(transaction, mainSql, parameters, true);
 					mainQuery.ClearFieldsInfo();
 					mainQuery.FieldPut(StringTable.akd(-598192244), employeeId);
 					mainQuery.FieldPut(StringTable.akd(-598192216), year);
@@ -462,7 +462,7 @@ internal sealed partial class AttendanceReport
 						parameters.Clear();
 						parameters.Add(new QueryParameter { Name = StringTable.akd(-598114746), Value = employeeId });
 						parameters.Add(new QueryParameter { Name = StringTable.akd(-598114732), Value = relationId });
-						MyQuery relationQuery = connection.AddQuery(transaction, relationSql, parameters, bCountTopRecords: true);
+						MyQuery relationQuery = connection.AddQuery(transaction, relationSql, parameters, true);
 						if (relationQuery.Status)
 						{
 							mainQuery.FieldPut(StringTable.akd(-598191472), relationQuery.FieldGet(StringTable.akd(-598118341)));

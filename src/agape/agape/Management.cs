@@ -33,12 +33,12 @@ public sealed partial class ReportBuilder
         string query = StringTable.Get(-598129663);
         List<QueryParameter> list = new List<QueryParameter>();
         QueryParameter parameter = new QueryParameter();
-        parameter.Name(StringTable.Get(-598129458));
-        parameter.Value(key);
+        parameter.Name = StringTable.Get(-598129458);
+        parameter.Value = key;
         list.Add(parameter);
         parameter = new QueryParameter();
-        parameter.Name(StringTable.Get(-598129444));
-        parameter.Value(field);
+        parameter.Name = StringTable.Get(-598129444);
+        parameter.Value = field;
         list.Add(parameter);
         MyQuery myQuery = connection.AddQuery(query, list, true);
         bool status = myQuery.Status;
@@ -109,12 +109,12 @@ public sealed partial class ReportBuilder
         string query = StringTable.Get(-598129721);
         List<QueryParameter> p = new List<QueryParameter>();
         QueryParameter parameter = new QueryParameter();
-        parameter.Name(StringTable.Get(-598114704));
-        parameter.Value(first);
+        parameter.Name = StringTable.Get(-598114704);
+        parameter.Value = first;
         p.Add(parameter);
         parameter = new QueryParameter();
-        parameter.Name(StringTable.Get(-598192930));
-        parameter.Value(second);
+        parameter.Name = StringTable.Get(-598192930);
+        parameter.Value = second;
         p.Add(parameter);
         return connection.AddQuery(query, p, true);
     }
@@ -486,8 +486,8 @@ public sealed partial class ReportBuilder
         string query = StringTable.Get(-598123430);
         List<QueryParameter> list = new List<QueryParameter>();
         QueryParameter parameter = new QueryParameter();
-        parameter.Name(StringTable.Get(-598163177));
-        parameter.Value(source.FieldGet(StringTable.Get(-598192960)));
+        parameter.Name = StringTable.Get(-598163177);
+        parameter.Value = source.FieldGet(StringTable.Get(-598192960));
         list.Add(parameter);
         MyQuery myQuery = myConnect.AddQuery(query, list, true);
         while (myQuery.Status && num <= 5)
@@ -652,12 +652,12 @@ public sealed partial class ReportBuilder
         string query = StringTable.Get(-598123792);
         List<QueryParameter> list = new List<QueryParameter>();
         QueryParameter parameter = new QueryParameter();
-        parameter.Name(StringTable.Get(-598192902));
-        parameter.Value(source.FieldGet(StringTable.Get(-598192960)));
+        parameter.Name = StringTable.Get(-598192902);
+        parameter.Value = source.FieldGet(StringTable.Get(-598192960));
         list.Add(parameter);
         parameter = new QueryParameter();
-        parameter.Name(StringTable.Get(-598193341));
-        parameter.Value(source.FieldGet(StringTable.Get(-598192930)));
+        parameter.Name = StringTable.Get(-598193341);
+        parameter.Value = source.FieldGet(StringTable.Get(-598192930));
         list.Add(parameter);
         MyQuery myQuery = myConnect.AddQuery(query, list, true);
         if (myQuery.Status)

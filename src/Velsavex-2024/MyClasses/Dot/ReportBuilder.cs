@@ -19,7 +19,7 @@ public sealed partial class ReportBuilder
             new QueryParameter { Name = StringTable.akd(-598195187), Value = formatter.FormatDateSlashed(@if) },
             new QueryParameter { Name = StringTable.akd(-598191675), Value = r }
         };
-        return connection.AddQuery(@in, @is, reuse: true, @as);
+        return connection.AddQuery(@in, @is, true, @as);
     }
 
     public MyQuery CreateByNameQuery(string b, DbTransaction e)
@@ -27,7 +27,7 @@ public sealed partial class ReportBuilder
         return connection.AddQuery(StringTable.akd(-598171482), new List<QueryParameter>
         {
             new QueryParameter { Name = StringTable.akd(-598192960), Value = b }
-        }, reuse: true, e);
+        }, true, e);
     }
 
     public MyQuery CreateByCodeQuery(string b, DbTransaction e)
@@ -42,7 +42,7 @@ public sealed partial class ReportBuilder
         parameter.Name = StringTable.akd(-598192930);
         parameter.Value = SaveEntry(StringTable.akd(-598187662), null, null, null);
         obj.Add(parameter);
-        return myConnect.AddQuery(text, obj, reuse: true, e);
+        return myConnect.AddQuery(text, obj, true, e);
     }
 
     public MyQuery CreateRangeQuery(string b, string e, string g, DbTransaction r)
@@ -57,7 +57,7 @@ public sealed partial class ReportBuilder
         QueryParameter item2 = new QueryParameter { Name = StringTable.akd(-598179859), Value = g };
         obj.Add(item);
         obj.Add(item2);
-        return myConnect.AddQuery(text, obj, reuse: true, r);
+        return myConnect.AddQuery(text, obj, true, r);
     }
 
     public bool TryExecuteScripts(DbTransaction b, string e, string g, string r, string @as, bool by)
@@ -123,7 +123,7 @@ public sealed partial class ReportBuilder
         {
             new QueryParameter { Name = StringTable.akd(-598192244), Value = b },
             new QueryParameter { Name = StringTable.akd(-598192930), Value = e }
-        }, reuse: true);
+        }, true);
     }
 
     public MyQuery CreateLookupQuery(string b, DbTransaction e)
@@ -131,7 +131,7 @@ public sealed partial class ReportBuilder
         return connection.AddQuery(StringTable.akd(-598141346), new List<QueryParameter>
         {
             new QueryParameter { Name = StringTable.akd(-598141427), Value = b }
-        }, reuse: true, e);
+        }, true, e);
     }
 
     public MyQuery CreateDateRangeQuery(string b, DateTime e, DateTime g, string r, DbTransaction @as)
@@ -142,7 +142,7 @@ public sealed partial class ReportBuilder
             new QueryParameter { Name = StringTable.akd(-598195187), Value = formatter.FormatDateSlashed(e) },
             new QueryParameter { Name = StringTable.akd(-598195187), Value = formatter.FormatDateSlashed(g) },
             new QueryParameter { Name = StringTable.akd(-598191675), Value = r }
-        }, reuse: true, @as);
+        }, true, @as);
     }
 
     public MyQuery CreateNamedDateRangeQuery(string b, string e, DateTime g, DateTime r, DbTransaction @as)
@@ -153,7 +153,7 @@ public sealed partial class ReportBuilder
             new QueryParameter { Name = StringTable.akd(-598192216), Value = e },
             new QueryParameter { Name = StringTable.akd(-598200361), Value = formatter.FormatDateSlashed(g) },
             new QueryParameter { Name = StringTable.akd(-598200361), Value = formatter.FormatDateSlashed(r) }
-        }, reuse: true, @as);
+        }, true, @as);
     }
 
     public MyQuery CreatePeriodQuery(string b, DateTime e, DateTime g, string r, DbTransaction @as)
@@ -164,7 +164,7 @@ public sealed partial class ReportBuilder
             new QueryParameter { Name = StringTable.akd(-598195187), Value = formatter.FormatDateSlashed(e) },
             new QueryParameter { Name = StringTable.akd(-598195187), Value = formatter.FormatDateSlashed(g) },
             new QueryParameter { Name = StringTable.akd(-598191675), Value = r }
-        }, reuse: true, @as);
+        }, true, @as);
     }
 
     public bool TryFillDefaultDates(string b, TextBox e, TextBox g, TextBox r, TextBox @as)
@@ -261,7 +261,7 @@ public sealed partial class ReportBuilder
             new QueryParameter { Name = StringTable.akd(-598179959), Value = r },
             new QueryParameter { Name = StringTable.akd(-598179959), Value = @as }
         };
-        MyQuery value2 = b.AddQuery(value, @if, reuse: true);
+        MyQuery value2 = b.AddQuery(value, @if, true);
 
         while (value2.Status)
         {
@@ -398,7 +398,7 @@ public sealed partial class ReportBuilder
             new QueryParameter { Name = StringTable.akd(-598142214), Value = b }
         };
         string text = StringTable.akd(-598142259);
-        MyQuery myQuery = ((MyConnect)CommonHelpers.GetSharedValue(StringTable.akd(-598187671))).AddQuery(text, list, reuse: true);
+        MyQuery myQuery = ((MyConnect)CommonHelpers.GetSharedValue(StringTable.akd(-598187671))).AddQuery(text, list, true);
         if (myQuery.Status)
         {
             e = myQuery.FieldGet(StringTable.akd(-598142325));
@@ -419,7 +419,7 @@ public sealed partial class ReportBuilder
             new QueryParameter { Name = StringTable.akd(-598142214), Value = b }
         };
         string text = StringTable.akd(-598142259);
-        MyQuery myQuery = connection.AddQuery(text, list, reuse: true, g);
+        MyQuery myQuery = connection.AddQuery(text, list, true, g);
         if (myQuery.Status)
         {
             result = myQuery.FieldGet(StringTable.akd(-598188690));
@@ -561,7 +561,7 @@ public sealed partial class ReportBuilder
         {
             new QueryParameter { Name = StringTable.akd(-598142512), Value = b }
         };
-        MyQuery myQuery = connection.AddQuery(value, @if, reuse: true, e);
+        MyQuery myQuery = connection.AddQuery(value, @if, true, e);
         if (myQuery.Status)
         {
             result = formatter.PadNumber((int)myQuery.FieldGetDouble(StringTable.akd(-598142482)) + 1, b.CompareTo(StringTable.akd(-598143840)) > 0 ? 7 : 6);

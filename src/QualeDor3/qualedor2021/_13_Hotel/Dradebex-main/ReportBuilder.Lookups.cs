@@ -4,8 +4,8 @@ using System.Collections.Generic;
 public sealed partial class ReportBuilder {
     private static QueryParameter NewQueryParameter(string dbName, string dbValue) {
         QueryParameter dbParameter = new QueryParameter();
-        dbParameter.Name(dbName);
-        dbParameter.Value(dbValue);
+        dbParameter.Name = dbName;
+        dbParameter.Value = dbValue;
         return dbParameter;
     }
 
