@@ -123,7 +123,9 @@ CREATE TABLE `ratecards` (
   `RateName` VARCHAR(100),
   `RateYear` VARCHAR(100),
   `Rate` DECIMAL(15,2),
-  `RateCount` DECIMAL(15,2)
+  `RateCount` DECIMAL(15,2),
+  `BaseRate` DECIMAL(15,2),
+  `ExtraRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `calendar` (
@@ -310,6 +312,7 @@ CREATE TABLE `tariffs` (
 CREATE TABLE `projects` (
   `ProjectCode` VARCHAR(100),
   `ProjectYear` VARCHAR(100),
+  `ProjectPayType` VARCHAR(100),
   `ProjectOwner` VARCHAR(100),
   `ProjectRate` DECIMAL(15,2),
   `ProjectAccount` VARCHAR(100),
@@ -359,13 +362,14 @@ CREATE TABLE `attendance` (
   `WorkHours` DECIMAL(15,2),
   `AttRate` DECIMAL(15,2),
   `Absence` VARCHAR(100),
-  `AttAccount` VARCHAR(100),
-  `AttName` VARCHAR(100),
-  `AttTariff` DECIMAL(15,2),
-  `AttGroup` VARCHAR(100),
-  `PlannedCode` VARCHAR(100),
   `WorkCode` VARCHAR(100),
-  `EndTime` VARCHAR(100)
+  `AttName` VARCHAR(100),
+  `AttGroup` VARCHAR(100),
+  `AttAccount` VARCHAR(100),
+  `AttTariff` DECIMAL(15,2),
+  `PlannedCode` VARCHAR(100),
+  `EndTime` VARCHAR(100),
+  `AttTotal` DECIMAL(15,2)
 );
 
 CREATE TABLE `payslips` (
@@ -376,6 +380,8 @@ CREATE TABLE `payslips` (
   `CompanyCode` VARCHAR(100),
   `SlipMonth` INTEGER,
   `SlipKind` VARCHAR(100),
+  `MainAmount` DECIMAL(15,2),
+  `MainRate` DECIMAL(15,2),
   `PeriodTo` DATE,
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
@@ -417,8 +423,6 @@ CREATE TABLE `payslips` (
   `ScheduleCode` VARCHAR(100),
   `EmploymentType` VARCHAR(100),
   `DayCount` DECIMAL(15,2),
-  `MainRate` DECIMAL(15,2),
-  `MainAmount` DECIMAL(15,2),
   `SickLeaveHours` DECIMAL(15,2),
   `HolidayDays` DECIMAL(15,2),
   `SickLeaveDays` DECIMAL(15,2),
@@ -439,7 +443,11 @@ CREATE TABLE `payslips` (
   `RangeFlag` VARCHAR(100),
   `DepartmentCode` DECIMAL(15,2),
   `AbsenceDays` DECIMAL(15,2),
-  `StaffCategory` VARCHAR(100)
+  `StaffCategory` VARCHAR(100),
+  `RelationId` VARCHAR(100),
+  `SlipAccount` VARCHAR(100),
+  `FlaggedDays` DECIMAL(15,2),
+  `UnflaggedDays` DECIMAL(15,2)
 );
 
 CREATE TABLE `persons` (
@@ -504,7 +512,8 @@ CREATE TABLE `persons` (
   `GroupCode` DATE,
   `Section` VARCHAR(100),
   `PersonText1` VARCHAR(100),
-  `PersonText2` VARCHAR(100)
+  `PersonText2` VARCHAR(100),
+  `PartnerAccount` VARCHAR(100)
 );
 
 CREATE TABLE `payments` (
@@ -583,7 +592,10 @@ CREATE TABLE `wages` (
   `WageEmployee` VARCHAR(100),
   `WageYear` VARCHAR(100),
   `WageMonth` VARCHAR(100),
-  `WageAmount` DECIMAL(15,2)
+  `WageDay` VARCHAR(100),
+  `WageAmount` DECIMAL(15,2),
+  `WageValue` DECIMAL(15,2),
+  `WageDivisor` DECIMAL(15,2)
 );
 
 CREATE TABLE `history` (
@@ -616,14 +628,17 @@ CREATE TABLE `limits` (
   `LimitCode` VARCHAR(100),
   `LimitCategory` VARCHAR(100),
   `LimitKind` VARCHAR(100),
+  `LimitScale` DECIMAL(15,2),
   `LimitUnit` VARCHAR(100),
   `LimitMin` DECIMAL(15,2),
   `LimitMax` DECIMAL(15,2),
-  `LimitScale` DECIMAL(15,2),
   `LimitNote` VARCHAR(100),
   `LimitSource` VARCHAR(100),
   `LimitOffset` DECIMAL(15,2),
-  `LimitAccount` VARCHAR(100)
+  `LimitAccount` VARCHAR(100),
+  `LimitValue` DECIMAL(15,2),
+  `LimitLabel` VARCHAR(100),
+  `LimitText` VARCHAR(100)
 );
 
 CREATE TABLE `gradelimits` (
