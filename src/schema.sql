@@ -123,7 +123,9 @@ CREATE TABLE `ratecards` (
   `RateName` VARCHAR(100),
   `RateYear` VARCHAR(100),
   `Rate` DECIMAL(15,2),
-  `RateCount` DECIMAL(15,2)
+  `RateCount` DECIMAL(15,2),
+  `BaseRate` DECIMAL(15,2),
+  `ExtraRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `calendar` (
@@ -167,7 +169,13 @@ CREATE TABLE `ledger` (
   `LedgerPeriod` VARCHAR(100),
   `LedgerAccount` VARCHAR(100),
   `LedgerText` VARCHAR(100),
-  `LedgerNote` VARCHAR(100)
+  `LedgerStatus` VARCHAR(1),
+  `LedgerNote` VARCHAR(100),
+  `LedgerDebit` DECIMAL(15,2),
+  `LedgerAmount` DECIMAL(15,2),
+  `LedgerCredit` DECIMAL(15,2),
+  `LedgerRounded` DECIMAL(15,2),
+  `LedgerRef` VARCHAR(100)
 );
 
 CREATE TABLE `postings` (
@@ -304,6 +312,7 @@ CREATE TABLE `tariffs` (
 CREATE TABLE `projects` (
   `ProjectCode` VARCHAR(100),
   `ProjectYear` VARCHAR(100),
+  `ProjectPayType` VARCHAR(100),
   `ProjectOwner` VARCHAR(100),
   `ProjectRate` DECIMAL(15,2),
   `ProjectAccount` VARCHAR(100),
@@ -353,13 +362,14 @@ CREATE TABLE `attendance` (
   `WorkHours` DECIMAL(15,2),
   `AttRate` DECIMAL(15,2),
   `Absence` VARCHAR(100),
-  `AttAccount` VARCHAR(100),
-  `AttName` VARCHAR(100),
-  `AttTariff` DECIMAL(15,2),
-  `AttGroup` VARCHAR(100),
-  `PlannedCode` VARCHAR(100),
   `WorkCode` VARCHAR(100),
-  `EndTime` VARCHAR(100)
+  `AttName` VARCHAR(100),
+  `AttGroup` VARCHAR(100),
+  `AttAccount` VARCHAR(100),
+  `AttTariff` DECIMAL(15,2),
+  `PlannedCode` VARCHAR(100),
+  `EndTime` VARCHAR(100),
+  `AttTotal` DECIMAL(15,2)
 );
 
 CREATE TABLE `payslips` (
@@ -370,6 +380,8 @@ CREATE TABLE `payslips` (
   `CompanyCode` VARCHAR(100),
   `SlipMonth` INTEGER,
   `SlipKind` VARCHAR(100),
+  `MainAmount` DECIMAL(15,2),
+  `MainRate` DECIMAL(15,2),
   `PeriodTo` DATE,
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
@@ -411,8 +423,6 @@ CREATE TABLE `payslips` (
   `ScheduleCode` VARCHAR(100),
   `EmploymentType` VARCHAR(100),
   `DayCount` DECIMAL(15,2),
-  `MainRate` DECIMAL(15,2),
-  `MainAmount` DECIMAL(15,2),
   `SickLeaveHours` DECIMAL(15,2),
   `HolidayDays` DECIMAL(15,2),
   `SickLeaveDays` DECIMAL(15,2),
@@ -433,7 +443,11 @@ CREATE TABLE `payslips` (
   `RangeFlag` VARCHAR(100),
   `DepartmentCode` DECIMAL(15,2),
   `AbsenceDays` DECIMAL(15,2),
-  `StaffCategory` VARCHAR(100)
+  `StaffCategory` VARCHAR(100),
+  `RelationId` VARCHAR(100),
+  `SlipAccount` VARCHAR(100),
+  `FlaggedDays` DECIMAL(15,2),
+  `UnflaggedDays` DECIMAL(15,2)
 );
 
 CREATE TABLE `persons` (
@@ -498,7 +512,8 @@ CREATE TABLE `persons` (
   `GroupCode` DATE,
   `Section` VARCHAR(100),
   `PersonText1` VARCHAR(100),
-  `PersonText2` VARCHAR(100)
+  `PersonText2` VARCHAR(100),
+  `PartnerAccount` VARCHAR(100)
 );
 
 CREATE TABLE `payments` (
@@ -577,7 +592,10 @@ CREATE TABLE `wages` (
   `WageEmployee` VARCHAR(100),
   `WageYear` VARCHAR(100),
   `WageMonth` VARCHAR(100),
-  `WageAmount` DECIMAL(15,2)
+  `WageDay` VARCHAR(100),
+  `WageAmount` DECIMAL(15,2),
+  `WageValue` DECIMAL(15,2),
+  `WageDivisor` DECIMAL(15,2)
 );
 
 CREATE TABLE `history` (
@@ -608,26 +626,33 @@ CREATE TABLE `limits` (
   `LimitTitle` VARCHAR(100),
   `LimitGroup` VARCHAR(100),
   `LimitCode` VARCHAR(100),
+  `LimitCategory` VARCHAR(100),
+  `LimitKind` VARCHAR(100),
+  `LimitScale` DECIMAL(15,2),
   `LimitUnit` VARCHAR(100),
   `LimitMin` DECIMAL(15,2),
   `LimitMax` DECIMAL(15,2),
-  `LimitScale` DECIMAL(15,2),
   `LimitNote` VARCHAR(100),
   `LimitSource` VARCHAR(100),
-  `LimitCategory` VARCHAR(100),
-  `LimitOffset` DECIMAL(15,2)
+  `LimitOffset` DECIMAL(15,2),
+  `LimitAccount` VARCHAR(100),
+  `LimitValue` DECIMAL(15,2),
+  `LimitLabel` VARCHAR(100),
+  `LimitText` VARCHAR(100)
 );
 
 CREATE TABLE `gradelimits` (
   `LimitTitle` VARCHAR(100),
   `GradeCode` VARCHAR(100),
+  `LimitGroup` VARCHAR(100),
   `GradeUnit` VARCHAR(100),
   `GradeMin` DECIMAL(15,2),
   `GradeMax` DECIMAL(15,2),
   `GradeScale` DECIMAL(15,2),
   `GradeNote` VARCHAR(100),
   `GradeSource` VARCHAR(100),
-  `GradeCategory` VARCHAR(100)
+  `GradeCategory` VARCHAR(100),
+  `GradeAccount` VARCHAR(100)
 );
 
 CREATE TABLE `payrollsettings` (
@@ -685,7 +710,23 @@ CREATE TABLE `surgeries` (
 
 CREATE TABLE `surveys` (
   `SurveyHospital` VARCHAR(100),
-  `SurveyMaster` VARCHAR(100)
+  `SurveyMaster` VARCHAR(100),
+  `SurveyValue1` DECIMAL(15,2),
+  `SurveyValue2` DECIMAL(15,2),
+  `SurveyValue3` DECIMAL(15,2),
+  `SurveyValue4` DECIMAL(15,2),
+  `SurveyValue5` DECIMAL(15,2),
+  `SurveyValue6` DECIMAL(15,2),
+  `SurveyValue7` DECIMAL(15,2),
+  `SurveyValue8` DECIMAL(15,2),
+  `SurveyValue9` DECIMAL(15,2),
+  `SurveyValue10` DECIMAL(15,2),
+  `SurveyValue11` DECIMAL(15,2),
+  `SurveyValue12` DECIMAL(15,2),
+  `SurveyValue13` DECIMAL(15,2),
+  `SurveyValue14` DECIMAL(15,2),
+  `SurveyValue15` DECIMAL(15,2),
+  `SurveyValue16` DECIMAL(15,2)
 );
 
 CREATE TABLE `reportlists` (
@@ -726,6 +767,28 @@ CREATE TABLE `ledgerreport` (
   `LrValue` VARCHAR(100)
 );
 
+CREATE TABLE `documents` (
+  `Year` DECIMAL(15,2),
+  `Month` DECIMAL(15,2),
+  `Account` VARCHAR(100),
+  `DocStatus` VARCHAR(1),
+  `EntryDate` DATE,
+  `AccountName` VARCHAR(100),
+  `DocReference` VARCHAR(100),
+  `ItemKind` VARCHAR(100),
+  `DocAccount` VARCHAR(100),
+  `DocAmount` DECIMAL(15,2),
+  `Name` VARCHAR(100),
+  `EntryKind` VARCHAR(100),
+  `ContraAccount` DATE
+);
+
+CREATE TABLE `postingtexts` (
+  `PtCode` VARCHAR(100),
+  `PtName` VARCHAR(100),
+  `PtAccount` VARCHAR(100)
+);
+
 CREATE TABLE `cities` (
   `CityCode` VARCHAR(100),
   `CityName` VARCHAR(100)
@@ -747,6 +810,11 @@ CREATE TABLE `extralines` (
 CREATE TABLE `positions` (
   `PosCode` VARCHAR(100),
   `PosFlag` VARCHAR(1)
+);
+
+CREATE TABLE `periods` (
+  `PeriodCode` VARCHAR(100),
+  `PeriodName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
