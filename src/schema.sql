@@ -345,7 +345,50 @@ CREATE TABLE `HesapPlanlari` (
 
 CREATE TABLE `accounts` (
   `AccountCode` VARCHAR(100),
-  `AccountName` VARCHAR(100)
+  `AccountName` VARCHAR(100),
+  `AccountShort` VARCHAR(100),
+  `AccountTitle` VARCHAR(100),
+  `AccountContact` DECIMAL(15,2),
+  `AccountGroup` VARCHAR(100),
+  `DocAccount` VARCHAR(100),
+  `DocReference` VARCHAR(100),
+  `AccountNotes` VARCHAR(100),
+  `AccountExtra` VARCHAR(100),
+  `AccountLevel` VARCHAR(100),
+  `AccountRef` VARCHAR(100),
+  `AccountValue` VARCHAR(100),
+  `AccessGroup` VARCHAR(100),
+  `PostingType` VARCHAR(100),
+  `AccountGoal` VARCHAR(100),
+  `AccountFlag01` VARCHAR(1),
+  `AccountFlag02` VARCHAR(1),
+  `AccountFlag03` VARCHAR(1),
+  `AccountFlag04` VARCHAR(1),
+  `AccountFlag05` VARCHAR(1),
+  `AccountFlag06` VARCHAR(1),
+  `AccountFlag07` VARCHAR(1),
+  `AccountFlag08` VARCHAR(1),
+  `AccountFlag09` VARCHAR(1),
+  `AccountFlag10` VARCHAR(1),
+  `AccountFlag11` VARCHAR(1),
+  `AccountFlag12` VARCHAR(1),
+  `AccountFlag13` VARCHAR(1),
+  `AccountFlag14` VARCHAR(1),
+  `AccountFlag15` VARCHAR(1),
+  `AccountFlag16` VARCHAR(1),
+  `AccountFlag17` VARCHAR(1),
+  `AccountFlag18` VARCHAR(1),
+  `AccountFlag19` VARCHAR(1),
+  `AccountFlag20` VARCHAR(1),
+  `AccountFlag21` VARCHAR(1),
+  `AccountFlag22` VARCHAR(1),
+  `AccountFlag24` VARCHAR(1),
+  `AccountFlag26` VARCHAR(1),
+  `AccountFlag23` VARCHAR(1),
+  `AccountFlag25` VARCHAR(1),
+  `AccountFlag27` VARCHAR(1),
+  `AccountFlag28` VARCHAR(1),
+  `AccountFlag29` VARCHAR(1)
 );
 
 CREATE TABLE `series` (
@@ -846,7 +889,8 @@ CREATE TABLE `documents` (
 CREATE TABLE `postingtexts` (
   `PtCode` VARCHAR(100),
   `PtName` VARCHAR(100),
-  `PtAccount` VARCHAR(100)
+  `PtAccount` VARCHAR(100),
+  `PtDescription` VARCHAR(100)
 );
 
 CREATE TABLE `personhistory` (
@@ -924,6 +968,11 @@ CREATE TABLE `periods` (
 CREATE TABLE `paytypes` (
   `PayTypeCode` VARCHAR(100),
   `PayTypeName` VARCHAR(100)
+);
+
+CREATE TABLE `contacts` (
+  `ContactCode` VARCHAR(100),
+  `ContactName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
