@@ -103,7 +103,8 @@ CREATE TABLE `listrights` (
 
 CREATE TABLE `constants` (
   `ConstName` VARCHAR(100),
-  `ConstValue` VARCHAR(100)
+  `ConstValue` VARCHAR(100),
+  `ConstDescription` VARCHAR(100)
 );
 
 CREATE TABLE `items` (
@@ -346,10 +347,10 @@ CREATE TABLE `HesapPlanlari` (
 CREATE TABLE `accounts` (
   `AccountCode` VARCHAR(100),
   `AccountName` VARCHAR(100),
-  `AccountShort` VARCHAR(100),
-  `AccountTitle` VARCHAR(100),
   `AccountContact` DECIMAL(15,2),
   `AccountGroup` VARCHAR(100),
+  `AccountShort` VARCHAR(100),
+  `AccountTitle` VARCHAR(100),
   `DocAccount` VARCHAR(100),
   `DocReference` VARCHAR(100),
   `AccountNotes` VARCHAR(100),
@@ -499,6 +500,9 @@ CREATE TABLE `persons` (
   `TypeCode` VARCHAR(100),
   `ListNo` INTEGER,
   `Name` VARCHAR(100),
+  `PersonCity` INTEGER,
+  `ZipCode` VARCHAR(100),
+  `PersonFunction` VARCHAR(100),
   `Caption` VARCHAR(100),
   `BirthDate` DATE,
   `BirthPlace` VARCHAR(100),
@@ -506,9 +510,7 @@ CREATE TABLE `persons` (
   `Street` VARCHAR(100),
   `HouseNo` VARCHAR(100),
   `FlatNo` VARCHAR(100),
-  `ZipCode` VARCHAR(100),
   `CityName` VARCHAR(100),
-  `PersonCity` INTEGER,
   `HireDate` DATE,
   `EntryDate` DATE,
   `Position` VARCHAR(100),
@@ -937,9 +939,44 @@ CREATE TABLE `personhistory` (
   `RangeStart` VARCHAR(100)
 );
 
+CREATE TABLE `contacts` (
+  `ContactCode` VARCHAR(100),
+  `ContactName` VARCHAR(100),
+  `ContactFlag` VARCHAR(1)
+);
+
+CREATE TABLE `taxbands` (
+  `BandFrom` DECIMAL(15,2),
+  `BandTo` DECIMAL(15,2),
+  `BandRate` DECIMAL(15,2),
+  `BandAmount` DECIMAL(15,2)
+);
+
 CREATE TABLE `cities` (
   `CityCode` VARCHAR(100),
   `CityName` VARCHAR(100)
+);
+
+CREATE TABLE `functions` (
+  `FunctionName` VARCHAR(100),
+  `FunctionPhone` VARCHAR(100),
+  `FunctionEmail` VARCHAR(100),
+  `FunctionAddress` VARCHAR(100)
+);
+
+CREATE TABLE `notecodes` (
+  `NoteValue` VARCHAR(100)
+);
+
+CREATE TABLE `ratesteps` (
+  `StepFrom` DECIMAL(15,2),
+  `StepTo` DECIMAL(15,2),
+  `StepRate` DECIMAL(15,2)
+);
+
+CREATE TABLE `periods` (
+  `PeriodCode` VARCHAR(100),
+  `PeriodName` VARCHAR(100)
 );
 
 CREATE TABLE `extralines` (
@@ -960,19 +997,9 @@ CREATE TABLE `positions` (
   `PosFlag` VARCHAR(1)
 );
 
-CREATE TABLE `periods` (
-  `PeriodCode` VARCHAR(100),
-  `PeriodName` VARCHAR(100)
-);
-
 CREATE TABLE `paytypes` (
   `PayTypeCode` VARCHAR(100),
   `PayTypeName` VARCHAR(100)
-);
-
-CREATE TABLE `contacts` (
-  `ContactCode` VARCHAR(100),
-  `ContactName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
