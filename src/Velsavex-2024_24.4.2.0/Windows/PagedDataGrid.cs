@@ -1333,6 +1333,8 @@ public sealed class FormController
 
 	public bool ShowLookup() => PickDateForCurrent();
 
+	public bool HandleKey() => PickDateForCurrent();
+
 	public bool bui() => ValidateDate();
 
 	public bool buj() => ValidateOptionalDate();

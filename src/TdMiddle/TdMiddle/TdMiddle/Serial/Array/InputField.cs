@@ -42,6 +42,10 @@ public sealed class InputField
 
 	public TextBox Editor;
 
+	public TextBox Input { get => Editor; set => Editor = value; }
+
+	public TextBox aim { get => Editor; set => Editor = value; }
+
 	public TextBox Hint;
 
 	public List<ShortcutBinding2> Rules;
