@@ -31,7 +31,7 @@ public sealed class FormController
 
 	private readonly LookupHolder lookup = new LookupHolder();
 
-	public string FormName = string.Empty;
+	public string FormName { get => TableName; set => TableName = value; }
 
 	public string TableName = string.Empty;
 
