@@ -31,7 +31,7 @@ public sealed class FormController
 
 	private readonly LookupHolder lookup = new LookupHolder();
 
-	public string FormName = string.Empty;
+	public string FormName { get => TableName; set => TableName = value; }
 
 	public string TableName = string.Empty;
 
@@ -1332,6 +1332,8 @@ public sealed class FormController
 	public bool npz() => PickDateForCurrent();
 
 	public bool ShowLookup() => PickDateForCurrent();
+
+	public bool HandleKey() => PickDateForCurrent();
 
 	public bool bui() => ValidateDate();
 
