@@ -961,11 +961,13 @@ CREATE TABLE `functions` (
   `FunctionName` VARCHAR(100),
   `FunctionPhone` VARCHAR(100),
   `FunctionEmail` VARCHAR(100),
-  `FunctionAddress` VARCHAR(100)
+  `FunctionAddress` VARCHAR(100),
+  `FunctionCode` VARCHAR(100)
 );
 
 CREATE TABLE `notecodes` (
-  `NoteValue` VARCHAR(100)
+  `NoteValue` VARCHAR(100),
+  `NoteKey` VARCHAR(100)
 );
 
 CREATE TABLE `ratesteps` (
