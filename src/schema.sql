@@ -115,9 +115,9 @@ CREATE TABLE `items` (
   `CompanyCode` VARCHAR(100),
   `ItemKind` VARCHAR(100),
   `Mode` VARCHAR(100),
+  `TypeCode` VARCHAR(100),
   `Section` VARCHAR(100),
-  `GroupCode` VARCHAR(100),
-  `TypeCode` VARCHAR(100)
+  `GroupCode` VARCHAR(100)
 );
 
 CREATE TABLE `ratecards` (
@@ -503,6 +503,7 @@ CREATE TABLE `persons` (
   `PersonCity` INTEGER,
   `ZipCode` VARCHAR(100),
   `PersonFunction` VARCHAR(100),
+  `CardNote` VARCHAR(100),
   `Caption` VARCHAR(100),
   `BirthDate` DATE,
   `BirthPlace` VARCHAR(100),
@@ -586,7 +587,6 @@ CREATE TABLE `persons` (
   `CardPostalCode` VARCHAR(100),
   `CardRegion` VARCHAR(100),
   `FileNumber` VARCHAR(100),
-  `CardNote` VARCHAR(100),
   `TaxCode` VARCHAR(100),
   `Discount` DATE,
   `ExpiryDate` DATE,
@@ -844,6 +844,7 @@ CREATE TABLE `insurance` (
   `InsEmployee` VARCHAR(100),
   `InsYear` VARCHAR(100),
   `InsMonth` VARCHAR(100),
+  `InsText4` VARCHAR(100),
   `InsText1` VARCHAR(100),
   `InsDate1` DATE,
   `InsDate2` DATE,
@@ -851,7 +852,6 @@ CREATE TABLE `insurance` (
   `InsDate4` DATE,
   `InsText2` VARCHAR(100),
   `InsText3` VARCHAR(100),
-  `InsText4` VARCHAR(100),
   `InsText5` VARCHAR(100),
   `InsValue1` DECIMAL(15,2),
   `InsValue2` DECIMAL(15,2),
@@ -981,6 +981,39 @@ CREATE TABLE `periods` (
   `PeriodName` VARCHAR(100)
 );
 
+CREATE TABLE `positions` (
+  `PosCode` VARCHAR(100),
+  `PosFlag` VARCHAR(1),
+  `PosName` VARCHAR(100),
+  `PosFlag1` VARCHAR(100),
+  `PosFlag2` VARCHAR(100),
+  `PosFlag3` VARCHAR(100),
+  `PosFlag5` VARCHAR(100),
+  `PosFlag6` VARCHAR(100),
+  `PosFlag8` VARCHAR(100),
+  `PosFlag9` VARCHAR(100),
+  `PosFlag10` VARCHAR(100),
+  `PosCategory` DECIMAL(15,2),
+  `WorkDays` DECIMAL(15,2)
+);
+
+CREATE TABLE `flags` (
+  `FlagId` VARCHAR(100),
+  `FlagName` VARCHAR(100),
+  `FlagContact` VARCHAR(100),
+  `FlagActive` VARCHAR(1)
+);
+
+CREATE TABLE `units` (
+  `UnitCode` VARCHAR(100),
+  `UnitName` VARCHAR(100)
+);
+
+CREATE TABLE `grades` (
+  `GradeName` VARCHAR(100),
+  `GradeValue` VARCHAR(100)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
@@ -992,11 +1025,6 @@ CREATE TABLE `extralines` (
   `LineText` VARCHAR(100),
   `ChangedBy` VARCHAR(100),
   `ChangedOn` DATE
-);
-
-CREATE TABLE `positions` (
-  `PosCode` VARCHAR(100),
-  `PosFlag` VARCHAR(1)
 );
 
 CREATE TABLE `paytypes` (
