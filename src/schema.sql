@@ -844,7 +844,7 @@ CREATE TABLE `insurance` (
   `InsEmployee` VARCHAR(100),
   `InsYear` VARCHAR(100),
   `InsMonth` VARCHAR(100),
-  `InsText4` VARCHAR(100),
+  `InsText5` VARCHAR(100),
   `InsText1` VARCHAR(100),
   `InsDate1` DATE,
   `InsDate2` DATE,
@@ -852,7 +852,7 @@ CREATE TABLE `insurance` (
   `InsDate4` DATE,
   `InsText2` VARCHAR(100),
   `InsText3` VARCHAR(100),
-  `InsText5` VARCHAR(100),
+  `InsText4` VARCHAR(100),
   `InsValue1` DECIMAL(15,2),
   `InsValue2` DECIMAL(15,2),
   `InsDate5` DATE,
@@ -1014,6 +1014,21 @@ CREATE TABLE `grades` (
   `GradeValue` VARCHAR(100)
 );
 
+CREATE TABLE `insurancecodes` (
+  `InsCode` VARCHAR(100),
+  `InsCodeName` VARCHAR(100)
+);
+
+CREATE TABLE `workcodes` (
+  `WorkCodeKey` VARCHAR(100),
+  `WorkCodeName` VARCHAR(100)
+);
+
+CREATE TABLE `groups` (
+  `GroupKey` VARCHAR(100),
+  `GroupName` VARCHAR(100)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
@@ -1030,6 +1045,11 @@ CREATE TABLE `extralines` (
 CREATE TABLE `paytypes` (
   `PayTypeCode` VARCHAR(100),
   `PayTypeName` VARCHAR(100)
+);
+
+CREATE TABLE `worklog` (
+  `ItemCode` VARCHAR(100),
+  `Name` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
