@@ -1029,6 +1029,21 @@ CREATE TABLE `groups` (
   `GroupName` VARCHAR(100)
 );
 
+CREATE TABLE `categories` (
+  `CategoryId` VARCHAR(100),
+  `CategoryName` VARCHAR(100)
+);
+
+CREATE TABLE `holidays` (
+  `HolidayDate` VARCHAR(10),
+  `HolidayName` VARCHAR(100)
+);
+
+CREATE TABLE `banks` (
+  `BankCode` VARCHAR(100),
+  `BankName` VARCHAR(100)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
