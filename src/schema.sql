@@ -1044,6 +1044,17 @@ CREATE TABLE `banks` (
   `BankName` VARCHAR(100)
 );
 
+CREATE TABLE `transsubs` (
+  `TransSubCode` VARCHAR(100),
+  `TransSubText` VARCHAR(100),
+  `TransSubDate` DATE
+);
+
+CREATE TABLE `itemcodes` (
+  `ItemCodeKey` VARCHAR(100),
+  `ItemCodeText` VARCHAR(100)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
