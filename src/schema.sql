@@ -504,6 +504,7 @@ CREATE TABLE `persons` (
   `ZipCode` VARCHAR(100),
   `PersonFunction` VARCHAR(100),
   `CardNote` VARCHAR(100),
+  `PostalCode` VARCHAR(100),
   `Caption` VARCHAR(100),
   `BirthDate` DATE,
   `BirthPlace` VARCHAR(100),
@@ -1055,6 +1056,46 @@ CREATE TABLE `itemcodes` (
   `ItemCodeText` VARCHAR(100)
 );
 
+CREATE TABLE `personlinks` (
+  `LinkPerson` VARCHAR(100),
+  `LinkTarget` DATE
+);
+
+CREATE TABLE `WIP_LINE_INFO` (
+  `LINE_CD` VARCHAR(20),
+  `LINE_NM` VARCHAR(100),
+  `LOT_QTY` DECIMAL(15,2),
+  `LOT_NO_RULE` VARCHAR(100)
+);
+
+CREATE TABLE `pricelist` (
+  `PriceCode` VARCHAR(100),
+  `PriceName` VARCHAR(100),
+  `PriceAmount` DECIMAL(15,2),
+  `PriceQuantity` DECIMAL(15,2)
+);
+
+CREATE TABLE `bookings` (
+  `BookingKey` VARCHAR(100),
+  `BookingName` VARCHAR(100),
+  `BookingAccount1` VARCHAR(100),
+  `BookingAccount2` VARCHAR(100),
+  `BookingAccount3` VARCHAR(100),
+  `BookingAccount4` VARCHAR(100),
+  `BookingTotal` VARCHAR(100),
+  `BookingTax` DECIMAL(15,2),
+  `BookingAccount5` VARCHAR(100),
+  `BookingComment` VARCHAR(100),
+  `BookingActive` VARCHAR(1)
+);
+
+CREATE TABLE `addresses` (
+  `AddressCode` VARCHAR(100),
+  `AddressLine` VARCHAR(100),
+  `AddressDetail` VARCHAR(100),
+  `AddressNote` VARCHAR(100)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
@@ -1075,7 +1116,9 @@ CREATE TABLE `paytypes` (
 
 CREATE TABLE `worklog` (
   `ItemCode` VARCHAR(100),
-  `Name` VARCHAR(100)
+  `Name` VARCHAR(100),
+  `ShiftCode` VARCHAR(100),
+  `ShiftNote` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
