@@ -427,6 +427,8 @@ CREATE TABLE `payslips` (
   `MainAmount` DECIMAL(15,2),
   `MainRate` DECIMAL(15,2),
   `PeriodTo` DATE,
+  `WorkedDays` DECIMAL(15,2),
+  `PaidLeaveDays` DECIMAL(15,2),
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
   `SlipPayType` VARCHAR(100),
@@ -475,13 +477,11 @@ CREATE TABLE `payslips` (
   `HolidayHours` DECIMAL(15,2),
   `StandbyDays` DECIMAL(15,2),
   `PaidLeaveHours` DECIMAL(15,2),
-  `PaidLeaveDays` DECIMAL(15,2),
   `CarriedRate` DECIMAL(15,2),
   `CarriedAmount` DECIMAL(15,2),
   `StandbyHours` DECIMAL(15,2),
   `NightHours` DECIMAL(15,2),
   `OvertimeHours` DECIMAL(15,2),
-  `WorkedDays` DECIMAL(15,2),
   `WorkedHours` DECIMAL(15,2),
   `PostalCode` VARCHAR(100),
   `RangeFlag` VARCHAR(100),
@@ -619,7 +619,8 @@ CREATE TABLE `persons` (
   `ContraAccount` VARCHAR(100),
   `Mode` VARCHAR(100),
   `ItemKind` VARCHAR(100),
-  `HistoryTime` VARCHAR(100)
+  `HistoryTime` VARCHAR(100),
+  `PersonJob` VARCHAR(100)
 );
 
 CREATE TABLE `payments` (
@@ -1119,6 +1120,17 @@ CREATE TABLE `worklog` (
   `Name` VARCHAR(100),
   `ShiftCode` VARCHAR(100),
   `ShiftNote` VARCHAR(100)
+);
+
+CREATE TABLE `templates` (
+  `Code` VARCHAR(100),
+  `Name` VARCHAR(100),
+  `CompanyCode` VARCHAR(100)
+);
+
+CREATE TABLE `jobtitles` (
+  `JobCode` VARCHAR(100),
+  `Position` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
