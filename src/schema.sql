@@ -234,22 +234,26 @@ CREATE TABLE `expenses` (
   `PersonId` VARCHAR(100),
   `PeriodYear` INTEGER,
   `PeriodMonth` INTEGER,
-  `Meals` DECIMAL(15,2),
-  `Fuel` DECIMAL(15,2),
-  `Parking` DECIMAL(15,2),
+  `Others` DECIMAL(15,2),
+  `Smartphone` DECIMAL(15,2),
+  `SlipTotal` DECIMAL(15,2),
   `Hotel` DECIMAL(15,2),
-  `Tolls` DECIMAL(15,2),
   `OtherCosts` DECIMAL(15,2),
   `Travel` DECIMAL(15,2),
   `Mobile` DECIMAL(15,2),
-  `Taxi` DECIMAL(15,2),
   `Internet` DECIMAL(15,2),
-  `Postage` DECIMAL(15,2),
   `Tariff` DECIMAL(15,2),
   `FlatRate` DECIMAL(15,2),
   `Airtime` DECIMAL(15,2),
   `CarUse` DECIMAL(15,2),
-  `Freight` DECIMAL(15,2)
+  `Freight` DECIMAL(15,2),
+  `PeriodFrom` DATE,
+  `Meals` DECIMAL(15,2),
+  `Fuel` DECIMAL(15,2),
+  `Parking` DECIMAL(15,2),
+  `Tolls` DECIMAL(15,2),
+  `Taxi` DECIMAL(15,2),
+  `Postage` DECIMAL(15,2)
 );
 
 CREATE TABLE `leaves` (
@@ -620,7 +624,14 @@ CREATE TABLE `persons` (
   `Mode` VARCHAR(100),
   `ItemKind` VARCHAR(100),
   `HistoryTime` VARCHAR(100),
-  `PersonJob` VARCHAR(100)
+  `PersonJob` VARCHAR(100),
+  `IncomeBase` DECIMAL(15,2),
+  `IncomeExtra` DECIMAL(15,2),
+  `IncomeBonus` DECIMAL(15,2),
+  `IncomeOvertime` DECIMAL(15,2),
+  `IncomeAllowance` DECIMAL(15,2),
+  `IncomeOther1` DECIMAL(15,2),
+  `IncomeOther2` DECIMAL(15,2)
 );
 
 CREATE TABLE `payments` (
@@ -1097,6 +1108,12 @@ CREATE TABLE `addresses` (
   `AddressNote` VARCHAR(100)
 );
 
+CREATE TABLE `exprates` (
+  `ExpRateYear` VARCHAR(100),
+  `ExpRateKind` VARCHAR(100),
+  `ExpRateValue` DECIMAL(15,2)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
@@ -1119,7 +1136,10 @@ CREATE TABLE `worklog` (
   `ItemCode` VARCHAR(100),
   `Name` VARCHAR(100),
   `ShiftCode` VARCHAR(100),
-  `ShiftNote` VARCHAR(100)
+  `ShiftNote` VARCHAR(100),
+  `ShiftStart` VARCHAR(100),
+  `ShiftEnd` VARCHAR(100),
+  `ShiftAbsence` VARCHAR(100)
 );
 
 CREATE TABLE `templates` (
