@@ -200,7 +200,8 @@ CREATE TABLE `postings` (
   `PeriodTo` DATE,
   `Total` DECIMAL(15,2),
   `ChangedBy` VARCHAR(100),
-  `ChangedOn` DATE
+  `ChangedOn` DATE,
+  `LineRef` DECIMAL(15,2)
 );
 
 CREATE TABLE `overtime` (
@@ -1112,6 +1113,20 @@ CREATE TABLE `exprates` (
   `ExpRateYear` VARCHAR(100),
   `ExpRateKind` VARCHAR(100),
   `ExpRateValue` DECIMAL(15,2)
+);
+
+CREATE TABLE `exportlog` (
+  `ExpBatch` VARCHAR(100),
+  `ExpDate` DATE,
+  `ExpFrom` VARCHAR(100),
+  `ExpTo` VARCHAR(100),
+  `ExpYear` VARCHAR(100),
+  `ExpMonth` VARCHAR(100),
+  `ExpFile` VARCHAR(255),
+  `ExpMachine` VARCHAR(100),
+  `ExpUser` VARCHAR(100),
+  `ExpLines` VARCHAR(100),
+  `ExpFlag` VARCHAR(1)
 );
 
 CREATE TABLE `extralines` (
