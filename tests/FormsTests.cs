@@ -178,4 +178,26 @@ public class FormsTests
         Assert.Equal("1,234.50", Helpers().FormatDecimalInvariant(1234.5, 2));
         Assert.Equal("-3", Helpers().FormatDecimalInvariant(-3, 0));
     }
+
+    [Fact]
+    public void FieldCheckDigitIsTheWeightedSumOfTheFirstEight()
+    {
+        CommonHelpers helpers = Helpers();
+
+        Assert.True(helpers.IsValidCheckDigit("123456788"));
+        Assert.False(helpers.IsValidCheckDigit("123456789"));
+        Assert.False(helpers.IsValidCheckDigit("12345678"));
+    }
+
+    [Fact]
+    public void AccountFieldTakesEmptyShortOrDashedLongForm()
+    {
+        CommonHelpers helpers = Helpers();
+
+        Assert.True(helpers.IsValidFormatLength(string.Empty));
+        Assert.True(helpers.IsValidFormatLength("12345678-12345678"));
+        Assert.True(helpers.IsValidFormatLength("12345678-12345678-12345678"));
+        Assert.False(helpers.IsValidFormatLength("123456781234567812345678AB"));
+        Assert.False(helpers.IsValidFormatLength("1234567812345678"));
+    }
 }
