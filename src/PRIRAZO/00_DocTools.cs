@@ -143,7 +143,7 @@ public sealed class ImageRegistry
 
         try
         {
-            string imgPath = System.IO.Path.Combine((string)CommonHelpers.GetSharedValue("\\Bau-V\\img"), name + ".png");
+            string imgPath = System.IO.Path.Combine((string)CommonHelpers.GetSharedValue(StringTable.Get(-598064550)), name + ".png");
             if (System.IO.File.Exists(imgPath))
                 arrBitpic.Add(new ImageContainer()
                 {
