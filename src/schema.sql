@@ -191,6 +191,7 @@ CREATE TABLE `postings` (
   `PeriodFrom` DATE,
   `OverrideAmount` DECIMAL(15,2),
   `PostingType` VARCHAR(100),
+  `LineRef` DECIMAL(15,2),
   `FirstTarget` DECIMAL(15,2),
   `SecondTarget` DECIMAL(15,2),
   `LineText` VARCHAR(100),
@@ -200,8 +201,7 @@ CREATE TABLE `postings` (
   `PeriodTo` DATE,
   `Total` DECIMAL(15,2),
   `ChangedBy` VARCHAR(100),
-  `ChangedOn` DATE,
-  `LineRef` DECIMAL(15,2)
+  `ChangedOn` DATE
 );
 
 CREATE TABLE `overtime` (
@@ -434,6 +434,7 @@ CREATE TABLE `payslips` (
   `PeriodTo` DATE,
   `WorkedDays` DECIMAL(15,2),
   `PaidLeaveDays` DECIMAL(15,2),
+  `EmploymentType` VARCHAR(100),
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
   `SlipPayType` VARCHAR(100),
@@ -472,7 +473,6 @@ CREATE TABLE `payslips` (
   `IsManual` VARCHAR(100),
   `ScheduleKey` VARCHAR(100),
   `ScheduleCode` VARCHAR(100),
-  `EmploymentType` VARCHAR(100),
   `DayCount` DECIMAL(15,2),
   `SickLeaveHours` DECIMAL(15,2),
   `HolidayDays` DECIMAL(15,2),
@@ -1127,6 +1127,11 @@ CREATE TABLE `exportlog` (
   `ExpUser` VARCHAR(100),
   `ExpLines` VARCHAR(100),
   `ExpFlag` VARCHAR(1)
+);
+
+CREATE TABLE `counters` (
+  `CounterKey` VARCHAR(100),
+  `CounterValue` INTEGER
 );
 
 CREATE TABLE `extralines` (
