@@ -733,7 +733,18 @@ CREATE TABLE `history` (
   `Remark` VARCHAR(100),
   `Origin` VARCHAR(100),
   `HistCode` VARCHAR(100),
-  `HistValue` VARCHAR(100)
+  `HistValue` VARCHAR(100),
+  `HistRegNo` VARCHAR(100),
+  `HistReference` VARCHAR(100),
+  `HistRemark` VARCHAR(100),
+  `HistTown` VARCHAR(100),
+  `HistAddress` VARCHAR(100),
+  `HistZip` VARCHAR(100),
+  `HistFrom` DATE,
+  `HistTo` DATE,
+  `HistRenewal` DATE,
+  `HistActive` VARCHAR(1),
+  `HistKind` VARCHAR(100)
 );
 
 CREATE TABLE `notes` (
@@ -899,7 +910,8 @@ CREATE TABLE `documents` (
   `DocAmount` DECIMAL(15,2),
   `Name` VARCHAR(100),
   `EntryKind` VARCHAR(100),
-  `ContraAccount` VARCHAR(100)
+  `ContraAccount` VARCHAR(100),
+  `DocPartner` VARCHAR(100)
 );
 
 CREATE TABLE `postingtexts` (
@@ -1132,6 +1144,19 @@ CREATE TABLE `exportlog` (
 CREATE TABLE `counters` (
   `CounterKey` VARCHAR(100),
   `CounterValue` INTEGER
+);
+
+CREATE TABLE `partners` (
+  `PartnerId` VARCHAR(100),
+  `PartnerName` VARCHAR(100),
+  `PartnerCode` VARCHAR(100),
+  `PartnerAddress` VARCHAR(100),
+  `PartnerCity` VARCHAR(100),
+  `PartnerState` VARCHAR(100),
+  `PartnerZip` VARCHAR(100),
+  `PartnerPhone` VARCHAR(100),
+  `PartnerFax` VARCHAR(100),
+  `PartnerActive` VARCHAR(1)
 );
 
 CREATE TABLE `extralines` (
