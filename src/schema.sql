@@ -862,7 +862,10 @@ CREATE TABLE `surveys` (
 CREATE TABLE `reportlists` (
   `RlsCode` VARCHAR(100),
   `RlsHost` VARCHAR(100),
-  `RlsSelected` VARCHAR(1)
+  `RlsItem` VARCHAR(100),
+  `RlsOwner` VARCHAR(100),
+  `RlsSelected` VARCHAR(1),
+  `RlCategory` VARCHAR(100)
 );
 
 CREATE TABLE `insurance` (
@@ -1159,6 +1162,31 @@ CREATE TABLE `partners` (
   `PartnerActive` VARCHAR(1)
 );
 
+CREATE TABLE `reportitems` (
+  `RiName` VARCHAR(100),
+  `RiCode` VARCHAR(100),
+  `RiText` VARCHAR(100)
+);
+
+CREATE TABLE `tariffitems` (
+  `TiId` VARCHAR(100),
+  `TiName` VARCHAR(100),
+  `TiCode` VARCHAR(100),
+  `TiAmount` DECIMAL(15,2),
+  `TiCategory` VARCHAR(100)
+);
+
+CREATE TABLE `personperiods` (
+  `PpPerson` VARCHAR(100),
+  `PpYear` VARCHAR(100),
+  `PpPeriod` VARCHAR(100),
+  `PpHours` DECIMAL(15,2),
+  `PpDays` DECIMAL(15,2),
+  `PpAmount` DECIMAL(15,2),
+  `PpRate` DECIMAL(15,2),
+  `PpTotal` DECIMAL(15,2)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
@@ -1196,6 +1224,21 @@ CREATE TABLE `templates` (
 CREATE TABLE `jobtitles` (
   `JobCode` VARCHAR(100),
   `Position` VARCHAR(100)
+);
+
+CREATE TABLE `reporttypes` (
+  `RtCode` VARCHAR(100),
+  `RtName` VARCHAR(100)
+);
+
+CREATE TABLE `owners` (
+  `OwnerCode` VARCHAR(100),
+  `OwnerName` VARCHAR(100)
+);
+
+CREATE TABLE `tariffgroups` (
+  `TgCode` VARCHAR(100),
+  `TgName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
