@@ -682,7 +682,17 @@ CREATE TABLE `events` (
   `EventEnd` VARCHAR(100),
   `EventNote` VARCHAR(100),
   `EventPlace` VARCHAR(100),
-  `EventActive` VARCHAR(100)
+  `EventActive` VARCHAR(100),
+  `EventCity` VARCHAR(100),
+  `EventText1` VARCHAR(100),
+  `EventText2` VARCHAR(100),
+  `EventAmount` DECIMAL(15,2),
+  `EventDate1` DATE,
+  `EventDate2` DATE,
+  `EventDate3` DATE,
+  `EventDate4` DATE,
+  `EventDate5` DATE,
+  `EventDate6` DATE
 );
 
 CREATE TABLE `reportsettings` (
@@ -712,6 +722,7 @@ CREATE TABLE `wages` (
   `WageYear` VARCHAR(100),
   `WageMonth` VARCHAR(100),
   `WageDay` VARCHAR(100),
+  `WageSource` VARCHAR(100),
   `WageAmount` DECIMAL(15,2),
   `WageValue` DECIMAL(15,2),
   `WageDivisor` DECIMAL(15,2)
@@ -768,7 +779,10 @@ CREATE TABLE `limits` (
   `LimitAccount` VARCHAR(100),
   `LimitValue` DECIMAL(15,2),
   `LimitLabel` VARCHAR(100),
-  `LimitText` VARCHAR(100)
+  `LimitText` VARCHAR(100),
+  `LimitNature` VARCHAR(100),
+  `LimitTotal` DECIMAL(15,2),
+  `LimitLocked` VARCHAR(1)
 );
 
 CREATE TABLE `gradelimits` (
@@ -1185,6 +1199,24 @@ CREATE TABLE `personperiods` (
   `PpAmount` DECIMAL(15,2),
   `PpRate` DECIMAL(15,2),
   `PpTotal` DECIMAL(15,2)
+);
+
+CREATE TABLE `itemtexts` (
+  `Code` VARCHAR(100),
+  `TextSource` VARCHAR(100),
+  `Text1` TEXT,
+  `Text2` TEXT,
+  `Text3` TEXT,
+  `Text4` TEXT
+);
+
+CREATE TABLE `personnotes` (
+  `PnSeq` INTEGER,
+  `PnPerson` VARCHAR(100),
+  `PnName` VARCHAR(100),
+  `PnAmount` DECIMAL(15,2),
+  `PnRate` DECIMAL(15,2),
+  `PnDate` DATE
 );
 
 CREATE TABLE `extralines` (
