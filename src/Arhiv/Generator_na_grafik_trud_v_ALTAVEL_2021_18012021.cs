@@ -167,8 +167,8 @@ namespace App.Records {
 
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter monthParameter = new QueryParameter();
-            monthParameter.Name(StringTable.akd(-598187528));
-            monthParameter.Value(string.Empty);
+            monthParameter.Name = StringTable.akd(-598187528);
+            monthParameter.Value = string.Empty;
             parameters.Add(monthParameter);
 
             bool valid = _lookup.ExecuteLookupValue(_form, StringTable.akd(-598099628), _strings.Localize(StringTable.akd(-598191372)), 2, ValidationMode.Normal, StringTable.akd(-598187644), parameters, StringTable.akd(-598187530), out string monthName);
@@ -198,12 +198,12 @@ namespace App.Records {
 
                     List<QueryParameter> calendarParameters = new List<QueryParameter>();
                     QueryParameter yearParameter = new QueryParameter();
-                    yearParameter.Name(StringTable.akd(-598191386));
-                    yearParameter.Value(year);
+                    yearParameter.Name = StringTable.akd(-598191386);
+                    yearParameter.Value = year;
                     calendarParameters.Add(yearParameter);
                     QueryParameter calendarMonthParameter = new QueryParameter();
-                    calendarMonthParameter.Name(StringTable.akd(-598191372));
-                    calendarMonthParameter.Value(month);
+                    calendarMonthParameter.Name = StringTable.akd(-598191372);
+                    calendarMonthParameter.Value = month;
                     calendarParameters.Add(calendarMonthParameter);
 
                     calendar = _connection.AddQuery(string.Format(StringTable.akd(-598099486), _tableName == StringTable.akd(-598142416) ? StringTable.akd(-598099524) + _shiftMode : StringTable.akd(-598099552)), calendarParameters, true);
@@ -375,8 +375,8 @@ namespace App.Records {
         private bool ValidatePerson() {
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter personParameter = new QueryParameter();
-            personParameter.Name(StringTable.akd(-598192960));
-            personParameter.Value(string.Empty);
+            personParameter.Name = StringTable.akd(-598192960);
+            personParameter.Value = string.Empty;
             parameters.Add(personParameter);
 
             bool found;
@@ -557,16 +557,16 @@ namespace App.Records {
 
                 List<QueryParameter> parameters = new List<QueryParameter>();
                 QueryParameter personParameter = new QueryParameter();
-                personParameter.Name(_prefix + StringTable.akd(-598180521));
-                personParameter.Value(PersonNameBox.Text);
+                personParameter.Name = _prefix + StringTable.akd(-598180521);
+                personParameter.Value = PersonNameBox.Text;
                 parameters.Add(personParameter);
                 QueryParameter fromParameter = new QueryParameter();
-                fromParameter.Name(_prefix + StringTable.akd(-598201556));
-                fromParameter.Value(_helpers.FormatDateSlashed(from));
+                fromParameter.Name = _prefix + StringTable.akd(-598201556);
+                fromParameter.Value = _helpers.FormatDateSlashed(from);
                 parameters.Add(fromParameter);
                 QueryParameter toParameter = new QueryParameter();
-                toParameter.Name(_prefix + StringTable.akd(-598201556));
-                toParameter.Value(_helpers.FormatDateSlashed(to));
+                toParameter.Name = _prefix + StringTable.akd(-598201556);
+                toParameter.Value = _helpers.FormatDateSlashed(to);
                 parameters.Add(toParameter);
 
                 Shared.MyQuery entries = _connection.AddQuery(
@@ -666,20 +666,20 @@ namespace App.Records {
             string deleteSql = string.Format(StringTable.akd(-598099836), _tableName) + string.Format(deleteCondition, _prefix);
             List<QueryParameter> deleteParameters = new List<QueryParameter>();
             QueryParameter personParameter = new QueryParameter();
-            personParameter.Name(string.Format(StringTable.akd(-598127678), _prefix));
-            personParameter.Value(personId);
+            personParameter.Name = string.Format(StringTable.akd(-598127678), _prefix);
+            personParameter.Value = personId;
             deleteParameters.Add(personParameter);
             QueryParameter fromParameter = new QueryParameter();
-            fromParameter.Name(string.Format(StringTable.akd(-598099805), _prefix));
-            fromParameter.Value(_helpers.FormatDateSlashed(date));
+            fromParameter.Name = string.Format(StringTable.akd(-598099805), _prefix);
+            fromParameter.Value = _helpers.FormatDateSlashed(date);
             deleteParameters.Add(fromParameter);
             QueryParameter toParameter = new QueryParameter();
-            toParameter.Name(string.Format(StringTable.akd(-598099805), _prefix));
-            toParameter.Value(_helpers.FormatDateSlashed(lastDay));
+            toParameter.Name = string.Format(StringTable.akd(-598099805), _prefix);
+            toParameter.Value = _helpers.FormatDateSlashed(lastDay);
             deleteParameters.Add(toParameter);
             QueryParameter projectParameter = new QueryParameter();
-            projectParameter.Name(string.Format(StringTable.akd(-598099777), _prefix));
-            projectParameter.Value(project);
+            projectParameter.Name = string.Format(StringTable.akd(-598099777), _prefix);
+            projectParameter.Value = project;
             deleteParameters.Add(projectParameter);
 
             saved = _connection.Execute(deleteSql, deleteParameters, transaction) >= 0;
@@ -781,24 +781,24 @@ namespace App.Records {
                                     if (exists) {
                                         List<QueryParameter> keyParameters = new List<QueryParameter>();
                                         QueryParameter keyPerson = new QueryParameter();
-                                        keyPerson.Name(StringTable.akd(-598192902));
-                                        keyPerson.Value(personId);
+                                        keyPerson.Name = StringTable.akd(-598192902);
+                                        keyPerson.Value = personId;
                                         keyParameters.Add(keyPerson);
                                         QueryParameter keyYear = new QueryParameter();
-                                        keyYear.Name(StringTable.akd(-598193341));
-                                        keyYear.Value(year);
+                                        keyYear.Name = StringTable.akd(-598193341);
+                                        keyYear.Value = year;
                                         keyParameters.Add(keyYear);
                                         QueryParameter keyProject = new QueryParameter();
-                                        keyProject.Name(StringTable.akd(-598192916));
-                                        keyProject.Value(project);
+                                        keyProject.Name = StringTable.akd(-598192916);
+                                        keyProject.Value = project;
                                         keyParameters.Add(keyProject);
                                         QueryParameter keyDayFrom = new QueryParameter();
-                                        keyDayFrom.Name(StringTable.akd(-598193297));
-                                        keyDayFrom.Value(_helpers.PadNumber(day, 2));
+                                        keyDayFrom.Name = StringTable.akd(-598193297);
+                                        keyDayFrom.Value = _helpers.PadNumber(day, 2);
                                         keyParameters.Add(keyDayFrom);
                                         QueryParameter keyDayTo = new QueryParameter();
-                                        keyDayTo.Name(StringTable.akd(-598193283));
-                                        keyDayTo.Value(_helpers.PadNumber(day, 2));
+                                        keyDayTo.Name = StringTable.akd(-598193283);
+                                        keyDayTo.Value = _helpers.PadNumber(day, 2);
                                         keyParameters.Add(keyDayTo);
                                         saved = overtime.Update(StringTable.akd(-598175689), overtimeKey, keyParameters, transaction) >= 0;
                                     } else {

@@ -70,8 +70,8 @@ namespace App.Records
 		{
 			List<QueryParameter> parameters = new List<QueryParameter>();
 			QueryParameter keyParameter = new QueryParameter();
-			keyParameter.Name(StringTable.Get(-598084930));
-			keyParameter.Value(string.Empty);
+			keyParameter.Name = StringTable.Get(-598084930);
+			keyParameter.Value = string.Empty;
 			parameters.Add(keyParameter);
 			return lookup.ExecuteUpdate(form, StringTable.Get(-598084930), form.GetFieldText(StringTable.Get(-598084930)), 8, ValidationMode.Record, form.TableName, parameters);
 		}
@@ -84,8 +84,8 @@ namespace App.Records
 			string tableKey = StringTable.Get(-598085292);
 			List<QueryParameter> parameters = new List<QueryParameter>();
 			QueryParameter keyParameter = new QueryParameter();
-			keyParameter.Name(StringTable.Get(-598084930));
-			keyParameter.Value(keyBox.Text);
+			keyParameter.Name = StringTable.Get(-598084930);
+			keyParameter.Value = keyBox.Text;
 			parameters.Add(keyParameter);
 			myQuery = connection.AddQuery(StringTable.Get(-598085256) + tableKey, parameters, true);
 			transaction = connection.BeginTransaction();
@@ -108,12 +108,12 @@ namespace App.Records
 			{
 				List<QueryParameter> usageParameters = new List<QueryParameter>();
 				QueryParameter firstUsage = new QueryParameter();
-				firstUsage.Name(StringTable.Get(-598180197));
-				firstUsage.Value(keyBox.Text);
+				firstUsage.Name = StringTable.Get(-598180197);
+				firstUsage.Value = keyBox.Text;
 				usageParameters.Add(firstUsage);
 				QueryParameter secondUsage = new QueryParameter();
-				secondUsage.Name(StringTable.Get(-598121010));
-				secondUsage.Value(keyBox.Text);
+				secondUsage.Name = StringTable.Get(-598121010);
+				secondUsage.Value = keyBox.Text;
 				usageParameters.Add(secondUsage);
 				MyQuery usageQuery = connection.AddQuery(transaction, StringTable.Get(-598085354), usageParameters, true);
 				if (!usageQuery.Status)

@@ -108,33 +108,33 @@ namespace App.Records
             string order;
             if (form.Mode == EditMode.Add)
             {
-                MyQuery recordQuery = connection.AddQuery("", new List<QueryParameter>(), keepLog: true);
-                MyQuery fieldQuery = connection.AddQuery("", new List<QueryParameter>(), keepLog: true);
-                MyQuery extraQuery = connection.AddQuery("", new List<QueryParameter>(), keepLog: true);
+                MyQuery recordQuery = connection.AddQuery("", new List<QueryParameter>(), true);
+                MyQuery fieldQuery = connection.AddQuery("", new List<QueryParameter>(), true);
+                MyQuery extraQuery = connection.AddQuery("", new List<QueryParameter>(), true);
                 recordQuery.ClearFieldsInfo();
                 recordQuery.FieldPut("", NameBox.Text);
-                recordQuery.FieldPut("", InputBox6.Text, allow_empty: true);
+                recordQuery.FieldPut("", InputBox6.Text, true);
                 if (TablesBox.SelectedIndex >= 0)
                 {
                     recordQuery.FieldPut("", Tables[TablesBox.SelectedIndex].Table);
                 }
-                recordQuery.FieldPut("", InputBox3.Text, allow_empty: true);
-                recordQuery.FieldPut("", InputBox5.Text, allow_empty: true);
-                recordQuery.FieldPut("", InputBox2.Text, allow_empty: true);
+                recordQuery.FieldPut("", InputBox3.Text, true);
+                recordQuery.FieldPut("", InputBox5.Text, true);
+                recordQuery.FieldPut("", InputBox2.Text, true);
                 recordQuery.FieldPut("", "");
                 recordQuery.FieldPut("", "");
                 recordQuery.FieldPut("", "");
-                recordQuery.FieldPut("", form.GetFieldValue(""), 0, allow_empty: false);
-                recordQuery.FieldPut("", InputBox9.Text, allow_empty: true);
-                recordQuery.FieldPut("", InputBox10.Text, allow_empty: true);
-                recordQuery.FieldPut("", InputBox7.Text, allow_empty: true);
+                recordQuery.FieldPut("", form.GetFieldValue(""), 0, false);
+                recordQuery.FieldPut("", InputBox9.Text, true);
+                recordQuery.FieldPut("", InputBox10.Text, true);
+                recordQuery.FieldPut("", InputBox7.Text, true);
                 recordQuery.FieldPut("", FlagOneCheck.IsChecked.GetValueOrDefault() ? "" : "");
                 recordQuery.FieldPut("", FlagTwoCheck.IsChecked.GetValueOrDefault() ? "" : "");
-                recordQuery.FieldPut("", InputBox12.Text, allow_empty: true);
-                recordQuery.FieldPut("", InputBox11.Text, allow_empty: true);
-                recordQuery.FieldPut("", InputBox1.Text, allow_empty: true);
-                recordQuery.FieldPut("", InputBox8.Text, allow_empty: true);
-                recordQuery.FieldPut("", InputBox4.Text, allow_empty: true);
+                recordQuery.FieldPut("", InputBox12.Text, true);
+                recordQuery.FieldPut("", InputBox11.Text, true);
+                recordQuery.FieldPut("", InputBox1.Text, true);
+                recordQuery.FieldPut("", InputBox8.Text, true);
+                recordQuery.FieldPut("", InputBox4.Text, true);
                 DbTransaction transaction = connection.BeginTransaction();
                 result = recordQuery.Insert(form.TableName, transaction);
                 if (result >= 0)
@@ -214,34 +214,34 @@ namespace App.Records
             }
             else if (form.Mode == EditMode.Edit)
             {
-                MyQuery updateQuery = connection.AddQuery("", new List<QueryParameter>(), keepLog: true);
+                MyQuery updateQuery = connection.AddQuery("", new List<QueryParameter>(), true);
                 updateQuery.ClearFieldsInfo();
-                updateQuery.FieldPut("", InputBox6.Text, allow_empty: true);
+                updateQuery.FieldPut("", InputBox6.Text, true);
                 if (TablesBox.SelectedIndex >= 0)
                 {
                     updateQuery.FieldPut("", Tables[TablesBox.SelectedIndex].Table);
                 }
-                updateQuery.FieldPut("", InputBox3.Text, allow_empty: true);
-                updateQuery.FieldPut("", InputBox5.Text, allow_empty: true);
-                updateQuery.FieldPut("", InputBox2.Text, allow_empty: true);
+                updateQuery.FieldPut("", InputBox3.Text, true);
+                updateQuery.FieldPut("", InputBox5.Text, true);
+                updateQuery.FieldPut("", InputBox2.Text, true);
                 updateQuery.FieldPut("", "");
                 updateQuery.FieldPut("", "");
                 updateQuery.FieldPut("", "");
-                updateQuery.FieldPut("", form.GetFieldValue(""), 0, allow_empty: false);
-                updateQuery.FieldPut("", InputBox9.Text, allow_empty: true);
-                updateQuery.FieldPut("", InputBox10.Text, allow_empty: true);
-                updateQuery.FieldPut("", InputBox7.Text, allow_empty: true);
+                updateQuery.FieldPut("", form.GetFieldValue(""), 0, false);
+                updateQuery.FieldPut("", InputBox9.Text, true);
+                updateQuery.FieldPut("", InputBox10.Text, true);
+                updateQuery.FieldPut("", InputBox7.Text, true);
                 updateQuery.FieldPut("", FlagOneCheck.IsChecked.GetValueOrDefault() ? "" : "");
                 updateQuery.FieldPut("", FlagTwoCheck.IsChecked.GetValueOrDefault() ? "" : "");
-                updateQuery.FieldPut("", InputBox12.Text, allow_empty: true);
-                updateQuery.FieldPut("", InputBox11.Text, allow_empty: true);
-                updateQuery.FieldPut("", InputBox1.Text, allow_empty: true);
-                updateQuery.FieldPut("", InputBox8.Text, allow_empty: true);
-                updateQuery.FieldPut("", InputBox4.Text, allow_empty: true);
+                updateQuery.FieldPut("", InputBox12.Text, true);
+                updateQuery.FieldPut("", InputBox11.Text, true);
+                updateQuery.FieldPut("", InputBox1.Text, true);
+                updateQuery.FieldPut("", InputBox8.Text, true);
+                updateQuery.FieldPut("", InputBox4.Text, true);
                 List<QueryParameter> keys = new List<QueryParameter>();
                 QueryParameter key = new QueryParameter();
-                key.Name("");
-                key.Value(NameBox.Text);
+                key.Name = "";
+                key.Value = NameBox.Text;
                 keys.Add(key);
                 DbTransaction updateTransaction = connection.BeginTransaction();
                 result = updateQuery.Update("", "", keys, updateTransaction);
@@ -266,21 +266,21 @@ namespace App.Records
             }
             else if (form.Mode == EditMode.Delete)
             {
-                MyQuery deleteQuery = connection.AddQuery("", new List<QueryParameter>(), keepLog: true);
+                MyQuery deleteQuery = connection.AddQuery("", new List<QueryParameter>(), true);
                 List<QueryParameter> keys = new List<QueryParameter>();
                 QueryParameter key = new QueryParameter();
-                key.Name("");
-                key.Value(NameBox.Text);
+                key.Name = "";
+                key.Value = NameBox.Text;
                 keys.Add(key);
                 DbTransaction deleteTransaction = connection.BeginTransaction();
                 result = deleteQuery.Delete("", "", keys, deleteTransaction);
                 if (result >= 0)
                 {
-                    keys[0].Name("");
+                    keys[0].Name = "";
                     result = deleteQuery.Delete("", "", keys, deleteTransaction);
                     if (result >= 0)
                     {
-                        keys[0].Name("");
+                        keys[0].Name = "";
                         result = deleteQuery.Delete("", "", keys, deleteTransaction);
                         if (result >= 0)
                         {
@@ -329,14 +329,14 @@ namespace App.Records
             string condition = "";
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter nameParameter = new QueryParameter();
-            nameParameter.Name("");
-            nameParameter.Value(name);
+            nameParameter.Name = "";
+            nameParameter.Value = name;
             parameters.Add(nameParameter);
             QueryParameter keyParameter = new QueryParameter();
-            keyParameter.Name("");
-            keyParameter.Value(key);
+            keyParameter.Name = "";
+            keyParameter.Value = key;
             parameters.Add(keyParameter);
-            MyQuery query = connection.AddQuery(transaction, "" + condition, parameters, keepLog: true);
+            MyQuery query = connection.AddQuery(transaction, "" + condition, parameters, true);
             if (value == string.Empty)
             {
                 if (query.Status)
@@ -347,9 +347,9 @@ namespace App.Records
             else if (query.Status)
             {
                 query.ClearFieldsInfo();
-                query.FieldPut("", value, allow_empty: true);
-                query.FieldPut("", label, allow_empty: true);
-                query.FieldPut("", note, allow_empty: true);
+                query.FieldPut("", value, true);
+                query.FieldPut("", label, true);
+                query.FieldPut("", note, true);
                 result = query.Update(tableName, condition, parameters, transaction);
             }
             else
@@ -369,8 +369,8 @@ namespace App.Records
         {
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter parameter = new QueryParameter();
-            parameter.Name("");
-            parameter.Value(string.Empty);
+            parameter.Name = "";
+            parameter.Value = string.Empty;
             parameters.Add(parameter);
             string value;
             bool result = (form.Mode == EditMode.Add) ? lookup.ExecuteUpdate(form, "", form.GetFieldText(""), 3, ValidationMode.None, form.TableName, parameters) : lookup.ExecuteLookupValue(form, "", form.GetFieldText(""), 3, ValidationMode.None, form.TableName, parameters, "", out value);
@@ -381,14 +381,14 @@ namespace App.Records
             string text = string.Empty;
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter nameParameter = new QueryParameter();
-            nameParameter.Name("");
-            nameParameter.Value(name);
+            nameParameter.Name = "";
+            nameParameter.Value = name;
             parameters.Add(nameParameter);
             QueryParameter keyParameter = new QueryParameter();
-            keyParameter.Name("");
-            keyParameter.Value(key);
+            keyParameter.Name = "";
+            keyParameter.Value = key;
             parameters.Add(keyParameter);
-            MyQuery query = connection.AddQuery("", parameters, keepLog: true);
+            MyQuery query = connection.AddQuery("", parameters, true);
             if (query.Status)
             {
                 text = query.FieldGet("");

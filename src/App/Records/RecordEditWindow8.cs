@@ -57,12 +57,12 @@ namespace App.Records
 		{
 			List<QueryParameter> parameters = new List<QueryParameter>();
 			QueryParameter keyParameter = new QueryParameter();
-			keyParameter.Name(StringTable.Get(-598058872));
-			keyParameter.Value(keyBox.Text);
+			keyParameter.Name = StringTable.Get(-598058872);
+			keyParameter.Value = keyBox.Text;
 			parameters.Add(keyParameter);
 			QueryParameter codeParameter = new QueryParameter();
-			codeParameter.Name(StringTable.Get(-598062161));
-			codeParameter.Value(codeBox.Text);
+			codeParameter.Name = StringTable.Get(-598062161);
+			codeParameter.Value = codeBox.Text;
 			parameters.Add(codeParameter);
 			bool isFree = false;
 			MyQuery myQuery = connection.AddQuery(StringTable.Get(-598029423), parameters, true);
@@ -83,8 +83,8 @@ namespace App.Records
 		{
 			List<QueryParameter> parameters = new List<QueryParameter>();
 			QueryParameter browseParameter = new QueryParameter();
-			browseParameter.Name(StringTable.Get(-598058242));
-			browseParameter.Value(string.Empty);
+			browseParameter.Name = StringTable.Get(-598058242);
+			browseParameter.Value = string.Empty;
 			parameters.Add(browseParameter);
 			return lookup.ExecuteLookupValue(form, StringTable.Get(-598058872), form.GetFieldText(StringTable.Get(-598058872)), 3, ValidationMode.List, StringTable.Get(-598058788), parameters, StringTable.Get(-598058341), out string _);
 		}
@@ -97,12 +97,12 @@ namespace App.Records
 			string tableKey = StringTable.Get(-598030600);
 			List<QueryParameter> parameters = new List<QueryParameter>();
 			QueryParameter keyParameter = new QueryParameter();
-			keyParameter.Name(StringTable.Get(-598058872));
-			keyParameter.Value(keyBox.Text);
+			keyParameter.Name = StringTable.Get(-598058872);
+			keyParameter.Value = keyBox.Text;
 			parameters.Add(keyParameter);
 			QueryParameter codeParameter = new QueryParameter();
-			codeParameter.Name(StringTable.Get(-598062161));
-			codeParameter.Value(codeBox.Text);
+			codeParameter.Name = StringTable.Get(-598062161);
+			codeParameter.Value = codeBox.Text;
 			parameters.Add(codeParameter);
 			myQuery = connection.AddQuery(StringTable.Get(-598030692) + tableKey, parameters, true);
 			transaction = connection.BeginTransaction();

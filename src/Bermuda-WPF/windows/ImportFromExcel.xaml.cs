@@ -878,8 +878,8 @@ namespace App.Records
         private static void AddParameter(List<QueryParameter> args, string name, string value)
         {
             QueryParameter arg = new QueryParameter();
-            arg.Name(name);
-            arg.Value(value);
+            arg.Name = name;
+            arg.Value = value;
             args.Add(arg);
         }
 

@@ -210,7 +210,7 @@ public sealed partial class CommissionWindow : BaseWindow
                 Value = monthText
             }
         };
-        var query = connection.AddQuery(transaction, sql, list);
+        var query = connection.AddQuery(transaction, sql, list, true);
         if (query.Status)
         {
             var s = query.FieldGet(StringTable.Get(-598118243));
@@ -290,7 +290,7 @@ public sealed partial class CommissionWindow : BaseWindow
                         Value = s
                     }
                 };
-                var query1 = connection.AddQuery(transaction, StringTable.Get(-598052679) + index, list1);
+                var query1 = connection.AddQuery(transaction, StringTable.Get(-598052679) + index, list1, true);
                 if (query1.Status)
                 {
                     query1.ClearFieldsInfo();
@@ -346,7 +346,7 @@ public sealed partial class CommissionWindow : BaseWindow
                     Value = helpers.FormatDateSlashed(d)
                 }
             };
-            var query = connection.AddQuery(transaction, StringTable.Get(-598061356), list);
+            var query = connection.AddQuery(transaction, StringTable.Get(-598061356), list, true);
             if (query.Status)
                 num = query.FieldGetDouble(StringTable.Get(-598117934));
 

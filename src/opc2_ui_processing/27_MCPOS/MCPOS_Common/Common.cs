@@ -1140,7 +1140,7 @@ public sealed class CommonHelpers
         return target.PadLeft(num, '0');
     }
 
-    public int FindItemIndex(string value1, List<LookupItem> value2, MatchMode type)
+    public int FindItemIndex(string value1, List<LookupItem> value2, MatchMode type = MatchMode.ByItem)
     {
         int idx;
 

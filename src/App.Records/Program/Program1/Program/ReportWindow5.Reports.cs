@@ -718,8 +718,8 @@ namespace App.Records
         {
             QueryParameter parameter = new QueryParameter();
 
-            parameter.Name(name);
-            parameter.Value(value);
+            parameter.Name = name;
+            parameter.Value = value;
 
             return parameter;
         }
