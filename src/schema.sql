@@ -76,15 +76,18 @@ CREATE TABLE `lists` (
 CREATE TABLE `listcolumns` (
   `ColumnList` VARCHAR(60),
   `ColumnNo` INTEGER,
+  `ColumnDescription` VARCHAR(100),
   `Expression` VARCHAR(255),
   `ColumnCaption` VARCHAR(60),
-  `ColumnDescription` VARCHAR(100),
   `DataType` VARCHAR(1),
   `ColumnWidth` INTEGER,
   `DefaultWidth` INTEGER,
   `ColumnFormat` VARCHAR(20),
   `HasTotal` INTEGER,
-  `IsFilterable` INTEGER
+  `IsFilterable` INTEGER,
+  `IsSortable` INTEGER,
+  `ColumnMinWidth` INTEGER,
+  `ColumnVisible` INTEGER
 );
 
 CREATE TABLE `listactions` (
@@ -418,7 +421,8 @@ CREATE TABLE `attendance` (
   `AttTariff` DECIMAL(15,2),
   `PlannedCode` VARCHAR(100),
   `EndTime` VARCHAR(100),
-  `AttTotal` DECIMAL(15,2)
+  `AttTotal` DECIMAL(15,2),
+  `AttNote` VARCHAR(100)
 );
 
 CREATE TABLE `payslips` (
@@ -435,16 +439,16 @@ CREATE TABLE `payslips` (
   `WorkedDays` DECIMAL(15,2),
   `PaidLeaveDays` DECIMAL(15,2),
   `EmploymentType` VARCHAR(100),
+  `BaseAmount` DECIMAL(15,2),
+  `Subcategory` VARCHAR(100),
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
   `SlipPayType` VARCHAR(100),
   `SecondExtra` DECIMAL(15,2),
   `FirstExtra` DECIMAL(15,2),
   `SlipBank` VARCHAR(100),
-  `BaseAmount` DECIMAL(15,2),
   `TaxFlag` VARCHAR(100),
   `SlipStatus` VARCHAR(100),
-  `Subcategory` VARCHAR(100),
   `InsuranceFlag` VARCHAR(100),
   `NoteCode` VARCHAR(100),
   `SlipGroup` VARCHAR(100),
@@ -496,7 +500,9 @@ CREATE TABLE `payslips` (
   `RelationId` VARCHAR(100),
   `SlipAccount` VARCHAR(100),
   `FlaggedDays` DECIMAL(15,2),
-  `UnflaggedDays` DECIMAL(15,2)
+  `UnflaggedDays` DECIMAL(15,2),
+  `CommissionBase` DECIMAL(15,2),
+  `CommissionRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `persons` (
@@ -849,7 +855,8 @@ CREATE TABLE `surgeries` (
   `CaseCost` DECIMAL(15,2),
   `SurgHospital` VARCHAR(100),
   `SurgMaster` VARCHAR(100),
-  `SurgType` VARCHAR(100)
+  `SurgType` VARCHAR(100),
+  `CaseCount` INTEGER
 );
 
 CREATE TABLE `surveys` (
@@ -1114,7 +1121,9 @@ CREATE TABLE `pricelist` (
   `PriceCode` VARCHAR(100),
   `PriceName` VARCHAR(100),
   `PriceAmount` DECIMAL(15,2),
-  `PriceQuantity` DECIMAL(15,2)
+  `PriceQuantity` DECIMAL(15,2),
+  `CommissionBase` DECIMAL(15,2),
+  `CommissionRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `bookings` (
@@ -1271,6 +1280,13 @@ CREATE TABLE `owners` (
 CREATE TABLE `tariffgroups` (
   `TgCode` VARCHAR(100),
   `TgName` VARCHAR(100)
+);
+
+CREATE TABLE `statuses` (
+  `StatusKey` VARCHAR(100),
+  `StatusName` VARCHAR(100),
+  `StatusAmount` DECIMAL(15,2),
+  `StatusFactor` DECIMAL(15,2)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
