@@ -682,7 +682,17 @@ CREATE TABLE `events` (
   `EventEnd` VARCHAR(100),
   `EventNote` VARCHAR(100),
   `EventPlace` VARCHAR(100),
-  `EventActive` VARCHAR(100)
+  `EventActive` VARCHAR(100),
+  `EventCity` VARCHAR(100),
+  `EventText1` VARCHAR(100),
+  `EventText2` VARCHAR(100),
+  `EventAmount` DECIMAL(15,2),
+  `EventDate1` DATE,
+  `EventDate2` DATE,
+  `EventDate3` DATE,
+  `EventDate4` DATE,
+  `EventDate5` DATE,
+  `EventDate6` DATE
 );
 
 CREATE TABLE `reportsettings` (
@@ -712,6 +722,7 @@ CREATE TABLE `wages` (
   `WageYear` VARCHAR(100),
   `WageMonth` VARCHAR(100),
   `WageDay` VARCHAR(100),
+  `WageSource` VARCHAR(100),
   `WageAmount` DECIMAL(15,2),
   `WageValue` DECIMAL(15,2),
   `WageDivisor` DECIMAL(15,2)
@@ -768,7 +779,10 @@ CREATE TABLE `limits` (
   `LimitAccount` VARCHAR(100),
   `LimitValue` DECIMAL(15,2),
   `LimitLabel` VARCHAR(100),
-  `LimitText` VARCHAR(100)
+  `LimitText` VARCHAR(100),
+  `LimitNature` VARCHAR(100),
+  `LimitTotal` DECIMAL(15,2),
+  `LimitLocked` VARCHAR(1)
 );
 
 CREATE TABLE `gradelimits` (
@@ -862,7 +876,10 @@ CREATE TABLE `surveys` (
 CREATE TABLE `reportlists` (
   `RlsCode` VARCHAR(100),
   `RlsHost` VARCHAR(100),
-  `RlsSelected` VARCHAR(1)
+  `RlsItem` VARCHAR(100),
+  `RlsOwner` VARCHAR(100),
+  `RlsSelected` VARCHAR(1),
+  `RlCategory` VARCHAR(100)
 );
 
 CREATE TABLE `insurance` (
@@ -1159,6 +1176,49 @@ CREATE TABLE `partners` (
   `PartnerActive` VARCHAR(1)
 );
 
+CREATE TABLE `reportitems` (
+  `RiName` VARCHAR(100),
+  `RiCode` VARCHAR(100),
+  `RiText` VARCHAR(100)
+);
+
+CREATE TABLE `tariffitems` (
+  `TiId` VARCHAR(100),
+  `TiName` VARCHAR(100),
+  `TiCode` VARCHAR(100),
+  `TiAmount` DECIMAL(15,2),
+  `TiCategory` VARCHAR(100)
+);
+
+CREATE TABLE `personperiods` (
+  `PpPerson` VARCHAR(100),
+  `PpYear` VARCHAR(100),
+  `PpPeriod` VARCHAR(100),
+  `PpHours` DECIMAL(15,2),
+  `PpDays` DECIMAL(15,2),
+  `PpAmount` DECIMAL(15,2),
+  `PpRate` DECIMAL(15,2),
+  `PpTotal` DECIMAL(15,2)
+);
+
+CREATE TABLE `itemtexts` (
+  `Code` VARCHAR(100),
+  `TextSource` VARCHAR(100),
+  `Text1` TEXT,
+  `Text2` TEXT,
+  `Text3` TEXT,
+  `Text4` TEXT
+);
+
+CREATE TABLE `personnotes` (
+  `PnSeq` INTEGER,
+  `PnPerson` VARCHAR(100),
+  `PnName` VARCHAR(100),
+  `PnAmount` DECIMAL(15,2),
+  `PnRate` DECIMAL(15,2),
+  `PnDate` DATE
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
@@ -1196,6 +1256,21 @@ CREATE TABLE `templates` (
 CREATE TABLE `jobtitles` (
   `JobCode` VARCHAR(100),
   `Position` VARCHAR(100)
+);
+
+CREATE TABLE `reporttypes` (
+  `RtCode` VARCHAR(100),
+  `RtName` VARCHAR(100)
+);
+
+CREATE TABLE `owners` (
+  `OwnerCode` VARCHAR(100),
+  `OwnerName` VARCHAR(100)
+);
+
+CREATE TABLE `tariffgroups` (
+  `TgCode` VARCHAR(100),
+  `TgName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
