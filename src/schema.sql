@@ -638,7 +638,8 @@ CREATE TABLE `persons` (
   `IncomeOvertime` DECIMAL(15,2),
   `IncomeAllowance` DECIMAL(15,2),
   `IncomeOther1` DECIMAL(15,2),
-  `IncomeOther2` DECIMAL(15,2)
+  `IncomeOther2` DECIMAL(15,2),
+  `SchedName` VARCHAR(100)
 );
 
 CREATE TABLE `payments` (
@@ -1287,6 +1288,16 @@ CREATE TABLE `statuses` (
   `StatusName` VARCHAR(100),
   `StatusAmount` DECIMAL(15,2),
   `StatusFactor` DECIMAL(15,2)
+);
+
+CREATE TABLE `subcategories` (
+  `SubcatCode` VARCHAR(100),
+  `SubcatName` VARCHAR(100)
+);
+
+CREATE TABLE `schedules` (
+  `SchedCode` VARCHAR(100),
+  `SchedName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
