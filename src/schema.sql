@@ -441,6 +441,7 @@ CREATE TABLE `payslips` (
   `EmploymentType` VARCHAR(100),
   `BaseAmount` DECIMAL(15,2),
   `Subcategory` VARCHAR(100),
+  `RangeFlag` VARCHAR(100),
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
   `SlipPayType` VARCHAR(100),
@@ -493,7 +494,6 @@ CREATE TABLE `payslips` (
   `OvertimeHours` DECIMAL(15,2),
   `WorkedHours` DECIMAL(15,2),
   `PostalCode` VARCHAR(100),
-  `RangeFlag` VARCHAR(100),
   `DepartmentCode` DECIMAL(15,2),
   `AbsenceDays` DECIMAL(15,2),
   `StaffCategory` VARCHAR(100),
@@ -732,7 +732,9 @@ CREATE TABLE `wages` (
   `WageSource` VARCHAR(100),
   `WageAmount` DECIMAL(15,2),
   `WageValue` DECIMAL(15,2),
-  `WageDivisor` DECIMAL(15,2)
+  `WageDivisor` DECIMAL(15,2),
+  `WageCode` VARCHAR(100),
+  `WageOrigin` DECIMAL(15,2)
 );
 
 CREATE TABLE `history` (
@@ -1227,6 +1229,14 @@ CREATE TABLE `personnotes` (
   `PnAmount` DECIMAL(15,2),
   `PnRate` DECIMAL(15,2),
   `PnDate` DATE
+);
+
+CREATE TABLE `personevents` (
+  `PeId` VARCHAR(100),
+  `PeDate` DATE,
+  `PeDescription` VARCHAR(100),
+  `PeNote` VARCHAR(100),
+  `PeReference` VARCHAR(100)
 );
 
 CREATE TABLE `extralines` (
