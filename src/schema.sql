@@ -290,7 +290,8 @@ CREATE TABLE `stockitems` (
   `StockCategory` VARCHAR(100),
   `StockQuantity` DECIMAL(15,2),
   `StockPrice` DECIMAL(15,2),
-  `StockValue` DECIMAL(15,2)
+  `StockValue` DECIMAL(15,2),
+  `StockActive` VARCHAR(1)
 );
 
 CREATE TABLE `allowances` (
@@ -704,8 +705,8 @@ CREATE TABLE `events` (
 
 CREATE TABLE `reportsettings` (
   `RsCode` VARCHAR(100),
-  `Details` VARCHAR(100),
-  `Title` VARCHAR(100)
+  `Title` VARCHAR(100),
+  `Details` VARCHAR(100)
 );
 
 CREATE TABLE `shifts` (
@@ -897,6 +898,7 @@ CREATE TABLE `insurance` (
   `InsYear` VARCHAR(100),
   `InsMonth` VARCHAR(100),
   `InsText5` VARCHAR(100),
+  `InsSerial` INTEGER,
   `InsText1` VARCHAR(100),
   `InsDate1` DATE,
   `InsDate2` DATE,
@@ -938,7 +940,11 @@ CREATE TABLE `documents` (
   `Name` VARCHAR(100),
   `EntryKind` VARCHAR(100),
   `ContraAccount` VARCHAR(100),
-  `DocPartner` VARCHAR(100)
+  `DocPartner` VARCHAR(100),
+  `DocYear` VARCHAR(100),
+  `DocPeriod` VARCHAR(100),
+  `DocNote` VARCHAR(100),
+  `DocRemark` VARCHAR(100)
 );
 
 CREATE TABLE `postingtexts` (
@@ -1239,6 +1245,23 @@ CREATE TABLE `personevents` (
   `PeReference` VARCHAR(100)
 );
 
+CREATE TABLE `tariffgroups` (
+  `TgCode` VARCHAR(100),
+  `TgName` VARCHAR(100)
+);
+
+CREATE TABLE `reporttypes` (
+  `RtCode` VARCHAR(100),
+  `RtName` VARCHAR(100)
+);
+
+CREATE TABLE `templates` (
+  `TemplateText` TEXT,
+  `Code` VARCHAR(100),
+  `Name` VARCHAR(100),
+  `CompanyCode` VARCHAR(100)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
@@ -1267,30 +1290,14 @@ CREATE TABLE `worklog` (
   `ShiftAbsence` VARCHAR(100)
 );
 
-CREATE TABLE `templates` (
-  `Code` VARCHAR(100),
-  `Name` VARCHAR(100),
-  `CompanyCode` VARCHAR(100)
-);
-
 CREATE TABLE `jobtitles` (
   `JobCode` VARCHAR(100),
   `Position` VARCHAR(100)
 );
 
-CREATE TABLE `reporttypes` (
-  `RtCode` VARCHAR(100),
-  `RtName` VARCHAR(100)
-);
-
 CREATE TABLE `owners` (
   `OwnerCode` VARCHAR(100),
   `OwnerName` VARCHAR(100)
-);
-
-CREATE TABLE `tariffgroups` (
-  `TgCode` VARCHAR(100),
-  `TgName` VARCHAR(100)
 );
 
 CREATE TABLE `statuses` (
