@@ -56,6 +56,7 @@ namespace Microsoft.Office.Interop.Excel
     {
         dynamic this[object RowIndex, object ColumnIndex] { get; set; }
         object Value2 { get; set; }
+        object Text { get; }
         object get_Value(object RangeValueDataType);
         Interior Interior { get; }
         object AutoFit();

@@ -89,13 +89,13 @@ namespace App.Records
                         DialogService.ShowMessage(this, localizer.Localize("c3dffe406f3a121a4ada775387d268a71ba3b100dde02e9c7f75504db2f73a75"), localizer.Localize("cdc3ef3e9790e757329d977c7a2265c63c286b43c3e49c20e36b1e6ec760b8ee"), MessageIcon.Error);
                         return;
                     }
-                    ((ExcelApplication2)excelApp).nhs = false;
-                    foreach (Microsoft.Office.Interop.Excel.Worksheet xlSheet in ((ExcelApplication2)excelApp).nhq.Open(b, 0, true, 5, string.Empty, string.Empty, true, ExcelConstants.xlWindows, "\t", false, false, 0, true, 1, 0).nhp)
+                    ((ExcelApplication2)excelApp).DisplayAlerts = false;
+                    foreach (Microsoft.Office.Interop.Excel.Worksheet xlSheet in ((ExcelApplication2)excelApp).Workbooks.Open(b, 0, true, 5, string.Empty, string.Empty, true, ExcelConstants.xlWindows, "\t", false, false, 0, true, 1, 0).Worksheets)
                     {
                         sheetItems.Add(new CheckableItem { Checked = true, Name = xlSheet.Name });
                     }
 
-                    ((ExcelApplication2)excelApp).nhq.Close();
+                    ((ExcelApplication2)excelApp).Workbooks.Close();
                     ((ExcelApplication2)excelApp).Quit();
                     sheetList.ItemsSource = sheetItems;
                 }
@@ -554,16 +554,16 @@ namespace App.Records
                 monthText = helpers.PadNumber(monthCombo.SelectedIndex + 1, 2);
                 month3 = ((LookupItem)monthCombo.SelectedItem).Desc.Substring(0, 3);
 
-                ExcelWorkbook workbook = ((ExcelApplication2)excelApp).nhq.Open((string)folderBox.Header, 0, true, 5, string.Empty, string.Empty, true, ExcelConstants.xlWindows, "\t", false, false, 0, true, 1, 0);
+                ExcelWorkbook workbook = ((ExcelApplication2)excelApp).Workbooks.Open((string)folderBox.Header, 0, true, 5, string.Empty, string.Empty, true, ExcelConstants.xlWindows, "\t", false, false, 0, true, 1, 0);
 
                 foreach (CheckableItem tableN in sheetItems)
                 {
                     if (tableN.Checked)
                     {
-                        xlSheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.nhp.Item[tableN.Name];
+                        xlSheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Worksheets[tableN.Name];
 
-                        cellText = (string)(xlSheet.nhm[1, ColumnIndex(StringTable.akd(-598166877))] as CellAccessor).nhk;
-                        monthCell = (string)(xlSheet.nhm[11, ColumnIndex(StringTable.akd(-598166877))] as CellAccessor).nhk;
+                        cellText = (string)(xlSheet.Cells[1, ColumnIndex(StringTable.akd(-598166877))] as CellAccessor).Text;
+                        monthCell = (string)(xlSheet.Cells[11, ColumnIndex(StringTable.akd(-598166877))] as CellAccessor).Text;
 
                         if (cellText.ToUpper() == StringTable.akd(-598101521) && month3.ToUpper() == monthCell.Substring(0, 3).ToUpper())
                         {
@@ -851,7 +851,7 @@ namespace App.Records
                     }
                 }
 
-                ((ExcelApplication2)excelApp).nhq.Close();
+                ((ExcelApplication2)excelApp).Workbooks.Close();
                 ((ExcelApplication2)excelApp).Quit();
 
                 if (retVal >= 0)
@@ -903,7 +903,7 @@ namespace App.Records
         private string ReadCell(Microsoft.Office.Interop.Excel.Worksheet xlSheet, int row, int col)
         {
             string result;
-            dynamic value = (xlSheet.nhm[row, col] as CellAccessor).get_Value(Type.Missing);
+            dynamic value = (xlSheet.Cells[row, col] as CellAccessor).get_Value(Type.Missing);
             if (value != null)
             {
                 if (value.GetType().Name == StringTable.akd(-598101895))
@@ -1054,9 +1054,9 @@ namespace App.Records
 
             if (workSheet != null)
             {
-                field = (string)(workSheet.nhm[row, ColumnIndex(StringTable.akd(-598187740))] as CellAccessor).nhk;
-                time1 = (string)(workSheet.nhm[row, ColumnIndex(StringTable.akd(-598166853))] as CellAccessor).nhk;
-                time2 = (string)(workSheet.nhm[row, ColumnIndex(StringTable.akd(-598156223))] as CellAccessor).nhk;
+                field = (string)(workSheet.Cells[row, ColumnIndex(StringTable.akd(-598187740))] as CellAccessor).Text;
+                time1 = (string)(workSheet.Cells[row, ColumnIndex(StringTable.akd(-598166853))] as CellAccessor).Text;
+                time2 = (string)(workSheet.Cells[row, ColumnIndex(StringTable.akd(-598156223))] as CellAccessor).Text;
             }
             else if (quer != null)
             {
