@@ -456,6 +456,17 @@ namespace Shared
       }
       return ret;
     }
+    /// <summary>
+    /// A number given as the text of a form field: stored with the given decimals; an empty or
+    /// non-numeric text is stored as text (null when empty and setNull).
+    /// </summary>
+    public bool FieldPut(string FieldName, string Value, int Decimal, bool setNull)
+    {
+      double number;
+      if (Value != string.Empty && double.TryParse(Value, out number))
+        return FieldPut(FieldName, number, Decimal, setNull);
+      return FieldPut(FieldName, Value, setNull);
+    }
 
     public bool FieldPutDate(string FieldName, string Value)
     {
