@@ -165,7 +165,8 @@ CREATE TABLE `calendar` (
   `Day28` VARCHAR(100),
   `Day29` VARCHAR(100),
   `Day30` VARCHAR(100),
-  `Day31` VARCHAR(100)
+  `Day31` VARCHAR(100),
+  `MonthCode` VARCHAR(100)
 );
 
 CREATE TABLE `ledger` (
@@ -204,7 +205,8 @@ CREATE TABLE `postings` (
   `PeriodTo` DATE,
   `Total` DECIMAL(15,2),
   `ChangedBy` VARCHAR(100),
-  `ChangedOn` DATE
+  `ChangedOn` DATE,
+  `YearTaxExtra` DECIMAL(15,2)
 );
 
 CREATE TABLE `overtime` (
@@ -327,7 +329,8 @@ CREATE TABLE `projects` (
   `ProjectRate` DECIMAL(15,2),
   `ProjectAccount` VARCHAR(100),
   `ProjectName` VARCHAR(100),
-  `ProjectGroup` VARCHAR(100)
+  `ProjectGroup` VARCHAR(100),
+  `ProjectReason` VARCHAR(100)
 );
 
 CREATE TABLE `HesapPlanlari` (
@@ -350,7 +353,9 @@ CREATE TABLE `HesapPlanlari` (
   `HpNote1` VARCHAR(100),
   `HpNote2` VARCHAR(100),
   `HpNote3` VARCHAR(100),
-  `HpNote4` VARCHAR(100)
+  `HpNote4` VARCHAR(100),
+  `HpNote5` VARCHAR(100),
+  `HpNote6` VARCHAR(100)
 );
 
 CREATE TABLE `accounts` (
@@ -423,7 +428,8 @@ CREATE TABLE `attendance` (
   `PlannedCode` VARCHAR(100),
   `EndTime` VARCHAR(100),
   `AttTotal` DECIMAL(15,2),
-  `AttNote` VARCHAR(100)
+  `AttNote` VARCHAR(100),
+  `AttRemark` VARCHAR(100)
 );
 
 CREATE TABLE `payslips` (
@@ -640,7 +646,14 @@ CREATE TABLE `persons` (
   `IncomeAllowance` DECIMAL(15,2),
   `IncomeOther1` DECIMAL(15,2),
   `IncomeOther2` DECIMAL(15,2),
-  `SchedName` VARCHAR(100)
+  `SchedName` VARCHAR(100),
+  `ContractEnd` DATE,
+  `ListMark` VARCHAR(1),
+  `ListText1` VARCHAR(100),
+  `ListText2` VARCHAR(100),
+  `RoundedTax` DECIMAL(15,2),
+  `RoundedExtra` DECIMAL(15,2),
+  `RoundedTotal` DECIMAL(15,2)
 );
 
 CREATE TABLE `payments` (
@@ -706,7 +719,8 @@ CREATE TABLE `events` (
 CREATE TABLE `reportsettings` (
   `RsCode` VARCHAR(100),
   `Title` VARCHAR(100),
-  `Details` VARCHAR(100)
+  `Details` VARCHAR(100),
+  `PromptCode` VARCHAR(100)
 );
 
 CREATE TABLE `shifts` (
@@ -765,7 +779,9 @@ CREATE TABLE `history` (
   `HistTo` DATE,
   `HistRenewal` DATE,
   `HistActive` VARCHAR(1),
-  `HistKind` VARCHAR(100)
+  `HistKind` VARCHAR(100),
+  `HistCompany` VARCHAR(100),
+  `HistRegister` VARCHAR(100)
 );
 
 CREATE TABLE `notes` (
@@ -944,7 +960,9 @@ CREATE TABLE `documents` (
   `DocYear` VARCHAR(100),
   `DocPeriod` VARCHAR(100),
   `DocNote` VARCHAR(100),
-  `DocRemark` VARCHAR(100)
+  `DocRemark` VARCHAR(100),
+  `ReturnCode` VARCHAR(100),
+  `DocumentCode` VARCHAR(100)
 );
 
 CREATE TABLE `postingtexts` (
@@ -1037,7 +1055,8 @@ CREATE TABLE `ratesteps` (
 
 CREATE TABLE `periods` (
   `PeriodCode` VARCHAR(100),
-  `PeriodName` VARCHAR(100)
+  `PeriodName` VARCHAR(100),
+  `ParentCode` VARCHAR(100)
 );
 
 CREATE TABLE `positions` (
@@ -1053,7 +1072,8 @@ CREATE TABLE `positions` (
   `PosFlag9` VARCHAR(100),
   `PosFlag10` VARCHAR(100),
   `PosCategory` DECIMAL(15,2),
-  `WorkDays` DECIMAL(15,2)
+  `WorkDays` DECIMAL(15,2),
+  `PosTypeFlag` VARCHAR(1)
 );
 
 CREATE TABLE `flags` (
@@ -1191,7 +1211,8 @@ CREATE TABLE `partners` (
   `PartnerZip` VARCHAR(100),
   `PartnerPhone` VARCHAR(100),
   `PartnerFax` VARCHAR(100),
-  `PartnerActive` VARCHAR(1)
+  `PartnerActive` VARCHAR(1),
+  `GridCode` VARCHAR(100)
 );
 
 CREATE TABLE `reportitems` (
@@ -1315,6 +1336,11 @@ CREATE TABLE `subcategories` (
 CREATE TABLE `schedules` (
   `SchedCode` VARCHAR(100),
   `SchedName` VARCHAR(100)
+);
+
+CREATE TABLE `accrualtypes` (
+  `AccrualCode` VARCHAR(100),
+  `AccrualName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
