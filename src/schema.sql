@@ -77,10 +77,10 @@ CREATE TABLE `listcolumns` (
   `ColumnList` VARCHAR(60),
   `ColumnNo` INTEGER,
   `ColumnDescription` VARCHAR(100),
+  `ColumnWidth` INTEGER,
   `Expression` VARCHAR(255),
   `ColumnCaption` VARCHAR(60),
   `DataType` VARCHAR(1),
-  `ColumnWidth` INTEGER,
   `DefaultWidth` INTEGER,
   `ColumnFormat` VARCHAR(20),
   `HasTotal` INTEGER,
@@ -523,10 +523,11 @@ CREATE TABLE `persons` (
   `PersonFunction` VARCHAR(100),
   `CardNote` VARCHAR(100),
   `PostalCode` VARCHAR(100),
+  `IdNumber` VARCHAR(100),
+  `GroupCode` VARCHAR(100),
   `Caption` VARCHAR(100),
   `BirthDate` DATE,
   `BirthPlace` VARCHAR(100),
-  `IdNumber` VARCHAR(100),
   `Street` VARCHAR(100),
   `HouseNo` VARCHAR(100),
   `FlatNo` VARCHAR(100),
@@ -573,7 +574,6 @@ CREATE TABLE `persons` (
   `SecondTo` DATE,
   `ExitDate` DATE,
   `Disabled` VARCHAR(1),
-  `GroupCode` VARCHAR(100),
   `Section` VARCHAR(100),
   `PersonText1` VARCHAR(100),
   `PersonText2` VARCHAR(100),
@@ -1233,11 +1233,11 @@ CREATE TABLE `personperiods` (
   `PpPerson` VARCHAR(100),
   `PpYear` VARCHAR(100),
   `PpPeriod` VARCHAR(100),
+  `PpTotal` DECIMAL(15,2),
   `PpHours` DECIMAL(15,2),
   `PpDays` DECIMAL(15,2),
   `PpAmount` DECIMAL(15,2),
-  `PpRate` DECIMAL(15,2),
-  `PpTotal` DECIMAL(15,2)
+  `PpRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `itemtexts` (
@@ -1279,8 +1279,9 @@ CREATE TABLE `reporttypes` (
 CREATE TABLE `templates` (
   `TemplateText` TEXT,
   `Code` VARCHAR(100),
-  `Name` VARCHAR(100),
-  `CompanyCode` VARCHAR(100)
+  `TemplateGroup` VARCHAR(100),
+  `CompanyCode` VARCHAR(100),
+  `Name` VARCHAR(100)
 );
 
 CREATE TABLE `extralines` (
