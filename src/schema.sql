@@ -1035,7 +1035,7 @@ CREATE TABLE `cities` (
 );
 
 CREATE TABLE `functions` (
-  `FunctionName` VARCHAR(100),
+  `FunctionTitle` VARCHAR(100),
   `FunctionPhone` VARCHAR(100),
   `FunctionEmail` VARCHAR(100),
   `FunctionAddress` VARCHAR(100),
