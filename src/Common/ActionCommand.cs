@@ -1,10 +1,14 @@
+global using PreDefinedFunc = Shared.PreDefinedFunc;
 using System.Windows.Controls;
 
-/// <summary>
-/// Runs a grid command for the grid's QueryView and returns a text (empty when there is nothing to tell).
-/// FunctionRegistry registers one for each command name.
-/// </summary>
-public delegate string PreDefinedFunc(QueryView view);
+namespace Shared
+{
+    /// <summary>
+    /// Runs a grid command for the grid's QueryView and returns a text (empty when there is nothing to tell).
+    /// FunctionRegistry registers one for each command name.
+    /// </summary>
+    public delegate string PreDefinedFunc(QueryView view);
+}
 
 /// <summary>
 /// A command of a grid: its code (Name), caption and text, icon, the function that runs it and

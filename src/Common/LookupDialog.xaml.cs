@@ -17,6 +17,9 @@ namespace App.Records
 
         private readonly QueryView view;
 
+        // The grid's view: after the dialog closes its definitions hold the chosen row's fields.
+        public QueryView Query => view;
+
         public LookupDialog(string name, List<DialogField> fields, DialogMode mode)
             : this(name, fields, string.Empty, mode)
         {

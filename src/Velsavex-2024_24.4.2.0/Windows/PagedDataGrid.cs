@@ -226,6 +226,35 @@ public sealed class FormController
 		return result;
 	}
 
+	// F1 on a time field: the current time, in the field's prompt format (hours and minutes when it has none).
+	public bool PickTime()
+	{
+		string format = Fields[CurrentIndex].GetPrompt();
+		Fields[CurrentIndex].Editor.Text = DateTime.Now.ToString((format != string.Empty) ? format : System.Globalization.DateTimeFormatInfo.InvariantInfo.ShortTimePattern, System.Globalization.CultureInfo.InvariantCulture);
+		return true;
+	}
+
+	// Checks a field again (as when it loses the focus) and shows the result on its label and the status line.
+	public void RefreshField(string name)
+	{
+		int index = IndexOf(name);
+		if (index < 0)
+		{
+			return;
+		}
+		InputField item = Fields[index];
+		CurrentIndex = index;
+		bool valid = item.Validator == null || item.Validator();
+		if (valid && this.InfoPanel != null)
+		{
+			this.InfoPanel.statusLabel.Text = string.Empty;
+		}
+		if (item.Label != null)
+		{
+			item.Label.Foreground = valid ? item.BorderBrush : item.InvalidBrush;
+		}
+	}
+
 	public void ShowStatus(string message)
 	{
 		InfoPanel.statusLabel.Text = message;
@@ -1081,6 +1110,8 @@ public sealed class FormController
 
 	public SaveHandler DeleteCallback { get => OnDelete; set => OnDelete = value; }
 
+	public SaveHandler helpButton { get => OnDelete; set => OnDelete = value; }
+
 	public Window Window { get => Owner; set => Owner = value; }
 
 	public Window OwnerWindow { get => Owner; set => Owner = value; }
@@ -1251,6 +1282,8 @@ public sealed class FormController
 
 	public void buh(string name, string value) => SetValue(name, value);
 
+	public void buh(string name, double value, int decimals) => SetValue(name, value, decimals);
+
 	public void SetFieldValue(string name, string value) => SetValue(name, value);
 
 	public InputField buh(string name, string value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, validator, label, editor, rules, hint);
@@ -1265,6 +1298,12 @@ public sealed class FormController
 
 	public InputField buh(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
+	public InputField Build(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField Build(string name, double value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField Build(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
 	public InputField AddField(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
 	public InputField FormComponent(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
@@ -1278,6 +1317,8 @@ public sealed class FormController
 	public string GetFieldValue(string name) => GetText(name);
 
 	public string GetValue(string name) => GetText(name);
+
+	public bool GetValue() => ValidateDate();
 
 	public string GetString(string name) => GetText(name);
 
