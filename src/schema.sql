@@ -76,15 +76,18 @@ CREATE TABLE `lists` (
 CREATE TABLE `listcolumns` (
   `ColumnList` VARCHAR(60),
   `ColumnNo` INTEGER,
+  `ColumnDescription` VARCHAR(100),
+  `ColumnWidth` INTEGER,
   `Expression` VARCHAR(255),
   `ColumnCaption` VARCHAR(60),
-  `ColumnDescription` VARCHAR(100),
   `DataType` VARCHAR(1),
-  `ColumnWidth` INTEGER,
   `DefaultWidth` INTEGER,
   `ColumnFormat` VARCHAR(20),
   `HasTotal` INTEGER,
-  `IsFilterable` INTEGER
+  `IsFilterable` INTEGER,
+  `IsSortable` INTEGER,
+  `ColumnMinWidth` INTEGER,
+  `ColumnVisible` INTEGER
 );
 
 CREATE TABLE `listactions` (
@@ -162,7 +165,8 @@ CREATE TABLE `calendar` (
   `Day28` VARCHAR(100),
   `Day29` VARCHAR(100),
   `Day30` VARCHAR(100),
-  `Day31` VARCHAR(100)
+  `Day31` VARCHAR(100),
+  `MonthCode` VARCHAR(100)
 );
 
 CREATE TABLE `ledger` (
@@ -201,7 +205,8 @@ CREATE TABLE `postings` (
   `PeriodTo` DATE,
   `Total` DECIMAL(15,2),
   `ChangedBy` VARCHAR(100),
-  `ChangedOn` DATE
+  `ChangedOn` DATE,
+  `YearTaxExtra` DECIMAL(15,2)
 );
 
 CREATE TABLE `overtime` (
@@ -287,7 +292,8 @@ CREATE TABLE `stockitems` (
   `StockCategory` VARCHAR(100),
   `StockQuantity` DECIMAL(15,2),
   `StockPrice` DECIMAL(15,2),
-  `StockValue` DECIMAL(15,2)
+  `StockValue` DECIMAL(15,2),
+  `StockActive` VARCHAR(1)
 );
 
 CREATE TABLE `allowances` (
@@ -323,7 +329,8 @@ CREATE TABLE `projects` (
   `ProjectRate` DECIMAL(15,2),
   `ProjectAccount` VARCHAR(100),
   `ProjectName` VARCHAR(100),
-  `ProjectGroup` VARCHAR(100)
+  `ProjectGroup` VARCHAR(100),
+  `ProjectReason` VARCHAR(100)
 );
 
 CREATE TABLE `HesapPlanlari` (
@@ -346,7 +353,9 @@ CREATE TABLE `HesapPlanlari` (
   `HpNote1` VARCHAR(100),
   `HpNote2` VARCHAR(100),
   `HpNote3` VARCHAR(100),
-  `HpNote4` VARCHAR(100)
+  `HpNote4` VARCHAR(100),
+  `HpNote5` VARCHAR(100),
+  `HpNote6` VARCHAR(100)
 );
 
 CREATE TABLE `accounts` (
@@ -418,7 +427,9 @@ CREATE TABLE `attendance` (
   `AttTariff` DECIMAL(15,2),
   `PlannedCode` VARCHAR(100),
   `EndTime` VARCHAR(100),
-  `AttTotal` DECIMAL(15,2)
+  `AttTotal` DECIMAL(15,2),
+  `AttNote` VARCHAR(100),
+  `AttRemark` VARCHAR(100)
 );
 
 CREATE TABLE `payslips` (
@@ -435,16 +446,17 @@ CREATE TABLE `payslips` (
   `WorkedDays` DECIMAL(15,2),
   `PaidLeaveDays` DECIMAL(15,2),
   `EmploymentType` VARCHAR(100),
+  `BaseAmount` DECIMAL(15,2),
+  `Subcategory` VARCHAR(100),
+  `RangeFlag` VARCHAR(100),
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
   `SlipPayType` VARCHAR(100),
   `SecondExtra` DECIMAL(15,2),
   `FirstExtra` DECIMAL(15,2),
   `SlipBank` VARCHAR(100),
-  `BaseAmount` DECIMAL(15,2),
   `TaxFlag` VARCHAR(100),
   `SlipStatus` VARCHAR(100),
-  `Subcategory` VARCHAR(100),
   `InsuranceFlag` VARCHAR(100),
   `NoteCode` VARCHAR(100),
   `SlipGroup` VARCHAR(100),
@@ -489,14 +501,15 @@ CREATE TABLE `payslips` (
   `OvertimeHours` DECIMAL(15,2),
   `WorkedHours` DECIMAL(15,2),
   `PostalCode` VARCHAR(100),
-  `RangeFlag` VARCHAR(100),
   `DepartmentCode` DECIMAL(15,2),
   `AbsenceDays` DECIMAL(15,2),
   `StaffCategory` VARCHAR(100),
   `RelationId` VARCHAR(100),
   `SlipAccount` VARCHAR(100),
   `FlaggedDays` DECIMAL(15,2),
-  `UnflaggedDays` DECIMAL(15,2)
+  `UnflaggedDays` DECIMAL(15,2),
+  `CommissionBase` DECIMAL(15,2),
+  `CommissionRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `persons` (
@@ -510,10 +523,11 @@ CREATE TABLE `persons` (
   `PersonFunction` VARCHAR(100),
   `CardNote` VARCHAR(100),
   `PostalCode` VARCHAR(100),
+  `IdNumber` VARCHAR(100),
+  `GroupCode` VARCHAR(100),
   `Caption` VARCHAR(100),
   `BirthDate` DATE,
   `BirthPlace` VARCHAR(100),
-  `IdNumber` VARCHAR(100),
   `Street` VARCHAR(100),
   `HouseNo` VARCHAR(100),
   `FlatNo` VARCHAR(100),
@@ -560,7 +574,6 @@ CREATE TABLE `persons` (
   `SecondTo` DATE,
   `ExitDate` DATE,
   `Disabled` VARCHAR(1),
-  `GroupCode` VARCHAR(100),
   `Section` VARCHAR(100),
   `PersonText1` VARCHAR(100),
   `PersonText2` VARCHAR(100),
@@ -632,7 +645,15 @@ CREATE TABLE `persons` (
   `IncomeOvertime` DECIMAL(15,2),
   `IncomeAllowance` DECIMAL(15,2),
   `IncomeOther1` DECIMAL(15,2),
-  `IncomeOther2` DECIMAL(15,2)
+  `IncomeOther2` DECIMAL(15,2),
+  `SchedName` VARCHAR(100),
+  `ContractEnd` DATE,
+  `ListMark` VARCHAR(1),
+  `ListText1` VARCHAR(100),
+  `ListText2` VARCHAR(100),
+  `RoundedTax` DECIMAL(15,2),
+  `RoundedExtra` DECIMAL(15,2),
+  `RoundedTotal` DECIMAL(15,2)
 );
 
 CREATE TABLE `payments` (
@@ -682,13 +703,24 @@ CREATE TABLE `events` (
   `EventEnd` VARCHAR(100),
   `EventNote` VARCHAR(100),
   `EventPlace` VARCHAR(100),
-  `EventActive` VARCHAR(100)
+  `EventActive` VARCHAR(100),
+  `EventCity` VARCHAR(100),
+  `EventText1` VARCHAR(100),
+  `EventText2` VARCHAR(100),
+  `EventAmount` DECIMAL(15,2),
+  `EventDate1` DATE,
+  `EventDate2` DATE,
+  `EventDate3` DATE,
+  `EventDate4` DATE,
+  `EventDate5` DATE,
+  `EventDate6` DATE
 );
 
 CREATE TABLE `reportsettings` (
   `RsCode` VARCHAR(100),
+  `Title` VARCHAR(100),
   `Details` VARCHAR(100),
-  `Title` VARCHAR(100)
+  `PromptCode` VARCHAR(100)
 );
 
 CREATE TABLE `shifts` (
@@ -712,9 +744,12 @@ CREATE TABLE `wages` (
   `WageYear` VARCHAR(100),
   `WageMonth` VARCHAR(100),
   `WageDay` VARCHAR(100),
+  `WageSource` VARCHAR(100),
   `WageAmount` DECIMAL(15,2),
   `WageValue` DECIMAL(15,2),
-  `WageDivisor` DECIMAL(15,2)
+  `WageDivisor` DECIMAL(15,2),
+  `WageCode` VARCHAR(100),
+  `WageOrigin` DECIMAL(15,2)
 );
 
 CREATE TABLE `history` (
@@ -744,7 +779,9 @@ CREATE TABLE `history` (
   `HistTo` DATE,
   `HistRenewal` DATE,
   `HistActive` VARCHAR(1),
-  `HistKind` VARCHAR(100)
+  `HistKind` VARCHAR(100),
+  `HistCompany` VARCHAR(100),
+  `HistRegister` VARCHAR(100)
 );
 
 CREATE TABLE `notes` (
@@ -768,7 +805,10 @@ CREATE TABLE `limits` (
   `LimitAccount` VARCHAR(100),
   `LimitValue` DECIMAL(15,2),
   `LimitLabel` VARCHAR(100),
-  `LimitText` VARCHAR(100)
+  `LimitText` VARCHAR(100),
+  `LimitNature` VARCHAR(100),
+  `LimitTotal` DECIMAL(15,2),
+  `LimitLocked` VARCHAR(1)
 );
 
 CREATE TABLE `gradelimits` (
@@ -835,7 +875,8 @@ CREATE TABLE `surgeries` (
   `CaseCost` DECIMAL(15,2),
   `SurgHospital` VARCHAR(100),
   `SurgMaster` VARCHAR(100),
-  `SurgType` VARCHAR(100)
+  `SurgType` VARCHAR(100),
+  `CaseCount` INTEGER
 );
 
 CREATE TABLE `surveys` (
@@ -862,7 +903,10 @@ CREATE TABLE `surveys` (
 CREATE TABLE `reportlists` (
   `RlsCode` VARCHAR(100),
   `RlsHost` VARCHAR(100),
-  `RlsSelected` VARCHAR(1)
+  `RlsItem` VARCHAR(100),
+  `RlsOwner` VARCHAR(100),
+  `RlsSelected` VARCHAR(1),
+  `RlCategory` VARCHAR(100)
 );
 
 CREATE TABLE `insurance` (
@@ -870,6 +914,7 @@ CREATE TABLE `insurance` (
   `InsYear` VARCHAR(100),
   `InsMonth` VARCHAR(100),
   `InsText5` VARCHAR(100),
+  `InsSerial` INTEGER,
   `InsText1` VARCHAR(100),
   `InsDate1` DATE,
   `InsDate2` DATE,
@@ -911,7 +956,13 @@ CREATE TABLE `documents` (
   `Name` VARCHAR(100),
   `EntryKind` VARCHAR(100),
   `ContraAccount` VARCHAR(100),
-  `DocPartner` VARCHAR(100)
+  `DocPartner` VARCHAR(100),
+  `DocYear` VARCHAR(100),
+  `DocPeriod` VARCHAR(100),
+  `DocNote` VARCHAR(100),
+  `DocRemark` VARCHAR(100),
+  `ReturnCode` VARCHAR(100),
+  `DocumentCode` VARCHAR(100)
 );
 
 CREATE TABLE `postingtexts` (
@@ -1004,7 +1055,8 @@ CREATE TABLE `ratesteps` (
 
 CREATE TABLE `periods` (
   `PeriodCode` VARCHAR(100),
-  `PeriodName` VARCHAR(100)
+  `PeriodName` VARCHAR(100),
+  `ParentCode` VARCHAR(100)
 );
 
 CREATE TABLE `positions` (
@@ -1020,7 +1072,8 @@ CREATE TABLE `positions` (
   `PosFlag9` VARCHAR(100),
   `PosFlag10` VARCHAR(100),
   `PosCategory` DECIMAL(15,2),
-  `WorkDays` DECIMAL(15,2)
+  `WorkDays` DECIMAL(15,2),
+  `PosTypeFlag` VARCHAR(1)
 );
 
 CREATE TABLE `flags` (
@@ -1097,7 +1150,9 @@ CREATE TABLE `pricelist` (
   `PriceCode` VARCHAR(100),
   `PriceName` VARCHAR(100),
   `PriceAmount` DECIMAL(15,2),
-  `PriceQuantity` DECIMAL(15,2)
+  `PriceQuantity` DECIMAL(15,2),
+  `CommissionBase` DECIMAL(15,2),
+  `CommissionRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `bookings` (
@@ -1156,7 +1211,77 @@ CREATE TABLE `partners` (
   `PartnerZip` VARCHAR(100),
   `PartnerPhone` VARCHAR(100),
   `PartnerFax` VARCHAR(100),
-  `PartnerActive` VARCHAR(1)
+  `PartnerActive` VARCHAR(1),
+  `GridCode` VARCHAR(100)
+);
+
+CREATE TABLE `reportitems` (
+  `RiName` VARCHAR(100),
+  `RiCode` VARCHAR(100),
+  `RiText` VARCHAR(100)
+);
+
+CREATE TABLE `tariffitems` (
+  `TiId` VARCHAR(100),
+  `TiName` VARCHAR(100),
+  `TiCode` VARCHAR(100),
+  `TiAmount` DECIMAL(15,2),
+  `TiCategory` VARCHAR(100)
+);
+
+CREATE TABLE `personperiods` (
+  `PpPerson` VARCHAR(100),
+  `PpYear` VARCHAR(100),
+  `PpPeriod` VARCHAR(100),
+  `PpTotal` DECIMAL(15,2),
+  `PpHours` DECIMAL(15,2),
+  `PpDays` DECIMAL(15,2),
+  `PpAmount` DECIMAL(15,2),
+  `PpRate` DECIMAL(15,2)
+);
+
+CREATE TABLE `itemtexts` (
+  `Code` VARCHAR(100),
+  `TextSource` VARCHAR(100),
+  `Text1` TEXT,
+  `Text2` TEXT,
+  `Text3` TEXT,
+  `Text4` TEXT
+);
+
+CREATE TABLE `personnotes` (
+  `PnSeq` INTEGER,
+  `PnPerson` VARCHAR(100),
+  `PnName` VARCHAR(100),
+  `PnAmount` DECIMAL(15,2),
+  `PnRate` DECIMAL(15,2),
+  `PnDate` DATE
+);
+
+CREATE TABLE `personevents` (
+  `PeId` VARCHAR(100),
+  `PeDate` DATE,
+  `PeDescription` VARCHAR(100),
+  `PeNote` VARCHAR(100),
+  `PeReference` VARCHAR(100)
+);
+
+CREATE TABLE `tariffgroups` (
+  `TgCode` VARCHAR(100),
+  `TgName` VARCHAR(100)
+);
+
+CREATE TABLE `reporttypes` (
+  `RtCode` VARCHAR(100),
+  `RtName` VARCHAR(100)
+);
+
+CREATE TABLE `templates` (
+  `TemplateText` TEXT,
+  `Code` VARCHAR(100),
+  `TemplateGroup` VARCHAR(100),
+  `CompanyCode` VARCHAR(100),
+  `Name` VARCHAR(100)
 );
 
 CREATE TABLE `extralines` (
@@ -1187,15 +1312,36 @@ CREATE TABLE `worklog` (
   `ShiftAbsence` VARCHAR(100)
 );
 
-CREATE TABLE `templates` (
-  `Code` VARCHAR(100),
-  `Name` VARCHAR(100),
-  `CompanyCode` VARCHAR(100)
-);
-
 CREATE TABLE `jobtitles` (
   `JobCode` VARCHAR(100),
   `Position` VARCHAR(100)
+);
+
+CREATE TABLE `owners` (
+  `OwnerCode` VARCHAR(100),
+  `OwnerName` VARCHAR(100)
+);
+
+CREATE TABLE `statuses` (
+  `StatusKey` VARCHAR(100),
+  `StatusName` VARCHAR(100),
+  `StatusAmount` DECIMAL(15,2),
+  `StatusFactor` DECIMAL(15,2)
+);
+
+CREATE TABLE `subcategories` (
+  `SubcatCode` VARCHAR(100),
+  `SubcatName` VARCHAR(100)
+);
+
+CREATE TABLE `schedules` (
+  `SchedCode` VARCHAR(100),
+  `SchedName` VARCHAR(100)
+);
+
+CREATE TABLE `accrualtypes` (
+  `AccrualCode` VARCHAR(100),
+  `AccrualName` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
