@@ -1245,10 +1245,10 @@ CREATE TABLE `personperiods` (
 CREATE TABLE `itemtexts` (
   `Code` VARCHAR(100),
   `TextSource` VARCHAR(100),
-  `Text1` TEXT,
-  `Text2` TEXT,
-  `Text3` TEXT,
-  `Text4` TEXT
+  `IndicationText` TEXT,
+  `ContraindicationText` TEXT,
+  `InteractionText` TEXT,
+  `DosageText` TEXT
 );
 
 CREATE TABLE `personnotes` (
