@@ -198,11 +198,11 @@ CREATE TABLE `postings` (
   `OverrideAmount` DECIMAL(15,2),
   `PostingType` VARCHAR(100),
   `LineRef` DECIMAL(15,2),
+  `Reference` VARCHAR(100),
+  `Remark1` VARCHAR(100),
   `FirstTarget` DECIMAL(15,2),
   `SecondTarget` DECIMAL(15,2),
   `LineText` VARCHAR(100),
-  `Reference` VARCHAR(100),
-  `Remark1` VARCHAR(100),
   `Remark2` VARCHAR(100),
   `PeriodTo` DATE,
   `Total` DECIMAL(15,2),
@@ -365,6 +365,11 @@ CREATE TABLE `accounts` (
   `AccountName` VARCHAR(100),
   `AccountContact` DECIMAL(15,2),
   `AccountGroup` VARCHAR(100),
+  `AccountFlag18` VARCHAR(1),
+  `AccountFlag27` VARCHAR(1),
+  `AccountFlag28` VARCHAR(1),
+  `AccountFlag29` VARCHAR(1),
+  `AccountFlag15` VARCHAR(1),
   `AccountShort` VARCHAR(100),
   `AccountTitle` VARCHAR(100),
   `DocAccount` VARCHAR(100),
@@ -391,10 +396,8 @@ CREATE TABLE `accounts` (
   `AccountFlag12` VARCHAR(1),
   `AccountFlag13` VARCHAR(1),
   `AccountFlag14` VARCHAR(1),
-  `AccountFlag15` VARCHAR(1),
   `AccountFlag16` VARCHAR(1),
   `AccountFlag17` VARCHAR(1),
-  `AccountFlag18` VARCHAR(1),
   `AccountFlag19` VARCHAR(1),
   `AccountFlag20` VARCHAR(1),
   `AccountFlag21` VARCHAR(1),
@@ -402,10 +405,7 @@ CREATE TABLE `accounts` (
   `AccountFlag24` VARCHAR(1),
   `AccountFlag26` VARCHAR(1),
   `AccountFlag23` VARCHAR(1),
-  `AccountFlag25` VARCHAR(1),
-  `AccountFlag27` VARCHAR(1),
-  `AccountFlag28` VARCHAR(1),
-  `AccountFlag29` VARCHAR(1)
+  `AccountFlag25` VARCHAR(1)
 );
 
 CREATE TABLE `series` (
@@ -451,9 +451,10 @@ CREATE TABLE `payslips` (
   `BaseAmount` DECIMAL(15,2),
   `Subcategory` VARCHAR(100),
   `RangeFlag` VARCHAR(100),
+  `SlipPayType` VARCHAR(100),
+  `ScheduleCode` VARCHAR(100),
   `SlipTotal` DECIMAL(15,2),
   `SlipActive` VARCHAR(100),
-  `SlipPayType` VARCHAR(100),
   `SecondExtra` DECIMAL(15,2),
   `FirstExtra` DECIMAL(15,2),
   `SlipBank` VARCHAR(100),
@@ -486,7 +487,6 @@ CREATE TABLE `payslips` (
   `InputKind` VARCHAR(100),
   `IsManual` VARCHAR(100),
   `ScheduleKey` VARCHAR(100),
-  `ScheduleCode` VARCHAR(100),
   `DayCount` DECIMAL(15,2),
   `SickLeaveHours` DECIMAL(15,2),
   `HolidayDays` DECIMAL(15,2),
@@ -1126,8 +1126,8 @@ CREATE TABLE `banks` (
 );
 
 CREATE TABLE `transsubs` (
-  `TransSubCode` VARCHAR(100),
   `TransSubText` VARCHAR(100),
+  `TransSubCode` VARCHAR(100),
   `TransSubDate` DATE
 );
 
@@ -1286,6 +1286,16 @@ CREATE TABLE `templates` (
   `Name` VARCHAR(100)
 );
 
+CREATE TABLE `paytypes` (
+  `PayTypeName` VARCHAR(100),
+  `PayTypeCode` VARCHAR(100)
+);
+
+CREATE TABLE `schedules` (
+  `SchedName` VARCHAR(100),
+  `SchedCode` VARCHAR(100)
+);
+
 CREATE TABLE `extralines` (
   `EmployeeId` VARCHAR(100),
   `Year` DECIMAL(15,2),
@@ -1297,11 +1307,6 @@ CREATE TABLE `extralines` (
   `LineText` VARCHAR(100),
   `ChangedBy` VARCHAR(100),
   `ChangedOn` DATE
-);
-
-CREATE TABLE `paytypes` (
-  `PayTypeCode` VARCHAR(100),
-  `PayTypeName` VARCHAR(100)
 );
 
 CREATE TABLE `worklog` (
@@ -1334,11 +1339,6 @@ CREATE TABLE `statuses` (
 CREATE TABLE `subcategories` (
   `SubcatCode` VARCHAR(100),
   `SubcatName` VARCHAR(100)
-);
-
-CREATE TABLE `schedules` (
-  `SchedCode` VARCHAR(100),
-  `SchedName` VARCHAR(100)
 );
 
 CREATE TABLE `accrualtypes` (
