@@ -1304,6 +1304,10 @@ public sealed class FormController
 
 	public InputField Build(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
+	public InputField AddField(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField AddField(string name, double value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
 	public InputField AddField(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
 	public InputField FormComponent(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);

@@ -15,7 +15,7 @@ internal sealed class DialogService
 	/// <summary>
 	/// 消息对话框
 	/// </summary>
-	public static void ShowMessage(Window owner, string title, string message, MessageIcon icon)
+	public static void ShowMessage(Window owner, string title, string message, MessageIcon icon = MessageIcon.Message)
 	{
 		MessageDialog2 dialog = new MessageDialog2(title, message, icon);
 		dialog.Owner = owner;
