@@ -226,11 +226,16 @@ public sealed class FormController
 		return result;
 	}
 
-	// F1 on a time field: the current time, in the field's prompt format (hours and minutes when it has none).
+	// F1 on a time field: the current time, in the field's prompt format (hours and minutes when the
+	// prompt is empty or a key mask, "@T").
 	public bool PickTime()
 	{
 		string format = Fields[CurrentIndex].GetPrompt();
-		Fields[CurrentIndex].Editor.Text = DateTime.Now.ToString((format != string.Empty) ? format : System.Globalization.DateTimeFormatInfo.InvariantInfo.ShortTimePattern, System.Globalization.CultureInfo.InvariantCulture);
+		if (format == string.Empty || format[0] == '@')
+		{
+			format = System.Globalization.DateTimeFormatInfo.InvariantInfo.ShortTimePattern;
+		}
+		Fields[CurrentIndex].Editor.Text = DateTime.Now.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
 		return true;
 	}
 
