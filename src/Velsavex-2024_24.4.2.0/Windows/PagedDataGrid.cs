@@ -226,11 +226,16 @@ public sealed class FormController
 		return result;
 	}
 
-	// F1 on a time field: the current time, in the field's prompt format (hours and minutes when it has none).
+	// F1 on a time field: the current time, in the field's prompt format (hours and minutes when the
+	// prompt is empty or a key mask, "@T").
 	public bool PickTime()
 	{
 		string format = Fields[CurrentIndex].GetPrompt();
-		Fields[CurrentIndex].Editor.Text = DateTime.Now.ToString((format != string.Empty) ? format : System.Globalization.DateTimeFormatInfo.InvariantInfo.ShortTimePattern, System.Globalization.CultureInfo.InvariantCulture);
+		if (format == string.Empty || format[0] == '@')
+		{
+			format = System.Globalization.DateTimeFormatInfo.InvariantInfo.ShortTimePattern;
+		}
+		Fields[CurrentIndex].Editor.Text = DateTime.Now.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
 		return true;
 	}
 
@@ -1303,6 +1308,10 @@ public sealed class FormController
 	public InputField Build(string name, double value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
 	public InputField Build(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField AddField(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
+
+	public InputField AddField(string name, double value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
 	public InputField AddField(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
