@@ -528,6 +528,7 @@ CREATE TABLE `persons` (
   `IdNumber` VARCHAR(100),
   `GroupCode` VARCHAR(100),
   `Disabled` VARCHAR(1),
+  `LeaveBalance` DECIMAL(15,2),
   `Caption` VARCHAR(100),
   `BirthDate` DATE,
   `BirthPlace` VARCHAR(100),
@@ -545,7 +546,6 @@ CREATE TABLE `persons` (
   `FixedPay` DECIMAL(15,2),
   `WorkDays` DECIMAL(15,2),
   `LeaveDate` DATE,
-  `LeaveBalance` DECIMAL(15,2),
   `PartTime` VARCHAR(100),
   `BankAccount` VARCHAR(100),
   `EmpStatus` VARCHAR(100),
@@ -1344,6 +1344,42 @@ CREATE TABLE `subcategories` (
 CREATE TABLE `accrualtypes` (
   `AccrualCode` VARCHAR(100),
   `AccrualName` VARCHAR(100)
+);
+
+CREATE TABLE `shiftcalendar` (
+  `CalendarYear` INTEGER,
+  `CalendarMonth` INTEGER,
+  `Day01` VARCHAR(100),
+  `Day02` VARCHAR(100),
+  `Day03` VARCHAR(100),
+  `Day04` VARCHAR(100),
+  `Day05` VARCHAR(100),
+  `Day06` VARCHAR(100),
+  `Day07` VARCHAR(100),
+  `Day08` VARCHAR(100),
+  `Day09` VARCHAR(100),
+  `Day10` VARCHAR(100),
+  `Day11` VARCHAR(100),
+  `Day12` VARCHAR(100),
+  `Day13` VARCHAR(100),
+  `Day14` VARCHAR(100),
+  `Day15` VARCHAR(100),
+  `Day16` VARCHAR(100),
+  `Day17` VARCHAR(100),
+  `Day18` VARCHAR(100),
+  `Day19` VARCHAR(100),
+  `Day20` VARCHAR(100),
+  `Day21` VARCHAR(100),
+  `Day22` VARCHAR(100),
+  `Day23` VARCHAR(100),
+  `Day24` VARCHAR(100),
+  `Day25` VARCHAR(100),
+  `Day26` VARCHAR(100),
+  `Day27` VARCHAR(100),
+  `Day28` VARCHAR(100),
+  `Day29` VARCHAR(100),
+  `Day30` VARCHAR(100),
+  `Day31` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
