@@ -1316,7 +1316,8 @@ CREATE TABLE `worklog` (
   `ShiftNote` VARCHAR(100),
   `ShiftStart` VARCHAR(100),
   `ShiftEnd` VARCHAR(100),
-  `ShiftAbsence` VARCHAR(100)
+  `ShiftAbsence` VARCHAR(100),
+  `ShiftOrder` INTEGER
 );
 
 CREATE TABLE `jobtitles` (
@@ -1380,6 +1381,11 @@ CREATE TABLE `shiftcalendar` (
   `Day29` VARCHAR(100),
   `Day30` VARCHAR(100),
   `Day31` VARCHAR(100)
+);
+
+CREATE TABLE `personkinds` (
+  `PersonId` VARCHAR(100),
+  `EmpKindCode` VARCHAR(100)
 );
 
 -- First start: one user (user sa, password records; the password is stored as LoginWindow decodes it).
