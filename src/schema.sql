@@ -50,7 +50,7 @@ CREATE TABLE `rights` (
 
 CREATE TABLE `LOGTABLE` (
   `CreatedAt` DATETIME,
-  `CreatedDate` VARCHAR(8),
+  `CreatedDate` VARCHAR(20),
   `MachineName` VARCHAR(60),
   `UserName` VARCHAR(20),
   `Description` VARCHAR(255),
