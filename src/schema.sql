@@ -1105,7 +1105,7 @@ CREATE TABLE `workcodes` (
   `WorkCodeName` VARCHAR(100)
 );
 
-CREATE TABLE `groups` (
+CREATE TABLE `groupcodes` (
   `GroupKey` VARCHAR(100),
   `GroupName` VARCHAR(100)
 );
