@@ -8,8 +8,8 @@ CREATE USER IF NOT EXISTS 'sa'@'localhost' IDENTIFIED BY 'records';
 GRANT ALL PRIVILEGES ON `records`.* TO 'sa'@'localhost';
 
 CREATE TABLE `settings` (
-  `SettingCode` VARCHAR(40) NOT NULL PRIMARY KEY,
-  `SettingName` VARCHAR(100),
+  `SettingCode` VARCHAR(100) NOT NULL PRIMARY KEY,
+  `SettingName` VARCHAR(255),
   `SettingValue` VARCHAR(100),
   `SettingNote` VARCHAR(50)
 );
