@@ -629,7 +629,7 @@ CREATE TABLE `persons` (
   `SecondFlag` VARCHAR(100),
   `CardStatus` VARCHAR(100),
   `CardKind` VARCHAR(100),
-  `Contact1` VARCHAR(100),
+  `Contact1` TEXT,
   `Contact2` VARCHAR(100),
   `Active` VARCHAR(100),
   `CardType` VARCHAR(100),
@@ -720,8 +720,8 @@ CREATE TABLE `events` (
 
 CREATE TABLE `reportsettings` (
   `RsCode` VARCHAR(100),
-  `Title` VARCHAR(100),
-  `Details` VARCHAR(100),
+  `Title` TEXT,
+  `Details` TEXT,
   `PromptCode` VARCHAR(100)
 );
 
