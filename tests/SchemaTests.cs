@@ -6,9 +6,14 @@ using Xunit;
 
 public class SchemaTests
 {
-    private static string Schema([CallerFilePath] string here = "")
+    private static string SourceDir([CallerFilePath] string here = "")
     {
-        return File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "src", "schema.sql"));
+        return Path.Combine(Path.GetDirectoryName(here), "..", "src");
+    }
+
+    private static string Schema()
+    {
+        return File.ReadAllText(Path.Combine(SourceDir(), "schema.sql"));
     }
 
     private static string[] Columns(string schema, string table)
@@ -45,15 +50,30 @@ public class SchemaTests
     }
 
     [Fact]
-    public void StartQueriesNameOnlyTablesAndColumnsOfTheSchema()
+    public void EverySqlTextNamesOnlyTablesAndColumnsOfTheSchema()
     {
         string schema = Schema();
-        int[] startSql = { -598145559, -598145292, -598064432, -598146176, -598129473, -598145628, -598020012, -598020091, -598019460, -598146258 };
-        foreach (int id in startSql)
+        System.Collections.Generic.HashSet<string> names = new System.Collections.Generic.HashSet<string>(
+            Regex.Matches(schema, "`([^`]+)`").Select(m => m.Groups[1].Value));
+        string src = SourceDir();
+        System.Collections.Generic.HashSet<int> ids = new System.Collections.Generic.HashSet<int>();
+        foreach (string file in Directory.EnumerateFiles(src, "*.cs", SearchOption.AllDirectories))
         {
-            foreach (Match name in Regex.Matches(StringTable.Get(id), "`([^`]+)`"))
+            foreach (Match id in Regex.Matches(File.ReadAllText(file), "-598\\d{6}\\b"))
             {
-                Assert.Contains("`" + name.Groups[1].Value + "`", schema);
+                ids.Add(int.Parse(id.Value));
+            }
+        }
+        foreach (int id in ids)
+        {
+            string text = StringTable.Get(id);
+            if (!Regex.IsMatch(text, "^\\s*(SELECT|UPDATE|DELETE|INSERT)\\b") || text.Contains("{"))
+            {
+                continue;
+            }
+            foreach (Match name in Regex.Matches(text, "`([^`]+)`"))
+            {
+                Assert.True(names.Contains(name.Groups[1].Value), id + ": " + name.Groups[1].Value);
             }
         }
     }
