@@ -178,6 +178,69 @@ public sealed class ReportPrinter
         return true;
     }
 
+    public bool DrawLine(double x1, double y1, double x2, double y2, Color color, int thickness)
+    {
+        if (xps != null)
+        {
+            return xps.AddLine(x1, y1, x2, y2, color, thickness);
+        }
+        if (pdfPage == null)
+        {
+            return false;
+        }
+        pdfPage.SetStrokeColor(color.R, color.G, color.B);
+        pdfPage.DrawLine(new PdfPoint((x1 + leftOffset) * PointsPerMm, (paperHeight - y1 - TopOffset) * PointsPerMm),
+            new PdfPoint((x2 + leftOffset) * PointsPerMm, (paperHeight - y2 - TopOffset) * PointsPerMm), thickness * PointsPerPixel);
+        pdfPage.ResetColor();
+        return true;
+    }
+
+    // The header of a page from its page info: name and page text on the first line, title,
+    // comment and label below, the detail lines (each DetailColumn on the line its Order gives),
+    // then the column captions framed by a rule. The page's Row is left on the first body line.
+    public void DrawHeader(GridRow page)
+    {
+        Color black = Color.FromRgb(0, 0, 0);
+        double width = page.GetLeft();
+        double line = page.GetRight();
+        double top = 0.0;
+        AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = width, Height = top + line * 1.5 }, page.GetName(), page.primary, black, TextAlignment.Left);
+        AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = width, Height = top + line * 1.5 }, page.GetCode(), page.tertiary, black, TextAlignment.Right);
+        top += line * 1.5;
+        foreach (string text in new[] { page.GetTitle(), page.GetComment(), page.GetLabel() })
+        {
+            if (!string.IsNullOrEmpty(text))
+            {
+                AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = width, Height = top + line }, text, text == page.GetTitle() ? page.secondary : page.tertiary, black, TextAlignment.Left);
+                top += line;
+            }
+        }
+        List<DetailColumn> details = page.GetEntries();
+        if (details != null && details.Count > 0)
+        {
+            int lines = 0;
+            foreach (DetailColumn column in details)
+            {
+                double y = top + column.Order * line;
+                AddTextInCell(new Bounds { Left = column.Left, Top = y, Width = column.Width, Height = y + line }, column.Desc, column.Style ?? page.tertiary, black, column.Alignment);
+                lines = Math.Max(lines, column.Order + 1);
+            }
+            top += lines * line;
+        }
+        List<LabelInfo2> captions = page.GetItems();
+        if (captions != null && captions.Count > 0)
+        {
+            top += 1.0;
+            foreach (LabelInfo2 caption in captions)
+            {
+                AddTextInCell(new Bounds { Left = caption.Left, Top = top, Width = caption.Top, Height = top + line }, caption.Desc, caption.owner ?? page.secondary, black, caption.Alignment);
+            }
+            AddRectangleFromCorners(0.0, top, width, top + line, black, 1);
+            top += line;
+        }
+        page.Row = (int)Math.Ceiling(top + 1.0);
+    }
+
     public bool WriteDocument()
     {
         if (xps != null)
@@ -255,6 +318,8 @@ public sealed class ReportPrinter
     public Typeface sj(string fontName, bool italic, bool bold, bool underline) => CreateFont(fontName, italic, bold, underline);
 
     public bool sj(Bounds bounds, string text, TextStyle style, Color color, TextAlignment alignment) => AddTextInCell(bounds, text, style, color, alignment);
+
+    public void sj(GridRow page) => DrawHeader(page);
 
     public bool nhu() => BeginPage();
 
