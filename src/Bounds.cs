@@ -22,14 +22,16 @@ public sealed class Bounds
         }
     }
 
-    public double Width()
+    public double Width
     {
-        return width;
-    }
-
-    public void Width(double value)
-    {
-        width = value;
+        get
+        {
+            return width;
+        }
+        set
+        {
+            width = value;
+        }
     }
 
     public double Top
@@ -44,13 +46,15 @@ public sealed class Bounds
         }
     }
 
-    public double Height()
+    public double Height
     {
-        return height;
-    }
-
-    public void Height(double value)
-    {
-        height = value;
+        get
+        {
+            return height;
+        }
+        set
+        {
+            height = value;
+        }
     }
 }

@@ -808,8 +808,8 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
             Left = left,
             Top = top
         };
-        cell.Width(right);
-        cell.Height(bottom);
+        cell.Width = right;
+        cell.Height = bottom;
         return cell;
     }
 

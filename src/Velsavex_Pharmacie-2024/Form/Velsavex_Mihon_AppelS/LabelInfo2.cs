@@ -22,14 +22,16 @@ public sealed class LabelInfo2
         }
     }
 
-    public double Top()
+    public double Top
     {
-        return top;
-    }
-
-    public void Top(double b)
-    {
-        top = b;
+        get
+        {
+            return top;
+        }
+        set
+        {
+            top = value;
+        }
     }
 
     public string Desc
@@ -44,13 +46,15 @@ public sealed class LabelInfo2
         }
     }
 
-    public System.Windows.TextAlignment Alignment()
+    public System.Windows.TextAlignment Alignment
     {
-        return alignment;
-    }
-
-    public void Alignment(System.Windows.TextAlignment b)
-    {
-        alignment = b;
+        get
+        {
+            return alignment;
+        }
+        set
+        {
+            alignment = value;
+        }
     }
 }

@@ -234,9 +234,9 @@ namespace App.Records
         private void AddColumn(double left, double right, string key, TextAlignment alignment)
         {
             LabelInfo2 column = new LabelInfo2 { Left = left };
-            column.Top(right);
+            column.Top = right;
             column.Desc = strings.Localize(key);
-            column.Alignment(alignment);
+            column.Alignment = alignment;
             column.owner = normalStyle;
             gridRow.GetItems().Add(column);
         }
@@ -244,8 +244,8 @@ namespace App.Records
         private void DrawCell(double left, double right, string text, Color color, TextAlignment alignment)
         {
             Bounds bounds = new Bounds { Left = left, Top = gridRow.Row };
-            bounds.Width(right);
-            bounds.Height(gridRow.Row + gridRow.GetRight());
+            bounds.Width = right;
+            bounds.Height = gridRow.Row + gridRow.GetRight();
             printer.lfLineIndiPages(bounds, text, normalStyle, color, alignment);
         }
 
