@@ -1,3 +1,5 @@
+global using DataCell = DetailColumn;
+
 using System.Windows;
 
 // One text of a report page's detail header: its text, alignment, left and right edge (mm),

@@ -4,5 +4,7 @@ public enum PageOrientation2
     Left,
     Center,
     Right,
-    Portrait = Left
+    Portrait = Left,
+    Landscape = Left,
+    Vertical = Left
 }

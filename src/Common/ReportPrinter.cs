@@ -1,3 +1,5 @@
+global using PageWriter = ReportPrinter;
+
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -70,6 +72,13 @@ public sealed class ReportPrinter
         Directory.CreateDirectory(folder);
         pdf = new PdfDocumentBuilder();
         pdf.DocumentInformation.Title = title;
+    }
+
+    // The page writer's form: an A4 sheet turned upright, and the output chosen by the turn
+    // its callers pass (upright: a PDF file; turned: an XPS document).
+    public ReportPrinter(Window owner, string title, PageFormat paper, PageOrientation2 position, Action header, PaperSize sheet, Alignment output, double width, string folder, string fileName)
+        : this(owner, title, PageOrientation3.A4, position, header, Alignment.Portrait, output == Alignment.Landscape ? Orientation2.Xps : Orientation2.Pdf, width, folder, fileName)
+    {
     }
 
     public string GetOutputFile() => outputPath;
