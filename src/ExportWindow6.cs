@@ -19,7 +19,7 @@ namespace App.Records
 	{
 
 		/// <summary>   The tables that can be exported. </summary>
-		private TableCollection tableList;
+		private List<ReportSection> tableList;
 
 		/// <summary>   Path passed by the caller. </summary>
 		private string filePath;

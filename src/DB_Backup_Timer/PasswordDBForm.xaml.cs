@@ -160,8 +160,8 @@ namespace App.Records
                     LookupItem folder = (LookupItem)folderCombo.SelectedItem;
                     var param = new List<QueryParameter>();
                     var codeParam = new QueryParameter();
-                    codeParam.Name("code");
-                    codeParam.Value(loginBox.Text);
+                    codeParam.Name = "code";
+                    codeParam.Value = loginBox.Text;
                     param.Add(codeParam);
                     DbTransaction transaction = connect.BeginTransaction();
                     MyQuery query = connect.AddQuery(transaction, queryName, param, true);
@@ -196,8 +196,8 @@ namespace App.Records
 
                         param.Clear();
                         var childParam = new QueryParameter();
-                        childParam.Name("code");
-                        childParam.Value(loginBox.Text);
+                        childParam.Name = "code";
+                        childParam.Value = loginBox.Text;
                         param.Add(childParam);
 
                         result = connect.Execute(deleteChildrenQuery, param, transaction);

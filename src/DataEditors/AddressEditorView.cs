@@ -68,7 +68,7 @@ namespace App.Records
            ]));
             form.Fields.Add(form.CreateField(StringTable.Get(-598090000), source.PendingAction == EditMode.Insert ? "" : source.GetSelectedValue(StringTable.Get(-598090000)), new ValidationHandler(form.ValidateRequired), NameLabel, NameBox));
             form.Fields.Add(form.CreateField(StringTable.Get(-598146230), source.PendingAction == EditMode.Insert ? "" : source.GetSelectedValue(StringTable.Get(-598146230)), new ValidationHandler(form.ValidateOptional), NoteLabel, NoteBox));
-            _ = form.Initialize();
+            form.Initialize();
         }
 
         private bool OnLookupKey()
@@ -102,7 +102,7 @@ namespace App.Records
             ];
             query = connection.AddQuery($"{StringTable.Get(-598090068)}{condition}", keys, true);
             transaction = connection.BeginTransaction();
-            _ = query.ClearFieldsInfo();
+            query.ClearFieldsInfo();
             if (form.Mode == EditMode.Insert)
             {
                 _ = query.FieldPut(StringTable.Get(-598145860), IdBox.Text);
@@ -142,7 +142,7 @@ namespace App.Records
                 _ = connection.Rollback(transaction);
             }
 
-            _ = query.FreeQuery();
+            query.FreeQuery();
             return affected >= 0;
         }
 

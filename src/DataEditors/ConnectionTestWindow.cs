@@ -23,7 +23,7 @@ namespace App.Records
         {
             if (!await new LoginController(this).TryRegisterAsync(ConnectionStringBox.Text, reports.SaveEntry(StringTable.Get(-598127941), null, null, null)))
             {
-                _ = DialogService.ShowMessage(this, localizer.Localize(StringTable.Get(-598180830)), localizer.Localize(StringTable.Get(-598085029)), MessageIcon.Error);
+                DialogService.ShowMessage(this, localizer.Localize(StringTable.Get(-598180830)), localizer.Localize(StringTable.Get(-598085029)), MessageIcon.Error);
             }
 
             Close();

@@ -136,8 +136,8 @@ public sealed partial class MultiFieldEditWindow : BaseWindow
 	{
 		List<QueryParameter> list = new List<QueryParameter>();
 		list.Add(new QueryParameter());
-		list[0].Name(StringTable.Get(-598109902));
-		list[0].Value(string.Empty);
+		list[0].Name = StringTable.Get(-598109902);
+		list[0].Value = string.Empty;
 		string text;
 		bool result = lookup.ExecuteLookupValue(form, StringTable.Get(-598170018), form.GetFieldText(StringTable.Get(-598170018)), 10, ValidationMode.MustExist, StringTable.Get(-598109760), list, StringTable.Get(-598109731), out text);
 		nameDetailBox.Text = text;
@@ -194,11 +194,11 @@ public sealed partial class MultiFieldEditWindow : BaseWindow
 		{
 			List<QueryParameter> list = new List<QueryParameter>();
 			list.Add(new QueryParameter());
-			list[0].Name(StringTable.Get(-598109783));
-			list[0].Value(nameBox.Text);
+			list[0].Name = StringTable.Get(-598109783);
+			list[0].Value = nameBox.Text;
 			list.Add(new QueryParameter());
-			list[1].Name(StringTable.Get(-598110005));
-			list[1].Value(codeBox.Text);
+			list[1].Name = StringTable.Get(-598110005);
+			list[1].Value = codeBox.Text;
 			MyQuery myQuery = connection.AddQuery(StringTable.Get(-598109984), list, true);
 			num = myQuery.Status;
 			if (num)
@@ -265,8 +265,8 @@ public sealed partial class MultiFieldEditWindow : BaseWindow
 			{
 				List<QueryParameter> list = new List<QueryParameter>();
 				list.Add(new QueryParameter());
-				list[0].Name(StringTable.Get(-598053083));
-				list[0].Value(string.Empty);
+				list[0].Name = StringTable.Get(-598053083);
+				list[0].Value = string.Empty;
 				string text;
 				num = lookup.ExecuteLookupValue(form, StringTable.Get(-598086570), form.GetFieldText(StringTable.Get(-598086570)), 3, ValidationMode.Required, StringTable.Get(-598053069), list, StringTable.Get(-598052916), out text);
 				ownerDetailBox.Text = text;
@@ -275,14 +275,14 @@ public sealed partial class MultiFieldEditWindow : BaseWindow
 					string text2 = StringTable.Get(-598054300);
 					list.Clear();
 					list.Add(new QueryParameter());
-					list[0].Name(StringTable.Get(-598170018));
-					list[0].Value(nameBox.Text);
+					list[0].Name = StringTable.Get(-598170018);
+					list[0].Value = nameBox.Text;
 					list.Add(new QueryParameter());
-					list[1].Name(StringTable.Get(-598086568));
-					list[1].Value(codeBox.Text);
+					list[1].Name = StringTable.Get(-598086568);
+					list[1].Value = codeBox.Text;
 					list.Add(new QueryParameter());
-					list[2].Name(StringTable.Get(-598086570));
-					list[2].Value(ownerBox.Text);
+					list[2].Name = StringTable.Get(-598086570);
+					list[2].Value = ownerBox.Text;
 					MyQuery myQuery = connection.AddQuery(text2, list, true);
 					num = !myQuery.Status;
 					if (!num)
@@ -305,14 +305,14 @@ public sealed partial class MultiFieldEditWindow : BaseWindow
 		string condition = StringTable.Get(-598054345);
 		List<QueryParameter> parameters = new List<QueryParameter>();
 		parameters.Add(new QueryParameter());
-		parameters[0].Name(StringTable.Get(-598170018));
-		parameters[0].Value(nameBox.Text);
+		parameters[0].Name = StringTable.Get(-598170018);
+		parameters[0].Value = nameBox.Text;
 		parameters.Add(new QueryParameter());
-		parameters[1].Name(StringTable.Get(-598086568));
-		parameters[1].Value(codeBox.Text);
+		parameters[1].Name = StringTable.Get(-598086568);
+		parameters[1].Value = codeBox.Text;
 		parameters.Add(new QueryParameter());
-		parameters[2].Name(StringTable.Get(-598086570));
-		parameters[2].Value(ownerBox.Text);
+		parameters[2].Name = StringTable.Get(-598086570);
+		parameters[2].Value = ownerBox.Text;
 		MyQuery myQuery = connection.AddQuery(StringTable.Get(-598054145) + condition, parameters, true);
 		DbTransaction transaction = connection.BeginTransaction();
 		myQuery.ClearFieldsInfo();

@@ -65,7 +65,7 @@ namespace App.Records
            new ShortcutBinding2(){key = Key.F1, handler = new KeyHandler(OnLookupKey)}
            ]));
             form.Fields.Add(form.CreateField(StringTable.Get(-598114185), source.PendingAction == EditMode.Insert ? "" : source.GetSelectedValue(StringTable.Get(-598114185)), new ValidationHandler(form.ValidateRequired), ValueLabel, ValueBox));
-            _ = form.Initialize();
+            form.Initialize();
         }
 
         private bool OnLookupKey()
@@ -98,7 +98,7 @@ namespace App.Records
             DbTransaction transaction = connection.BeginTransaction();
             int affected;
             string condition = StringTable.Get(-598114273);
-            _ = query.ClearFieldsInfo();
+            query.ClearFieldsInfo();
             if (form.Mode == EditMode.Insert)
             {
                 _ = query.FieldPut(StringTable.Get(-598114196), NameBox.Text);
@@ -142,7 +142,7 @@ namespace App.Records
                 _ = connection.Rollback(transaction);
             }
 
-            _ = query.FreeQuery();
+            query.FreeQuery();
             return affected >= 0;
         }
 

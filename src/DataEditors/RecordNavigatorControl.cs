@@ -38,7 +38,7 @@ namespace App.Records
             QueryView view = (QueryView)RecordGrid.Tag;
             if (view is not null)
             {
-                _ = view.ClearFilters();
+                view.ClearFilters();
             }
         }
 
@@ -47,7 +47,7 @@ namespace App.Records
             QueryView view = (QueryView)RecordGrid.Tag;
             if (view is not null)
             {
-                _ = view.ApplyFilters();
+                view.ApplyFilters();
             }
         }
 

@@ -90,8 +90,8 @@ public sealed partial class SingleFieldEditWindow2 : BaseWindow
 	{
 		List<QueryParameter> list = new List<QueryParameter>();
 		list.Add(new QueryParameter());
-		list[0].Name(StringTable.Get(-598187528));
-		list[0].Value(string.Empty);
+		list[0].Name = StringTable.Get(-598187528);
+		list[0].Value = string.Empty;
 		return lookup.ExecuteUpdate(form, StringTable.Get(-598187528), form.GetFieldText(StringTable.Get(-598187528)), 2, ValidationMode.Required, form.TableName, list);
 	}
 
@@ -100,8 +100,8 @@ public sealed partial class SingleFieldEditWindow2 : BaseWindow
 		string condition = StringTable.Get(-598092871);
 		List<QueryParameter> parameters = new List<QueryParameter>();
 		parameters.Add(new QueryParameter());
-		parameters[0].Name(StringTable.Get(-598187528));
-		parameters[0].Value(nameBox.Text);
+		parameters[0].Name = StringTable.Get(-598187528);
+		parameters[0].Value = nameBox.Text;
 		MyQuery myQuery = connection.AddQuery(StringTable.Get(-598093235) + condition, parameters, true);
 		DbTransaction transaction = connection.BeginTransaction();
 		myQuery.ClearFieldsInfo();
@@ -123,8 +123,8 @@ public sealed partial class SingleFieldEditWindow2 : BaseWindow
 		{
 			List<QueryParameter> usageParameters = new List<QueryParameter>();
 			usageParameters.Add(new QueryParameter());
-			usageParameters[0].Name(StringTable.Get(-598191372));
-			usageParameters[0].Value(nameBox.Text);
+			usageParameters[0].Name = StringTable.Get(-598191372);
+			usageParameters[0].Value = nameBox.Text;
 			MyQuery usageQuery = connection.AddQuery(transaction, StringTable.Get(-598093203), usageParameters, true);
 			num = ((!usageQuery.Status) ? myQuery.Delete(form.TableName, condition, parameters, transaction) : (-1));
 			usageQuery.FreeQuery();

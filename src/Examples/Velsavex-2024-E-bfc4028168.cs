@@ -130,8 +130,8 @@ namespace App.Records
         {
             List<QueryParameter> fields = new List<QueryParameter>();
             QueryParameter field = new QueryParameter();
-            field.Name("MSH_SERIES");
-            field.Value(string.Empty);
+            field.Name = "MSH_SERIES";
+            field.Value = string.Empty;
             fields.Add(field);
             string forList;
 
@@ -178,8 +178,8 @@ namespace App.Records
         {
             List<QueryParameter> fields = new List<QueryParameter>();
             QueryParameter field = new QueryParameter();
-            field.Name("MSH_DETAIL_SERIES");
-            field.Value(string.Empty);
+            field.Name = "MSH_DETAIL_SERIES";
+            field.Value = string.Empty;
             fields.Add(field);
             string forList;
 
@@ -213,16 +213,16 @@ namespace App.Records
             cond = new List<QueryParameter>();
 
             QueryParameter listNum = new QueryParameter();
-            listNum.Name("MSH_LIST_NUM");
-            listNum.Value(this.CodeBox.Text);
+            listNum.Name = "MSH_LIST_NUM";
+            listNum.Value = this.CodeBox.Text;
             cond.Add(listNum);
             QueryParameter series = new QueryParameter();
-            series.Name("MSH_SERIES");
-            series.Value(this.NameBox.Text);
+            series.Name = "MSH_SERIES";
+            series.Value = this.NameBox.Text;
             cond.Add(series);
             QueryParameter number = new QueryParameter();
-            number.Name("MSH_NUMBER");
-            number.Value(this.AmountBox.Text);
+            number.Name = "MSH_NUMBER";
+            number.Value = this.AmountBox.Text;
             cond.Add(number);
 
             q = this.connection.AddQuery("SELECT * FROM " + table, cond, true);

@@ -168,8 +168,8 @@ namespace App.Records
                 var list = new List<QueryParameter>();
                 var list2 = list;
                 var parameter = new QueryParameter();
-                parameter.Name(StringTable.Get(-598187528));
-                parameter.Value(string.Empty);
+                parameter.Name = StringTable.Get(-598187528);
+                parameter.Value = string.Empty;
                 list2.Add(parameter);
                 var data = list;
                 string monthCount;

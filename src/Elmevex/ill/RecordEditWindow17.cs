@@ -96,8 +96,8 @@ namespace App.Records
             var list = new List<QueryParameter>();
             var list2 = list;
             var parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598191936));
-            parameter.Value(string.Empty);
+            parameter.Name = StringTable.Get(-598191936);
+            parameter.Value = string.Empty;
             list2.Add(parameter);
             var data = list;
             return lookup.ExecuteUpdate(form, StringTable.Get(-598191936), form.GetText(StringTable.Get(-598191936)), 4, ValidationMode.Acc_Not_Eq, form.TableName, data);
@@ -109,8 +109,8 @@ namespace App.Records
             var list = new List<QueryParameter>();
             var list2 = list;
             var parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598191936));
-            parameter.Value(nameBox.Text);
+            parameter.Name = StringTable.Get(-598191936);
+            parameter.Value = nameBox.Text;
             list2.Add(parameter);
             var data = list;
             MyQuery myQuery = connection.AddQuery(StringTable.Get(-598051669) + text, data, true);
@@ -137,8 +137,8 @@ namespace App.Records
                 var list3 = new List<QueryParameter>();
                 var list4 = list3;
                 var parameter2 = new QueryParameter();
-                parameter2.Name(StringTable.Get(-598192007));
-                parameter2.Value(nameBox.Text);
+                parameter2.Name = StringTable.Get(-598192007);
+                parameter2.Value = nameBox.Text;
                 list4.Add(parameter2);
                 var data2 = list3;
                 MyQuery myQuery2 = connection.AddQuery(transaction, StringTable.Get(-598052021), data2, true);

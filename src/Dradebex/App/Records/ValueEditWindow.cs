@@ -45,12 +45,12 @@ namespace App.Records
         }
         bool GenerateValue()
         {
-            ValueBox.Text = ProT.LookupValue(StringTable.Get(-598169711));
+            ValueBox.Text = ProT.LookupValue(StringTable.Get(-598169711), null);
             return true;
         }
         bool ResetValue()
         {
-            ValueBox.Text = ProT.LookupValue(StringTable.Get(-598121772));
+            ValueBox.Text = ProT.LookupValue(StringTable.Get(-598121772), null);
             return true;
         }
         bool LoadRecord()
