@@ -1,48 +1,20 @@
-/// <summary>
-/// One folder right of an account in the password form: the folder's path, file and code, its
-/// code name and description, and the five rights (read, write, delete, execute, admin) that
-/// the form stores as a five-letter "o"/"-" mask.
-/// </summary>
-public class PermissionRow
+// One program entry of a user's rights: its code, name, description, path and file, and the
+// read, write, delete, execute and admin rights (stored as five "o"/"-" marks).
+public sealed class PermissionRow
 {
-    private string codeName = string.Empty;
+    private string name = string.Empty;
     private string description = string.Empty;
 
-    // Path of the folder.
-    public string l1lilliIililI { get; set; }
-
-    // File name of the folder.
-    public string ii1i1i1IIlll { get; set; }
-
-    // Code of the folder.
-    public string I1iIil1Il1II { get; set; }
-
-    // Read right.
+    public string I1iIil1Il1II { get; set; } = string.Empty;
+    public string l1lilliIililI { get; set; } = string.Empty;
+    public string ii1i1i1IIlll { get; set; } = string.Empty;
     public bool l11iIIlIi1iI1 { get; set; }
-
-    // Write right.
     public bool l1IllliilI1li { get; set; }
-
-    // Delete right.
     public bool iilIIiiiliIl { get; set; }
-
-    // Execute right.
     public bool IiIIIiIi11lI { get; set; }
-
-    // Admin right.
     public bool IllliIiiilli { get; set; }
 
-    // Sets the code name.
-    public void cuj(string value) { codeName = value ?? string.Empty; }
+    public void cuj(string value) => name = value ?? string.Empty;
 
-    // Sets the description.
-    public void cul(string value) { description = value ?? string.Empty; }
-
-    // The list shows the row as its code name, its description and its rights mask.
-    public override string ToString()
-    {
-        string rights = (l11iIIlIi1iI1 ? "o" : "-") + (l1IllliilI1li ? "o" : "-") + (iilIIiiiliIl ? "o" : "-")
-            + (IiIIIiIi11lI ? "o" : "-") + (IllliIiiilli ? "o" : "-");
-        return codeName + " " + description + " " + rights;
-    }
+    public void cul(string value) => description = value ?? string.Empty;
 }
