@@ -1,3 +1,5 @@
+global using ReportRecord = PriceRecord;
+
 // One price line of a price report: label, unit, limits, scale and their notes.
 public sealed class PriceRecord
 {
