@@ -29,5 +29,6 @@ public sealed class PriceRecord
     public void SetMaximum(double value) => maximum = value;
     public double GetScale() => scale;
     public void SetScale(double value) => scale = value;
+    public double GetOffset() => offset;
     public void SetOffset(double value) => offset = value;
 }
