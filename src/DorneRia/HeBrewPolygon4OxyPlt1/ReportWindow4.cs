@@ -8,6 +8,7 @@ namespace App.Records
     using System.Windows;
     using System.Windows.Input;
     using System.Windows.Media;
+    using KeyBinding = global::ShortcutBinding2;
     
     
     public sealed partial class ReportWindow4 : BaseWindow {
