@@ -1,3 +1,4 @@
+global using QueryService = ReportBuilder;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;

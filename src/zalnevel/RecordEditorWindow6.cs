@@ -21,19 +21,6 @@ using System.Windows.Media.Media3D;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
 using Shared;
-using Shared.Exception;
-using Shared.Attribute;
-using Shared.Check;
-using Shared.Constant;
-using Shared.Internationalization;
-using Shared.Query;
-using Shared.Structure;
-using Shared.Ado;
-using Shared.Base;
-using Shared.Interface;
-using Shared.Biz;
-using Shared.Biz.StructureVariable;
-using Shared.Biz.Res;
 
 namespace App.Records
 {

@@ -1,3 +1,4 @@
+global using XpsDocumentBuilder = Velsavex.XpsDocumentBuilder;
 using System;
 using System.IO;
 using System.IO.Packaging;
