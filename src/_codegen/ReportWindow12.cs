@@ -293,7 +293,7 @@ namespace App.Records
                         this.page.secondary = this.boldStyle;
                         this.page.tertiary = this.smallStyle;
 
-                        this.page.SetEntries(new List<ColumnDefinition>());
+                        this.page.SetEntries(new List<LabelInfo2>());
                         this.page.GetItems().Add(this.CreateColumn(1, 75, StringTable.akd(-598203898), TextAlignment.Left));
                         this.page.GetItems().Add(this.CreateColumn(80, 97, StringTable.akd(-598196518), TextAlignment.Left));
                         this.page.GetItems().Add(this.CreateColumn(98, 115, StringTable.akd(-598196497), TextAlignment.Left));
@@ -413,12 +413,12 @@ namespace App.Records
             parameters.Add(parameter);
         }
 
-        private ColumnDefinition CreateColumn(double left, double right, string descKey, TextAlignment alignment)
+        private LabelInfo2 CreateColumn(double left, double right, string descKey, TextAlignment alignment)
         {
-            ColumnDefinition column = new ColumnDefinition { Left = left };
-            column.Top(right);
+            LabelInfo2 column = new LabelInfo2 { Left = left };
+            column.Top = right;
             column.Desc = this.localizer.Localize(descKey);
-            column.Alignment(alignment);
+            column.Alignment = alignment;
             column.owner = this.textStyle;
             return column;
         }
@@ -426,8 +426,8 @@ namespace App.Records
         private CellRect CreateRect(double left, double right)
         {
             CellRect rect = new CellRect { Left = left, Top = this.page.Row };
-            rect.Width(right);
-            rect.Height(this.page.Row + this.page.GetRight());
+            rect.Width = right;
+            rect.Height = this.page.Row + this.page.GetRight();
             return rect;
         }
 

@@ -173,10 +173,10 @@ namespace App.Records
 
         private void AddColumn(double left, double end, string caption, System.Windows.TextAlignment alignment)
         {
-            ColumnDefinition column = new ColumnDefinition { Left = left };
-            column.Top(end);
+            LabelInfo2 column = new LabelInfo2 { Left = left };
+            column.Top = end;
             column.Desc = caption;
-            column.Alignment(alignment);
+            column.Alignment = alignment;
             column.owner = this.normalStyle;
             this.page.GetItems().Add(column);
         }
@@ -195,8 +195,8 @@ namespace App.Records
         private CellRect CreateRect(double left, int top, double width, double height)
         {
             CellRect rect = new CellRect { Left = left, Top = top };
-            rect.Width(width);
-            rect.Height(height);
+            rect.Width = width;
+            rect.Height = height;
             return rect;
         }
 
@@ -265,7 +265,7 @@ namespace App.Records
                         this.page.primary = this.titleStyle;
                         this.page.secondary = this.boldStyle;
                         this.page.tertiary = this.smallStyle;
-                        this.page.SetEntries(new System.Collections.Generic.List<ColumnDefinition>());
+                        this.page.SetEntries(new System.Collections.Generic.List<LabelInfo2>());
                         this.AddColumn(1.0, 16.0, this.localizer.Localize(StringTable.akd(-598189493)), System.Windows.TextAlignment.Left);
                         showDetails = this.ShowDetails.IsChecked;
                         if (showDetails.GetValueOrDefault())
