@@ -11,7 +11,7 @@ namespace App.Records
     /// windows show it, read-only), and on Return, double click or OK the chosen row's fields go
     /// into the controls that the caller gave. Tag holds the first field's value (empty when cancelled).
     /// </summary>
-    public sealed partial class LookupDialog : BaseWindow
+    public partial class LookupDialog : BaseWindow
     {
         private readonly List<DialogField> fields;
 

@@ -5,7 +5,7 @@ namespace App.Records
         private string id;
         private string name;
         private string note;
-        public Shared.PreDefinedFunc Handler;
+        public PreDefinedFunc Handler;
         private string caption;
         private System.Collections.ObjectModel.ObservableCollection<ReportNode> children;
         public ReportNode()
@@ -75,7 +75,7 @@ namespace App.Records
         }
     }
 
-    public sealed class ReportWindow9 : BaseWindow, System.Windows.Markup.IComponentConnector
+    public sealed partial class ReportWindow9 : BaseWindow
     {
         private readonly DataHelper helper;
         private readonly LookupService lookup;
@@ -97,11 +97,6 @@ namespace App.Records
         private string footerValue;
         private System.DateTime reportDate;
         private PageSettings page;
-        internal System.Windows.Controls.TextBlock queryLabel;
-        internal System.Windows.Controls.TextBox QueryBox;
-        internal System.Windows.Controls.CheckBox ShowDetails;
-        internal ItemSelectionControl OptionsPanel;
-        private bool contentLoaded;
         public ReportWindow9(string code, string title, string filter, string option, int mode)
         {
             this.helper = new DataHelper();
@@ -225,8 +220,8 @@ namespace App.Records
                     string sql = string.Format(StringTable.akd(-598189224), ids);
                     System.Collections.Generic.List<QueryParameter> parameters = new System.Collections.Generic.List<QueryParameter>();
                     QueryParameter parameter = new QueryParameter();
-                    parameter.Name(StringTable.akd(-598195187));
-                    parameter.Value(this.headerValue);
+                    parameter.Name = StringTable.akd(-598195187);
+                    parameter.Value = this.headerValue;
                     parameters.Add(parameter);
                     query = database.AddQuery(sql, parameters, true);
                     if (query.Status)
@@ -406,52 +401,6 @@ namespace App.Records
             this.page.SetBottom(this.page.GetBottom() + 1);
             this.page.SetCode(this.page.GetBottom().ToString() + StringTable.akd(-598184861) + this.localizer.Localize(StringTable.akd(-598181168)));
             this.writer.sj(this.page);
-        }
-
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        public void InitializeComponent()
-        {
-            if (this.contentLoaded)
-            {
-                return;
-            }
-
-            this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringTable.akd(-598189715), System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate CreateDelegate(System.Type delegateType, string handler)
-        {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.queryLabel = ((System.Windows.Controls.TextBlock)(target));
-                    return;
-                case 2:
-                    this.QueryBox = ((System.Windows.Controls.TextBox)(target));
-                    return;
-                case 3:
-                    this.ShowDetails = ((System.Windows.Controls.CheckBox)(target));
-                    return;
-                case 4:
-                    this.OptionsPanel = ((ItemSelectionControl)(target));
-                    return;
-                default:
-                    this.contentLoaded = true;
-                    return;
-            }
         }
     }
 }
