@@ -244,7 +244,7 @@ namespace App.Records {
             if (form.Mode == EditMode.Update || form.Mode == EditMode.Delete) {
                 string message = string.Empty;
                 TypeComboBox.SelectedIndex = helpers.FindItemIndex(recordType, typeItems);
-                KeyMessageBox.Text = reportBuilder.ReadQueryValue(StringTable.Get(-598199333), StringTable.Get(-598203769), KeyTextBox.Text, StringTable.Get(-598180097));
+                KeyMessageBox.Text = reportBuilder.ReadQueryValue(StringTable.Get(-598199333), StringTable.Get(-598203769), KeyTextBox.Text, StringTable.Get(-598180097), null);
                 reportBuilder.LookupField(queryView.GetSelectedValue(StringTable.Get(-598180127)), queryView.GetSelectedValue(StringTable.Get(-598170078)), ref message);
                 NameMessageBox.Text = message;
 
