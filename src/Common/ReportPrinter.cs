@@ -250,6 +250,46 @@ public sealed class ReportPrinter
         page.Row = (int)Math.Ceiling(top + 1.0);
     }
 
+    // The header of a page from its report layout: title and reference on the first line, subtitle,
+    // date and page text below, the header fields (label and value on the row each names), then the
+    // column captions framed by a rule. The layout's Row is left on the first body line.
+    public void DrawHeader(ReportLayout page)
+    {
+        Color black = Color.FromRgb(0, 0, 0);
+        double width = page.PageWidth;
+        double line = page.LineHeight;
+        double top = 0.0;
+        AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = width, Height = top + line * 1.5 }, page.Title, page.TitleStyle, black, TextAlignment.Left);
+        AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = width, Height = top + line * 1.5 }, page.Reference, page.SmallStyle ?? page.ValueStyle, black, TextAlignment.Right);
+        top += line * 1.5;
+        AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = width, Height = top + line }, page.Subtitle, page.LabelStyle, black, TextAlignment.Left);
+        AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = width, Height = top + line }, page.DateText, page.ValueStyle, black, TextAlignment.Right);
+        top += line;
+        AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = width, Height = top + line }, page.PageText, page.SmallStyle ?? page.ValueStyle, black, TextAlignment.Right);
+        top += line;
+        if (page.HeaderFields.Count > 0)
+        {
+            foreach (LabelLayout field in page.HeaderFields)
+            {
+                double y = top + field.GetRowIndex() * line;
+                AddTextInCell(new Bounds { Left = field.GetWidth(), Top = y, Width = field.GetHeight(), Height = y + line }, field.Desc, field.PrimaryStyle ?? page.ValueStyle, black, field.GetHorizontalAlignment());
+                AddTextInCell(new Bounds { Left = field.GetOffsetX(), Top = y, Width = field.GetOffsetY(), Height = y + line }, field.GetLabel(), field.SecondaryStyle ?? page.LabelStyle, black, field.GetVerticalAlignment());
+            }
+            top += Math.Max(page.HeaderRows, 1) * line;
+        }
+        if (page.Columns != null && page.Columns.Count > 0)
+        {
+            top += 1.0;
+            foreach (LabelInfo2 caption in page.Columns)
+            {
+                AddTextInCell(new Bounds { Left = caption.Left, Top = top, Width = caption.Top, Height = top + line }, caption.Desc, caption.owner ?? page.LabelStyle, black, caption.Alignment);
+            }
+            AddRectangleFromCorners(0.0, top, width, top + line, black, 1);
+            top += line;
+        }
+        page.Row = (int)Math.Ceiling(top + 1.0);
+    }
+
     public bool WriteDocument()
     {
         if (xps != null)

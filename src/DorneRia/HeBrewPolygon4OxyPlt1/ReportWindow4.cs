@@ -131,7 +131,7 @@ namespace App.Records
                         layout.TitleStyle = titleStyle;
                         layout.LabelStyle = boldStyle;
                         layout.ValueStyle = plainStyle;
-                        layout.Columns = new List<ColumnDefinition>();
+                        layout.Columns = new List<LabelInfo2>();
                         while (mainQuery.Status) {
                             layout.Row = 999;
                             layout.PageNumber = 0;

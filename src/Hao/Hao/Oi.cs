@@ -1,3 +1,4 @@
+global using ReportColumn = LabelLayout;
 using System.Windows;
 
 public sealed class LabelLayout
