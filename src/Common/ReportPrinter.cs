@@ -187,7 +187,7 @@ public sealed class ReportPrinter
         return true;
     }
 
-    public bool DrawLine(double x1, double y1, double x2, double y2, Color color, int thickness)
+    public bool DrawLine(double x1, double y1, double x2, double y2, Color color, int thickness = 1)
     {
         if (xps != null)
         {
@@ -359,6 +359,85 @@ public sealed class ReportPrinter
         var letters = pdfPage.MeasureText(text, fontSize, new PdfPoint(0, 0), font);
         return letters.Count == 0 ? 0.0 : letters[letters.Count - 1].EndBaseLine.X - letters[0].StartBaseLine.X;
     }
+
+    // The names the report windows call these members by.
+    public bool DrawText(Bounds bounds, string text, TextStyle style, Color color, TextAlignment alignment) => AddTextInCell(bounds, text, style, color, alignment);
+
+    public bool WriteText(Bounds bounds, string text, TextStyle style, Color color, TextAlignment alignment) => AddTextInCell(bounds, text, style, color, alignment);
+
+    public bool lfLineIndiPages(Bounds bounds, string text, TextStyle style, Color color, TextAlignment alignment) => AddTextInCell(bounds, text, style, color, alignment);
+
+    public bool DrawRectangle(double left, double top, double right, double bottom, Color color, int thickness) => AddRectangleFromCorners(left, top, right, bottom, color, thickness);
+
+    public bool sk(double x1, double y1, double x2, double y2, Color color, int thickness = 1) => DrawLine(x1, y1, x2, y2, color, thickness);
+
+    public Typeface LoadFont(string fontName, bool italic, bool bold, bool underline) => CreateFont(fontName, italic, bold, underline);
+
+    public Typeface CreateTypeface(string fontName, bool italic, bool bold, bool underline) => CreateFont(fontName, italic, bold, underline);
+
+    public int GetFontSize(int size) => ToPoints(size);
+
+    public int ScaleFontSize(int size) => ToPoints(size);
+
+    public int ScaleFont(int size) => ToPoints(size);
+
+    public int ScaleSize(int size) => ToPoints(size);
+
+    public int FontSize(int size) => ToPoints(size);
+
+    public void SetLineHeight(double height) => SetLineSpacing(height);
+
+    public void SetRowHeight(double height) => SetLineSpacing(height);
+
+    public string GetFileName() => GetOutputFile();
+
+    public string GetFilePath() => GetOutputFile();
+
+    public void lfLine(GridRow page) => DrawHeader(page);
+
+    public bool AddPage() => BeginPage();
+
+    public bool NextPage() => EndPage() && BeginPage();
+
+    public bool NewPage() => EndPage() && BeginPage();
+
+    public bool lfOutput() => EndPage() && BeginPage();
+
+    public bool FinishPage() => EndPage();
+
+    public bool EndDocument() => EndPage();
+
+    public bool lfLineEnd() => EndPage();
+
+    public bool Finish() => WriteDocument();
+
+    public bool Save() => WriteDocument();
+
+    public bool SaveDocument() => WriteDocument();
+
+    public bool lfLineClose() => WriteDocument();
+
+    public bool Close() => CloseDocument();
+
+    public int PageCount() => GetPageCount();
+
+    public int lfLineCount() => GetPageCount();
+
+    public void Open() => ShowDocument();
+
+    public void OpenDocument() => ShowDocument();
+
+    public void Preview() => ShowDocument();
+
+    public void ShowPreview() => ShowDocument();
+
+    public void lfLineShow() => ShowDocument();
+
+    public void lfLinePreviewer() => ShowDocument();
+
+    public void Print() => ShowDocument();
+
+    public void PrintDocument() => ShowDocument();
 
     public void sj(double spacing) => SetLineSpacing(spacing);
 
