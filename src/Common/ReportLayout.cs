@@ -7,7 +7,7 @@ public sealed class ReportLayout
 {
     private List<LabelLayout> headerLabels = new List<LabelLayout>();
 
-    public int Row { get; set; }
+    public double Row { get; set; }
 
     public double LineHeight { get; set; }
 

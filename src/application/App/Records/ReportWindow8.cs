@@ -724,7 +724,7 @@ namespace App.Records
                                         {
                                             int column = 0;
 
-                                            int startRow = layout.Row;
+                                            double startRow = layout.Row;
 
                                             if (exportFile)
                                             {
