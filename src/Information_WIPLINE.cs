@@ -59,8 +59,8 @@ namespace App.Records
 		{
 			List<QueryParameter> list = new List<QueryParameter>();
 			QueryParameter parameter = new QueryParameter();
-			parameter.Name("LINE_CD");
-			parameter.Value(string.Empty);
+			parameter.Name = "LINE_CD";
+			parameter.Value = string.Empty;
 			list.Add(parameter);
 			return this.lookup.ExecuteUpdate(this.form, "LINE_CD", this.form.bui("LINE_CD"), 1, ValidationMode.Unique, this.form.btn, list);
 		}
@@ -73,8 +73,8 @@ namespace App.Records
 			string where = StringTable.akd(-598049037);
 			List<QueryParameter> parameters = new List<QueryParameter>();
 			QueryParameter parameter = new QueryParameter();
-			parameter.Name("LINE_CD");
-			parameter.Value(this.IdBox.Text);
+			parameter.Name = "LINE_CD";
+			parameter.Value = this.IdBox.Text;
 			parameters.Add(parameter);
 			query = this.connection.AddQuery(StringTable.akd(-598049145) + where, parameters, true);
 			transaction = this.connection.BeginTransaction();

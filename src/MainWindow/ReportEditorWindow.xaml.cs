@@ -246,13 +246,13 @@ namespace App.Records
             List<QueryParameter> parameters = new List<QueryParameter>();
 
             QueryParameter content = new QueryParameter();
-            content.Name(StringTable.Get(-598131624));
-            content.Value(MessageDialog.GetRichText(previewEditor));
+            content.Name = StringTable.Get(-598131624);
+            content.Value = MessageDialog.GetRichText(previewEditor);
             parameters.Add(content);
 
             QueryParameter template = new QueryParameter();
-            template.Name("template");
-            template.Value((string)queryCombo.SelectedValue);
+            template.Name = "template";
+            template.Value = (string)queryCombo.SelectedValue;
             parameters.Add(template);
 
             var transaction = connection.BeginTransaction();
@@ -263,7 +263,7 @@ namespace App.Records
                 saved = connection.Commit(transaction);
 
                 if (saved && targetEditor != null && selectedTemplate == (string)queryCombo.SelectedValue)
-                    MessageDialog.SetRichText(targetEditor, parameters[0].Value(), StringTable.Get(-598084538));
+                    MessageDialog.SetRichText(targetEditor, parameters[0].Value, StringTable.Get(-598084538));
             }
             else
             {

@@ -22,16 +22,12 @@ namespace App.Records {
     /// <summary>
     /// ItemEditWindow5
     /// </summary>
-    public sealed class ItemEditWindow5 : App.Records.BaseWindow, System.Windows.Markup.IComponentConnector {
-        
-        private bool _contentLoaded;
+    public sealed partial class ItemEditWindow5 : App.Records.BaseWindow {
 
         private FormController form;
         private readonly QueryView queryView;
         private MyQuery record;
         private List<LookupItem> categories;
-
-        internal System.Windows.Controls.TextBlock CategoryLabel; internal System.Windows.Controls.ComboBox CategoryComboBox; internal System.Windows.Controls.TextBlock NameLabel; internal System.Windows.Controls.TextBox NameTextBox; internal System.Windows.Controls.Button NameLookupButton; internal System.Windows.Controls.TextBox NameDetailTextBox; internal System.Windows.Controls.TextBlock StartDateLabel; internal System.Windows.Controls.TextBox StartDateTextBox; internal System.Windows.Controls.TextBlock EndDateLabel; internal System.Windows.Controls.TextBox EndDateTextBox; internal System.Windows.Controls.TextBlock OwnerLabel; internal System.Windows.Controls.TextBox OwnerTextBox; internal System.Windows.Controls.Button OwnerLookupButton; internal System.Windows.Controls.TextBox OwnerDetailTextBox; internal App.Records.InfoControl ItemGrid; internal System.Windows.Controls.Button ItemActionButton; 
 
         private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue(StringTable.Get(-598187671));
         private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue(StringTable.Get(-598187655)));
@@ -87,8 +83,8 @@ namespace App.Records {
         private bool ValidateName() {
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598192960));
-            parameter.Value(string.Empty);
+            parameter.Name = StringTable.Get(-598192960);
+            parameter.Value = string.Empty;
             parameters.Add(parameter);
             string description;
             bool valid = lookup.ExecuteLookupValue(form, StringTable.Get(-598175715), form.GetFieldText(StringTable.Get(-598175715)), 5, ValidationMode.MustExist, StringTable.Get(-598204694), parameters, StringTable.Get(-598180562), out description);
@@ -109,8 +105,8 @@ namespace App.Records {
         private bool ValidateOwner() {
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598141427));
-            parameter.Value(string.Empty);
+            parameter.Name = StringTable.Get(-598141427);
+            parameter.Value = string.Empty;
             parameters.Add(parameter);
             string description;
             bool valid = lookup.ExecuteLookupValue(form, StringTable.Get(-598175701), form.GetFieldText(StringTable.Get(-598175701)), 2, ValidationMode.MustExist, StringTable.Get(-598093502), parameters, StringTable.Get(-598192977), out description);
@@ -127,24 +123,24 @@ namespace App.Records {
             string condition = StringTable.Get(-598051932);
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter nameParameter = new QueryParameter();
-            nameParameter.Name(StringTable.Get(-598175715));
-            nameParameter.Value(NameTextBox.Text);
+            nameParameter.Name = StringTable.Get(-598175715);
+            nameParameter.Value = NameTextBox.Text;
             parameters.Add(nameParameter);
             QueryParameter startParameter = new QueryParameter();
-            startParameter.Name(StringTable.Get(-598175631));
-            startParameter.Value(helpers.FormatDateSlashed(startDate));
+            startParameter.Name = StringTable.Get(-598175631);
+            startParameter.Value = helpers.FormatDateSlashed(startDate);
             parameters.Add(startParameter);
             QueryParameter endParameter = new QueryParameter();
-            endParameter.Name(StringTable.Get(-598175729));
-            endParameter.Value(helpers.FormatDateSlashed(endDate));
+            endParameter.Name = StringTable.Get(-598175729);
+            endParameter.Value = helpers.FormatDateSlashed(endDate);
             parameters.Add(endParameter);
             QueryParameter ownerParameter = new QueryParameter();
-            ownerParameter.Name(StringTable.Get(-598175701));
-            ownerParameter.Value(OwnerTextBox.Text);
+            ownerParameter.Name = StringTable.Get(-598175701);
+            ownerParameter.Value = OwnerTextBox.Text;
             parameters.Add(ownerParameter);
             QueryParameter categoryParameter = new QueryParameter();
-            categoryParameter.Name(StringTable.Get(-598175687));
-            categoryParameter.Value((string)CategoryComboBox.SelectedValue);
+            categoryParameter.Name = StringTable.Get(-598175687);
+            categoryParameter.Value = (string)CategoryComboBox.SelectedValue;
             parameters.Add(categoryParameter);
             query = connection.AddQuery(StringTable.Get(-598052352) + condition, parameters, true);
             transaction = connection.BeginTransaction();
@@ -192,84 +188,6 @@ namespace App.Records {
                 CategoryComboBox.SelectedIndex = helpers.FindItemIndex(StringTable.Get(-598183900), categories, MatchMode.Exact);
             }
             return true;
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCode()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringTable.Get(-598052320), System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate CreateEventDelegate(System.Type delegateType, string handler) {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.CategoryLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 2:
-            this.CategoryComboBox = ((System.Windows.Controls.ComboBox)(target));
-            return;
-            case 3:
-            this.NameLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 4:
-            this.NameTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 5:
-            this.NameLookupButton = ((System.Windows.Controls.Button)(target));
-            return;
-            case 6:
-            this.NameDetailTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 7:
-            this.StartDateLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 8:
-            this.StartDateTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 9:
-            this.EndDateLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 10:
-            this.EndDateTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 11:
-            this.OwnerLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 12:
-            this.OwnerTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 13:
-            this.OwnerLookupButton = ((System.Windows.Controls.Button)(target));
-            return;
-            case 14:
-            this.OwnerDetailTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 15:
-            this.ItemGrid = ((App.Records.InfoControl)(target));
-            return;
-            case 16:
-            this.ItemActionButton = ((System.Windows.Controls.Button)(target));
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

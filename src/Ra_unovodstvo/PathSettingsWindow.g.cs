@@ -22,15 +22,11 @@ namespace App.Records {
     /// <summary>
     /// PathSettingsWindow
     /// </summary>
-    public sealed class PathSettingsWindow : App.Records.BaseWindow, System.Windows.Markup.IComponentConnector {
-        
-        private bool _contentLoaded;
+    public sealed partial class PathSettingsWindow : App.Records.BaseWindow {
 
         private readonly QueryView queryView;
         private FormController form;
         private string parentSelection;
-
-        internal System.Windows.Controls.TextBlock ServerLabel; internal System.Windows.Controls.TextBox ServerTextBox; internal System.Windows.Controls.TextBlock DatabaseLabel; internal System.Windows.Controls.TextBox DatabaseTextBox; internal System.Windows.Controls.Button DatabaseLookupButton; internal System.Windows.Controls.TextBox ParameterTextBox; internal System.Windows.Controls.TextBlock PathLabel; internal System.Windows.Controls.TextBox PathTextBox; internal System.Windows.Controls.Button PathBrowseButton; internal App.Records.ItemSelectionControl ConnectionPicker; 
 
         private readonly CommonHelpers helpers = new CommonHelpers();
         private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue(StringTable.Get(-598187671));
@@ -95,8 +91,8 @@ namespace App.Records {
             if (valid) {
                 List<QueryParameter> parameters = new List<QueryParameter>();
                 QueryParameter parameter = new QueryParameter();
-                parameter.Name(StringTable.Get(-598187528));
-                parameter.Value(string.Empty);
+                parameter.Name = StringTable.Get(-598187528);
+                parameter.Value = string.Empty;
                 parameters.Add(parameter);
                 string description;
                 valid = lookup.ExecuteLookupValue(form, StringTable.Get(-598119149), form.GetFieldText(StringTable.Get(-598119149)), 2, ValidationMode.MustExist, StringTable.Get(-598187644), parameters, StringTable.Get(-598187530), out description);
@@ -121,66 +117,6 @@ namespace App.Records {
 
         private bool ValidatePath() {
             return FileSystemHelper.TryFileExists(PathTextBox.Text);
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCode()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringTable.Get(-598049788), System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate CreateEventDelegate(System.Type delegateType, string handler) {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.ServerLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 2:
-            this.ServerTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 3:
-            this.DatabaseLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 4:
-            this.DatabaseTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 5:
-            this.DatabaseLookupButton = ((System.Windows.Controls.Button)(target));
-            return;
-            case 6:
-            this.ParameterTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 7:
-            this.PathLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 8:
-            this.PathTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 9:
-            this.PathBrowseButton = ((System.Windows.Controls.Button)(target));
-            return;
-            case 10:
-            this.ConnectionPicker = ((App.Records.ItemSelectionControl)(target));
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

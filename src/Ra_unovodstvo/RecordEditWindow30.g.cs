@@ -22,15 +22,11 @@ namespace App.Records {
     /// <summary>
     /// RecordEditWindow30
     /// </summary>
-    public sealed class RecordEditWindow30 : App.Records.BaseWindow, System.Windows.Markup.IComponentConnector {
-        
-        private bool _contentLoaded;
+    public sealed partial class RecordEditWindow30 : App.Records.BaseWindow {
 
         private readonly QueryView queryView;
         private FormController form;
         private readonly bool hasParentView;
-
-        internal System.Windows.Controls.TextBlock KeyLabel; internal System.Windows.Controls.TextBox KeyTextBox; internal System.Windows.Controls.TextBlock ValueLabel; internal System.Windows.Controls.TextBox ValueTextBox; internal App.Records.InfoControl RecordGrid; internal System.Windows.Controls.Button LookupButton; 
 
         private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue(StringTable.Get(-598187671));
         private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue(StringTable.Get(-598187655)));
@@ -86,8 +82,8 @@ namespace App.Records {
         private bool ValidateKey() {
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598054563));
-            parameter.Value(string.Empty);
+            parameter.Name = StringTable.Get(-598054563);
+            parameter.Value = string.Empty;
             parameters.Add(parameter);
             return lookup.ExecuteUpdate(form, StringTable.Get(-598054563), form.GetFieldText(StringTable.Get(-598054563)), 2, ValidationMode.MustBeUnique, form.TableName, parameters);
         }
@@ -99,8 +95,8 @@ namespace App.Records {
             string condition = StringTable.Get(-598054644);
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598054563));
-            parameter.Value(KeyTextBox.Text);
+            parameter.Name = StringTable.Get(-598054563);
+            parameter.Value = KeyTextBox.Text;
             parameters.Add(parameter);
             query = connection.AddQuery(StringTable.Get(-598054640) + condition, parameters, true);
             transaction = connection.BeginTransaction();
@@ -146,54 +142,6 @@ namespace App.Records {
 
         public IdentityHolder GetRecordState() {
             return identity;
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCode()]
-        [GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri(StringTable.Get(-598054608), System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate CreateEventDelegate(System.Type delegateType, string handler) {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.KeyLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 2:
-            this.KeyTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 3:
-            this.ValueLabel = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 4:
-            this.ValueTextBox = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 5:
-            this.RecordGrid = ((App.Records.InfoControl)(target));
-            return;
-            case 6:
-            this.LookupButton = ((System.Windows.Controls.Button)(target));
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

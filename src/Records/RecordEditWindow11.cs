@@ -135,8 +135,8 @@ namespace App.Records
         private bool ValidateIdentity()
         {
             var nameParameter = new QueryParameter();
-            nameParameter.Name(StringTable.akd(-598109902));
-            nameParameter.Value(string.Empty);
+            nameParameter.Name = StringTable.akd(-598109902);
+            nameParameter.Value = string.Empty;
             var field = new System.Collections.Generic.List<QueryParameter>
             {
                 nameParameter
@@ -152,11 +152,11 @@ namespace App.Records
             {
                 var tblname = StringTable.akd(-598109984);
                 var identityParameter = new QueryParameter();
-                identityParameter.Name(StringTable.akd(-598109783));
-                identityParameter.Value(this.IdentityBox.Text);
+                identityParameter.Name = StringTable.akd(-598109783);
+                identityParameter.Value = this.IdentityBox.Text;
                 var secondParameter = new QueryParameter();
-                secondParameter.Name(StringTable.akd(-598110005));
-                secondParameter.Value(this.SecondBox.Text);
+                secondParameter.Name = StringTable.akd(-598110005);
+                secondParameter.Value = this.SecondBox.Text;
                 var field=new System.Collections.Generic.List<QueryParameter>
                 {
                     identityParameter,
@@ -176,11 +176,11 @@ namespace App.Records
         {
             var tblname = StringTable.akd(-598110047);
             var identityParameter = new QueryParameter();
-            identityParameter.Name(StringTable.akd(-598109783));
-            identityParameter.Value(this.IdentityBox.Text);
+            identityParameter.Name = StringTable.akd(-598109783);
+            identityParameter.Value = this.IdentityBox.Text;
             var secondParameter = new QueryParameter();
-            secondParameter.Name(StringTable.akd(-598110005));
-            secondParameter.Value(this.SecondBox.Text);
+            secondParameter.Name = StringTable.akd(-598110005);
+            secondParameter.Value = this.SecondBox.Text;
             var field=new System.Collections.Generic.List<QueryParameter>
             {
                 identityParameter,

@@ -218,8 +218,8 @@ namespace App.Records
         private static QueryParameter CreateParameter(System.String name, System.String value)
         {
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(name);
-            parameter.Value(value);
+            parameter.Name = name;
+            parameter.Value = value;
             return parameter;
         }
 

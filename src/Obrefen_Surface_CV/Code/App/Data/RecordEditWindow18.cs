@@ -88,8 +88,8 @@ namespace App.Records
 
         bool UpdateGroup3Total()
         {
-            double val5 = myObjUtil.GetValue(StringTable.Get(-598166598));
-            val5 += myObjUtil.GetValue(StringTable.Get(-598166948));
+            double val5 = myObjUtil.GetNumber(StringTable.Get(-598166598));
+            val5 += myObjUtil.GetNumber(StringTable.Get(-598166948));
 
             myObjUtil.SetValue(StringTable.Get(-598166632), val5, 0);
 
@@ -100,12 +100,12 @@ namespace App.Records
         {
             double val4;
 
-            val4 = myObjUtil.GetValue(StringTable.Get(-598166708));
-            val4 += myObjUtil.GetValue(StringTable.Get(-598166674));
-            val4 += myObjUtil.GetValue(StringTable.Get(-598166784));
-            val4 += myObjUtil.GetValue(StringTable.Get(-598166750));
-            val4 += myObjUtil.GetValue(StringTable.Get(-598166588));
-            val4 += myObjUtil.GetValue(StringTable.Get(-598166554));
+            val4 = myObjUtil.GetNumber(StringTable.Get(-598166708));
+            val4 += myObjUtil.GetNumber(StringTable.Get(-598166674));
+            val4 += myObjUtil.GetNumber(StringTable.Get(-598166784));
+            val4 += myObjUtil.GetNumber(StringTable.Get(-598166750));
+            val4 += myObjUtil.GetNumber(StringTable.Get(-598166588));
+            val4 += myObjUtil.GetNumber(StringTable.Get(-598166554));
 
             myObjUtil.SetValue(StringTable.Get(-598166358), val4, 0);
 
@@ -115,11 +115,11 @@ namespace App.Records
         {
             double val3;
 
-            val3 = myObjUtil.GetValue(StringTable.Get(-598166416));
-            val3 += myObjUtil.GetValue(StringTable.Get(-598166510));
-            val3 += myObjUtil.GetValue(StringTable.Get(-598166476));
-            val3 += myObjUtil.GetValue(StringTable.Get(-598166314));
-            val3 += myObjUtil.GetValue(StringTable.Get(-598166392));
+            val3 = myObjUtil.GetNumber(StringTable.Get(-598166416));
+            val3 += myObjUtil.GetNumber(StringTable.Get(-598166510));
+            val3 += myObjUtil.GetNumber(StringTable.Get(-598166476));
+            val3 += myObjUtil.GetNumber(StringTable.Get(-598166314));
+            val3 += myObjUtil.GetNumber(StringTable.Get(-598166392));
 
             myObjUtil.SetValue(StringTable.Get(-598166434), val3, 0);
 
