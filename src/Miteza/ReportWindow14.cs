@@ -403,7 +403,7 @@ namespace App.Records
 
 		private ReportPrinter CreatePrinter(string reportPath, string fileName)
 		{
-			Orientation2 output = (string)optionsPanel.sourceBox.SelectedValue == Str(-598183685) ? Orientation2.Alternate : Orientation2.Standard;
+			Orientation2 output = (string)optionsPanel.sourceBox.SelectedValue == Str(-598183685) ? Orientation2.Landscape : Orientation2.Portrait;
 			return new ReportPrinter(this, Loc(-598191396), PageOrientation3.Portrait, PageOrientation2.Portrait, new Action(PrintPageHeader), Alignment.Left, output, page.GetLeft(), reportPath, fileName);
 		}
 

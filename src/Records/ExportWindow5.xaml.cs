@@ -222,7 +222,7 @@ namespace App.Records {
             reportSource = reportBuilder.ReadSettingValue("WebServiceUrl", out string sourceMessage);
 
             if (reportSource != string.Empty) {
-              printer = new ReportPrinter(this, Title, PageOrientation3.Single, PageOrientation2.Report, null, Alignment.OnLine, (string)exportPanel.sourceBox.SelectedValue == "PDF" ? Orientation2.One : Orientation2.Multi, margins.GetLeft(), outputPath, helpers.ConvertSymbols(Title) + ((string)exportPanel.sourceBox.SelectedValue == "PDF" ? " bản PDF" : " trên ứng dụng"));
+              printer = new ReportPrinter(this, Title, PageOrientation3.A4, PageOrientation2.Left, null, Alignment.Portrait, (string)exportPanel.sourceBox.SelectedValue == "PDF" ? Orientation2.Pdf : Orientation2.Xps, margins.GetLeft(), outputPath, helpers.ConvertSymbols(Title) + ((string)exportPanel.sourceBox.SelectedValue == "PDF" ? " bản PDF" : " trên ứng dụng"));
 
               printer.Begin(true);
 

@@ -167,10 +167,10 @@ namespace App.Records
                         option = (LookupItem)optionComboBox.SelectedItem;
                         printer = new ReportPrinter(this
                             , Title
-                            , PageOrientation3.All
-                            , PageOrientation2.Post
+                            , PageOrientation3.A4
+                            , PageOrientation2.Left
                             , null
-                            , Alignment.Nor
+                            , Alignment.Portrait
                             , (reportGrid.sourceBox.SelectedValue as String == StringTable.akd(-598183685) ? Orientation2.Landscape : Orientation2.Portrait)
                             , pageRow.GetLeft()
                             , reportPath, helpers.ConvertSymbols(option.Desc) + StringTable.akd(-598180956) + helpers.FormatDateTimeSeparated(DateTime.Now) + (reportGrid.sourceBox.SelectedValue as String == StringTable.akd(-598183685) ? StringTable.akd(-598183804) : StringTable.akd(-598180932)));
