@@ -597,7 +597,7 @@ namespace App.Records
                     this.template = this.builder.ReadSettingValue(item, out setting);
                     if (this.template != string.Empty)
                     {
-                        this.printer = new ReportPrinter(this, base.Title, PageOrientation3.A4, PageOrientation2.left, null, global::Alignment.topLeft, (string)this.options.sourceBox.SelectedValue == StringTable.Get(-598183685) ? Orientation2.Landscape : Orientation2.Portrait, this.pageLayout.GetLeft(), path, this.helpers.ConvertSymbols(base.Title) + ((string)this.options.sourceBox.SelectedValue == StringTable.Get(-598183685) ? StringTable.Get(-598183804) : StringTable.Get(-598180932)));
+                        this.printer = new ReportPrinter(this, base.Title, PageOrientation3.A4, PageOrientation2.Left, null, global::Alignment.Portrait, (string)this.options.sourceBox.SelectedValue == StringTable.Get(-598183685) ? Orientation2.Landscape : Orientation2.Portrait, this.pageLayout.GetLeft(), path, this.helpers.ConvertSymbols(base.Title) + ((string)this.options.sourceBox.SelectedValue == StringTable.Get(-598183685) ? StringTable.Get(-598183804) : StringTable.Get(-598180932)));
                         this.printer.Start(true);
                         string queryFormat = StringTable.Get(-598193590);
                         List<ReportRow2> rows = this.builder.BuildReportRows(this.form.GetDateValue(StringTable.Get(-598193154)), this.form.GetDateValue(StringTable.Get(-598193270)), this.form.GetDateValue(StringTable.Get(-598193235)));

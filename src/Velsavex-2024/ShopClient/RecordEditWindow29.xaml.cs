@@ -118,8 +118,8 @@ namespace App.Records
       System.Collections.Generic.List<QueryParameter> parameters = new System.Collections.Generic.List<QueryParameter>();
       QueryParameter keyParameter = new QueryParameter();
 
-      keyParameter.Name("2BlckJfUYtHsbV7l");
-      keyParameter.Value(string.Empty);
+      keyParameter.Name = "2BlckJfUYtHsbV7l";
+      keyParameter.Value = string.Empty;
       parameters.Add(keyParameter);
       return this.lookup.ExecuteUpdate(this.form, "2BlckJfUYtHsbV7l", this.form.GetFieldText("2BlckJfUYtHsbV7l"), 3, ValidationMode.Unique, this.form.TableName, parameters);
     }
@@ -131,8 +131,8 @@ namespace App.Records
       System.Collections.Generic.List<QueryParameter> keyParameters = new System.Collections.Generic.List<QueryParameter>();
       QueryParameter keyParameter = new QueryParameter();
 
-      keyParameter.Name("2BlckJfUYtHsbV7l");
-      keyParameter.Value(this.KeyTextBox.Text);
+      keyParameter.Name = "2BlckJfUYtHsbV7l";
+      keyParameter.Value = this.KeyTextBox.Text;
       keyParameters.Add(keyParameter);
       MyQuery tempQuery = this.connection.AddQuery("2BlckJfUYtHs7lmV7Jt '" + keyField, keyParameters, true);
       DbTransaction transaction = this.connection.BeginTransaction();
@@ -156,8 +156,8 @@ namespace App.Records
         System.Collections.Generic.List<QueryParameter> deleteParameters = new System.Collections.Generic.List<QueryParameter>();
         QueryParameter deleteParameter = new QueryParameter();
 
-        deleteParameter.Name("2BlckJfUYsss42");
-        deleteParameter.Value(this.KeyTextBox.Text);
+        deleteParameter.Name = "2BlckJfUYsss42";
+        deleteParameter.Value = this.KeyTextBox.Text;
         deleteParameters.Add(deleteParameter);
         if (this.lookup.ExecuteDelete(transaction, this.form, this.form.GetFieldText("2BlckJfUYtHsbV7l"), "2BlckJfUYsscO6H", deleteParameters))
           affected = +1;

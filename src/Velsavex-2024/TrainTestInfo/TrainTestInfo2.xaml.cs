@@ -137,12 +137,12 @@ namespace App.Records
                secondLayout = reportBuilder.ReadSettingValue("Velsavex.TrainTestInfo.2.ni8", out settingValue);
                thirdLayout = reportBuilder.ReadSettingValue("Velsavex.TrainTestInfo.2.ni9", out settingValue);
                printDate = DateTime.Now;
-               printer = new ReportPrinter(this, Title, PageOrientation3.Portrait, PageOrientation2.Landscape, null, Alignment.TitleOnlyFirstPage, (string)content.sourceBox.SelectedValue == "Velsavex.TrainTestInfo.2.nx1" ? Orientation2.Landscape : Orientation2.Portrait, pageRow.GetLeft(), folder, helpers.ConvertSymbols(Title) + "Velsavex.TrainTestInfo.2.ni10" + helpers.FormatDateTimeSeparated(DateTime.Now) + ((string)content.sourceBox.SelectedValue == "Velsavex.TrainTestInfo.2.nx1" ? "Velsavex.TrainTestInfo.2.ni11" : "Velsavex.TrainTestInfo.2.ni12"));
+               printer = new ReportPrinter(this, Title, PageOrientation3.Portrait, PageOrientation2.Landscape, null, Alignment.Portrait, (string)content.sourceBox.SelectedValue == "Velsavex.TrainTestInfo.2.nx1" ? Orientation2.Landscape : Orientation2.Portrait, pageRow.GetLeft(), folder, helpers.ConvertSymbols(Title) + "Velsavex.TrainTestInfo.2.ni10" + helpers.FormatDateTimeSeparated(DateTime.Now) + ((string)content.sourceBox.SelectedValue == "Velsavex.TrainTestInfo.2.nx1" ? "Velsavex.TrainTestInfo.2.ni11" : "Velsavex.TrainTestInfo.2.ni12"));
                string value = "Velsavex.TrainTestInfo.2.ni13";
                List<ReportRow2> list = reportBuilder.BuildRecords(form.nqe("Velsavex.TrainTestInfo.2.ni2"));
                QueryParameter parameter = new QueryParameter();
-               parameter.Name("Velsavex.TrainTestInfo.2.nx3");
-               parameter.Value(reportBuilder.SaveEntry("Velsavex.TrainTestInfo.2.ni1i", null, null, null));
+               parameter.Name = "Velsavex.TrainTestInfo.2.nx3";
+               parameter.Value = reportBuilder.SaveEntry("Velsavex.TrainTestInfo.2.ni1i", null, null, null);
                MyQuery myQuery = connection.AddQuery(string.Format(value,
                   text),
                   new List<QueryParameter>

@@ -90,8 +90,8 @@ namespace App.Records
 
         private void InitializeForm()
         {
-            this.yearText = this.queryService.GetSetting(StringTable.Get(-598187662), null, null, null);
-            this.periodText = this.queryService.GetSetting(StringTable.Get(-598180885), null, null, null);
+            this.yearText = this.queryService.SaveEntry(StringTable.Get(-598187662), null, null, null);
+            this.periodText = this.queryService.SaveEntry(StringTable.Get(-598180885), null, null, null);
             this.form = new RecordForm
             {
                 FormBaseID = string.Empty,
@@ -142,7 +142,7 @@ namespace App.Records
                         PaperSize.A4, tAlternate ? Alignment.Right : Alignment.Left, this.pageSettings.GetLeft(),
                         tExportPath,
                         StringTable.Get(-598198164) + (tAlternate ? StringTable.Get(-598183804) : StringTable.Get(-598180932)));
-                    List<ReportRow> tSearch = this.queryService.CreateHeaderRows(this.form.GetValue(StringTable.Get(-598188918)));
+                    List<ReportRow2> tSearch = this.queryService.CreateHeaderRows(this.form.GetDate(StringTable.Get(-598188918)));
                     string tInfoQuery = StringTable.Get(-598198149);
                     string tQuery = StringTable.Get(-598198074);
                     MyQuery tSum = this.connection.AddQuery(string.Format(StringTable.Get(-598198409), tSubsidiary),

@@ -267,13 +267,13 @@ namespace App.Records
 			List<QueryParameter> list = new List<QueryParameter>();
 			List<QueryParameter> list2 = list;
 			QueryParameter parameter = new QueryParameter();
-			parameter.Name("万");
-			parameter.Value(text);
+			parameter.Name = "万";
+			parameter.Value = text;
 			list2.Add(parameter);
 			List<QueryParameter> list3 = list;
 			QueryParameter parameter2 = new QueryParameter();
-			parameter2.Name("万");
-			parameter2.Value((string)CommonHelpers.GetSharedValue("万"));
+			parameter2.Name = "万";
+			parameter2.Value = (string)CommonHelpers.GetSharedValue("万");
 			list3.Add(parameter2);
 			myConnect.Execute("万", list, transaction);
 			myConnect.Commit(transaction);

@@ -93,8 +93,8 @@ namespace App.Records
             List<QueryParameter> parameters = new List<QueryParameter>();
 
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598170128));
-            parameter.Value(string.Empty);
+            parameter.Name = StringTable.Get(-598170128);
+            parameter.Value = string.Empty;
             parameters.Add(parameter);
 
             return lookup.ExecuteUpdate(form, StringTable.Get(-598170128), form.GetFieldValue(StringTable.Get(-598170128)), 2, ValidationMode.None, form.TableName, parameters);
@@ -113,8 +113,8 @@ namespace App.Records
 
             List<QueryParameter> parameters = new List<QueryParameter>();
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598170128));
-            parameter.Value(keyBox.Text);
+            parameter.Name = StringTable.Get(-598170128);
+            parameter.Value = keyBox.Text;
             parameters.Add(parameter);
 
             query = connection.AddQuery(StringTable.Get(-598092257) + tableName, parameters, true);
@@ -154,8 +154,8 @@ namespace App.Records
                 // Удаление возможно, только если запись нигде не используется
                 List<QueryParameter> usageParameters = new List<QueryParameter>();
                 QueryParameter usageParameter = new QueryParameter();
-                usageParameter.Name(StringTable.Get(-598114962));
-                usageParameter.Value(keyBox.Text);
+                usageParameter.Name = StringTable.Get(-598114962);
+                usageParameter.Value = keyBox.Text;
                 usageParameters.Add(usageParameter);
 
                 Shared.MyQuery usageQuery = connection.AddQuery(transaction, StringTable.Get(-598092083), usageParameters, true);
