@@ -441,6 +441,10 @@ public sealed class ReportPrinter
 
     public void sj(double spacing) => SetLineSpacing(spacing);
 
+    public void sj(bool clip) => SetClipToPage(clip);
+
+    public void Begin(bool clip) => SetClipToPage(clip);
+
     public int sj(int size) => ToPoints(size);
 
     public Typeface sj(string fontName, bool italic, bool bold, bool underline) => CreateFont(fontName, italic, bold, underline);
