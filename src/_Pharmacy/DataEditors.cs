@@ -66,14 +66,14 @@ namespace App.Records
 		{
 			if (this.providerList.SelectedIndex != -1)
 			{
-				return ((NamedText)this.providerList.SelectedItem).Name;
+				return ((ProviderInfo)this.providerList.SelectedItem).Name;
 			}
 			return string.Empty;
 		}
 
 		private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue(StringTable.Get(-598187671));
 
-		private readonly List<NamedText> providers;
+		private readonly List<ProviderInfo> providers;
 	}
 
 	public sealed partial class DriveSelector : UserControl

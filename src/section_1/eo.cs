@@ -12,7 +12,7 @@ using System.Windows.Media;
 using Shared;
 namespace App.Records;
 
-public sealed class ReportWindow6 : BaseWindow, IComponentConnector
+public sealed partial class ReportWindow6 : BaseWindow
 {
     private int numberArgument;
 
@@ -81,34 +81,6 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
     private string filterValue;
 
     private string initialValue = string.Empty;
-
-    internal TextBlock titleLabel;
-
-    internal TextBox yearInput;
-
-    internal Button helpButton;
-
-    internal TextBox resultTextBox;
-
-    internal TextBlock dateLabel;
-
-    internal TextBox periodTextBox;
-
-    internal TextBlock periodLabel;
-
-    internal ComboBox groupComboBox;
-
-    internal TextBlock groupLabel;
-
-    internal ComboBox filterComboBox;
-
-    internal TextBlock filterLabel;
-
-    internal CheckBox exportCheckBox;
-
-    internal ItemSelectionControl selectorPanel;
-
-    private bool contentLoaded;
 
     public ReportWindow6(string first, string second, string third, string fourth, int number)
     {
@@ -251,8 +223,8 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
         {
             Mouse.OverrideCursor = Cursors.Wait;
             string outputPath = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), string.Format(StringTable.Get(-598194553), helpers.ConvertSymbols(headerName)));
-            printer = new ReportPrinter(this, strings.Localize(StringTable.Get(-598194525)), PageOrientation3.Default, PageOrientation2.Landscape, DrawPageHeader, Alignment.Center, ((string)selectorPanel.sourceBox.SelectedValue == StringTable.Get(-598183685)) ? Orientation2.Landscape : Orientation2.Portrait, pageWidth, outputPath, StringTable.Get(-598194499) + reportYear + StringTable.Get(-598180956) + monthText + (((string)selectorPanel.sourceBox.SelectedValue == StringTable.Get(-598183685)) ? StringTable.Get(-598183804) : StringTable.Get(-598180932)));
-            printer.Open(true);
+            printer = new ReportPrinter(this, strings.Localize(StringTable.Get(-598194525)), PageOrientation3.Default, PageOrientation2.Landscape, DrawPageHeader, Alignment.Landscape, ((string)selectorPanel.sourceBox.SelectedValue == StringTable.Get(-598183685)) ? Orientation2.Landscape : Orientation2.Portrait, pageWidth, outputPath, StringTable.Get(-598194499) + reportYear + StringTable.Get(-598180956) + monthText + (((string)selectorPanel.sourceBox.SelectedValue == StringTable.Get(-598183685)) ? StringTable.Get(-598183804) : StringTable.Get(-598180932)));
+            printer.SetClipToPage(true);
             printer.SetLineHeight(lineHeight);
             string fontName = reportBuilder.SaveEntry(StringTable.Get(-598194865), null, null, null);
             titleStyle = new TextStyle
@@ -264,7 +236,7 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
             titleStyle.SetItalic(false);
             titleStyle.SetUnderline(false);
             titleStyle.Size = printer.ScaleFont(14);
-            titleStyle.Typeface = printer.CreateTypeface(fontName, false, true, false);
+            titleStyle.Font = printer.CreateTypeface(fontName, false, true, false);
             headerStyle = new TextStyle
             {
                 Name = fontName,
@@ -274,7 +246,7 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
             headerStyle.SetItalic(false);
             headerStyle.SetUnderline(false);
             headerStyle.Size = printer.ScaleFont(8);
-            headerStyle.Typeface = printer.CreateTypeface(fontName, false, false, false);
+            headerStyle.Font = printer.CreateTypeface(fontName, false, false, false);
             boldStyle = new TextStyle
             {
                 Name = fontName,
@@ -284,7 +256,7 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
             boldStyle.SetItalic(false);
             boldStyle.SetUnderline(false);
             boldStyle.Size = printer.ScaleFont(8);
-            boldStyle.Typeface = printer.CreateTypeface(fontName, false, true, false);
+            boldStyle.Font = printer.CreateTypeface(fontName, false, true, false);
             footerStyle = new TextStyle
             {
                 Name = fontName,
@@ -294,7 +266,7 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
             footerStyle.SetItalic(false);
             footerStyle.SetUnderline(false);
             footerStyle.Size = printer.ScaleFont(7);
-            footerStyle.Typeface = printer.CreateTypeface(fontName, false, false, false);
+            footerStyle.Font = printer.CreateTypeface(fontName, false, false, false);
             summaries.Clear();
             int groupIndex = 0;
             double sumGross = 0.0;
@@ -796,8 +768,8 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
     private static QueryParameter Parameter(string name, string value)
     {
         QueryParameter parameter = new QueryParameter();
-        parameter.Name(name);
-        parameter.Value(value);
+        parameter.Name = name;
+        parameter.Value = value;
         return parameter;
     }
 
@@ -811,76 +783,5 @@ public sealed class ReportWindow6 : BaseWindow, IComponentConnector
         cell.Width = right;
         cell.Height = bottom;
         return cell;
-    }
-
-    [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    [DebuggerNonUserCode]
-    public void InitializeComponent()
-    {
-        if (!contentLoaded)
-        {
-            contentLoaded = true;
-            Uri resourceLocator = new Uri(StringTable.Get(-598195652), UriKind.Relative);
-            Application.LoadComponent(this, resourceLocator);
-        }
-    }
-
-    [DebuggerNonUserCode]
-    [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    internal Delegate CreateHandler(Type delegateType, string handler)
-    {
-        return Delegate.CreateDelegate(delegateType, this, handler);
-    }
-
-    [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    [DebuggerNonUserCode]
-    [EditorBrowsable(EditorBrowsableState.Never)]
-    void IComponentConnector.Connect(int connectionId, object target)
-    {
-        switch (connectionId)
-        {
-            case 1:
-                titleLabel = (TextBlock)target;
-                break;
-            case 2:
-                yearInput = (TextBox)target;
-                break;
-            case 3:
-                helpButton = (Button)target;
-                break;
-            case 4:
-                resultTextBox = (TextBox)target;
-                break;
-            case 5:
-                dateLabel = (TextBlock)target;
-                break;
-            case 6:
-                periodTextBox = (TextBox)target;
-                break;
-            case 7:
-                periodLabel = (TextBlock)target;
-                break;
-            case 8:
-                groupComboBox = (ComboBox)target;
-                break;
-            case 9:
-                groupLabel = (TextBlock)target;
-                break;
-            case 10:
-                filterComboBox = (ComboBox)target;
-                break;
-            case 11:
-                filterLabel = (TextBlock)target;
-                break;
-            case 12:
-                exportCheckBox = (CheckBox)target;
-                break;
-            case 13:
-                selectorPanel = (ItemSelectionControl)target;
-                break;
-            default:
-                contentLoaded = true;
-                break;
-        }
     }
 }

@@ -50,9 +50,9 @@ public sealed partial class StatementWindow : BaseWindow
     }
     private void InitializeForm()
     {
-        this.year = this.reports.SaveEntry(StringTable.Get(-598187662));
-        this.companyName = this.reports.SaveEntry(StringTable.Get(-598180885));
-        this.extraSetting = this.reports.SaveEntry(StringTable.Get(-598188806));
+        this.year = this.reports.SaveEntry(StringTable.Get(-598187662), null, null, null);
+        this.companyName = this.reports.SaveEntry(StringTable.Get(-598180885), null, null, null);
+        this.extraSetting = this.reports.SaveEntry(StringTable.Get(-598188806), null, null, null);
         this.form = new FormController
         {
             TableName = string.Empty,
@@ -113,7 +113,7 @@ public sealed partial class StatementWindow : BaseWindow
             if (reportNAME != string.Empty)
             {
                 var reportFILE = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), string.Format(StringTable.Get(-598147953), this.helpers.ConvertSymbols(this.companyName!)));
-                var reportDATA = this.reports.SaveEntry(StringTable.Get(-598147923));
+                var reportDATA = this.reports.SaveEntry(StringTable.Get(-598147923), null, null, null);
                 this.dateFrom = new DateTime(this.helpers.ParseIntOrZero(this.year), this.helpers.ParseIntOrZero(YearBox!.Text), 1);
                 this.dateTo = new DateTime(this.helpers.ParseIntOrZero(this.year), this.helpers.ParseIntOrZero(YearBox!.Text), DateTime.DaysInMonth(this.dateFrom.Year, this.dateFrom.Month));
                 this.selectedType = (LookupItem)this.ReportComboBox!.SelectedItem;
@@ -138,18 +138,18 @@ public sealed partial class StatementWindow : BaseWindow
                     true);
                 if (this.query!.Status)
                 {
-                    this.printer = new ReportPrinter(this, this.strings.Localize(StringTable.Get(-598148132)), PageOrientation3.Media, PageOrientation2.a4, this.DrawPageHeader, Alignment.Portrait, (string)this.ReportFilter!.sourceBox.SelectedValue == StringTable.Get(-598183685) ? Orientation2.White : Orientation2.Black, this.pageWidth, reportFILE,
+                    this.printer = new ReportPrinter(this, this.strings.Localize(StringTable.Get(-598148132)), PageOrientation3.A4, PageOrientation2.Left, this.DrawPageHeader, Alignment.Portrait, (string)this.ReportFilter!.sourceBox.SelectedValue == StringTable.Get(-598183685) ? Orientation2.Xps : Orientation2.Pdf, this.pageWidth, reportFILE,
                             StringTable.Get(-598204442) + this.year + StringTable.Get(-598180956) + this.helpers.ConvertSymbols(this.helpers.GetMonthName(this.helpers.ParseIntOrZero(this.YearBox.Text))) + StringTable.Get(-598180956) + this.helpers.FormatDateTimeSeparated(DateTime.Now) + ((string)this.ReportFilter!.sourceBox.SelectedValue == StringTable.Get(-598183685)
                                 ? StringTable.Get(-598183804) : StringTable.Get(-598180932)));
-                    this.printer.Begin(true);
+                    this.printer.SetClipToPage(true);
                     this.titleStyle = new TextStyle
                     {
                         Name = reportDATA,
                         Family = new FontFamily(reportDATA)
                     };
-                    this.titleStyle.IsBold = true;
-                    this.titleStyle.IsItalic = false;
-                    this.titleStyle.IsUnderline = false;
+                    this.titleStyle.Bold = true;
+                    this.titleStyle.Italic = false;
+                    this.titleStyle.Underline = false;
                     this.titleStyle.Size = this.printer.ScaleSize(14);
                     this.titleStyle.Font = this.printer.LoadFont(reportDATA, false, true, false);
                     this.textStyle = new TextStyle
@@ -157,9 +157,9 @@ public sealed partial class StatementWindow : BaseWindow
                         Name = reportDATA,
                         Family = new FontFamily(reportDATA)
                     };
-                    this.textStyle.IsBold = false;
-                    this.textStyle.IsItalic = false;
-                    this.textStyle.IsUnderline = false;
+                    this.textStyle.Bold = false;
+                    this.textStyle.Italic = false;
+                    this.textStyle.Underline = false;
                     this.textStyle.Size = this.printer.ScaleSize(11);
                     this.textStyle.Font = this.printer.LoadFont(reportDATA, false, false, false);
                     this.boldStyle = new TextStyle
@@ -167,9 +167,9 @@ public sealed partial class StatementWindow : BaseWindow
                         Name = reportDATA,
                         Family = new FontFamily(reportDATA)
                     };
-                    this.boldStyle.IsBold = true;
-                    this.boldStyle.IsItalic = false;
-                    this.boldStyle.IsUnderline = false;
+                    this.boldStyle.Bold = true;
+                    this.boldStyle.Italic = false;
+                    this.boldStyle.Underline = false;
                     this.boldStyle.Size = this.printer.ScaleSize(11);
                     this.boldStyle.Font = this.printer.LoadFont(reportDATA, false, true, false);
                     this.smallStyle = new TextStyle
@@ -177,9 +177,9 @@ public sealed partial class StatementWindow : BaseWindow
                         Name = reportDATA,
                         Family = new FontFamily(reportDATA)
                     };
-                    this.smallStyle.IsBold = false;
-                    this.smallStyle.IsItalic = false;
-                    this.smallStyle.IsUnderline = false;
+                    this.smallStyle.Bold = false;
+                    this.smallStyle.Italic = false;
+                    this.smallStyle.Underline = false;
                     this.smallStyle.Size = this.printer.ScaleSize(7);
                     this.smallStyle.Font = this.printer.LoadFont(reportDATA, false, false, false);
                     while (this.query.Status)

@@ -143,7 +143,7 @@ namespace App.Records
                 }
             };
 
-            MyQuery query = connection.AddQuery(StringTable.Get(-598053660) + condition, parameters);
+            MyQuery query = connection.AddQuery(StringTable.Get(-598053660) + condition, parameters, true);
             DbTransaction transaction = connection.BeginTransaction();
 
             query.ClearFieldsInfo();

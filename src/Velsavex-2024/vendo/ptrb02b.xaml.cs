@@ -205,7 +205,7 @@ namespace App.Records
                 }
             };
 
-            MyQuery query = connection.AddQuery(StringTable.Get(-598092566) + condition, parameters);
+            MyQuery query = connection.AddQuery(StringTable.Get(-598092566) + condition, parameters, true);
             DbTransaction transaction = connection.BeginTransaction();
 
             query.ClearFieldsInfo();

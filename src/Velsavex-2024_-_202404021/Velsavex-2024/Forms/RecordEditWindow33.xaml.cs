@@ -55,8 +55,8 @@ namespace App.Records
         private bool ValidateCode()
         {
             QueryParameter code = new QueryParameter();
-            code.Name(StringTable.Get(-598192960));
-            code.Value(string.Empty);
+            code.Name = StringTable.Get(-598192960);
+            code.Value = string.Empty;
             List<QueryParameter> parameters = new List<QueryParameter> { code };
             string description;
             bool valid = this.lookup.ExecuteLookupValue(this.form, StringTable.Get(-598200970), this.form.GetText(StringTable.Get(-598200970)), 5, ValidationMode.None, StringTable.Get(-598204694), parameters, StringTable.Get(-598180562), out description);
@@ -72,14 +72,14 @@ namespace App.Records
             DateTime endDate = this.helpers.ParseDateString(this.endDateBox.Text);
             string condition = StringTable.Get(-598052053);
             QueryParameter code = new QueryParameter();
-            code.Name(StringTable.Get(-598200970));
-            code.Value(this.codeBox.Text);
+            code.Name = StringTable.Get(-598200970);
+            code.Value = this.codeBox.Text;
             QueryParameter start = new QueryParameter();
-            start.Name(StringTable.Get(-598201084));
-            start.Value(this.helpers.FormatDateSlashed(startDate));
+            start.Name = StringTable.Get(-598201084);
+            start.Value = this.helpers.FormatDateSlashed(startDate);
             QueryParameter end = new QueryParameter();
-            end.Name(StringTable.Get(-598201070));
-            end.Value(this.helpers.FormatDateSlashed(endDate));
+            end.Name = StringTable.Get(-598201070);
+            end.Value = this.helpers.FormatDateSlashed(endDate);
             List<QueryParameter> parameters = new List<QueryParameter> { code, start, end };
             record = connection.AddQuery(StringTable.Get(-598051885) + condition, parameters, true);
             transaction = connection.BeginTransaction();

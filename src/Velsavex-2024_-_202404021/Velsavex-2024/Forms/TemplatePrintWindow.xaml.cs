@@ -51,8 +51,8 @@ namespace App.Records
         private void SetupForm()
         {
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(StringTable.Get(-598192930));
-            parameter.Value(this.reports.SaveEntry(StringTable.Get(-598187662), null, null, null));
+            parameter.Name = StringTable.Get(-598192930);
+            parameter.Value = this.reports.SaveEntry(StringTable.Get(-598187662), null, null, null);
             this.templates = this.reports.LoadFilteredItems(StringTable.Get(-598204883), StringTable.Get(-598180562), StringTable.Get(-598204868), new List<QueryParameter> { parameter }, new string[] { StringTable.Get(-598192960), StringTable.Get(-598180562) }, false);
             this.templateCode = this.templates.Count > 0 ? this.templates[0].Item : string.Empty;
             this.query = this.reports.CreateByCodeQuery(this.templateCode, null);
@@ -239,11 +239,11 @@ namespace App.Records
         private bool SaveTemplate()
         {
             QueryParameter content = new QueryParameter();
-            content.Name(StringTable.Get(-598131624));
-            content.Value(DialogService.GetRichText(this.documentView));
+            content.Name = StringTable.Get(-598131624);
+            content.Value = DialogService.GetRichText(this.documentView);
             QueryParameter code = new QueryParameter();
-            code.Name(StringTable.Get(-598192960));
-            code.Value((string)this.templateSelector.SelectedValue);
+            code.Name = StringTable.Get(-598192960);
+            code.Value = (string)this.templateSelector.SelectedValue;
             List<QueryParameter> parameters = new List<QueryParameter> { content, code };
             bool saved;
             DbTransaction transaction;
