@@ -408,8 +408,8 @@ namespace App.Records
         private static void AddParameter(List<QueryParameter> parameters, string name, string value)
         {
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(name);
-            parameter.Value(value);
+            parameter.Name = name;
+            parameter.Value = value;
             parameters.Add(parameter);
         }
 

@@ -302,7 +302,7 @@ namespace App.Records
                             this,
                             localizer.Localize("MainTitle"),
                             PageOrientation3.Default,
-                            PageOrientation2.Normal,
+                            PageOrientation2.Left,
                             new Action(PrintPageHeader),
                             Alignment.Left,
                             (string)reportTypeBox.sourceBox.SelectedValue == "Portrait" ? Orientation2.Portrait : Orientation2.Landscape,

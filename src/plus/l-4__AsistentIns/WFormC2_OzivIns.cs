@@ -169,7 +169,7 @@ namespace App.Records
                     {
                         //datum od do
                         DateTime d_from = new DateTime(helpers.ParseIntOrZero(year), 1, 1);
-                        printer = new ReportPrinter(this, strings.Localize(StringTable.Get(-598197457)), PageOrientation3.Landscape, PageOrientation2.mm, PrintPageHeader, Alignment.mm, (string)filterPanel.sourceBox.SelectedValue == StringTable.Get(-598183685) ? Orientation2.bv : Orientation2.Default, layout.GetLeft(), testFile,
+                        printer = new ReportPrinter(this, strings.Localize(StringTable.Get(-598197457)), PageOrientation3.Portrait, PageOrientation2.Landscape, PrintPageHeader, Alignment.Left, (string)filterPanel.sourceBox.SelectedValue == StringTable.Get(-598183685) ? Orientation2.Xps : Orientation2.Pdf, layout.GetLeft(), testFile,
                             StringTable.Get(-598197447) + year + StringTable.Get(-598180956) + helpers.ConvertSymbols(helpers.GetMonthName(helpers.ParseIntOrZero(startDateBox.Text))) +
                             StringTable.Get(-598180956) + helpers.ConvertSymbols(helpers.GetMonthName(helpers.ParseIntOrZero(endDateBox.Text))) + ((string)filterPanel.sourceBox.SelectedValue == StringTable.Get(-598183685) ? StringTable.Get(-598183804) : StringTable.Get(-598180932)));
                         titleStyle = new TextStyle() { Name = TableName,

@@ -64,8 +64,8 @@ namespace App.Records {
         }
 
         private void Init() {
-            detailSetting = reports.SaveEntry(StringTable.akd(-598187662));
-            reportName = reports.SaveEntry(StringTable.akd(-598180885));
+            detailSetting = reports.SaveEntry(StringTable.akd(-598187662), null, null, null);
+            reportName = reports.SaveEntry(StringTable.akd(-598180885), null, null, null);
             form = new FormController {
                 btn = string.Empty,
                 btw = this,
@@ -127,7 +127,7 @@ namespace App.Records {
                                         if(montsdate01.FieldGet(StringTable.akd(-598199347)) == StringTable.akd(-598180542)) {
                                             {
                                                 my++;
-                                                string amon = reports.ReadQueryValue(StringTable.akd(-598199333), StringTable.akd(-598203769), montsdate01.FieldGet(StringTable.akd(-598199340)), StringTable.akd(-598180097));
+                                                string amon = reports.ReadQueryValue(StringTable.akd(-598199333), StringTable.akd(-598203769), montsdate01.FieldGet(StringTable.akd(-598199340)), StringTable.akd(-598180097), null);
                                                 mfilter.sj(new Bounds { Left = qrauy[0, 0], Top = x + my * b, Width = qrauy[0, 1], Height = x + my * b + b }, amon, mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
                                                 mfilter.sj(new Bounds { Left = qrauy[1, 0], Top = x + my * b, Width = qrauy[1, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199326)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
                                                 mfilter.sj(new Bounds { Left = qrauy[2, 0], Top = x + my * b, Width = qrauy[2, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199312)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);

@@ -103,7 +103,7 @@ namespace App.Records
                 DeleteCallback = null,
                 CloseButton = OptionsPanel.closeButton
             };
-            _ = form.Fields.Add(form.CreateField(Str(-598181833), DateTime.Now, Loc(-598181696), Str(-598181677), 10, 0, Str(-598181653), new ValidationHandler(form.ValidateField), TitleBlock, SearchBox, new List<ShortcutBinding2>(1)
+            form.Fields.Add(form.CreateField(Str(-598181833), DateTime.Now, Loc(-598181696), Str(-598181677), 10, 0, Str(-598181653), new ValidationHandler(form.ValidateField), TitleBlock, SearchBox, new List<ShortcutBinding2>(1)
             {
                 new ShortcutBinding2()
                 {
@@ -268,7 +268,7 @@ namespace App.Records
         {
             try
             {
-                string source = builder.ListDirectoryEntries(OptionsPanel.GetItems());
+                string source = builder.JoinCheckedIds(OptionsPanel.GetItems());
 
                 if (source != string.Empty)
                 {
@@ -325,7 +325,7 @@ namespace App.Records
 
                         string outputPath = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), string.Format(Str(-598183740), helpers.ConvertSymbols(reportName)));
 
-                        printer = new ReportPrinter(this, Loc(-598183711), PageOrientation3.Portrait, PageOrientation2.A4, new Action(DrawPageHeader), global::Alignment.Centimeter, ((string)OptionsPanel.sourceBox.SelectedValue == Str(-598183685)) ? Orientation2.Persian : Orientation2.English, layout.GetPageWidth(), outputPath, Str(-598183691) + reportKey + (((string)OptionsPanel.sourceBox.SelectedValue == Str(-598183685)) ? Str(-598183804) : Str(-598180932)));
+                        printer = new ReportPrinter(this, Loc(-598183711), PageOrientation3.Portrait, PageOrientation2.Left, new Action(DrawPageHeader), global::Alignment.Left, ((string)OptionsPanel.sourceBox.SelectedValue == Str(-598183685)) ? Orientation2.Xps : Orientation2.Pdf, layout.GetPageWidth(), outputPath, Str(-598183691) + reportKey + (((string)OptionsPanel.sourceBox.SelectedValue == Str(-598183685)) ? Str(-598183804) : Str(-598180932)));
 
                         printer.SetRowHeight((double)layout.GetLineHeight());
 
@@ -353,7 +353,7 @@ namespace App.Records
 
                         double rowTotal;
 
-                        int left, right;
+                        double left, right;
 
                         if (exportFile)
                         {

@@ -260,8 +260,8 @@ namespace App.Records
         private static QueryParameter CreateParameter(string name, string value)
         {
             QueryParameter parameter = new QueryParameter();
-            parameter.Name(name);
-            parameter.Value(value);
+            parameter.Name = name;
+            parameter.Value = value;
             return parameter;
         }
 

@@ -23,11 +23,11 @@ namespace App.Records
         {
             try
             {
-                XpsDocumentBuilder builder = new XpsDocumentBuilder(this, this.Title, PageOrientation3.RelIndividual, PageOrientation2.Relátorios, null, Alignment.Básico, 195d, string.Empty, string.Empty);
+                XpsDocumentBuilder builder = new XpsDocumentBuilder(this, this.Title, PageOrientation3.Portrait, PageOrientation2.Left, null, Alignment.Left, 195d, string.Empty, string.Empty);
                 builder.WriteRichText(DocumentBox);
                 builder.WriteDocument();
                 builder.CloseDocument();
-                builder.ShowWindowMaximized(new XpsViewerWindow(builder.GetOutputPath(), builder, this, Alignment.Básico, true), Alignment.Básico);
+                builder.ShowWindowMaximized(new XpsViewerWindow(builder.GetOutputPath(), builder, this, Alignment.Left, true), Alignment.Left);
             }
             catch
             {
