@@ -22,9 +22,9 @@ namespace App.Records
             LoadNotes();
         }
 
-        // The person of the record chosen in the view.
+        // The record chosen in the view (its number is the key of its notes).
         public NoteEditorDialog(QueryView view)
-            : this(view.OwnerWindow, view.GetSelectedValue("fldESR6"))
+            : this(view.OwnerWindow, view.GetSelectedValue("fldESAE"))
         {
         }
 
