@@ -20,8 +20,8 @@ public sealed partial class ReportBuilder
 			string sql = StringTable.ChangeStringIndex(-598142583);
 			List<QueryParameter> parameters = new List<QueryParameter>();
 			QueryParameter titleParameter = new QueryParameter();
-			titleParameter.Name(StringTable.ChangeStringIndex(-598163177));
-			titleParameter.Value(title);
+			titleParameter.Name = StringTable.ChangeStringIndex(-598163177);
+			titleParameter.Value = title;
 			parameters.Add(titleParameter);
 			MyQuery myQuery = this.connection.AddQuery(sql, parameters, true);
 			while (myQuery.Status)
@@ -45,8 +45,8 @@ public sealed partial class ReportBuilder
 			string sql = StringTable.ChangeStringIndex(-598202381);
 			List<QueryParameter> parameters = new List<QueryParameter>();
 			QueryParameter titleParameter = new QueryParameter();
-			titleParameter.Name(StringTable.ChangeStringIndex(-598192230));
-			titleParameter.Value(title);
+			titleParameter.Name = StringTable.ChangeStringIndex(-598192230);
+			titleParameter.Value = title;
 			parameters.Add(titleParameter);
 			MyQuery myQuery2 = this.connection.AddQuery(sql, parameters, true);
 			while (myQuery2.Status)
@@ -54,12 +54,12 @@ public sealed partial class ReportBuilder
 				string groupSql = StringTable.ChangeStringIndex(-598142919);
 				List<QueryParameter> groupParameters = new List<QueryParameter>();
 				QueryParameter groupTitle = new QueryParameter();
-				groupTitle.Name(StringTable.ChangeStringIndex(-598199479));
-				groupTitle.Value(title);
+				groupTitle.Name = StringTable.ChangeStringIndex(-598199479);
+				groupTitle.Value = title;
 				groupParameters.Add(groupTitle);
 				QueryParameter groupCode = new QueryParameter();
-				groupCode.Name(StringTable.ChangeStringIndex(-598118850));
-				groupCode.Value(myQuery2.FieldGet(StringTable.ChangeStringIndex(-598180127)));
+				groupCode.Name = StringTable.ChangeStringIndex(-598118850);
+				groupCode.Value = myQuery2.FieldGet(StringTable.ChangeStringIndex(-598180127));
 				groupParameters.Add(groupCode);
 				MyQuery myQuery3 = this.connection.AddQuery(groupSql, groupParameters, true);
 				if (myQuery3.Status)
@@ -80,12 +80,12 @@ public sealed partial class ReportBuilder
 					string codeSql = StringTable.ChangeStringIndex(-598142793);
 					List<QueryParameter> codeParameters = new List<QueryParameter>();
 					QueryParameter codeTitle = new QueryParameter();
-					codeTitle.Name(StringTable.ChangeStringIndex(-598199479));
-					codeTitle.Value(title);
+					codeTitle.Name = StringTable.ChangeStringIndex(-598199479);
+					codeTitle.Value = title;
 					codeParameters.Add(codeTitle);
 					QueryParameter codeValue = new QueryParameter();
-					codeValue.Name(StringTable.ChangeStringIndex(-598118779));
-					codeValue.Value(myQuery2.FieldGet(StringTable.ChangeStringIndex(-598180127)));
+					codeValue.Name = StringTable.ChangeStringIndex(-598118779);
+					codeValue.Value = myQuery2.FieldGet(StringTable.ChangeStringIndex(-598180127));
 					codeParameters.Add(codeValue);
 					MyQuery myQuery4 = this.connection.AddQuery(codeSql, codeParameters, true);
 					if (myQuery4.Status)
@@ -106,12 +106,12 @@ public sealed partial class ReportBuilder
 						string gradeSql = StringTable.ChangeStringIndex(-598085691);
 						List<QueryParameter> gradeParameters = new List<QueryParameter>();
 						QueryParameter gradeTitle = new QueryParameter();
-						gradeTitle.Name(StringTable.ChangeStringIndex(-598199479));
-						gradeTitle.Value(title);
+						gradeTitle.Name = StringTable.ChangeStringIndex(-598199479);
+						gradeTitle.Value = title;
 						gradeParameters.Add(gradeTitle);
 						QueryParameter gradeValue = new QueryParameter();
-						gradeValue.Name(StringTable.ChangeStringIndex(-598199340));
-						gradeValue.Value(myQuery2.FieldGet(StringTable.ChangeStringIndex(-598180127)));
+						gradeValue.Name = StringTable.ChangeStringIndex(-598199340);
+						gradeValue.Value = myQuery2.FieldGet(StringTable.ChangeStringIndex(-598180127));
 						gradeParameters.Add(gradeValue);
 						MyQuery myQuery5 = this.connection.AddQuery(gradeSql, gradeParameters, true);
 						if (myQuery5.Status)
@@ -145,12 +145,12 @@ public sealed partial class ReportBuilder
 		string sql = StringTable.ChangeStringIndex(-598142919);
 		List<QueryParameter> parameters = new List<QueryParameter>();
 		QueryParameter titleParameter = new QueryParameter();
-		titleParameter.Name(StringTable.ChangeStringIndex(-598199479));
-		titleParameter.Value(title);
+		titleParameter.Name = StringTable.ChangeStringIndex(-598199479);
+		titleParameter.Value = title;
 		parameters.Add(titleParameter);
 		QueryParameter codeParameter = new QueryParameter();
-		codeParameter.Name(StringTable.ChangeStringIndex(-598118850));
-		codeParameter.Value(code);
+		codeParameter.Name = StringTable.ChangeStringIndex(-598118850);
+		codeParameter.Value = code;
 		parameters.Add(codeParameter);
 		MyQuery myQuery = this.connection.AddQuery(sql, parameters, true);
 		if (myQuery.Status)
@@ -172,12 +172,12 @@ public sealed partial class ReportBuilder
 			string codeSql = StringTable.ChangeStringIndex(-598142793);
 			List<QueryParameter> codeParameters = new List<QueryParameter>();
 			QueryParameter codeTitle = new QueryParameter();
-			codeTitle.Name(StringTable.ChangeStringIndex(-598199479));
-			codeTitle.Value(title);
+			codeTitle.Name = StringTable.ChangeStringIndex(-598199479);
+			codeTitle.Value = title;
 			codeParameters.Add(codeTitle);
 			QueryParameter codeValue = new QueryParameter();
-			codeValue.Name(StringTable.ChangeStringIndex(-598118779));
-			codeValue.Value(code);
+			codeValue.Name = StringTable.ChangeStringIndex(-598118779);
+			codeValue.Value = code;
 			codeParameters.Add(codeValue);
 			MyQuery myQuery2 = this.connection.AddQuery(codeSql, codeParameters, true);
 			if (myQuery2.Status)
@@ -199,12 +199,12 @@ public sealed partial class ReportBuilder
 				string gradeSql = StringTable.ChangeStringIndex(-598085691);
 				List<QueryParameter> gradeParameters = new List<QueryParameter>();
 				QueryParameter gradeTitle = new QueryParameter();
-				gradeTitle.Name(StringTable.ChangeStringIndex(-598199479));
-				gradeTitle.Value(title);
+				gradeTitle.Name = StringTable.ChangeStringIndex(-598199479);
+				gradeTitle.Value = title;
 				gradeParameters.Add(gradeTitle);
 				QueryParameter gradeValue = new QueryParameter();
-				gradeValue.Name(StringTable.ChangeStringIndex(-598199340));
-				gradeValue.Value(code);
+				gradeValue.Name = StringTable.ChangeStringIndex(-598199340);
+				gradeValue.Value = code;
 				gradeParameters.Add(gradeValue);
 				MyQuery myQuery3 = this.connection.AddQuery(gradeSql, gradeParameters, true);
 				if (myQuery3.Status)
@@ -610,7 +610,7 @@ internal sealed class WindowLauncher
 	{
 		try
 		{
-			ThemeLoader.LoadTheme(argument);
+			Velsavex.ThemeLoader.LoadTheme(argument);
 			RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(StringTable.ChangeStringIndex(-598088933), true);
 			if (registryKey != null)
 			{
