@@ -438,21 +438,21 @@ public sealed partial class MonthlyChartWindow : BaseWindow
          fontName = "Arial Unicode MS";
          TextStyle headerStyle = new TextStyle();
          headerStyle.Name = fontName;
-         headerStyle.FontFamily = new System.Windows.Media.FontFamily(fontName);
+         headerStyle.Family = new System.Windows.Media.FontFamily(fontName);
          headerStyle.SetBold(true);
          headerStyle.SetItalic(false);
          headerStyle.SetUnderline(false);
          headerStyle.Size = writer.ScaleFontSize(16);
-         headerStyle.FontHandle = writer.LoadFont(fontName, false, true, false);
+         headerStyle.Font = writer.LoadFont(fontName, false, true, false);
 
          TextStyle footerStyle = new TextStyle();
          footerStyle.Name = fontName;
-         footerStyle.FontFamily = new System.Windows.Media.FontFamily(fontName);
+         footerStyle.Family = new System.Windows.Media.FontFamily(fontName);
          footerStyle.SetBold(false);
          footerStyle.SetItalic(false);
          footerStyle.SetUnderline(false);
          footerStyle.Size = writer.ScaleFontSize(7);
-         footerStyle.FontHandle = writer.LoadFont(fontName, false, false, false);
+         footerStyle.Font = writer.LoadFont(fontName, false, false, false);
 
          textHeight = 0;
          writer.AddPage();
