@@ -114,8 +114,8 @@ internal sealed class MenuBuilder
 			string pathQueryName = StringTable.Get(-598145292);
 			List<QueryParameter> prm = new List<QueryParameter>();
 			QueryParameter zaikoParam = new QueryParameter();
-			zaikoParam.Name(StringTable.Get(-598187948));
-			zaikoParam.Value(iZaikoCode);
+			zaikoParam.Name = StringTable.Get(-598187948);
+			zaikoParam.Value = iZaikoCode;
 			prm.Add(zaikoParam);
 			MyQuery cQuery = sqlCon.AddQuery(menuQueryName, prm, true);
 			MyQuery efQuery = sqlCon.AddQuery(pathQueryName, prm, true);
@@ -206,12 +206,12 @@ internal sealed class MenuBuilder
 				}
 				prm.Clear();
 				QueryParameter actParam = new QueryParameter();
-				actParam.Name(StringTable.Get(-598146287));
-				actParam.Value(iZaikoCode);
+				actParam.Name = StringTable.Get(-598146287);
+				actParam.Value = iZaikoCode;
 				prm.Add(actParam);
 				QueryParameter menuNoParam = new QueryParameter();
-				menuNoParam.Name(StringTable.Get(-598146061));
-				menuNoParam.Value(cQuery.FieldGet(StringTable.Get(-598144983)));
+				menuNoParam.Name = StringTable.Get(-598146061);
+				menuNoParam.Value = cQuery.FieldGet(StringTable.Get(-598144983));
 				prm.Add(menuNoParam);
 				MyQuery dQuery = sqlCon.AddQuery(techQueryName, prm, true);
 				if (dQuery.Status)

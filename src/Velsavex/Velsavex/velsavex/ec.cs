@@ -1,3 +1,4 @@
+global using Velsavex;
 using System;
 using System.Data;
 using System.Diagnostics;
