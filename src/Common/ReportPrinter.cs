@@ -32,10 +32,15 @@ public sealed class ReportPrinter
     private readonly double paperWidth;
     private readonly double paperHeight;
     private readonly double contentWidth;
-    private readonly double leftOffset;
+    private double leftOffset;
     private double lineSpacing = 5.0;
     private bool clipToPage;
     private int pageCount;
+    private bool unicode;
+    private bool footerDone;
+    private readonly Dictionary<string, string[]> templateFields = new Dictionary<string, string[]>();
+    private readonly List<ReportRow2> templateRows = new List<ReportRow2>();
+    private TextStyle[] styles;
 
     public ReportPrinter(Window owner, string title, PageOrientation3 size, PageOrientation2 position, Action header, Alignment orientation, Orientation2 output, double width, string folder, string fileName)
     {
@@ -328,6 +333,14 @@ public sealed class ReportPrinter
 
     private PdfDocumentBuilder.AddedFont PdfFont(TextStyle style)
     {
+        if (unicode)
+        {
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Fonts), (style.Family != null ? style.Family.Source : style.Name ?? string.Empty).Replace(" ", string.Empty) + ".ttf");
+            if (File.Exists(file))
+            {
+                return pdf.AddTrueTypeFont(File.ReadAllBytes(file));
+            }
+        }
         string family = (style.Family != null ? style.Family.Source : style.Name ?? string.Empty).ToLowerInvariant();
         Standard14Font face;
         if (family.Contains("courier") || family.Contains("mono") || family.Contains("consolas"))
@@ -397,11 +410,23 @@ public sealed class ReportPrinter
 
     public bool AddPage() => BeginPage();
 
-    public bool NextPage() => EndPage() && BeginPage();
+    public bool NextPage() => StartNextPage();
 
-    public bool NewPage() => EndPage() && BeginPage();
+    public bool NewPage() => StartNextPage();
 
-    public bool lfOutput() => EndPage() && BeginPage();
+    public bool lfOutput() => StartNextPage();
+
+    // Ends the page and begins the next one, unless a template page's footer has just ended it:
+    // then its next header begins the page.
+    private bool StartNextPage()
+    {
+        if (footerDone)
+        {
+            return true;
+        }
+        EndPage();
+        return BeginPage();
+    }
 
     public bool FinishPage() => EndPage();
 
@@ -438,6 +463,137 @@ public sealed class ReportPrinter
     public void Print() => ShowDocument();
 
     public void PrintDocument() => ShowDocument();
+
+    // A template printout: a template file names, one line a field, where each row's value goes on
+    // the page (`Id<TAB>left<TAB>top<TAB>right<TAB>L|C|R`, in millimetres); the rows that it does not
+    // place are listed one a line below the header.
+    public void AddRows(string template, List<ReportRow2> rows, int start, int count)
+    {
+        templateFields.Clear();
+        if (!string.IsNullOrEmpty(template) && File.Exists(template))
+        {
+            foreach (string line in File.ReadAllLines(template))
+            {
+                string[] parts = line.Split('\t');
+                if (parts.Length >= 4)
+                {
+                    templateFields[parts[0]] = parts;
+                }
+            }
+        }
+        templateRows.Clear();
+        templateRows.AddRange(rows.GetRange(start, Math.Min(count, rows.Count - start)));
+    }
+
+    public void PrintHeader()
+    {
+        if (pdfPage == null || footerDone)
+        {
+            footerDone = false;
+            BeginPage();
+        }
+    }
+
+    public void PrintRows()
+    {
+        double top = lineSpacing * 2;
+        foreach (ReportRow2 row in templateRows)
+        {
+            string[] field;
+            if (templateFields.TryGetValue(row.Id, out field))
+            {
+                double left = double.Parse(field[1], System.Globalization.CultureInfo.InvariantCulture);
+                double y = double.Parse(field[2], System.Globalization.CultureInfo.InvariantCulture);
+                double right = double.Parse(field[3], System.Globalization.CultureInfo.InvariantCulture);
+                TextAlignment alignment = field.Length > 4 && field[4] == "R" ? TextAlignment.Right : field.Length > 4 && field[4] == "C" ? TextAlignment.Center : TextAlignment.Left;
+                AddTextInCell(new Bounds { Left = left, Top = y, Width = right, Height = y + lineSpacing }, row.Value, GetFont(2), Colors.Black, alignment);
+            }
+            else if (row.Value != string.Empty)
+            {
+                AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = contentWidth, Height = top + lineSpacing }, row.Value, GetFont(2), Colors.Black, TextAlignment.Left);
+                top += lineSpacing;
+            }
+        }
+    }
+
+    public void PrintFooter()
+    {
+        double top = (xps != null ? 280.0 : paperHeight) - TopOffset - lineSpacing * 2;
+        AddTextInCell(new Bounds { Left = 0.0, Top = top, Width = contentWidth, Height = top + lineSpacing }, GetPageCount().ToString(), GetFont(4), Colors.Black, TextAlignment.Right);
+        EndPage();
+        footerDone = true;
+    }
+
+    public void WriteRows(string template, List<ReportRow2> rows, int start, int count)
+    {
+        AddRows(template, rows, start, count);
+        PrintHeader();
+        PrintRows();
+    }
+
+    public void ClearRows() => templateRows.Clear();
+
+    public void FlushPage() => PrintFooter();
+
+    public void ResetPage() => footerDone = true;
+
+    public void NextRecord() => PrintHeader();
+
+    // The printer's text styles by number: title, subtitle, body, bold body and small.
+    public TextStyle GetFont(int index)
+    {
+        if (styles == null)
+        {
+            double[] sizes = { 14, 12, 9, 9, 8 };
+            styles = new TextStyle[sizes.Length];
+            for (int i = 0; i < sizes.Length; i++)
+            {
+                bool bold = i < 2 || i == 3;
+                styles[i] = new TextStyle { Name = "Arial", Family = new FontFamily("Arial"), Size = ToPoints((int)sizes[i]), Bold = bold, Font = CreateFont("Arial", false, bold, false) };
+            }
+        }
+        return styles[Math.Max(0, Math.Min(index, styles.Length - 1))];
+    }
+
+    public void SetUnicode(bool value) => unicode = value;
+
+    public void SetMargin(double margin) => leftOffset = margin;
+
+    public bool DrawImage(double left, double top, double right, double bottom, string fileName)
+    {
+        if (xps != null)
+        {
+            return xps.AddImageFromFile(left, top, right - left, bottom - top, fileName);
+        }
+        if (pdfPage == null || !File.Exists(fileName))
+        {
+            return false;
+        }
+        using (FileStream png = File.OpenRead(fileName))
+        {
+            pdfPage.AddPng(png, new PdfRectangle((left + leftOffset) * PointsPerMm, (paperHeight - bottom - TopOffset) * PointsPerMm, (right + leftOffset) * PointsPerMm, (paperHeight - top - TopOffset) * PointsPerMm));
+        }
+        return true;
+    }
+
+    public void SetDocumentInfo(string subject, string date)
+    {
+        if (pdf != null)
+        {
+            pdf.DocumentInformation.Subject = subject;
+            pdf.DocumentInformation.CreationDate = date;
+        }
+    }
+
+    public void sj(string template, List<ReportRow2> rows, int start, int count) => AddRows(template, rows, start, count);
+
+    public void nia() => PrintRows();
+
+    public void nic() => PrintFooter();
+
+    public TextStyle nid(int index) => GetFont(index);
+
+    public void Start(bool clip) => SetClipToPage(clip);
 
     public void sj(double spacing) => SetLineSpacing(spacing);
 
