@@ -585,6 +585,22 @@ public sealed class ReportPrinter
         }
     }
 
+    // The title of the printout at the top of the page.
+    public bool FormatHeader() => AddTextInCell(new Bounds { Left = 0.0, Top = 0.0, Width = contentWidth, Height = lineSpacing }, title, GetFont(0), Colors.Black, TextAlignment.Center);
+
+    // A frame around the page's body, below the title.
+    public bool FormatBody() => AddRectangleFromCorners(0.0, lineSpacing * 1.5, contentWidth, (xps != null ? 280.0 : paperHeight) - TopOffset - lineSpacing * 2.5, Colors.Black, 1);
+
+    public void FormatFooter() => PrintFooter();
+
+    public void SetPrintArea() => SetClipToPage(true);
+
+    public void FreezePanes() => SetClipToPage(true);
+
+    public bool SetLayout() => FormatHeader();
+
+    public bool SetCells() => FormatBody();
+
     public void sj(string template, List<ReportRow2> rows, int start, int count) => AddRows(template, rows, start, count);
 
     public void nia() => PrintRows();

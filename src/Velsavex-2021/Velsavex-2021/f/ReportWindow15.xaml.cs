@@ -156,7 +156,6 @@ namespace App.Records
                         this.writer.WriteRows(this.headerText, tSearch, 0, tSearch.Count);
                         this.writer.SetLayout();
                         this.writer.SetCells();
-                        this.writer.SetColor();
                         MyQuery tInfo = this.connection.AddQuery(tInfoQuery,
                             new List<QueryParameter>
                             {
