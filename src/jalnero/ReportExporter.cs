@@ -414,4 +414,85 @@ public sealed partial class ReportExporter {
 		Mouse.OverrideCursor = Cursors.Arrow;
 		return true;
 	}
+	private void AppendScriptRows(DbTransaction transaction, List<ProfileInfo> headerRows, List<ProfileInfo> detailRows, List<MeasurementRecord> measurements, string year, string month, Shared.MyQuery records, string recordId, string rowSection, string recordSection, string recordType, string primaryCode, string secondaryCode, DateTime periodStart, DateTime periodEnd, string[] sectionMarks, string[] sectionCodes, string keyFormat, Shared.MyQuery[] sectionQueries, string scriptSql) {
+		List<QueryParameter> parameters = new List<QueryParameter>();
+		Shared.MyQuery scripts = connection.AddQuery(scriptSql, new List<QueryParameter>(), true, transaction);
+		while (scripts.Status) {
+			string rowKey = scripts.FieldGet(StringTable.Get(-598142325)).Trim();
+			string commandText = scripts.FieldGet(StringTable.Get(-598188690)).Trim();
+			if (rowKey != string.Empty && commandText != string.Empty && FindRowIndex(detailRows, rowKey) >= 0) {
+				parameters.Clear();
+				parameters.Add(new QueryParameter { Name = StringTable.Get(-598192244), Value = recordId });
+				parameters.Add(new QueryParameter { Name = StringTable.Get(-598192216), Value = year });
+				parameters.Add(new QueryParameter { Name = StringTable.Get(-598193138), Value = month });
+				Shared.MyQuery scriptQuery = connection.AddQuery(commandText, parameters, true, transaction);
+				if (scriptQuery.Status) {
+					ApplyRowOperation(detailRows, rowKey, rowSection, scriptQuery.FieldGet(0).Trim());
+				}
+				scriptQuery.FreeQuery();
+			}
+			scripts.Skip();
+		}
+		scripts.FreeQuery();
+	}
+	private bool SaveRecordRows(DbTransaction transaction, List<ProfileInfo> headerRows, List<ProfileInfo> detailRows, List<MeasurementRecord> measurements, string recordId, string year, string month, string rowSection, string recordSection, string recordType, Shared.MyQuery[] sectionQueries, Shared.MyQuery extraQuery) {
+		bool success = InsertReportLines(transaction, detailRows, recordId, year, month);
+		for (int index = 0; index < sectionQueries.Length; index++) {
+			if (sectionQueries[index] != null) {
+				sectionQueries[index].FreeQuery();
+				sectionQueries[index] = null;
+			}
+		}
+		return success;
+	}
+	private bool SaveReportRows(DbTransaction transaction, List<ProfileInfo> headerRows, List<ProfileInfo> detailRows, string year, string month, string rowSection, Shared.MyQuery extraQuery, bool closePeriod) {
+		bool success = InsertReportLines(transaction, headerRows, string.Empty, year, month);
+		if (success && closePeriod) {
+			string lastKey = null;
+			while (success && extraQuery.Status) {
+				string valueKey = extraQuery.FieldGet(StringTable.Get(-598163613));
+				int rowIndex = FindRowIndex(headerRows, valueKey);
+				if (valueKey != lastKey && rowIndex >= 0) {
+					success = connection.Execute("DELETE FROM `reportvalues` WHERE `RlCode` = ? AND `RlYear` = ? AND `RvKey` = ?", new List<QueryParameter> {
+						new QueryParameter { Name = StringTable.Get(-598169887), Value = year },
+						new QueryParameter { Name = StringTable.Get(-598169857), Value = month },
+						new QueryParameter { Name = StringTable.Get(-598163613), Value = valueKey }
+					}, transaction) >= 0;
+					if (success) {
+						success = connection.Execute("INSERT INTO `reportvalues` (`RlCode`, `RlYear`, `RvKey`, `RvValue`) VALUES (?, ?, ?, ?)", new List<QueryParameter> {
+							new QueryParameter { Name = StringTable.Get(-598169887), Value = year },
+							new QueryParameter { Name = StringTable.Get(-598169857), Value = month },
+							new QueryParameter { Name = StringTable.Get(-598163613), Value = valueKey },
+							new QueryParameter { Name = "RvValue", Value = formatter.FormatFixed(formatter.ParseDoubleInvariant(headerRows[rowIndex].Path), 2) }
+						}, transaction) >= 0;
+					}
+				}
+				lastKey = valueKey;
+				extraQuery.Skip();
+			}
+		}
+		return success;
+	}
+	private bool InsertReportLines(DbTransaction transaction, List<ProfileInfo> rows, string recordId, string year, string month) {
+		bool success = true;
+		int line = 0;
+		foreach (ProfileInfo row in rows) {
+			if (!success) {
+				break;
+			}
+			if (row.Path != null && row.Path != string.Empty || row.Selected) {
+				line++;
+				success = connection.Execute("INSERT INTO `reportlines` (`RlItem`, `RlCode`, `RlYear`, `RlType`, `RvKey`, `RlLine`, `RlText`) VALUES (?, ?, ?, ?, ?, ?, ?)", new List<QueryParameter> {
+					new QueryParameter { Name = StringTable.Get(-598163697), Value = recordId },
+					new QueryParameter { Name = StringTable.Get(-598169887), Value = year },
+					new QueryParameter { Name = StringTable.Get(-598169857), Value = month },
+					new QueryParameter { Name = StringTable.Get(-598163627), Value = row.Name },
+					new QueryParameter { Name = StringTable.Get(-598163613), Value = row.Host },
+					new QueryParameter { Name = "RlLine", Value = formatter.FormatFixed(line, 0) },
+					new QueryParameter { Name = StringTable.Get(-598163599), Value = row.Path ?? string.Empty }
+				}, transaction) >= 0;
+			}
+		}
+		return success;
+	}
 }
