@@ -45,4 +45,5 @@ public sealed class AccountRecord
     public void cbv(bool value) => enabled = value;
 
     public string GetFolder() => ccg();
+    public string GetPassword() => cbw();
 }

@@ -39,6 +39,10 @@ public class FileWriter
         return false;
     }
 
+    public bool OpenFileReadContent(FileMode mode) => Open(mode);
+
+    public string GetContent() => ReadAll();
+
     /// <summary>The encoding of the text that Write writes and ReadAll reads.</summary>
     public void SetEncoding(Encoding encoding)
     {

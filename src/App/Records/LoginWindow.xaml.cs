@@ -72,6 +72,16 @@ namespace App.Records
             return true;
         }
 
+        // The lines of an ini text after its section header, up to the next section
+        static string ReadSection(string data, string section)
+        {
+            int start = data.IndexOf(section);
+            if (start < 0) return string.Empty;
+            start += section.Length;
+            int end = data.IndexOf("\n[", start);
+            return end < 0 ? data.Substring(start) : data.Substring(start, end - start);
+        }
+
         bool haveMenuAct()
         {
             bool ret = false;
@@ -91,14 +101,14 @@ namespace App.Records
                         filePath, 512);
                     a.OpenFileReadContent(
                         FileMode.Open);
-                    string LoginInfo1 = DataHelper.SetLabelValue(
+                    string LoginInfo1 = ReadSection(
                         a.GetContent(),
                         "[LoginInfo]");
                     server = DataHelper.ExtractBetweenMarkers(LoginInfo1,
                         "settinghost=");
                     localhost = DataHelper.ExtractBetweenMarkers(LoginInfo1,
                         "returnlocalhost=");
-                    a.OpenFileReadContent();
+                    a.Close();
                 }
                 
                 sql = new MyConnect(

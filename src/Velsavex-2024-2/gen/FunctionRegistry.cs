@@ -34,7 +34,7 @@ public sealed class FunctionRegistry
 		commandEntries.Add (new ActionCommand { Name = StringTable.Get (-598203898), Function = ReportWindow12.OpenReport, Mode = EditMode.Execute });
 		commandEntries.Add (new ActionCommand { Name = StringTable.Get (-598021324), Function = ReportWindow12.OpenReport, Mode = EditMode.Execute });
 		commandEntries.Add (new ActionCommand { Name = StringTable.Get (-598103061), Function = ReportWindow.OpenFromArgs, Mode = EditMode.Execute });
-		commandEntries.Add (new ActionCommand { Name = StringTable.Get (-598021159), Function = ReportWindow15.OpenReport, Mode = EditMode.Execute });
+		commandEntries.Add (new ActionCommand { Name = StringTable.Get (-598021159), Function = ReportWindow15.OpenFromArgs, Mode = EditMode.Execute });
 		commandEntries.Add (new ActionCommand { Name = StringTable.Get (-598105337), Function = ReportWindow16.OpenReport, Mode = EditMode.Execute });
 		commandEntries.Add (new ActionCommand { Name = StringTable.Get (-598105124), Function = QueryResultWindow.OpenFromContext, Mode = EditMode.Execute });
 		commandEntries.Add (new ActionCommand { Name = StringTable.Get (-598105198), Function = ExportWindow5.OpenExport, Mode = EditMode.Execute });
