@@ -130,7 +130,7 @@ namespace App.Records {
                 if(sender.PendingAction == EditMode.Action) {
                     sender.Actions[sender.ScanIndex].Command.cah.Invoke(sender);
                 } else if(sender.PendingAction == EditMode.Insert || sender.GetSelectedValue(StringTable.akd(-598084088)) != string.Empty) {
-                    new SearchWindow(sender) { Owner = sender.OwnerWindow, WindowStartupLocation = WindowStartupLocation.CenterOwner }.Show();
+                    new FindRecordWindow(sender) { Owner = sender.OwnerWindow, WindowStartupLocation = WindowStartupLocation.CenterOwner }.Show();
                 }
             } catch {
 
