@@ -195,6 +195,146 @@ internal sealed partial class AttendanceReport
         return true;
     }
 
+    public bool RunMonthlyCalculation(Window oWin, string sFilter, string sYear, string sMonth, DateTime dFrom, DateTime dTo, LookupItem oPeriod, string sKind)
+    {
+        var lOk = true;
+        var dRateFactor = Dates.ParseDoubleInvariant(Resolver.LookupValue(StringTable.akd(-598121096), null));
+        var sLineQuery = StringTable.akd(-598128266);
+        var sKindQuery = StringTable.akd(-598120471);
+        var sProjectQuery = StringTable.akd(-598118123);
+        var sLimitQuery = StringTable.akd(-598199103);
+        var sGradeQuery = StringTable.akd(-598085691);
+        var sAttendanceQuery = StringTable.akd(-598117266);
+        var sRecordQuery = string.Format(StringTable.akd(-598118993), StringTable.akd(-598118310)) + StringTable.akd(-598115099) + StringTable.akd(-598117199);
+
+        OwnerWindow = oWin;
+        PeriodStart = dFrom;
+        PeriodEnd = dTo;
+
+        var t_oCalendarParameters = new List<QueryParameter>
+        {
+            new QueryParameter { Name = StringTable.akd(-598191386), Value = sYear },
+            new QueryParameter { Name = StringTable.akd(-598191372), Value = sMonth }
+        };
+        var t_oLineParameters = new List<QueryParameter>
+        {
+            new QueryParameter { Name = StringTable.akd(-598192930), Value = sYear }
+        };
+
+        // Calendar row of the month: one day mark per day
+        var t_oCalendar = connection.AddQuery(StringTable.akd(-598122109), t_oCalendarParameters, true);
+        if (t_oCalendar.Status)
+        {
+            var t_oLines = connection.AddQuery(string.Format(sLineQuery, sFilter), t_oLineParameters, true);
+            if (t_oLines.Status)
+            {
+                var oTransaction = connection.BeginTransaction();
+                while (t_oLines.Status && lOk)
+                {
+                    var sEmployee = t_oLines.FieldGet(StringTable.akd(-598192960));
+                    var t_oKindParameters = new List<QueryParameter>
+                    {
+                        new QueryParameter { Name = StringTable.akd(-598114746), Value = sEmployee },
+                        new QueryParameter { Name = StringTable.akd(-598114732), Value = sKind }
+                    };
+
+                    // Pay type of the employee, or of his project for the chosen category
+                    string sPayType;
+                    if (sKind != StringTable.akd(-598183900))
+                    {
+                        var t_oKind = connection.AddQuery(sKindQuery, t_oKindParameters, true, oTransaction);
+                        sPayType = t_oKind.Status ? t_oKind.FieldGet(StringTable.akd(-598118932)) : string.Empty;
+                        t_oKind.FreeQuery();
+                    }
+                    else
+                    {
+                        sPayType = t_oLines.FieldGet(StringTable.akd(-598200428));
+                    }
+                    var t_oProject = connection.AddQuery(sProjectQuery, t_oKindParameters, true, oTransaction);
+
+                    // Days to work, days worked, and whether the missing days are paid
+                    long nMarked = CountMarkedDays(t_oCalendar, t_oLines, t_oProject, sKind);
+                    var nDays = DeductWeekendDays(oTransaction, t_oCalendar, sAttendanceQuery, sEmployee, Dates.ParseIntOrZero(dFrom.ToString("yyyyMMdd")), Dates.ParseIntOrZero(dTo.ToString("yyyyMMdd")), sKind, nMarked);
+                    var lPaid = IsPaidDay(nDays < nMarked, t_oLines, t_oProject, sPayType, sKind);
+                    double dAbsent = nMarked - nDays;
+
+                    var dRate = 0d;
+                    var dHours = 0d;
+                    LoadTotals(oTransaction, sPayType, t_oLines.FieldGet(StringTable.akd(-598180562)), sYear, sMonth, ref dRate, ref dHours);
+                    var dPaidDays = lPaid ? nMarked : nDays;
+                    var dGross = dRate * dPaidDays;
+
+                    // Pay lines of the employee with their limits
+                    var t_oRows = new List<ReportRow>();
+                    var dBonus = 0d;
+                    var t_oLimits = connection.AddQuery(oTransaction, sLimitQuery, new List<QueryParameter> { new QueryParameter { Name = StringTable.akd(-598199479), Value = sEmployee } }, true);
+                    while (t_oLimits.Status)
+                    {
+                        var dAmount = 0d;
+                        t_oRows.Add(new ReportRow { cqa = t_oLimits.FieldGet(StringTable.akd(-598118779)) });
+                        var nIndex = LoadLineAndComputeAmount(t_oLimits, dGross, ref dAmount, t_oRows);
+                        if (t_oRows[nIndex].cst == StringTable.akd(-598180542))
+                        {
+                            dAmount = CalculateBonus(oTransaction, sEmployee, sYear, sMonth, string.Empty, t_oRows[nIndex].cqa, t_oRows[nIndex].csu, 0d, t_oRows[nIndex].ctc, t_oRows[nIndex].csr, t_oRows[nIndex].csq, t_oRows[nIndex].css, dRate, dPaidDays, t_oLimits.FieldGetDouble(StringTable.akd(-598199489)), t_oRows[nIndex].csv == StringTable.akd(-598180542));
+                            dBonus += dAmount;
+                        }
+                        ApplyLimit(t_oRows[nIndex], null, ref dAmount);
+                        t_oRows[nIndex].ctd = dAmount;
+
+                        var t_oGrade = connection.AddQuery(oTransaction, sGradeQuery, new List<QueryParameter>
+                        {
+                            new QueryParameter { Name = StringTable.akd(-598199479), Value = sEmployee },
+                            new QueryParameter { Name = StringTable.akd(-598199340), Value = t_oRows[nIndex].cqa }
+                        }, true);
+                        if (t_oGrade.Status)
+                        {
+                            LoadLine(t_oGrade, t_oRows);
+                        }
+                        t_oGrade.FreeQuery();
+                        t_oLimits.Skip();
+                    }
+                    connection.FreeQuery(t_oLimits);
+
+                    // Seniority: 25 and 30 years since hiring
+                    var dHired = t_oLines.FieldGetDate(StringTable.akd(-598192418));
+                    var lFirst = IsWithinTwentyFiveYears(t_oLines.FieldGet(StringTable.akd(-598127650)), dHired, dTo);
+                    var lSecond = IsWithinThirtyYears(t_oLines.FieldGet(StringTable.akd(-598127650)), dHired, dTo);
+
+                    var t_oRecord = connection.AddQuery(oTransaction, sRecordQuery, new List<QueryParameter>
+                    {
+                        new QueryParameter { Name = StringTable.akd(-598192244), Value = sEmployee },
+                        new QueryParameter { Name = StringTable.akd(-598192216), Value = sYear },
+                        new QueryParameter { Name = StringTable.akd(-598193138), Value = sMonth },
+                        new QueryParameter { Name = StringTable.akd(-598192218), Value = sKind }
+                    }, true);
+                    var lNew = !t_oRecord.Status;
+                    connection.FreeQuery(t_oRecord);
+
+                    lOk = SaveRecord(oTransaction, t_oLines, t_oProject, sEmployee, sYear, sMonth, sPayType, t_oLines.FieldGet(StringTable.akd(-598212024)), t_oLines.FieldGet(StringTable.akd(-598205374)), oPeriod.Item, sKind, t_oLines.FieldGet(StringTable.akd(-598179859)),
+                        nDays * dHours, dRate, nMarked, 0d, 0d,
+                        lPaid ? dAbsent : 0d, lPaid ? dAbsent * dHours : 0d, 0d, 0d,
+                        nDays, nDays * dHours, lPaid ? 0d : dAbsent, 0d, lPaid ? 0d : dAbsent * dHours, 0d,
+                        0d, 0d, 0d, 0d, dAbsent, 0d, 0d,
+                        string.Empty, t_oLines.FieldGet(StringTable.akd(-598193081)), string.Empty, string.Empty, string.Empty, 0d, 0d,
+                        dFrom, dTo, sKind, t_oRows, lNew, dRateFactor, false, 0d, 0d, 0d, lFirst, dBonus, lSecond, dBonus, false);
+                    connection.FreeQuery(t_oProject);
+                    t_oLines.Skip();
+                }
+                if (lOk)
+                {
+                    connection.Commit(oTransaction);
+                }
+                else
+                {
+                    connection.Rollback(oTransaction);
+                }
+            }
+            connection.FreeQuery(t_oLines);
+        }
+        connection.FreeQuery(t_oCalendar);
+        return lOk;
+    }
+
     private bool CalculateSegmentResult(DbTransaction oTransaction, string sEmployee, string sCode, string sYear, string sMonth, double dDefaultRate, double dFactor, int nKind, double dAmount, double dBaseValue, double dExtraValue, Shared.MyConnect oArchive, string sKind)
     {
         var oCoIntern = (Shared.MyConnect)CommonHelpers.GetSharedValue(StringTable.akd(-598187671));
