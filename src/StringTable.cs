@@ -49,7 +49,7 @@ public static class StringTable
             if (c == '\\' && i + 1 < text.Length)
             {
                 char n = text[++i];
-                sb.Append(n == 'n' ? '\n' : n == 't' ? '\t' : n);
+                sb.Append(n == 'n' ? '\n' : n == 't' ? '\t' : n == 'r' ? '\r' : n);
             }
             else sb.Append(c);
         }

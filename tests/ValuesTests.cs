@@ -266,4 +266,43 @@ public class ValuesTests
         Assert.Equal((object)ulong.MaxValue, node.GetValue());
         Assert.Throws<OverflowException>(() => Int(0).CopyFrom(node));
     }
+
+    [Fact]
+    public void ArrayReferenceReadsAndWritesTheElementAndItsCopiesShareIt()
+    {
+        int[,] grid = new int[2, 3];
+        ArrayRef cell = new ArrayRef();
+        cell.SetArray(grid);
+        cell.SetIndices(new[] { 1, 2 });
+        cell.SetFlags(8);
+
+        cell.ObjectValue(5);
+        ArrayRef copy = (ArrayRef)cell.Clone();
+        copy.ObjectValue(9);
+
+        Assert.Equal(9, grid[1, 2]);
+        Assert.Equal(9, cell.ObjectValue());
+        Assert.Equal(8, copy.GetFlags());
+        Assert.True(cell.IsEqual(copy));
+    }
+
+    [Fact]
+    public void ArrayReferencesAreEqualOnlyForTheSameArrayAndPlace()
+    {
+        int[] numbers = { 1, 2 };
+        ArrayRef first = new ArrayRef();
+        first.SetArray(numbers);
+        first.SetIndices(new[] { 0 });
+        ArrayRef other = new ArrayRef();
+        other.CopyFrom(first);
+        ArrayRef sameValues = new ArrayRef();
+        sameValues.SetArray(new[] { 1, 2 });
+        sameValues.SetIndices(new[] { 0 });
+
+        Assert.True(first.IsEqual(other));
+        Assert.False(first.IsEqual(sameValues));
+        other.SetIndices(new[] { 1 });
+        Assert.False(first.IsEqual(other));
+        Assert.Throws<ArgumentOutOfRangeException>(() => first.CopyFrom(Int(1)));
+    }
 }
