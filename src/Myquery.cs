@@ -849,7 +849,7 @@ namespace Shared
         ExcelApplication oExcel = (ExcelApplication)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
         if (oExcel == null)
         {
-          MessageHelper.ShowMessage(Parent, lText.Localize("hError"), lText.Localize("hExcelNotFound"), MessageIcon.Error);
+          DialogService.ShowMessage(Parent, lText.Localize("hError"), lText.Localize("hExcelNotFound"), MessageIcon.Error);
           return false;
         }
         int i = 1;
@@ -881,7 +881,7 @@ namespace Shared
         Marshal.ReleaseComObject(worksheet);
         Marshal.ReleaseComObject(oBook);
         Marshal.ReleaseComObject(oExcel);
-        if (MessageHelper.ConfirmMessage(Parent, lText.Localize("hQuestion"), string.Format(lText.Localize("hStartExcel"), FullFileName), MessageIcon.Question))
+        if (DialogService.ConfirmMessage(Parent, lText.Localize("hQuestion"), string.Format(lText.Localize("hStartExcel"), FullFileName), MessageIcon.Question))
         {
           System.Diagnostics.Process.Start(FullFileName);
         }
@@ -890,7 +890,7 @@ namespace Shared
       {
         LastError = eError.Message;
         FileWriter.WriteError(eError.Message + "\r\n" + FullFileName);
-        MessageHelper.ShowMessage(Parent, lText.Localize("hError"), eError.Message, MessageIcon.Error);
+        DialogService.ShowMessage(Parent, lText.Localize("hError"), eError.Message, MessageIcon.Error);
         ret = false;
       }
       return ret;

@@ -1,5 +1,6 @@
 // The windows that call this helper MessageDialog (message, prompts, rich text, date picker, printing) reach the same class.
 global using MessageDialog = DialogService;
+global using MessageHelper = DialogService;
 
 using System;
 using System.IO;
