@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 public class ReportsTests
@@ -90,5 +92,26 @@ public class ReportsTests
         {
             File.Delete(path);
         }
+    }
+
+    [Fact]
+    public void TemplateRowsAreFilledByTheirFieldAndClearedBelowTheHeader()
+    {
+        ReportBuilder builder = (ReportBuilder)RuntimeHelpers.GetUninitializedObject(typeof(ReportBuilder));
+        List<ReportRow2> rows = new List<ReportRow2>();
+        for (int i = 0; i < 12; i++)
+        {
+            rows.Add(new ReportRow2 { Id = "F" + i });
+            rows[i].SetValue("v" + i);
+        }
+
+        builder.SetRowValue(rows, "F10", "42");
+        builder.SetRowValue(rows, "missing", "ignored");
+        Assert.Equal("42", rows[10].Value);
+        Assert.Equal("v11", rows[11].Value);
+
+        builder.ClearRowsFromIndex9(rows);
+        Assert.Equal("v8", rows[8].Value);
+        Assert.All(rows.Skip(9), row => Assert.Equal(string.Empty, row.Value));
     }
 }
