@@ -11,7 +11,7 @@ sealed class FileExporter
     readonly string filePath;
     readonly string format;
     readonly CommonHelpers helpers = new CommonHelpers();
-    readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("vcmedocument"));
+    readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 
     public FileExporter(QueryView view, string filePath, string format)
     {

@@ -843,7 +843,7 @@ namespace Shared
     {
       Object oMissing = System.Reflection.Missing.Value;
       bool ret = true;
-      LocalizedStrings lText = new LocalizedStrings((string)CommonHelpers.GetSharedValue("hVsMessage"));
+      LocalizedStrings lText = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
       try
       {
         ExcelApplication oExcel = (ExcelApplication)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));

@@ -21,7 +21,7 @@ namespace App.Records
         {
             Owner = Application.Current.MainWindow;
             InitializeComponent();
-            localizer = new Localizer((string)DataHelper.GetSharedValue("Congress.Main"));
+            localizer = new Localizer((string)DataHelper.GetSharedValue("Language"));
             firstValue = first;
             secondValue = second;
             thirdValue = third;

@@ -12,7 +12,7 @@ namespace App.Records
     {
         private readonly LocalizedStrings strings =
             new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
-        private MyConnect connect = (MyConnect)CommonHelpers.GetSharedValue("Connect");
+        private MyConnect connect = (MyConnect)CommonHelpers.GetSharedValue("sql");
         private readonly CommonHelpers helpers =
             new CommonHelpers();
         private readonly ReportBuilder reportBuilder = new ReportBuilder();

@@ -14,7 +14,7 @@ namespace App.Records
         private string indexName;
         private int keySort;
 
-        private Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("ll11lIl1lIli.mqd.1");
+        private Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
         private QueryView view;
 
         public MainMenuWindow(

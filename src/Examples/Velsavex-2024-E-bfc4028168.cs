@@ -12,8 +12,8 @@ namespace App.Records
     {
         private FormController form;
 
-        private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("lili1I1IIi1i.moz.1");
-        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("lili1I1IIi1i.mpa.1"));
+        private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
+        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
         private readonly CommonHelpers helpers = new CommonHelpers();
         private readonly ReportBuilder reports = new ReportBuilder();
         private readonly DataLookup lookup = new DataLookup();

@@ -32,8 +32,8 @@ public sealed partial class ItemEditWindow4 : BaseWindow
         InitializeComponent();
         
         helper = new DataHelper();
-        connection = (MyConnect)DataHelper.GetSharedValue("Shared.MyConnect"); 
-        localizer = new Localizer((string)DataHelper.GetSharedValue("Congress.Main"));
+        connection = (MyConnect)DataHelper.GetSharedValue("sql"); 
+        localizer = new Localizer((string)DataHelper.GetSharedValue("Language"));
         lookupService = new LookupService();
         result = new EditResult();
         choiceItems = new List<ChoiceItem>();

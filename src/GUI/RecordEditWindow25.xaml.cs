@@ -13,8 +13,8 @@ public sealed partial class RecordEditWindow25 : BaseWindow
     private RecordForm form;
     public bool isOpen = true;
     private readonly DataHelper helper = new DataHelper();
-    private readonly MyConnect connection = (MyConnect)DataHelper.GetSharedValue("Shared.MyConnect");
-    private readonly Localizer localizer = new Localizer((string)DataHelper.GetSharedValue("Congress.Main"));
+    private readonly MyConnect connection = (MyConnect)DataHelper.GetSharedValue("sql");
+    private readonly Localizer localizer = new Localizer((string)DataHelper.GetSharedValue("Language"));
     private readonly LookupService lookupService = new LookupService();
     private readonly EditResult editResult = new EditResult();
     private List<ChoiceItem> choiceItems = new List<ChoiceItem>();

@@ -6,8 +6,8 @@ using Shared;
 
 internal sealed class DataImporter
 {
-	private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("");
-	private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue(""));
+	private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
+	private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 	private readonly CommonHelpers helpers = new CommonHelpers();
 	private readonly ReportBuilder reports = new ReportBuilder();
 	public DataImporter()

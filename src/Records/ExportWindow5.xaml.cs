@@ -44,14 +44,14 @@ namespace App.Records {
       helpers = new CommonHelpers();
       lookup = new DataLookup();
 
-      connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("18450");
+      connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
 
       firstArgument = string.Empty;
       secondArgument = string.Empty;
       thirdArgument = string.Empty;
       fourthArgument = string.Empty;
 
-      localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("18451"));
+      localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
       reportBuilder = new ReportBuilder();
 
       margins = new GridRow {
@@ -83,14 +83,14 @@ namespace App.Records {
       helpers = new CommonHelpers();
       lookup = new DataLookup();
 
-      connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("18450");
+      connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
 
       firstArgument = string.Empty;
       secondArgument = string.Empty;
       thirdArgument = string.Empty;
       fourthArgument = string.Empty;
 
-      localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("18451"));
+      localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
       reportBuilder = new ReportBuilder();
 
       margins = new GridRow {

@@ -5,9 +5,9 @@ using System.Windows.Input;
 namespace App.Records {
   public sealed partial class RecordEditWindow27: BaseWindow {
     private readonly CommonHelpers helpers = new CommonHelpers();
-    private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("18450");
+    private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
     private readonly QueryView view;
-    private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("18451"));
+    private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
     private FormController form;
     private readonly bool isExisting;
     private readonly DataLookup lookup = new DataLookup();

@@ -17,13 +17,13 @@ namespace App.Records
 	{
 		private readonly CommonHelpers helpers = new CommonHelpers();
 		private readonly DataLookup lookup = new DataLookup();
-		private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("MyConnect");
+		private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
 		private readonly string firstValue = string.Empty;
 		private readonly string secondValue = string.Empty;
 		private readonly string thirdValue = string.Empty;
 		private readonly int level;
 		private FormController form;
-		private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Lang"));
+		private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 		private readonly ReportBuilder reportBuilder = new ReportBuilder();
 		private ReportPrinter printer;
 		private TextStyle titleStyle;

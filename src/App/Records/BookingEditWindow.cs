@@ -16,8 +16,8 @@ namespace App.Records {
 		// Copies of the key values, compared with the parent view after saving
 		private string savedCode, savedDesc, savedEDesc, savedAbbr;
 
-		private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("mainConnect");
-		private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("A_Um_Abog"));
+		private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
+		private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 		private readonly CommonHelpers helpers = new CommonHelpers();
 		private readonly ReportBuilder reports = new ReportBuilder();
 		private readonly DataLookup lookup = new DataLookup();

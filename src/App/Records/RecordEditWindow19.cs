@@ -13,8 +13,8 @@ namespace App.Records
         private FormController form;
         public List<DatabaseTable> Tables;
         private ReportSection section;
-        private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("");
-        private LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue(""));
+        private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
+        private LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
         private readonly DataLookup lookup = new DataLookup();
         public FieldList SelectedFields = new FieldList();
         public RecordEditWindow19(QueryView b)

@@ -29,7 +29,7 @@ namespace App.Records
       private GridRow pageRow;
       private readonly CommonHelpers helpers = new CommonHelpers();
       private readonly DataLookup lookup = new DataLookup();
-      private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("Velsavex.TrainTestInfo.2.fnt");
+      private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
 
       public ExportWindow3(string key, string name, string filter, string extra, int mode)
       {
@@ -37,7 +37,7 @@ namespace App.Records
          nameValue = string.Empty;
          filterValue = string.Empty;
          extraValue = string.Empty;
-         strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Velsavex.TrainTestInfo.2.fnu"));
+         strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
          reportBuilder = new ReportBuilder();
          pageRow = new GridRow
          {
@@ -64,7 +64,7 @@ namespace App.Records
          nameValue = string.Empty;
          filterValue = string.Empty;
          extraValue = string.Empty;
-         strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Velsavex.TrainTestInfo.2.fnu"));
+         strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
          reportBuilder = new ReportBuilder();
          pageRow = new GridRow
          {

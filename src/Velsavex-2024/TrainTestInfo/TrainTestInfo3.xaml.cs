@@ -110,7 +110,7 @@ namespace App.Records
          {
             return;
          }
-         LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Velsavex.TrainTestInfo.2.fnu"));
+         LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
          string caption = header.Column.Header.ToString();
          CollectionView view = (CollectionView)CollectionViewSource.GetDefaultView(fileListView.ItemsSource);
          sortAscending = !sortAscending;

@@ -14,7 +14,7 @@ namespace App.Records
       private readonly XpsDocument document;
       private readonly FixedDocument fixedDocument;
       private readonly Alignment orientation;
-      private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Velsavex.TrainTestInfo.2.fnu"));
+      private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 
       public XpsViewerWindow(string fileName, XpsDocumentBuilder builder, Window owner, Alignment orientation = default(Alignment), bool titleOnly = false)
       {

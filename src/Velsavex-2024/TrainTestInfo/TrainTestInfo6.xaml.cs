@@ -12,7 +12,7 @@ namespace App.Records
       private CommonHelpers helpers = new CommonHelpers();
       private ReportBuilder reportBuilder = new ReportBuilder();
       private readonly List<LookupItem> formats = new List<LookupItem>();
-      private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Velsavex.TrainTestInfo.2.fnu"));
+      private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 
       public SaveFileWindow(QueryView queryView)
       {

@@ -9,8 +9,8 @@ namespace App.Records
     public sealed partial class RecordEditWindow34 : BaseWindow
     {
         private FormController form;
-        private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("2BF8672F-86EA-4A3A-B01C-F2F639641521");
-        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("dil_{2BF8672F-86EA-4A3A-B01C-F2F639641521}"));
+        private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
+        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
         private readonly EditMode mode;
         private readonly string period;
         private readonly string housingType;

@@ -12,7 +12,7 @@ namespace App.Records
     {
         readonly CommonHelpers helpers = new CommonHelpers();
         readonly DataLookup lookup = new DataLookup();
-        readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("MyConnect");
+        readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
         readonly string id = string.Empty;
         readonly string userId = string.Empty;
         readonly int canEdit;

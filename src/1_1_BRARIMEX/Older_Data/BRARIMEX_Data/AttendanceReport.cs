@@ -11,12 +11,12 @@ internal sealed partial class AttendanceReport
     DateTime PeriodStart; DateTime PeriodEnd;
     CalculationMode ProductKind; string Currency;
 
-    readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("g");
+    readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
 
     bool IsEnabled = true;
 
     readonly CommonHelpers Dates = new CommonHelpers();
-    readonly LocalizedStrings Config = new LocalizedStrings((string)CommonHelpers.GetSharedValue("h"));
+    readonly LocalizedStrings Config = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
     readonly ReportBuilder Resolver = new ReportBuilder();
     readonly DataLookup Writer = new DataLookup();
     MyConnect QueryService => connection;

@@ -18,7 +18,7 @@ namespace App.Records
     public sealed partial class RecordEditorWindow7 : BaseWindow
     {
         private readonly CommonHelpers helpers = new CommonHelpers();
-        private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("myconnect");
+        private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
         private readonly string formCode = null;
         private readonly string rights = "";
         private readonly string title = "";
@@ -279,7 +279,7 @@ namespace App.Records
 
                 if (vcat.PendingAction == EditMode.Insert || vcat.GetSelectedValue("fldESAE") != "")
                 {
-                    LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("myconnect3"));
+                    LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 
                     if (DialogService.ConfirmMessage(vcat.OwnerWindow, localizer.Localize("Повідомлення"),
                         localizer.Localize("Видалити подію №{0}?"), MessageIcon.Warning))
@@ -295,7 +295,7 @@ namespace App.Records
                         param1.Add(new QueryParameter { Name = "fldESR6", Value = vcat.GetSelectedValue("fldESAE") });
                         param1.Add(new QueryParameter { Name = "fldESR7", Value = vcat.GetSelectedValue("fldESR6") });
 
-                        Shared.MyConnect conn = (Shared.MyConnect)CommonHelpers.GetSharedValue("myconnect");
+                        Shared.MyConnect conn = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
                         DbTransaction transaction = conn.BeginTransaction();
 
                         if (conn.Execute(sp, param, transaction) >= 0)
@@ -372,7 +372,7 @@ namespace App.Records
                     cat.ScratchText4 = cat.GetSelectedValue("fldESAE");
 
                     CommonHelpers helpers = new CommonHelpers();
-                    LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("myconnect3"));
+                    LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
                     string output = "";
                     string formatted = "";
                     int previousIndex = 0;
@@ -672,7 +672,7 @@ namespace App.Records
 
         public static string SaveBody(QueryView cat)
         {
-            LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("myconnect3"));
+            LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 
             if (DialogService.ConfirmMessage(cat.OwnerWindow, localizer.Localize("Повідомлення"),
                string.Format(localizer.Localize("Відновити подію №{0}?"), cat.GetSelectedValue("fldESAE")), MessageIcon.Question))
@@ -683,7 +683,7 @@ namespace App.Records
                 param.Add(new QueryParameter { Name = "fldESAE", Value = cat.GetSelectedValue("fldESAE") });
                 param.Add(new QueryParameter { Name = "fldESYP", Value = cat.GetSelectedValue("fldESYP") });
 
-                Shared.MyConnect conn = (Shared.MyConnect)CommonHelpers.GetSharedValue("myconnect");
+                Shared.MyConnect conn = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
                 DbTransaction transaction = conn.BeginTransaction();
 
                 cat.NeedsRefresh = conn.Execute(SQLp, param, transaction) >= 0;

@@ -25,13 +25,13 @@ namespace App.Records
 
 		private int level;
 
-		private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("万"));
+		private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 
 		private ObservableCollection<ImageItem> images = new ObservableCollection<ImageItem>();
 
 		private CommonHelpers helpers = new CommonHelpers();
 
-		private MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("万");
+		private MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
 
 		private ReportBuilder reports = new ReportBuilder();
 
@@ -258,7 +258,7 @@ namespace App.Records
 
 		private void FolderSaveButton_Click(object sender, RoutedEventArgs e)
 		{
-			MyConnect myConnect = (MyConnect)CommonHelpers.GetSharedValue("万");
+			MyConnect myConnect = (MyConnect)CommonHelpers.GetSharedValue("sql");
 			string text = (string)FolderComboBox.SelectedValue;
 			text = text.Substring(text.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 			DbTransaction transaction = myConnect.BeginTransaction();

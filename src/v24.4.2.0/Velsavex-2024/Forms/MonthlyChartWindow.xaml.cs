@@ -31,7 +31,7 @@ public sealed partial class MonthlyChartWindow : BaseWindow
    private QueryService queryService = new();
    private DataHelper helper = new();
    private readonly Localizer localizer = new Localizer((string)DataHelper.GetSharedValue("Language"));
-   private MyConnect connection = (MyConnect)DataHelper.GetSharedValue("Connection");
+   private MyConnect connection = (MyConnect)DataHelper.GetSharedValue("sql");
    public MonthlyChartWindow()
       {
       this.InitializeComponent();

@@ -19,7 +19,7 @@ namespace App.Records
         #region Modulwide Variablen
         CommonHelpers Gbl = new CommonHelpers();
         readonly DataLookup Bas = new DataLookup();
-        readonly MyConnect MyC = (MyConnect)CommonHelpers.GetSharedValue("MyConnect");
+        readonly MyConnect MyC = (MyConnect)CommonHelpers.GetSharedValue("sql");
         string StorId = string.Empty;
         string Storno = string.Empty;
         string ZaoId = string.Empty;

@@ -13,7 +13,7 @@ namespace App.Records
     {
         QueryView PaymentListSet;
         QueryView PaymentListSetDetail;
-        MyConnect myconnect = (MyConnect)CommonHelpers.GetSharedValue("9e8c0279-8227-4b7d-a4cf-34b5a227b353");
+        MyConnect myconnect = (MyConnect)CommonHelpers.GetSharedValue("sql");
         string CustomerID, InteractionButtons, ListButtons, ListButtonsDetail;
         int type;
         public SessionWindow(string barsCode, string Key, string ListButtons, string ListButtonsDetail,int type)

@@ -17,7 +17,7 @@ namespace App.Records
 
         private readonly int reportId;
 
-        private MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("Mycnn");
+        private MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
 
         private string accessRights = "NNNNN";
 
@@ -204,10 +204,10 @@ namespace App.Records
             }
             else if (view.PendingAction == EditMode.Delete && view.GetSelectedValue("rid") != string.Empty)
             {
-                var strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("ucpp"));
+                var strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
                 if (DialogService.ConfirmMessage(view.OwnerWindow, strings.Localize("sbbn"), string.Format(strings.Localize("zkod"), view.GetSelectedValue("icgr")), MessageIcon.Question))
                 {
-                    var dbConnection = (MyConnect)CommonHelpers.GetSharedValue("Mycnn");
+                    var dbConnection = (MyConnect)CommonHelpers.GetSharedValue("sql");
                     var transaction = dbConnection.BeginTransaction();
                     if (dbConnection.Execute("pub.sp_delete", new List<QueryParameter>
                         {

@@ -14,9 +14,9 @@ namespace App.Records
 
         private readonly bool isExisting;
 
-        private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("Mycnn");
+        private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
 
-        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("ucpp"));
+        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 
         private readonly DataLookup lookup = new DataLookup();
 

@@ -8,9 +8,9 @@ namespace App.Records
     public sealed partial class RecordDetailWindow : BaseWindow
     {
         private readonly QueryView context;
-        private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("Mycnn");
+        private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
 
-        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("ucpp"));
+        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
 
         private readonly DataLookup lookup = new DataLookup();
         private int rowIndex = -1;

@@ -9,8 +9,8 @@ namespace App.Records
 {
     public sealed partial class RecordEditWindow2 : BaseWindow
     {
-        private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("Ii11lIillIIi.IiIllIIlIiI");
-        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Ii11lIillIIi.illiIIliiiIi"));
+        private readonly MyConnect connection = (MyConnect)CommonHelpers.GetSharedValue("sql");
+        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
         private readonly DataLookup lookup = new DataLookup();
         private readonly IdentityHolder identity = new IdentityHolder();
         private readonly QueryView view;
