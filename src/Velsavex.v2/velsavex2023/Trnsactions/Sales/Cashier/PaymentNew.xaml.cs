@@ -21,7 +21,7 @@ namespace App.Records
 
         private string accessRights = "NNNNN";
 
-        private string userCode = (string)CommonHelpers.GetSharedValue("user");
+        private string userCode = (string)CommonHelpers.GetSharedValue("DataName");
 
         public RecordBrowserWindow(string user, string rights, string caption, string note, int id)
         {
