@@ -114,4 +114,56 @@ public class ReportsTests
         Assert.Equal("v8", rows[8].Value);
         Assert.All(rows.Skip(9), row => Assert.Equal(string.Empty, row.Value));
     }
+
+    private static object Call(string method, params object[] args)
+    {
+        object report = RuntimeHelpers.GetUninitializedObject(typeof(ReportBuilder).Assembly.GetType("AttendanceReport"));
+        System.Reflection.MethodInfo info = report.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        object result = info.Invoke(report, args);
+        return result;
+    }
+
+    [Fact]
+    public void PayLineAmountsAreAddedAndSubtractedOnTheLineOfTheirCode()
+    {
+        List<ReportRow> rows = new List<ReportRow> { new ReportRow { Code = "100", Amount = 10 }, new ReportRow { Code = "200", Amount = 50 } };
+
+        Assert.Equal(1, Call("PostLineAmount", rows, "200", 25.5, FieldKind.Add));
+        Assert.Equal(1, Call("PostLineAmount", rows, "200", 5.5, FieldKind.Subtract));
+        Assert.Equal(0, Call("PostLineAmount", rows, "100", 7.0, FieldKind.Replace));
+        Assert.Equal(-1, Call("PostLineAmount", rows, "300", 99.0, FieldKind.Add));
+        Assert.Equal(7.0, rows[0].Amount);
+        Assert.Equal(70.0, rows[1].Amount);
+    }
+
+    [Fact]
+    public void CappedPayLineGetsOnlyWhatIsLeftUnderItsLimit()
+    {
+        ReportRow row = new ReportRow { csq = 1000, css = 600, ctc = 100 };
+        object[] args = { row, null, 500.0 };
+        Call("ApplyLimit", args);
+        Assert.Equal(300.0, (double)args[2]);
+
+        args = new object[] { row, new ReportRow { ctc = 250 }, 500.0 };
+        Call("ApplyLimit", args);
+        Assert.Equal(50.0, (double)args[2]);
+
+        args = new object[] { row, new ReportRow { ctc = 300 }, 500.0 };
+        Call("ApplyLimit", args);
+        Assert.Equal(0.0, (double)args[2]);
+
+        args = new object[] { new ReportRow { csr = 80 }, null, 50.0 };
+        Call("ApplyLimit", args);
+        Assert.Equal(80.0, (double)args[2]);
+    }
+
+    [Fact]
+    public void PercentagesOfPayAreRoundedHalfUpToWholeUnits()
+    {
+        Assert.Equal(93.0, Call("ApplyPercentDown", 1234.0, 7.5));
+        Assert.Equal(12.0, Call("ApplyPercentDown", 1249.0, 1.0));
+        Assert.Equal(3.0, Call("PercentOfRounded", 250.0, 1.0));
+        Assert.Equal(4.0, Call("PercentOfRounded", 350.0, 1.0));
+        Assert.Equal(2.0, Call("PercentOfRounded", 249.0, 1.0));
+    }
 }
