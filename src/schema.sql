@@ -1383,6 +1383,42 @@ CREATE TABLE `shiftcalendar` (
   `Day31` VARCHAR(100)
 );
 
+CREATE TABLE `shiftcalendare` (
+  `CalendarYear` INTEGER,
+  `CalendarMonth` INTEGER,
+  `Day01` VARCHAR(100),
+  `Day02` VARCHAR(100),
+  `Day03` VARCHAR(100),
+  `Day04` VARCHAR(100),
+  `Day05` VARCHAR(100),
+  `Day06` VARCHAR(100),
+  `Day07` VARCHAR(100),
+  `Day08` VARCHAR(100),
+  `Day09` VARCHAR(100),
+  `Day10` VARCHAR(100),
+  `Day11` VARCHAR(100),
+  `Day12` VARCHAR(100),
+  `Day13` VARCHAR(100),
+  `Day14` VARCHAR(100),
+  `Day15` VARCHAR(100),
+  `Day16` VARCHAR(100),
+  `Day17` VARCHAR(100),
+  `Day18` VARCHAR(100),
+  `Day19` VARCHAR(100),
+  `Day20` VARCHAR(100),
+  `Day21` VARCHAR(100),
+  `Day22` VARCHAR(100),
+  `Day23` VARCHAR(100),
+  `Day24` VARCHAR(100),
+  `Day25` VARCHAR(100),
+  `Day26` VARCHAR(100),
+  `Day27` VARCHAR(100),
+  `Day28` VARCHAR(100),
+  `Day29` VARCHAR(100),
+  `Day30` VARCHAR(100),
+  `Day31` VARCHAR(100)
+);
+
 CREATE TABLE `personkinds` (
   `PersonId` VARCHAR(100),
   `EmpKindCode` VARCHAR(100)
