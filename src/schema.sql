@@ -431,7 +431,9 @@ CREATE TABLE `attendance` (
   `EndTime` VARCHAR(100),
   `AttTotal` DECIMAL(15,2),
   `AttNote` VARCHAR(100),
-  `AttRemark` VARCHAR(100)
+  `AttRemark` VARCHAR(100),
+  `TimeFrom` VARCHAR(100),
+  `TimeTo` VARCHAR(100)
 );
 
 CREATE TABLE `payslips` (
