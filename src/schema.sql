@@ -431,7 +431,9 @@ CREATE TABLE `attendance` (
   `EndTime` VARCHAR(100),
   `AttTotal` DECIMAL(15,2),
   `AttNote` VARCHAR(100),
-  `AttRemark` VARCHAR(100)
+  `AttRemark` VARCHAR(100),
+  `TimeFrom` VARCHAR(100),
+  `TimeTo` VARCHAR(100)
 );
 
 CREATE TABLE `payslips` (
@@ -1348,6 +1350,42 @@ CREATE TABLE `accrualtypes` (
 );
 
 CREATE TABLE `shiftcalendar` (
+  `CalendarYear` INTEGER,
+  `CalendarMonth` INTEGER,
+  `Day01` VARCHAR(100),
+  `Day02` VARCHAR(100),
+  `Day03` VARCHAR(100),
+  `Day04` VARCHAR(100),
+  `Day05` VARCHAR(100),
+  `Day06` VARCHAR(100),
+  `Day07` VARCHAR(100),
+  `Day08` VARCHAR(100),
+  `Day09` VARCHAR(100),
+  `Day10` VARCHAR(100),
+  `Day11` VARCHAR(100),
+  `Day12` VARCHAR(100),
+  `Day13` VARCHAR(100),
+  `Day14` VARCHAR(100),
+  `Day15` VARCHAR(100),
+  `Day16` VARCHAR(100),
+  `Day17` VARCHAR(100),
+  `Day18` VARCHAR(100),
+  `Day19` VARCHAR(100),
+  `Day20` VARCHAR(100),
+  `Day21` VARCHAR(100),
+  `Day22` VARCHAR(100),
+  `Day23` VARCHAR(100),
+  `Day24` VARCHAR(100),
+  `Day25` VARCHAR(100),
+  `Day26` VARCHAR(100),
+  `Day27` VARCHAR(100),
+  `Day28` VARCHAR(100),
+  `Day29` VARCHAR(100),
+  `Day30` VARCHAR(100),
+  `Day31` VARCHAR(100)
+);
+
+CREATE TABLE `shiftcalendare` (
   `CalendarYear` INTEGER,
   `CalendarMonth` INTEGER,
   `Day01` VARCHAR(100),
