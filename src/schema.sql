@@ -436,6 +436,28 @@ CREATE TABLE `attendance` (
   `TimeTo` VARCHAR(100)
 );
 
+CREATE TABLE `workschedule` (
+  `AttPerson` VARCHAR(100),
+  `AttDate` DATE,
+  `AttType` VARCHAR(100),
+  `StartTime` VARCHAR(100),
+  `WorkHours` DECIMAL(15,2),
+  `AttRate` DECIMAL(15,2),
+  `Absence` VARCHAR(100),
+  `WorkCode` VARCHAR(100),
+  `AttName` VARCHAR(100),
+  `AttGroup` VARCHAR(100),
+  `AttAccount` VARCHAR(100),
+  `AttTariff` DECIMAL(15,2),
+  `PlannedCode` VARCHAR(100),
+  `EndTime` VARCHAR(100),
+  `AttTotal` DECIMAL(15,2),
+  `AttNote` VARCHAR(100),
+  `AttRemark` VARCHAR(100),
+  `TimeFrom` VARCHAR(100),
+  `TimeTo` VARCHAR(100)
+);
+
 CREATE TABLE `payslips` (
   `CarriedHours` DECIMAL(15,2),
   `SlipEmployee` VARCHAR(100),
