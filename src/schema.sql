@@ -500,7 +500,7 @@ CREATE TABLE `payslips` (
   `RegionCode` VARCHAR(100),
   `Region` VARCHAR(100),
   `Quarter` DECIMAL(15,2),
-  `LeaveKind` INTEGER,
+  `LeaveKind` VARCHAR(3),
   `GroupNote` INTEGER,
   `RemarkCode` VARCHAR(100),
   `KindCode` INTEGER,
