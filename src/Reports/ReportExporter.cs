@@ -161,6 +161,7 @@ public sealed partial class ReportExporter
 		var codeSuffix = string.Empty;
 		for (index=0; index<4; index ++)
 		{
+			fieldFormat	= StringTable.akd(-598176638);
 			recordIndex	= FindSortedIndex(records, string.Format(keyFormat, employeeId, year, month, codeKeys[index], StringTable.akd(-598157200)));
 
 			if ((codes[index] != string.Empty && recordIndex >= 0) || 
