@@ -396,6 +396,7 @@ internal sealed partial class AttendanceReport
         SaveDailyAmounts(oTransaction, sEmployee, sYear, sMonth, sKind);
 
         // Days of the current year
+        t_oParameters.Clear();
         t_oParameters.Add(new QueryParameter { Name = StringTable.akd(-598192244), Value = sEmployee });
         t_oParameters.Add(new QueryParameter { Name = StringTable.akd(-598192216), Value = sYear });
         t_oParameters.Add(new QueryParameter { Name = StringTable.akd(-598193138), Value = Dates.PadNumber(nFromMonth, 2) });
