@@ -772,7 +772,7 @@ namespace Shared
       try
       {
         string TempWhereCommr = WhereCommand.Replace('`', db.Separator[(int)db.DATABASE]);
-        OleDbCommand maxCmd = new OleDbCommand(String.Format("DELETE FROM {0} ", Table) + TempWhereCommr, db.db);
+        OleDbCommand maxCmd = new OleDbCommand(String.Format("DELETE FROM {0} WHERE ", Table) + TempWhereCommr, db.db);
         maxCmd.Transaction = transaction.GetTransaction();
         foreach (QueryParameter o in par)
         {

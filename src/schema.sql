@@ -1152,7 +1152,7 @@ CREATE TABLE `banks` (
 CREATE TABLE `transsubs` (
   `TransSubText` VARCHAR(100),
   `TransSubCode` VARCHAR(100),
-  `TransSubDate` DATE
+  `TransSubAmount` DECIMAL(15,2)
 );
 
 CREATE TABLE `itemcodes` (
@@ -1169,7 +1169,8 @@ CREATE TABLE `WIP_LINE_INFO` (
   `LINE_CD` VARCHAR(20),
   `LINE_NM` VARCHAR(100),
   `LOT_QTY` DECIMAL(15,2),
-  `LOT_NO_RULE` VARCHAR(100)
+  `LOT_NO_RULE` VARCHAR(100),
+  `MODEL_CD` VARCHAR(20)
 );
 
 CREATE TABLE `pricelist` (
