@@ -468,7 +468,7 @@ public sealed partial class ReportBuilder
             new QueryParameter()
             {
                 Name = StringTable.akd(-598192216),
-                Value = StringTable.akd(-598192216)
+                Value = year
             });
         summaryQuery = summaryConnection.AddQuery(
             summaryText,

@@ -462,7 +462,7 @@ namespace App.Records
                         while (query.Status)
                         {
                             string previousFormat = string.Format(StringTable.akd(-598112808), query.FieldGet(StringTable.akd(-598179959)));
-                            AddPeriodParameters(parameters, startDate, endDate, partnerCode, year, StringTable.akd(-598157229));
+                            parameters.Clear(); AddPeriodParameters(parameters, startDate, endDate, partnerCode, year, StringTable.akd(-598157229));
                             MyQuery previous = connection.AddQuery(string.Format(firstTemplate, previousFormat), parameters, true, transaction);
                             if (previous.Status)
                             {
@@ -499,7 +499,7 @@ namespace App.Records
                         while (query.Status)
                         {
                             string previousFormat = string.Format(StringTable.akd(-598112808), query.FieldGet(StringTable.akd(-598179959)));
-                            AddPeriodParameters(parameters, startDate, endDate, partnerCode, year, StringTable.akd(-598157200));
+                            parameters.Clear(); AddPeriodParameters(parameters, startDate, endDate, partnerCode, year, StringTable.akd(-598157200));
                             MyQuery previous = connection.AddQuery(string.Format(secondTemplate, previousFormat), parameters, true, transaction);
                             if (previous.Status)
                             {
@@ -522,7 +522,7 @@ namespace App.Records
                         ok = Save(StringTable.akd(-598160965), helpers.FormatFixed(minimumTotalB, 0));
                         if (ok)
                         {
-                            parameters.Add(CreateParameter(StringTable.akd(-598192230), partnerCode));
+                            parameters.Clear(); parameters.Add(CreateParameter(StringTable.akd(-598192230), partnerCode));
                             parameters.Add(CreateParameter(StringTable.akd(-598179845), year));
                             MyQuery exists = connection.AddQuery(existsQuery, parameters, true, transaction);
                             if (exists.Status)
