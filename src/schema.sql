@@ -166,7 +166,11 @@ CREATE TABLE `calendar` (
   `Day29` VARCHAR(100),
   `Day30` VARCHAR(100),
   `Day31` VARCHAR(100),
-  `MonthCode` VARCHAR(100)
+  `MonthCode` VARCHAR(100),
+  `Rate` DECIMAL(15,2),
+  `RateCount` DECIMAL(15,2),
+  `BaseRate` DECIMAL(15,2),
+  `ExtraRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `ledger` (
