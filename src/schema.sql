@@ -852,7 +852,9 @@ CREATE TABLE `gradelimits` (
   `GradeNote` VARCHAR(100),
   `GradeSource` VARCHAR(100),
   `GradeCategory` VARCHAR(100),
-  `GradeAccount` VARCHAR(100)
+  `GradeAccount` VARCHAR(100),
+  `LimitValue` DECIMAL(15,2),
+  `LimitLabel` VARCHAR(100)
 );
 
 CREATE TABLE `payrollsettings` (

@@ -210,6 +210,7 @@ internal sealed partial class AttendanceReport
         OwnerWindow = oWin;
         PeriodStart = dFrom;
         PeriodEnd = dTo;
+        ProductCode = sYear; BranchCode = sMonth;
 
         var t_oCalendarParameters = new List<QueryParameter>
         {
