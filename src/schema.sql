@@ -120,7 +120,10 @@ CREATE TABLE `items` (
   `Mode` VARCHAR(100),
   `TypeCode` VARCHAR(100),
   `Section` VARCHAR(100),
-  `GroupCode` VARCHAR(100)
+  `GroupCode` VARCHAR(100),
+  `PartnerAccount` VARCHAR(100),
+  `HistoryTime` VARCHAR(100),
+  `EmpCostCenter` VARCHAR(100)
 );
 
 CREATE TABLE `ratecards` (

@@ -95,6 +95,7 @@ public sealed partial class ReportBuilder
             @if.Add(new QueryParameter { Name = StringTable.akd(-598193341), Value = g });
             @if.Add(new QueryParameter { Name = StringTable.akd(-598193327), Value = r });
             @if.Add(new QueryParameter { Name = StringTable.akd(-598192916), Value = @as });
+            @if.Add(new QueryParameter { Name = StringTable.akd(-598192916), Value = @as });
             flag = connection.Execute(StringTable.akd(-598146869), @if, b) >= 0;
         }
         if (flag)
