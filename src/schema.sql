@@ -535,7 +535,9 @@ CREATE TABLE `payslips` (
   `FlaggedDays` DECIMAL(15,2),
   `UnflaggedDays` DECIMAL(15,2),
   `CommissionBase` DECIMAL(15,2),
-  `CommissionRate` DECIMAL(15,2)
+  `CommissionRate` DECIMAL(15,2),
+  `Rate` DECIMAL(15,2),
+  `BaseRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `persons` (
@@ -714,8 +716,8 @@ CREATE TABLE `events` (
   `Item6Code` VARCHAR(100),
   `Item6From` VARCHAR(100),
   `Item6To` VARCHAR(100),
-  `Start1` INTEGER,
-  `End1` INTEGER,
+  `Start1` VARCHAR(100),
+  `End1` VARCHAR(100),
   `Start2` VARCHAR(100),
   `End2` VARCHAR(100),
   `Start3` VARCHAR(100),
