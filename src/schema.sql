@@ -166,7 +166,11 @@ CREATE TABLE `calendar` (
   `Day29` VARCHAR(100),
   `Day30` VARCHAR(100),
   `Day31` VARCHAR(100),
-  `MonthCode` VARCHAR(100)
+  `MonthCode` VARCHAR(100),
+  `Rate` DECIMAL(15,2),
+  `RateCount` DECIMAL(15,2),
+  `BaseRate` DECIMAL(15,2),
+  `ExtraRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `ledger` (
@@ -1154,7 +1158,7 @@ CREATE TABLE `banks` (
 CREATE TABLE `transsubs` (
   `TransSubText` VARCHAR(100),
   `TransSubCode` VARCHAR(100),
-  `TransSubDate` DATE
+  `TransSubAmount` DECIMAL(15,2)
 );
 
 CREATE TABLE `itemcodes` (
@@ -1171,7 +1175,8 @@ CREATE TABLE `WIP_LINE_INFO` (
   `LINE_CD` VARCHAR(20),
   `LINE_NM` VARCHAR(100),
   `LOT_QTY` DECIMAL(15,2),
-  `LOT_NO_RULE` VARCHAR(100)
+  `LOT_NO_RULE` VARCHAR(100),
+  `MODEL_CD` VARCHAR(20)
 );
 
 CREATE TABLE `pricelist` (
