@@ -1103,6 +1103,7 @@ CREATE TABLE `positions` (
   `PosFlag1` VARCHAR(100),
   `PosFlag2` VARCHAR(100),
   `PosFlag3` VARCHAR(100),
+  `EmpPayFlag` VARCHAR(100),
   `PosFlag5` VARCHAR(100),
   `PosFlag6` VARCHAR(100),
   `PosFlag8` VARCHAR(100),
