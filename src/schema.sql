@@ -120,7 +120,10 @@ CREATE TABLE `items` (
   `Mode` VARCHAR(100),
   `TypeCode` VARCHAR(100),
   `Section` VARCHAR(100),
-  `GroupCode` VARCHAR(100)
+  `GroupCode` VARCHAR(100),
+  `PartnerAccount` VARCHAR(100),
+  `HistoryTime` VARCHAR(100),
+  `EmpCostCenter` VARCHAR(100)
 );
 
 CREATE TABLE `ratecards` (
@@ -854,7 +857,9 @@ CREATE TABLE `gradelimits` (
   `GradeNote` VARCHAR(100),
   `GradeSource` VARCHAR(100),
   `GradeCategory` VARCHAR(100),
-  `GradeAccount` VARCHAR(100)
+  `GradeAccount` VARCHAR(100),
+  `LimitValue` DECIMAL(15,2),
+  `LimitLabel` VARCHAR(100)
 );
 
 CREATE TABLE `payrollsettings` (
