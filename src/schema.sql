@@ -686,7 +686,8 @@ CREATE TABLE `persons` (
   `ListText2` VARCHAR(100),
   `RoundedTax` DECIMAL(15,2),
   `RoundedExtra` DECIMAL(15,2),
-  `RoundedTotal` DECIMAL(15,2)
+  `RoundedTotal` DECIMAL(15,2),
+  `PaidHours` DECIMAL(15,2)
 );
 
 CREATE TABLE `payments` (
@@ -1072,7 +1073,8 @@ CREATE TABLE `functions` (
   `FunctionPhone` VARCHAR(100),
   `FunctionEmail` VARCHAR(100),
   `FunctionAddress` VARCHAR(100),
-  `FunctionCode` VARCHAR(100)
+  `FunctionCode` VARCHAR(100),
+  `Citizenship` VARCHAR(100)
 );
 
 CREATE TABLE `notecodes` (
