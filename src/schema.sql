@@ -542,7 +542,9 @@ CREATE TABLE `payslips` (
   `FlaggedDays` DECIMAL(15,2),
   `UnflaggedDays` DECIMAL(15,2),
   `CommissionBase` DECIMAL(15,2),
-  `CommissionRate` DECIMAL(15,2)
+  `CommissionRate` DECIMAL(15,2),
+  `Rate` DECIMAL(15,2),
+  `BaseRate` DECIMAL(15,2)
 );
 
 CREATE TABLE `persons` (
@@ -722,8 +724,8 @@ CREATE TABLE `events` (
   `Item6Code` VARCHAR(100),
   `Item6From` VARCHAR(100),
   `Item6To` VARCHAR(100),
-  `Start1` INTEGER,
-  `End1` INTEGER,
+  `Start1` VARCHAR(100),
+  `End1` VARCHAR(100),
   `Start2` VARCHAR(100),
   `End2` VARCHAR(100),
   `Start3` VARCHAR(100),
@@ -856,7 +858,9 @@ CREATE TABLE `gradelimits` (
   `GradeNote` VARCHAR(100),
   `GradeSource` VARCHAR(100),
   `GradeCategory` VARCHAR(100),
-  `GradeAccount` VARCHAR(100)
+  `GradeAccount` VARCHAR(100),
+  `LimitValue` DECIMAL(15,2),
+  `LimitLabel` VARCHAR(100)
 );
 
 CREATE TABLE `payrollsettings` (
