@@ -1011,6 +1011,7 @@ CREATE TABLE `postingtexts` (
 );
 
 CREATE TABLE `personhistory` (
+  `Code` VARCHAR(100),
   `HistoryNo` INTEGER,
   `ExpiryDate` DATE,
   `HireDate` DATE,
@@ -1019,8 +1020,6 @@ CREATE TABLE `personhistory` (
   `LastChange` DATE,
   `LeaveDate` DATE,
   `HistoryTime` VARCHAR(100),
-  `Code` VARCHAR(100),
-  `IID` VARCHAR(20),
   `UPDATE_DATE1` VARCHAR(255),
   `ID1` VARCHAR(100),
   `Quantity` DECIMAL(15,2),
@@ -1112,7 +1111,10 @@ CREATE TABLE `positions` (
   `PosFlag10` VARCHAR(100),
   `PosCategory` DECIMAL(15,2),
   `WorkDays` DECIMAL(15,2),
-  `PosTypeFlag` VARCHAR(1)
+  `PosTypeFlag` VARCHAR(1),
+  `CITYID` VARCHAR(100),
+  `LOCATION_ARE` VARCHAR(100),
+  `LIMITPLV` DECIMAL(15,2)
 );
 
 CREATE TABLE `flags` (
