@@ -443,27 +443,7 @@ CREATE TABLE `attendance` (
   `TimeTo` VARCHAR(100)
 );
 
-CREATE TABLE `workschedule` (
-  `AttPerson` VARCHAR(100),
-  `AttDate` DATE,
-  `AttType` VARCHAR(100),
-  `StartTime` VARCHAR(100),
-  `WorkHours` DECIMAL(15,2),
-  `AttRate` DECIMAL(15,2),
-  `Absence` VARCHAR(100),
-  `WorkCode` VARCHAR(100),
-  `AttName` VARCHAR(100),
-  `AttGroup` VARCHAR(100),
-  `AttAccount` VARCHAR(100),
-  `AttTariff` DECIMAL(15,2),
-  `PlannedCode` VARCHAR(100),
-  `EndTime` VARCHAR(100),
-  `AttTotal` DECIMAL(15,2),
-  `AttNote` VARCHAR(100),
-  `AttRemark` VARCHAR(100),
-  `TimeFrom` VARCHAR(100),
-  `TimeTo` VARCHAR(100)
-);
+CREATE TABLE `workschedule` LIKE `attendance`;
 
 CREATE TABLE `payslips` (
   `CarriedHours` DECIMAL(15,2),
@@ -1424,41 +1404,7 @@ CREATE TABLE `shiftcalendar` (
   `Day31` VARCHAR(100)
 );
 
-CREATE TABLE `shiftcalendare` (
-  `CalendarYear` INTEGER,
-  `CalendarMonth` INTEGER,
-  `Day01` VARCHAR(100),
-  `Day02` VARCHAR(100),
-  `Day03` VARCHAR(100),
-  `Day04` VARCHAR(100),
-  `Day05` VARCHAR(100),
-  `Day06` VARCHAR(100),
-  `Day07` VARCHAR(100),
-  `Day08` VARCHAR(100),
-  `Day09` VARCHAR(100),
-  `Day10` VARCHAR(100),
-  `Day11` VARCHAR(100),
-  `Day12` VARCHAR(100),
-  `Day13` VARCHAR(100),
-  `Day14` VARCHAR(100),
-  `Day15` VARCHAR(100),
-  `Day16` VARCHAR(100),
-  `Day17` VARCHAR(100),
-  `Day18` VARCHAR(100),
-  `Day19` VARCHAR(100),
-  `Day20` VARCHAR(100),
-  `Day21` VARCHAR(100),
-  `Day22` VARCHAR(100),
-  `Day23` VARCHAR(100),
-  `Day24` VARCHAR(100),
-  `Day25` VARCHAR(100),
-  `Day26` VARCHAR(100),
-  `Day27` VARCHAR(100),
-  `Day28` VARCHAR(100),
-  `Day29` VARCHAR(100),
-  `Day30` VARCHAR(100),
-  `Day31` VARCHAR(100)
-);
+CREATE TABLE `shiftcalendare` LIKE `shiftcalendar`;
 
 CREATE TABLE `personkinds` (
   `PersonId` VARCHAR(100),
