@@ -410,15 +410,13 @@ public sealed class ReportPrinter
 
     public bool AddPage() => BeginPage();
 
-    public bool NextPage() => StartNextPage();
+    public bool NextPage() => NewPage();
 
-    public bool NewPage() => StartNextPage();
-
-    public bool lfOutput() => StartNextPage();
+    public bool lfOutput() => NewPage();
 
     // Ends the page and begins the next one, unless a template page's footer has just ended it:
     // then its next header begins the page.
-    private bool StartNextPage()
+    public bool NewPage()
     {
         if (footerDone)
         {
