@@ -22,7 +22,6 @@ namespace App.Records
 			CommonHelpers.SetSharedValue("MenuNameRow1", this.StatusText);
 			CommonHelpers.SetSharedValue("MenuNameRow2", this.FooterText);
 			CommonHelpers.SetSharedValue("LabelExit", StringTable.akd(-598064930));
-			CommonHelpers.SetSharedValue("ProductVersion", typeof(MainWindow2).Assembly.GetName().Version.ToString());
 		}
 
 		private void Prepare()

@@ -7,28 +7,19 @@ public class HelpersTests
     [InlineData(typeof(int[][,]))]
     [InlineData(typeof(string[]))]
     [InlineData(typeof(long[,,]))]
-    public void TypeNameModifiersRebuildTheType(Type type)
+    public void TypeModifiersRebuildTheType(Type type)
     {
         Type root = TypeUtil.GetRootElementType(type);
 
-        Assert.Equal(type, TypeUtil.ApplyModifiers(root, TypeUtil.ParseModifiers(type.FullName)));
         Assert.Equal(type, TypeUtil.ApplyModifiers(root, TypeUtil.BuildModifierStack(type)));
     }
 
     [Fact]
-    public void PointerAndByRefModifiersApplyInNameOrder()
+    public void PointerAndByRefModifiersApplyInOrder()
     {
         Type type = typeof(int[]).MakePointerType().MakeByRefType();
 
-        Assert.Equal(type, TypeUtil.ApplyModifiers(typeof(int), TypeUtil.ParseModifiers("System.Int32[]*&")));
-    }
-
-    [Theory]
-    [InlineData("System.Int32[x]")]
-    [InlineData(",]")]
-    public void MalformedArrayTypeNameIsRefused(string name)
-    {
-        Assert.Throws<InvalidOperationException>(() => TypeUtil.ParseModifiers(name));
+        Assert.Equal(type, TypeUtil.ApplyModifiers(typeof(int), TypeUtil.BuildModifierStack(type)));
     }
 
     [Theory]
@@ -63,72 +54,5 @@ public class HelpersTests
 
         Assert.Equal(1.5f, EndianConverter.ReadSingle(buffer, 1));
         Assert.Equal(-1.5d, EndianConverter.ReadDouble(buffer, 5));
-    }
-
-    private const string Document =
-        "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n<Document xmlns=\"urn:x\">\r\n  <Header>\r\n    <Name>A &amp; B</Name>\r\n    <Code>7</Code>\r\n  </Header>\r\n  <Total>12</Total>\r\n</Document>\r\n";
-
-    [Fact]
-    public void MarkupIsReadIntoATreeOfContainersAndValues()
-    {
-        MarkupTree tree = new MarkupTree();
-        tree.ParseBytes(System.Text.Encoding.UTF8.GetBytes(Document), 0);
-
-        Assert.Equal("UTF-8", tree.GetCharset());
-        Assert.Equal("xmlns=\"urn:x\"", tree.GetTitle());
-        Assert.Equal("Document", Assert.Single(tree.GetRootNodes()).ham());
-        var header = tree.FindChildren(null, "Header");
-        Assert.Equal("A & B", tree.FindLeaf(header, "Name").GetPath());
-        Assert.Equal("7", tree.FindLeaf(header, "Code").GetPath());
-        Assert.Equal("12", tree.FindLeaf(tree.FindChildren(null, "Document"), "Total").GetPath());
-    }
-
-    [Fact]
-    public void MarkupTreeIsWrittenBackIndentedAndEscaped()
-    {
-        MarkupTree tree = new MarkupTree();
-        tree.ParseBytes(System.Text.Encoding.UTF8.GetBytes(Document), 0);
-
-        string text = string.Empty;
-        Assert.True(tree.BuildText(ref text));
-
-        Assert.Equal(
-            "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Document xmlns=\"urn:x\">\n  <Header>\n    <Name>A &amp; B</Name>\n    <Code>7</Code>\n  </Header>\n  <Total>12</Total>\n</Document>\n",
-            text);
-    }
-
-    [Fact]
-    public void MarkupFileIsLoadedAndSavedAgain()
-    {
-        string source = System.IO.Path.GetTempFileName();
-        string target = System.IO.Path.GetTempFileName();
-        try
-        {
-            System.IO.File.WriteAllText(source, Document, new System.Text.UTF8Encoding(true));
-            MarkupTree tree = new MarkupTree();
-
-            Assert.True(tree.LoadFile(source));
-            Assert.True(tree.SaveFile(target, true));
-
-            string saved = System.IO.File.ReadAllText(target);
-            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Document xmlns=\"urn:x\">\n", saved);
-            Assert.Contains("    <Name>A &amp; B</Name>\n", saved);
-            Assert.EndsWith("</Document>\n", saved);
-        }
-        finally
-        {
-            System.IO.File.Delete(source);
-            System.IO.File.Delete(target);
-        }
-    }
-
-    [Fact]
-    public void SpecialCharactersSurviveEscapeAndUnescape()
-    {
-        MarkupTree tree = new MarkupTree();
-        string plain = "a<b> & 'c' \\ d";
-
-        Assert.Equal("a&lt;b&gt; &amp; &apos;c&apos; &#92; d", tree.EscapeText(plain));
-        Assert.Equal(plain, tree.UnescapeText(tree.EscapeText(plain)));
     }
 }

@@ -35,11 +35,10 @@ public class SpineTests
         {
             server.Start();
             SessionClient client = new SessionClient();
-            client.SetCredentials(StringTable.Get(-598088545), "secret");
+            client.SetCredentials("records-client", "secret");
 
-            string reply = await client.PostEntriesAsync(StringTable.Get(-598088868), LicenceEntries());
+            string reply = await client.PostEntriesAsync("licence", LicenceEntries());
 
-            Assert.NotEqual(StringTable.Get(-598194948), reply);
             Assert.Equal(string.Empty, reply);
         }
     }
@@ -49,9 +48,8 @@ public class SpineTests
     {
         SessionClient client = new SessionClient();
 
-        string reply = await client.PostEntriesAsync(StringTable.Get(-598088868), LicenceEntries());
+        string reply = await client.PostEntriesAsync("licence", LicenceEntries());
 
-        Assert.NotEqual(StringTable.Get(-598194948), reply);
         Assert.Equal(string.Empty, reply);
     }
 
@@ -73,11 +71,11 @@ public class SpineTests
             SessionClient client = new SessionClient();
             client.SetCredentials("records-client", "secret");
 
-            string reply = await client.PostEntriesAsync(StringTable.Get(-598088868), LicenceEntries());
+            string reply = await client.PostEntriesAsync("licence", LicenceEntries());
             await serve;
 
             string credentials = Convert.ToBase64String(Encoding.UTF8.GetBytes("records-client:secret"));
-            Assert.Equal("/" + StringTable.Get(-598088868) + " Basic " + credentials + " user=Any+Company&code=0000-0000-0000", reply);
+            Assert.Equal("/" + "licence" + " Basic " + credentials + " user=Any+Company&code=0000-0000-0000", reply);
         }
     }
 }

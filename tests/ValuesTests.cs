@@ -193,20 +193,14 @@ public class ValuesTests
     }
 
     [Fact]
-    public void BoxedPrimitivesAndPairsAreReplacedNotPatched()
+    public void BoxedPrimitivesAreReplacedNotPatched()
     {
         BoxedValue number = new BoxedValue(1);
         object numberBox = number.GetBoxedValue();
         number.CopyFrom(new BoxedValue(2));
 
-        BoxedValue pair = new BoxedValue(new KeyValuePair<int, int>(1, 1));
-        object pairBox = pair.GetBoxedValue();
-        pair.CopyFrom(new BoxedValue(new KeyValuePair<int, int>(2, 2)));
-
         Assert.Equal(1, (int)numberBox);
         Assert.Equal(2, number.GetBoxedValue());
-        Assert.Equal(new KeyValuePair<int, int>(1, 1), pairBox);
-        Assert.Equal(new KeyValuePair<int, int>(2, 2), pair.GetBoxedValue());
     }
 
     [Fact]

@@ -16,9 +16,9 @@ namespace App.Records
 
         private DataHelper helper = new DataHelper();
 
-        private Shared.MyConnect connection = (Shared.MyConnect)DataHelper.GetSharedValue("sql");
+        private Shared.MyConnect connection = (Shared.MyConnect)DataHelper.GetSharedValue("CA4AC3AEE94D5989969FEC0C9C15EAF44AFA");
 
-        private Localizer localizer = new Localizer((string)DataHelper.GetSharedValue("Language"));
+        private Localizer localizer = new Localizer((string)DataHelper.GetSharedValue("DA4AC3AEE94D5989969FEC0C9C15EAF44AFA"));
 
         private LookupService lookup = new LookupService();
 

@@ -46,7 +46,7 @@ namespace App.Records
         private List<LookupItem> periodItems;
         private readonly Shared.MyConnect dbConnection = (Shared.MyConnect)CommonHelpers.GetSharedValue(StringTable.akd(-598187671));
         private readonly CommonHelpers helpers = new CommonHelpers();
-        private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
+        private readonly LocalizedStrings localizer = new LocalizedStrings((string)CommonHelpers.GetSharedValue("bfb20b2950df58fdad2a6de395b8928b11cc0a827a4a17b7c33c0f641f02b26ea97ce5b398595bec309d4e40415f6574"));
         private readonly ReportBuilder reportBuilder = new ReportBuilder();
         private ObservableCollection<CheckableItem> sheetItems = new ObservableCollection<CheckableItem>();
         private bool isExcelSource = true;

@@ -20,13 +20,13 @@ namespace App.Records
         private FormController formController;
         private readonly CommonHelpers helpers = new CommonHelpers();
         private readonly DataLookup dataLookup = new DataLookup();
-        private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
+        private readonly Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("ygSKWXeafJI=");
         private readonly string menuKey = string.Empty;
         private readonly string menuTitle = string.Empty;
         private readonly string menuData = string.Empty;
         private string settingValue;
         private string folderName;
-        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
+        private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("xDstofrsSJosBKFeVxaKFk39Kz/a5EkaRbEDec9mGs4="));
         private List<LookupItem> items = new List<LookupItem>();
         private readonly ReportBuilder reportBuilder = new ReportBuilder();
 

@@ -35,7 +35,7 @@ namespace App.Records
 
         private void SaveButton_Click(object b, System.Windows.RoutedEventArgs e)
         {
-            LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
+            LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("2BhyyJgUFBtrHoeB"));
             this.settings.SaveEntry("2BlckJfUYtHsbVB", "2ByxyHi", this.LocalModeRadio.IsChecked.GetValueOrDefault() ? "2BlckJfUYtHsbVB" : "2BlckJfUYsscCI", null);
             this.settings.SaveEntry("2BlckJfUYsscCIi", "2ByxyHi", this.RememberLoginCheck.IsChecked.GetValueOrDefault() ? "2BlckJfUYsscCIi" : "2BlckJfUYsscCI", null);
             this.settings.SaveEntry("2BlckJfSgUFWwyEa", "2ByxyHi", this.ServerTextBox.Text, strings.Localize("2BlckJfSgUFWwyEa"));

@@ -14,8 +14,8 @@ namespace App.Records
     private readonly QueryView view;
     private FormController form;
     private readonly bool fromCaller;
-    private readonly MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
-    private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("Language"));
+    private readonly MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("2Bhyl0JfUYtHsbV7l7D2");
+    private readonly LocalizedStrings strings = new LocalizedStrings((string)CommonHelpers.GetSharedValue("2BhyyJgUFBtrHoeB"));
     private readonly DataLookup lookup = new DataLookup();
     private readonly IdentityHolder result = new IdentityHolder();
     private readonly ReportBuilder reportBuilder = new ReportBuilder();

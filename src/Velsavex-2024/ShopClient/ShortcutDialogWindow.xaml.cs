@@ -19,7 +19,7 @@ namespace App.Records
         private string extraText;
         private int extraValue;
 
-        private Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("sql");
+        private Shared.MyConnect connection = (Shared.MyConnect)CommonHelpers.GetSharedValue("2Bhyl0JfUYtHsbV7l7D2");
         // Constructors
         public ShortcutDialogWindow(string b, string e, string g, string r, int @as)
         {
