@@ -158,6 +158,14 @@ public class ReportsTests
     }
 
     [Fact]
+    public void PaymentShortOfTheInterestPaysOnlyWhatIsThere()
+    {
+        object[] args = { null, 30.0, 0, "", 0.0, 0.0, 0.0, 0.0, 100.0, 0.0, 0.0, false, false, 0.0, false, 0.0, 0.0, 0.0, 0.0 };
+        Call("AllocatePayment", args);
+        Assert.Equal(30.0, (double)args[8]);
+    }
+
+    [Fact]
     public void PercentagesOfPayAreRoundedHalfUpToWholeUnits()
     {
         Assert.Equal(93.0, Call("ApplyPercentDown", 1234.0, 7.5));

@@ -383,7 +383,7 @@ internal sealed partial class AttendanceReport
                 }
                 else
                 {
-                    interest = remaining - interest;
+                    interest = remaining;
                     remaining = 0;
                 }
             }
@@ -501,7 +501,7 @@ internal sealed partial class AttendanceReport
             }
             else if (shiftStart + days > threshold)
             {
-                normalDays = shiftStart + days - threshold; shiftedDays = (days - (shiftStart + days - threshold)) * shiftFactor; normalAmount = normalDays / 100 * percent; shiftedAmount = shiftedDays / 100 * percent; result = (normalDays + shiftedDays) / 100 * rate;
+                normalDays = threshold - shiftStart; shiftedDays = (days - (threshold - shiftStart)) * shiftFactor; normalAmount = normalDays / 100 * percent; shiftedAmount = shiftedDays / 100 * percent; result = (normalDays + shiftedDays) / 100 * rate;
             }
             else
             {
@@ -752,7 +752,7 @@ internal sealed partial class AttendanceReport
             {
                 DateTime startDate = loans.FieldGetDate("loan_start_date");
                 DateTime endDate = loans.FieldGetDate("loan_out_date");
-                if (startDate.Year <= Dates.ParseIntOrZero(year) && startDate.Month <= Dates.ParseIntOrZero(month) && endDate.Year >= Dates.ParseIntOrZero(year) && endDate.Month >= Dates.ParseIntOrZero(month))
+                if (startDate.Year * 12 + startDate.Month <= Dates.ParseIntOrZero(year) * 12 + Dates.ParseIntOrZero(month) && endDate.Year * 12 + endDate.Month >= Dates.ParseIntOrZero(year) * 12 + Dates.ParseIntOrZero(month))
                 {
                     if (startDate.Year == Dates.ParseIntOrZero(year) && startDate.Month == Dates.ParseIntOrZero(month))
                     {
@@ -768,7 +768,7 @@ internal sealed partial class AttendanceReport
                     }
                     else
                     {
-                        dayEnd = Dates.PadNumber(DateTime.DaysInMonth(endDate.Year, endDate.Month), 2);
+                        dayEnd = Dates.PadNumber(DateTime.DaysInMonth(Dates.ParseIntOrZero(year), Dates.ParseIntOrZero(month)), 2);
                     }
                     parameters.Clear();
                     QueryParameter contractParameter = new QueryParameter();
