@@ -294,9 +294,9 @@ namespace App.Records
                     query = connection.AddQuery(string.Format(periodQuery, rowFormat), parameters, true, transaction);
                     if (query.Status)
                     {
-                        debitValue = query.FieldGetDouble(debitField);
-                        creditValue = query.FieldGetDouble(creditField);
-                        amountValue = query.FieldGetDouble(amountField);
+                        debitValue += query.FieldGetDouble(debitField);
+                        creditValue += query.FieldGetDouble(creditField);
+                        amountValue += query.FieldGetDouble(amountField);
                     }
                     query.FreeQuery();
 
@@ -433,7 +433,7 @@ namespace App.Records
                 {
                     Save(StringTable.akd(-598161072), helpers.FormatFixed(valueB, 0));
                 }
-                if (valueB > 0d)
+                if (valueC > 0d)
                 {
                     Save(StringTable.akd(-598161039), helpers.FormatFixed(valueC, 0));
                 }
@@ -455,7 +455,7 @@ namespace App.Records
                 {
                     string firstTemplate = StringTable.akd(-598112746);
                     parameters.Clear();
-                    AddPeriodParameters(parameters, startDate, endDate, partnerCode, year, StringTable.akd(-598156871));
+                    AddPeriodParameters(parameters, startDate, endDate, partnerCode, year, StringTable.akd(-598157229));
                     query = connection.AddQuery(string.Format(firstTemplate, rowFormat), parameters, true, transaction);
                     if (query.Status)
                     {
@@ -702,8 +702,8 @@ namespace App.Records
                     if (queryView.NeedsRefresh)
                     {
                         queryView.RefreshGrid();
+                        DialogService.ShowMessage(this, strings.Localize(StringTable.akd(-598180837)), strings.Localize(StringTable.akd(-598113118)), MessageIcon.Information);
                     }
-                    DialogService.ShowMessage(this, strings.Localize(StringTable.akd(-598180837)), strings.Localize(StringTable.akd(-598113118)), MessageIcon.Information);
                 }
                 else
                 {
