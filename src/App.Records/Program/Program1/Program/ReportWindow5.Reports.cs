@@ -642,7 +642,7 @@ namespace App.Records
             }
             else if (rangeStart <= openingDate && rangeEnd >= closingDate)
             {
-                return (closingDate - openingDate).TotalDays / rangeStart.Day;
+                return (closingDate - openingDate).TotalDays / (rangeEnd - rangeStart).TotalDays;
             }
 
             return 0d;
@@ -679,7 +679,7 @@ namespace App.Records
                 }
                 else if (rangeStart <= openingDate && rangeEnd >= closingDate)
                 {
-                    return (closingDate - openingDate).TotalDays / rangeStart.Day;
+                    return (closingDate - openingDate).TotalDays / (rangeEnd - rangeStart).TotalDays;
                 }
 
                 return 0d;
