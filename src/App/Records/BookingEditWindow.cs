@@ -76,7 +76,7 @@ namespace App.Records {
 			};
 
 			controller.Fields.Add(controller.CreateField("a038Abog", cdrAbog.PendingAction == EditMode.Add ? string.Empty : recordQuery.FieldGet("a038Abog"), ValidateCode, codeLabel, codeTextBox, new List<ShortcutBinding2> { new ShortcutBinding2 { key = System.Windows.Input.Key.F1, handler = LookupCode, trigger = codeLookupButton } }, null));
-			controller.Fields.Add(controller.CreateField("a038AbogDesc", reports.SaveEntry("currentYear", null, null, null), controller.ValidateText, yearLabel, yearTextBox, null, null));
+			controller.Fields.Add(controller.CreateField("a038AbogDesc", cdrAbog.PendingAction == EditMode.Add ? reports.SaveEntry("currentYear", null, null, null) : recordQuery.FieldGet("a038AbogDesc"), controller.ValidateText, yearLabel, yearTextBox, null, null));
 			controller.Fields.Add(controller.CreateField("a038AbogEDesc", cdrAbog.PendingAction == EditMode.Add ? string.Empty : recordQuery.FieldGet("a038AbogEDesc"), ValidateMonth, monthLabel, monthTextBox, new List<ShortcutBinding2> { new ShortcutBinding2 { key = System.Windows.Input.Key.F1, handler = LookupMonth, trigger = monthLookupButton } }, null));
 			controller.Fields.Add(controller.CreateField("a038FromDead", cdrAbog.PendingAction == EditMode.Add ? string.Empty : recordQuery.FieldGet("a038FromDead"), ValidateStartDay, startDayLabel, startDayTextBox, null, null));
 			controller.Fields.Add(controller.CreateField("a038ToDead", cdrAbog.PendingAction == EditMode.Add ? string.Empty : recordQuery.FieldGet("a038ToDead"), ValidateEndDay, endDayLabel, endDayTextBox, null, null));
@@ -160,7 +160,7 @@ namespace App.Records {
 
 					double myFromDay = helpers.ParseDoubleInvariant(startDayTextBox.Text);
 					double myToDay = helpers.ParseDoubleInvariant(endDayTextBox.Text);
-					Shared.MyQuery querySubs = reports.BuildFourFieldFilter(codeTextBox.Text, savedDesc, savedEDesc, savedAbbr);
+					Shared.MyQuery querySubs = reports.BuildFourFieldFilter(codeTextBox.Text, yearTextBox.Text, monthTextBox.Text, savedAbbr);
 					while (querySubs.Status && isValid) {
 						if (myFromDay >= querySubs.FieldGetDouble("a038FromDead") && myFromDay <= querySubs.FieldGetDouble("a038ToDead")) {
 							isValid = false;
