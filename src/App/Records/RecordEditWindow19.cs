@@ -168,7 +168,7 @@ namespace App.Records
                         fieldQuery.FieldPut("", "");
                         fieldQuery.FieldPut("", "");
                         fieldQuery.FieldPut("", "");
-                        position = SelectedFields[i].GetMinLength();
+                        position = SelectedFields[i].GetMaxLength();
                         fieldQuery.FieldPut("", position.ToString());
                         fieldQuery.FieldPut("", order);
                         fieldQuery.FieldPut("", "");
