@@ -160,7 +160,7 @@ namespace App.Records
                     query.FieldPut("BE2C93C7BA2E37341FB4B7D9E40E", item.Enabled == true ? "+" : "-");
                     query.FieldPut("C1530C58F48AF40AE93ABC045B57", item.SelectionCode, true);
                     query.FieldPut("62924A42822F2BFC091245E45EE7", this.helper.LocalizeDecimalSeparator(item.SlotFive));
-                    query.FieldPut("D95F7E3B35234A3F9535E9DF54F7", this.form.GetFieldText("D95F7E3B35234A3F9535E9DF54F7"), 0, false);
+                    query.FieldPut("D95F7E3B35234A3F9535E9DF54F7", item.SlotThree, 0, false);
 
                     success = query.Insert("BA4AC3AEE94D5989969FEC0C90", transaction) >= 0;
                     if (success == false)
@@ -184,6 +184,10 @@ namespace App.Records
                 {
                     this.connection.Rollback(transaction);
                 }
+            }
+            else
+            {
+                this.connection.Rollback(transaction);
             }
             
             query.FreeQuery();
@@ -356,7 +360,7 @@ namespace App.Records
 
         private void ApplyToRange(int first, int last)
         {
-            for (int i = first; i <= last; i++)
+            for (int i = first; i <= last && i < this.items.Count; i++)
             {
                 this.items[i].Enabled = this.enabledCheckBox.IsChecked == true;
                 this.items[i].Visible = this.visibleCheckBox.IsChecked == true;
