@@ -822,10 +822,13 @@ namespace App.Records {
 
             if (saved) {
                 _view.NeedsRefresh = _connection.Commit(transaction);
+                saved = _view.NeedsRefresh;
                 if (_view.NeedsRefresh && _parentKey == _helpers.PadLeftZeros(_view.ParentView.GetSelectedValue(StringTable.akd(-598193830)), 2)) {
                     _view.RefreshGrid();
                 }
-                ClearRows();
+                if (saved) {
+                    ClearRows();
+                }
             } else {
                 _connection.Rollback(transaction);
             }
