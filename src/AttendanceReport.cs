@@ -429,9 +429,9 @@ internal sealed partial class AttendanceReport
 				{
 					record.FieldPut(StringTable.akd(-598192007), altEmployee.FieldGet(StringTable.akd(-598118199)));
 					record.FieldPut(StringTable.akd(-598209731), altEmployee.FieldGet(StringTable.akd(-598118201)));
-					record.FieldPut(StringTable.akd(-598179700), employee.FieldGet(StringTable.akd(-598114788)));
-					record.FieldPut(StringTable.akd(-598126653), employee.FieldGet(StringTable.akd(-598127527)));
-					record.FieldPut(StringTable.akd(-598195122), employee.FieldGet(StringTable.akd(-598127515)));
+					record.FieldPut(StringTable.akd(-598179700), altEmployee.FieldGet(StringTable.akd(-598114788)));
+					record.FieldPut(StringTable.akd(-598126653), altEmployee.FieldGet(StringTable.akd(-598127527)));
+					record.FieldPut(StringTable.akd(-598195122), altEmployee.FieldGet(StringTable.akd(-598127515)));
 				}
 				else
 				{
