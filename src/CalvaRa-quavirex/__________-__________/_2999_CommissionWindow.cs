@@ -232,7 +232,7 @@ public sealed partial class CommissionWindow : BaseWindow
                     num4 += num6 * num3 * num7 * rate / 100.0 * query.FieldGetDouble(StringTable.Get(-598127403));
 
                 if (rate > 0.0 & cumulative)
-                    flag1 = connection.Execute(
+                    flag1 &= connection.Execute(
                      StringTable.Get(-598061466),
                      new List<QueryParameter>
                      {
@@ -296,7 +296,7 @@ public sealed partial class CommissionWindow : BaseWindow
                     query1.ClearFieldsInfo();
                     query1.FieldPut(StringTable.Get(-598165051), num5, 0);
                     query1.FieldPut(StringTable.Get(-598165037), num4, 0);
-                    flag1 = query1.Update(StringTable.Get(-598083065), index, list1, transaction) >= 0;
+                    flag1 &= query1.Update(StringTable.Get(-598083065), index, list1, transaction) >= 0;
                 }
                 else
                 {
@@ -305,7 +305,7 @@ public sealed partial class CommissionWindow : BaseWindow
                     query1.FieldPut(StringTable.Get(-598165193), s);
                     query1.FieldPut(StringTable.Get(-598165051), num5, 0);
                     query1.FieldPut(StringTable.Get(-598165037), num4, 0);
-                    flag1 = query1.Insert(StringTable.Get(-598083065), transaction) >= 0;
+                    flag1 &= query1.Insert(StringTable.Get(-598083065), transaction) >= 0;
                 }
 
                 query1.FreeQuery();
