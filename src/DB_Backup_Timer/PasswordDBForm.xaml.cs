@@ -63,7 +63,7 @@ namespace App.Records
                         l1lilliIililI = isOk.FieldGet("pathname"),
                         ii1i1i1IIlll = isOk.FieldGet("filename"),
                         I1iIil1Il1II = isOk.FieldGet("code") == string.Empty ? BuildChildCode(isOk.FieldGet("code_name"), isOk.FieldGet("desc"))
-                            : isOk.FieldGet("code"),
+                            : isOk.FieldGet("code_name"),
                         l11iIIlIi1iI1 = isOk.FieldGet("auto_backup").Length == 5
                             && isOk.FieldGet("auto_backup").Substring(0, 1) == "o",
                         l1IllliilI1li = isOk.FieldGet("auto_backup").Length == 5
@@ -100,7 +100,11 @@ namespace App.Records
                 path = path.Substring(0, path.Length - 1);
             }
 
-            path = path.Substring(0, path.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+            int separatorIndex = path.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
+            if (separatorIndex >= 0)
+            {
+                path = path.Substring(0, separatorIndex);
+            }
             folders = reportBuilder.ListDirectoryEntries(path);
             folderCombo.ItemsSource = folders;
             if (index != 0)
