@@ -148,7 +148,7 @@ namespace App.Records
 				if (columnType == StringTable.akd(-598187740) || columnType == StringTable.akd(-598200993))
 				{
 					isChecked = IgnoreCaseCheck.IsChecked;
-					bool? obj = false;
+					bool? obj = true;
 					text = ((!(isChecked == obj) || !isChecked.HasValue) ? SearchBox.Text : SearchBox.Text.ToLower());
 				}
 				else if (columnType == StringTable.akd(-598201720))
@@ -190,7 +190,7 @@ namespace App.Records
 							try
 							{
 								isChecked = IgnoreCaseCheck.IsChecked;
-								bool? obj2 = false;
+								bool? obj2 = true;
 								text2 = ((!(isChecked == obj2) || !isChecked.HasValue) ? dataRecord.GetString(columnIndex) : dataRecord.GetString(columnIndex).ToLower());
 								isChecked = StartsWithCheck.IsChecked;
 								if (isChecked.GetValueOrDefault())
