@@ -367,6 +367,11 @@ namespace App.Records
                         MessageDialog.ShowMessage(this, this.localizer.Localize(StringTable.Get(-598180830)), this.localizer.Localize(StringTable.Get(-598180656)), MessageKind.Error);
                     }
                 }
+                else
+                {
+                    this.connection.Rollback(transaction);
+                    MessageDialog.ShowMessage(this, this.localizer.Localize(StringTable.Get(-598180830)), this.localizer.Localize("Kode batch tidak tersedia"), MessageKind.Error);
+                }
             }
             catch (Exception ex)
             {
