@@ -720,7 +720,11 @@ namespace App.Records
 			if (num >= 0)
 			{
 				parentView.NeedsRefresh = connection.Commit(transaction);
-				if (!hasParent && parentView.PendingAction == EditMode.New)
+				if (!parentView.NeedsRefresh)
+				{
+					num = -1;
+				}
+				else if (!hasParent && parentView.PendingAction == EditMode.New)
 				{
 					savedRecord.Id = helpers.LocalizeDecimalSeparator(KeyBox.Text);
 					savedRecord.SetTag(helpers.LocalizeDecimalSeparator(CodeBox.Text));
@@ -730,7 +734,7 @@ namespace App.Records
 				{
 					parentView.RefreshGrid();
 				}
-				result = true;
+				result = num >= 0;
 			}
 			else
 			{

@@ -102,7 +102,11 @@ namespace App.Records
 			if (count >= 0)
 			{
 				this.queryView.NeedsRefresh = this.connection.Commit(transaction);
-				if (!this.hasView && this.queryView.PendingAction == EditMode.AddNew)
+				if (!this.queryView.NeedsRefresh)
+				{
+					count = -1;
+				}
+				else if (!this.hasView && this.queryView.PendingAction == EditMode.AddNew)
 				{
 					this.result.Id = this.IdBox.Text;
 					this.result.SetTag(this.NameBox.Text);

@@ -341,7 +341,11 @@ public sealed partial class MultiFieldEditWindow : BaseWindow
 		if (num >= 0)
 		{
 			view.NeedsRefresh = connection.Commit(transaction);
-			if (!fromView && view.PendingAction == EditMode.Insert)
+			if (!view.NeedsRefresh)
+			{
+				num = -1;
+			}
+			else if (!fromView && view.PendingAction == EditMode.Insert)
 			{
 				record.Id = nameBox.Text;
 				record.SetTag(codeBox.Text);

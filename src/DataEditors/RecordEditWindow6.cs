@@ -152,7 +152,11 @@ namespace App.Records {
 			if (num >= 0)
 			{
 				this.startupView.NeedsRefresh = this.connection.Commit(transaction);
-				if (!this.hasStartupInfo && this.startupView.PendingAction == EditMode.Insert)
+				if (!this.startupView.NeedsRefresh)
+				{
+					num = -1;
+				}
+				else if (!this.hasStartupInfo && this.startupView.PendingAction == EditMode.Insert)
 				{
 					this.identity.Id = this.codeBox.Text;
 					this.identity.SetTag(this.nameBox.Text);

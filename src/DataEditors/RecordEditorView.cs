@@ -126,7 +126,11 @@ namespace App.Records
             if (affected >= 0)
             {
                 view.NeedsRefresh = connection.Commit(transaction);
-                if (!hasParentView && view.PendingAction == EditMode.Insert)
+                if (!view.NeedsRefresh)
+                {
+                    affected = -1;
+                }
+                else if (!hasParentView && view.PendingAction == EditMode.Insert)
                 {
                     result.Id = NameBox.Text;
                     result.SetTag(ValueBox.Text);

@@ -134,7 +134,11 @@ namespace App.Records
             if (result >= 0)
             {
                 parentView.NeedsRefresh = connection.Commit(transaction);
-                if (!hasParent && parentView.PendingAction == EditMode.Insert)
+                if (!parentView.NeedsRefresh)
+                {
+                    result = -1;
+                }
+                else if (!hasParent && parentView.PendingAction == EditMode.Insert)
                 {
                     selection.Id = nameTextBox.Text;
                     selection.SetTag(descriptionTextBox.Text);

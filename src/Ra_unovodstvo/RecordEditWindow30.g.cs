@@ -114,7 +114,9 @@ namespace App.Records {
             }
             if (result >= 0) {
                 queryView.NeedsRefresh = connection.Commit(transaction);
-                if (!hasParentView && queryView.PendingAction == EditMode.Insert) {
+                if (!queryView.NeedsRefresh) {
+                    result = -1;
+                } else if (!hasParentView && queryView.PendingAction == EditMode.Insert) {
                     identity.Id = KeyTextBox.Text;
                     identity.SetTag(ValueTextBox.Text);
                     queryView.NeedsRefresh = hasParentView;

@@ -215,7 +215,11 @@ namespace App.Records
             if (permit >= 0)
             {
                 this.view.NeedsRefresh = this.connection.Commit(T);
-                if (!this.hasParent && this.view.PendingAction == EditMode.please_insert)
+                if (!this.view.NeedsRefresh)
+                {
+                    permit = -1;
+                }
+                else if (!this.hasParent && this.view.PendingAction == EditMode.please_insert)
                 {
                     this.result.Id = this.IdentityBox.Text;
                     this.result.SetTag(this.SecondBox.Text);

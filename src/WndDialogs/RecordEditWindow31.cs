@@ -298,7 +298,11 @@ namespace App.Records
             if (res >= 0)
             {
                 this.queryView.NeedsRefresh = connection.Commit(tranCard);
-                if (!isExisting && queryView.PendingAction == EditMode.Add)
+                if (!this.queryView.NeedsRefresh)
+                {
+                    res = -1;
+                }
+                else if (!isExisting && queryView.PendingAction == EditMode.Add)
                 {
                     identity.Id = KeyBox.Text;
                     identity.SetTag(NameBox.Text);

@@ -129,7 +129,11 @@ namespace App.Records
 			if (result >= 0)
 			{
 				view.NeedsRefresh = connection.Commit(transaction);
-				if (!fromView && view.PendingAction == EditMode.Insert)
+				if (!view.NeedsRefresh)
+				{
+					result = -1;
+				}
+				else if (!fromView && view.PendingAction == EditMode.Insert)
 				{
 					identity.Id = keyBox.Text;
 					identity.SetTag(valueBox.Text);

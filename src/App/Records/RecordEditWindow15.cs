@@ -99,7 +99,11 @@ namespace App.Records
 			if (num >= 0)
 			{
 				view.NeedsRefresh = connection.Commit(transaction);
-				if (!hasParent && view.PendingAction == EditMode.Insert)
+				if (!view.NeedsRefresh)
+				{
+					num = -1;
+				}
+				else if (!hasParent && view.PendingAction == EditMode.Insert)
 				{
 					result.Id = idBox.Text;
 					result.SetTag(nameBox.Text);

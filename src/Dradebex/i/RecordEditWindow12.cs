@@ -777,7 +777,9 @@ namespace App.Records
                 if (iCode >= 0)
                 {
                     cls.NeedsRefresh = cnn.Commit(Trans);
-                    if (!Modal && cls.PendingAction == EditMode.Add)
+                    if (!cls.NeedsRefresh)
+                        iCode = -1;
+                    else if (!Modal && cls.PendingAction == EditMode.Add)
                     {
                         VelsavexInfo.Id = IdBox.Text;
                         VelsavexInfo.SetTag(NameBox.Text);

@@ -155,7 +155,11 @@ namespace App.Records
             if (num >= 0)
             {
                 sourceView.NeedsRefresh = connection.Commit(transaction);
-                if (!hasParentView && sourceView.PendingAction == EditMode.INSERT)
+                if (!sourceView.NeedsRefresh)
+                {
+                    num = -1;
+                }
+                else if (!hasParentView && sourceView.PendingAction == EditMode.INSERT)
                 {
                     sourceView.NeedsRefresh = hasParentView;
                 }

@@ -149,7 +149,11 @@ namespace App.Records
             if (result >= 0)
             {
                 queryView.NeedsRefresh = connection.Commit(transaction);
-                if (!hasParent && queryView.PendingAction == EditMode.InsertOper)
+                if (!queryView.NeedsRefresh)
+                {
+                    result = -1;
+                }
+                else if (!hasParent && queryView.PendingAction == EditMode.InsertOper)
                 {
                     identity.Id = idTextBox.Text;
                     identity.SetTag(descriptionTextBox.Text);

@@ -161,7 +161,11 @@ namespace App.Records
             if (num >= 0)
             {
                 this.view.NeedsRefresh = this.connection.Commit(transaction);
-                if (!this.hasParentView && this.view.PendingAction == EditMode.Insert)
+                if (!this.view.NeedsRefresh)
+                {
+                    num = -1;
+                }
+                else if (!this.hasParentView && this.view.PendingAction == EditMode.Insert)
                 {
                     this.session.Id = this.codeBox.Text;
                     this.session.SetTag(this.nameBox.Text);
@@ -325,7 +329,11 @@ namespace App.Records
             if (num >= 0)
             {
                 this.view.NeedsRefresh = this.connection.Commit(transaction);
-                if (!this.hasParentView && this.view.PendingAction == EditMode.Insert)
+                if (!this.view.NeedsRefresh)
+                {
+                    num = -1;
+                }
+                else if (!this.hasParentView && this.view.PendingAction == EditMode.Insert)
                 {
                     this.session.Id = this.codeBox.Text;
                     this.session.SetTag(this.noteBox.Text);

@@ -146,7 +146,8 @@ namespace App.Records{public sealed partial class RecordEditWindow3:BaseWindow{p
             if (result >= 0)
             {
                 view.NeedsRefresh = connection.Commit(transaction);
-                if (!hasView && view.PendingAction == EditMode.Insert) { identity.Id = IdBox.Text;identity.SetTag(NameBox.Text);view.NeedsRefresh = hasView; }
+                if (!view.NeedsRefresh) { result = -1; }
+                else if (!hasView && view.PendingAction == EditMode.Insert) { identity.Id = IdBox.Text;identity.SetTag(NameBox.Text);view.NeedsRefresh = hasView; }
                 else{view.RefreshGrid();}
             }
             else { connection.Rollback(transaction); }

@@ -171,7 +171,9 @@ namespace App.Records
             if (rows >= 0)
             {
                 view.NeedsRefresh = connection.Commit(transaction);
-                if (!hasOwner && view.PendingAction == EditMode.Insert)
+                if (!view.NeedsRefresh)
+                    rows = -1;
+                else if (!hasOwner && view.PendingAction == EditMode.Insert)
                 {
                     result.Id = idBox.Text;
                     result.SetTag(nameBox.Text);

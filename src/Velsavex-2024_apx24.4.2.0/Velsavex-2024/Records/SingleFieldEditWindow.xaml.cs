@@ -127,7 +127,11 @@ namespace App.Records
             if (result >= 0)
             {
                 view.NeedsRefresh = connection.Commit(transaction);
-                if (!hasView && view.PendingAction == EditMode.Insert)
+                if (!view.NeedsRefresh)
+                {
+                    result = -1;
+                }
+                else if (!hasView && view.PendingAction == EditMode.Insert)
                 {
                     record.Id = FieldBox.Text;
                     record.SetTag(SecondBox.Text);

@@ -245,7 +245,11 @@ namespace App.Records
             {
                 // پردازش جدول
                 this.context.NeedsRefresh = this.connection.Commit(mnConnect);
-                if (!this.isExisting && this.context.PendingAction == EditMode.Add)
+                if (!this.context.NeedsRefresh)
+                {
+                    rst = -1;
+                }
+                else if (!this.isExisting && this.context.PendingAction == EditMode.Add)
                 {
                     this.context.NeedsRefresh = this.isExisting;
                 }

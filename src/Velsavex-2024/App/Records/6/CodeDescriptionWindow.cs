@@ -155,7 +155,11 @@ namespace App.Records
             if (sqlResult >= 0)
             {
                 dasFrmSupp.NeedsRefresh = myConnect.Commit(myTransaction);
-                if (!isLookup && dasFrmSupp.PendingAction == EditMode.NEW)
+                if (!dasFrmSupp.NeedsRefresh)
+                {
+                    sqlResult = -1;
+                }
+                else if (!isLookup && dasFrmSupp.PendingAction == EditMode.NEW)
                 {
                     neHelph.Id = CodeBox.Text;
                     neHelph.SetTag(DescriptionBox.Text);

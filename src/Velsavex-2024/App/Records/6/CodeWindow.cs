@@ -157,7 +157,11 @@ namespace App.Records
             if (sqlResult >= 0)
             {
                 dasFrmShop.NeedsRefresh = myConnect.Commit(myTransaction);
-                if (!isLookup && dasFrmShop.PendingAction == EditMode.NEW)
+                if (!dasFrmShop.NeedsRefresh)
+                {
+                    sqlResult = -1;
+                }
+                else if (!isLookup && dasFrmShop.PendingAction == EditMode.NEW)
                 {
                     assho.Id = CodeBox.Text;
                     assho.SetTag(NameBox.Text);

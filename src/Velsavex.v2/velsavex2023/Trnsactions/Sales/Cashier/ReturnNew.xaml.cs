@@ -144,7 +144,11 @@ namespace App.Records
             if (result >= 0)
             {
                 context.NeedsRefresh = connection.Commit(transaction);
-                if (!isExisting && context.PendingAction == EditMode.Insert)
+                if (!context.NeedsRefresh)
+                {
+                    result = -1;
+                }
+                else if (!isExisting && context.PendingAction == EditMode.Insert)
                 {
                     identity.Id = idTextBox.Text;
                     identity.SetTag(nameTextBox.Text);

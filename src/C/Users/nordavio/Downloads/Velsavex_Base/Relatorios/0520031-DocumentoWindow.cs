@@ -105,7 +105,11 @@ namespace App.Records
             if (result >= 0)
             {
                 view.NeedsRefresh = connection.Commit(transaction);
-                if (!hasParentView)
+                if (!view.NeedsRefresh)
+                {
+                    result = -1;
+                }
+                else if (!hasParentView)
                 {
                     if (view.PendingAction == EditMode.nvModel)
                     {

@@ -354,7 +354,11 @@ namespace App.Records
             if (affected >= 0)
             {
                 this.context.NeedsRefresh = this.connection.Commit(transaction);
-                if (!this.hasContext && this.context.PendingAction == EditMode.Add)
+                if (!this.context.NeedsRefresh)
+                {
+                    affected = -1;
+                }
+                else if (!this.hasContext && this.context.PendingAction == EditMode.Add)
                 {
                     this.result.Id = this.KeyTextBox.Text;
                     this.result.SetTag(this.NameTextBox.Text);

@@ -153,7 +153,11 @@ namespace App.Records
             if (affected >= 0)
             {
                 view.NeedsRefresh = connection.Commit(trans);
-                if (!hasParentView && view.PendingAction == EditMode.Add)
+                if (!view.NeedsRefresh)
+                {
+                    affected = -1;
+                }
+                else if (!hasParentView && view.PendingAction == EditMode.Add)
                 {
                     result.Id = NameBox.Text;
                     result.SetTag(CodeBox.Text);

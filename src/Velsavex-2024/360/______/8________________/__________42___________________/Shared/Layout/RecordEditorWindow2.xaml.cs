@@ -173,7 +173,11 @@ namespace App.Records
             if (result >= 0)
             {
                 view.NeedsRefresh = connection.Commit(transaction);
-                if (!addForm && view.PendingAction == EditMode.Insert)
+                if (!view.NeedsRefresh)
+                {
+                    result = -1;
+                }
+                else if (!addForm && view.PendingAction == EditMode.Insert)
                 {
                     record.Id = keyBox.Text;
                     record.SetTag(codeBox.Text);
