@@ -32,7 +32,7 @@ namespace App.Records
 
             this.dataTable = data_table;
             this.enabledOperations = operations_enable;
-            this.readOnlyRecords = string.Empty;
+            this.readOnlyRecords = records_read_only;
             this.indexName = index_name;
             this.keySort = key_sort;
 
