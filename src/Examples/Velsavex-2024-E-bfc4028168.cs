@@ -156,7 +156,7 @@ namespace App.Records
         {
             LookupDialog df =
                 new LookupDialog(
-                    "MSH_DETAIL_SERIES",
+                    "MSH_DETAIL_SHEETS",
                     new List<DialogField>
                         { new DialogField
                             { FieldName = "MSH_DETAIL_SERIES",
