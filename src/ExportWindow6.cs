@@ -255,13 +255,13 @@ namespace App.Records
 											string fileName = folder + table.Table + ((format == ExcelFileFormat.xlDBF4) ? StringTable.akd(-598029854) : StringTable.akd(-598029847));
 											workbook.SaveAs(fileName, format, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
 											workbook.Close(true, missing, missing);
-											excel.Quit();
 											Marshal.ReleaseComObject(worksheet);
 											Marshal.ReleaseComObject(workbook);
 										}
 									}
 								}
 							}
+							excel.Quit();
 							Marshal.ReleaseComObject(excel);
 							Mouse.OverrideCursor = null;
 							result = true;
@@ -476,7 +476,7 @@ namespace App.Records
 								}
 								else
 								{
-									source.Rollback(transaction);
+									target.Rollback(transaction);
 								}
 							}
 							else
