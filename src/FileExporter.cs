@@ -197,7 +197,7 @@ sealed class FileExporter
                 column = 0;
                 for (; column < view.ColumnDefinitions.Count; column++)
                 {
-                    text += view.ColumnDefinitions[column].Header + ";";
+                    text += QuoteCsvValue(view.ColumnDefinitions[column].Header) + ";";
                 }
                 text += "\r\n";
 
@@ -210,7 +210,7 @@ sealed class FileExporter
                     column = 0;
                     for (; column < record.FieldCount; column++)
                     {
-                        text += view.ReadColumnValue(record, column) + ";";
+                        text += QuoteCsvValue(view.ReadColumnValue(record, column)) + ";";
                     }
                     text += "\r\n";
                 }
@@ -221,6 +221,15 @@ sealed class FileExporter
                 writer.Close();
             }
         }
+    }
+
+    static string QuoteCsvValue(string value)
+    {
+        if (value == null || value.IndexOfAny(new[] { ';', '\r', '\n', '"' }) < 0)
+        {
+            return value;
+        }
+        return "\"" + value.Replace("\"", "\"\"") + "\"";
     }
 
     void ExportPdf(string path)
