@@ -258,7 +258,7 @@ internal sealed class MenuBuilder
 					};
 					if (MenusItems[i].IconPath.Length != 0 && System.IO.File.Exists(MenusItems[i].IconPath))
 					{
-						mi.Icon = System.Drawing.Image.FromFile(MenusItems[i].IconPath);
+						mi.Icon = LoadMenuIcon(MenusItems[i].IconPath);
 					}
 					SET_MenusChild(MenusItems, mi, cTechtemp, ref gcVtemp);  // 子ﾒﾆｭｰ初期化
 					mnMenus.Add(mi);
@@ -272,7 +272,7 @@ internal sealed class MenuBuilder
 				};
 				if (MenusItems[i].IconPath.Length != 0 && System.IO.File.Exists(MenusItems[i].IconPath))
 				{
-					mi.Icon = System.Drawing.Image.FromFile(MenusItems[i].IconPath);
+					mi.Icon = LoadMenuIcon(MenusItems[i].IconPath);
 				}
 				mi.Click += OnMenuItemClick;
 				mi.Tag = MenusItems[i].Id;
@@ -301,7 +301,7 @@ internal sealed class MenuBuilder
 					};
 					if (MenusItems[vhti].IconPath.Length != 0 && System.IO.File.Exists(MenusItems[vhti].IconPath))
 					{
-						mic.Icon = System.Drawing.Image.FromFile(MenusItems[vhti].IconPath);
+						mic.Icon = LoadMenuIcon(MenusItems[vhti].IconPath);
 					}
 					mi.Items.Add(mic);
 					SET_MenusChild(MenusItems, mic, ttxt, ref gcVtemp);  // ﾒﾆｭｰ初期化再帰的
@@ -315,7 +315,7 @@ internal sealed class MenuBuilder
 				};
 				if (MenusItems[vhti].IconPath.Length != 0 && System.IO.File.Exists(MenusItems[vhti].IconPath))
 				{
-					mic.Icon = System.Drawing.Image.FromFile(MenusItems[vhti].IconPath);
+					mic.Icon = LoadMenuIcon(MenusItems[vhti].IconPath);
 				}
 				mic.Click += OnMenuItemClick;
 				mic.Tag = MenusItems[vhti].Id;
@@ -334,6 +334,16 @@ internal sealed class MenuBuilder
 		}
 
 		return imx;
+	}
+
+	private static System.Windows.Controls.Image LoadMenuIcon(string path)
+	{
+		System.Windows.Media.Imaging.BitmapImage bmp = new System.Windows.Media.Imaging.BitmapImage();
+		bmp.BeginInit();
+		bmp.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+		bmp.UriSource = new System.Uri(path);
+		bmp.EndInit();
+		return new System.Windows.Controls.Image { Source = bmp };
 	}
 
 	/// <summary>
