@@ -336,12 +336,21 @@ public sealed class QueryView
                     || (e.Key == Key.F3 && !IsReadOnly)
                     || e.Key == Key.F9
                     || e.Key == Key.Escape;
-                if (!runs)
+                bool isCustom = !runs && !needsRow && e.Key != Key.F3;
+                if (!runs && !isCustom)
                 {
                     break;
                 }
                 NeedsRefresh = false;
-                ((PreDefinedFunc)binding.TriggerButton.Tag)?.Invoke(this);
+                if (isCustom)
+                {
+                    ActiveWindow = OwnerWindow;
+                    binding.Command?.Execute?.Invoke(this);
+                }
+                else
+                {
+                    ((PreDefinedFunc)binding.TriggerButton.Tag)?.Invoke(this);
+                }
                 RefreshGrid();
                 return;
             }
@@ -1300,7 +1309,7 @@ public sealed class QueryView
     public List<QueryParameter> BuildChildQuery(QueryView parent, QueryView child, out string query)
     {
         int open, close, quoteStart, quoteEnd, start;
-        string savedWhere, value;
+        string savedWhere = child.whereClause, value;
         List<QueryParameter> parameters = new List<QueryParameter>();
         try
         {
@@ -1474,6 +1483,7 @@ public sealed class QueryView
         }
         catch
         {
+            child.whereClause = savedWhere;
             query = string.Empty;
         }
         return parameters;
@@ -1511,7 +1521,11 @@ public sealed class QueryView
         ReplaceFrom = from;
         ReplaceTo = to;
         string query;
-        List<QueryParameter> parameters = BuildChildQuery(null, this, out query);
+        List<QueryParameter> parameters = BuildChildQuery(ParentView, this, out query);
+        if (query == string.Empty)
+        {
+            return;
+        }
         if (to != string.Empty)
         {
             query = query.Replace(from, to);
