@@ -67,7 +67,7 @@ namespace App.Records
             bool adding = source.PendingAction == EditMode.Add;
             form.Fields.Add(form.CreateField(StringTable.Get(-598200387), adding ? string.Empty : query.FieldGet(StringTable.Get(-598200387)), new ValidationHandler(ValidateKeyOne), LabelKeyOne, KeyOneBox,
                 new List<ShortcutBinding2> { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(SelectKeyOne), trigger = KeyOneLookupButton } }, null));
-            form.Fields.Add(form.CreateField(StringTable.Get(-598200757), reports.SaveEntry(StringTable.Get(-598187662), null, null, null), new ValidationHandler(form.ValidateRequired), LabelKeyTwo, KeyTwoBox, null, null));
+            form.Fields.Add(form.CreateField(StringTable.Get(-598200757), adding ? reports.SaveEntry(StringTable.Get(-598187662), null, null, null) : query.FieldGet(StringTable.Get(-598200757)), new ValidationHandler(form.ValidateRequired), LabelKeyTwo, KeyTwoBox, null, null));
             form.Fields.Add(form.CreateField(StringTable.Get(-598200743), adding ? string.Empty : query.FieldGet(StringTable.Get(-598200743)), new ValidationHandler(ValidateKeyThree), LabelKeyThree, KeyThreeBox,
                 new List<ShortcutBinding2> { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(SelectKeyThree), trigger = KeyThreeLookupButton } }, null));
             form.Fields.Add(form.CreateField(StringTable.Get(-598139289), adding ? string.Empty : query.FieldGet(StringTable.Get(-598139289)), new ValidationHandler(ValidateDay), LabelDay, DayBox, null, null));
@@ -132,7 +132,14 @@ namespace App.Records
 
         private bool ValidateDay()
         {
-            DateTime period = new DateTime(helpers.ParseIntOrZero(KeyTwoBox.Text), helpers.ParseIntOrZero(KeyThreeBox.Text), 1);
+            int year = helpers.ParseIntOrZero(KeyTwoBox.Text);
+            int month = helpers.ParseIntOrZero(KeyThreeBox.Text);
+            if (year < 1 || year > 9999 || month < 1 || month > 12)
+            {
+                ErrorPanel.statusLabel.Text = strings.Localize(StringTable.Get(-598055527));
+                return false;
+            }
+            DateTime period = new DateTime(year, month, 1);
             DayBox.Text = helpers.PadLeftZeros(DayBox.Text, 2);
             int day = helpers.ParseIntOrZero(DayBox.Text);
             bool valid = DateTime.DaysInMonth(period.Year, period.Month) >= day && day > 0;
