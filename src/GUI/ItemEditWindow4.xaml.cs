@@ -136,7 +136,7 @@ public sealed partial class ItemEditWindow4 : BaseWindow
     
     private bool Save()
     {
-        const string keyCondition = "F.IDS = '{ID}'";
+        const string keyCondition = "F.IDS = '{IDS}'";
         
         var item = new List<QueryParameter>()
                    {
