@@ -177,7 +177,7 @@ public sealed partial class RecordEditWindow25 : BaseWindow
     
     private bool Save()
     {
-        const string keyCondition = @"F.ANS = '{ANS}' AND F.LNG = '{LNG}' AND F.A0110 = '{A0110}' AND F.IDN = '{IDN1}'";
+        const string keyCondition = @"F.ANS = '{ANS}' AND F.LNG = '{LNG}' AND F.A0110 = '{A0110}' AND F.IDN = '{IDN}'";
         const string partialKeyCondition = @"F.A0110 = '{A0110}' ORDER BY Z.ANS, F.ANS, F.LNG, F.A0110, F.IDN";
         
         var item = new List<QueryParameter>()
