@@ -16,11 +16,12 @@ internal sealed class DataImporter
 	public bool RunMigration(Window owner, string sourcePath)
 	{
 		bool success;
+		DbTransaction transaction = null;
+		MyConnect source = null;
 		try
 		{
-			DbTransaction transaction;
 			MyQuery items;
-			MyConnect source = new MyConnect("", string.Empty, sourcePath, string.Empty, string.Empty, string.Empty);
+			source = new MyConnect("", string.Empty, sourcePath, string.Empty, string.Empty, string.Empty);
 			success = source.Connect(connection.GetLoginName(), connection.GetPassword(), string.Empty, string.Empty);
 			if (success)
 			{
@@ -85,6 +86,10 @@ internal sealed class DataImporter
 						DialogService.ShowMessage(owner, strings.Localize(""),
 							string.Format(strings.Localize(""), section.Table, section.Description),
 							MessageIcon.Error);
+					}
+					if (!success)
+					{
+						break;
 					}
 				}
 				if (success)
@@ -244,11 +249,13 @@ internal sealed class DataImporter
 				if (success)
 				{
 					connection.Commit(transaction);
+					transaction = null;
 					DialogService.ShowMessage(owner, strings.Localize(""), strings.Localize(""), MessageIcon.Information);
 				}
 				else
 				{
 					connection.Rollback(transaction);
+					transaction = null;
 					DialogService.ShowMessage(owner, strings.Localize(""), strings.Localize(""), MessageIcon.Error);
 				}
 				CommonHelpers.SetSharedValue("", reports.SaveEntry("", null, null, null));
@@ -263,6 +270,14 @@ internal sealed class DataImporter
 		catch (Exception ex)
 		{
 			FileWriter.WriteLog("" + ex.Message);
+			if (transaction != null)
+			{
+				connection.Rollback(transaction);
+			}
+			if (source != null)
+			{
+				source.Disconnect();
+			}
 			DialogService.ShowMessage(owner, strings.Localize(""), ex.Message, MessageIcon.Error);
 			success = false;
 		}
@@ -460,7 +475,12 @@ internal sealed class DataImporter
 				target.FieldPut("", "");
 				target.FieldPut("", "");
 				target.FieldPut("", "");
-				target.Insert("", transaction);
+				if (target.Insert("", transaction) < 0)
+				{
+					target.FreeQuery();
+					mappings.FreeQuery();
+					throw new InvalidOperationException("Insert failed: " + mappingName);
+				}
 			}
 			target.FreeQuery();
 		}
@@ -601,7 +621,12 @@ internal sealed class DataImporter
 					target.FieldPut("", "");
 					target.FieldPut("", "");
 					target.FieldPut("", "");
-					target.Insert("", transaction);
+					if (target.Insert("", transaction) < 0)
+					{
+						target.FreeQuery();
+						mappings.FreeQuery();
+						throw new InvalidOperationException("Insert failed: " + mappingName);
+					}
 					index = index + 1;
 				}
 			}
