@@ -231,6 +231,10 @@ public class CryptoTests
         int[] numbers = { 1, -2, 300000, int.MaxValue, 42 };
         byte[] mixedNumbers = BlockTransform2.TransformBytes(numbers, schedule, KeysChain);
         Assert.Equal(numbers, BlockTransform2.TransformArray<int>(mixedNumbers, 0, schedule, KeysChain, true));
+
+        int[] padded = BlockTransform2.TransformArray<int>(BlockTransform2.TransformBytes(Bytes(6, 1), schedule, KeysChain), 0, schedule, KeysChain, false);
+        Assert.Equal(2, padded.Length);
+        Assert.Equal(Bytes(6, 1), BitConverter.GetBytes(padded[0]).Concat(BitConverter.GetBytes(padded[1])).Take(6));
     }
 
     [Fact]

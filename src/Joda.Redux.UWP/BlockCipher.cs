@@ -105,7 +105,7 @@ internal static class BlockTransform2 {
         if (byteCount <= 0) return new T[0];
 
         int blockLen = ElementInfo<T>.Size;
-        T[] result = new T[byteCount / blockLen];
+        T[] result = new T[(byteCount + blockLen - 1) / blockLen];
 
         int inOffs = 0;
         var src = new byte[Math.Min(byteCount, 16)];
