@@ -182,7 +182,10 @@ namespace App.Records
 
                 System.String packageNumber = reports.AdvanceMonth(StringTable.Get(-598188015), transaction);
                 if (packageNumber == System.String.Empty)
+                {
+                    connection.Rollback(transaction);
                     return false;
+                }
 
                 //! Проверим директорию, в случае отсутствия, попробуем создать
                 FileSystemHelper.TryCreateDirectory(targetDirectory);
