@@ -17,17 +17,17 @@ namespace App.Records
 
             if (icon == MessageKind.Information)
             {
-                image.Source = new BitmapImage(new System.Uri("images/Ok-Icon.png", System.UriKind.Absolute));
+                image.Source = new BitmapImage(new System.Uri("images/Ok-Icon.png", System.UriKind.Relative));
             }
 
             if (icon == MessageKind.Error)
             {
-                image.Source = new BitmapImage(new System.Uri("images/Error.png", System.UriKind.Absolute));
+                image.Source = new BitmapImage(new System.Uri("images/Error.png", System.UriKind.Relative));
             }
 
             if (icon == MessageKind.Question)
             {
-                image.Source = new BitmapImage(new System.Uri("images/Yesno.png", System.UriKind.Absolute));
+                image.Source = new BitmapImage(new System.Uri("images/Yesno.png", System.UriKind.Relative));
             }
         }
 
