@@ -364,6 +364,7 @@ namespace App.Records
 						items.Skip();
 					}
 					items.FreeQuery();
+					summary.FreeQuery();
 					Mouse.OverrideCursor = Cursors.Arrow;
 					if (!separateFiles)
 					{
@@ -927,6 +928,7 @@ namespace App.Records
 				{
 					usedAmount = 0.0;
 				}
+				used.FreeQuery();
 				AddCaption(-598200840, 4.0);
 				AddColumn(usedAmount.ToString(Str(-598192888)), TextAlignment.Right, 42.0, 70.0, boldStyle, false);
 				AddColumn(Loc(-598200506), TextAlignment.Left, 71.0, 90.0, normalStyle, true);
