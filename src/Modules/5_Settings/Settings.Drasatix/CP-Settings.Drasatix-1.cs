@@ -142,7 +142,11 @@ namespace App.Records {
                                 if (queryView.NeedsRefresh && parentKey == queryView.ParentView.GetSelectedValue(StringTable.Get(-598187528))) {
                                     queryView.RefreshGrid();
                                 }
-                                DialogService.ShowMessage((System.Windows.Window)this, localizer.Localize(StringTable.Get(-598180837)), localizer.Localize(StringTable.Get(-598051348)), MessageIcon.Information);
+                                if (queryView.NeedsRefresh) {
+                                    DialogService.ShowMessage((System.Windows.Window)this, localizer.Localize(StringTable.Get(-598180837)), localizer.Localize(StringTable.Get(-598051348)), MessageIcon.Information);
+                                } else {
+                                    DialogService.ShowMessage((System.Windows.Window)this, localizer.Localize(StringTable.Get(-598180830)), localizer.Localize(StringTable.Get(-598051343)), MessageIcon.Error);
+                                }
                             } else {
                                 connection.Rollback(transaction);
                                 DialogService.ShowMessage((System.Windows.Window)this, localizer.Localize(StringTable.Get(-598180830)), localizer.Localize(StringTable.Get(-598051343)), MessageIcon.Error);
@@ -151,6 +155,9 @@ namespace App.Records {
                             connection.Rollback(transaction);
                             DialogService.ShowMessage((System.Windows.Window)this, localizer.Localize(StringTable.Get(-598180830)), localizer.Localize(StringTable.Get(-598051343)), MessageIcon.Error);
                         }
+                    } else {
+                        connection.Rollback(transaction);
+                        DialogService.ShowMessage((System.Windows.Window)this, localizer.Localize(StringTable.Get(-598180830)), localizer.Localize(StringTable.Get(-598051343)), MessageIcon.Error);
                     }
                     priceQuery.FreeQuery();
                 }
