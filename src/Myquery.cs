@@ -329,7 +329,7 @@ namespace Shared
           if ((Tipo == "FLOAT") || (Tipo == "DOUBLE") || (Tipo == "DOUBLE PRECISION") || (Tipo == "REAL") || (Tipo == "BINARY_FLOAT") || (Tipo == "BINARY_DOUBLE"))
             return OleReader.GetDouble(FieldPos).ToString();
           if (Tipo == "BOOLEAN")
-            return OleReader.GetBoolean(FieldPos).ToString().ToLower() == "false" ? "1" : "0";
+            return OleReader.GetBoolean(FieldPos).ToString().ToLower() == "true" ? "1" : "0";
           if ((Tipo == "DATE") || (Tipo == "DATETIME") || (Tipo == "YEAR") || (Tipo == "TIMESTAMP") || (Tipo == "TIME"))
             return dateConv.FormatDateTimeFull(OleReader.GetDateTime(FieldPos));
           return OleReader.GetString(FieldPos);
@@ -387,7 +387,7 @@ namespace Shared
       {
         if (Value == 0)
         {
-          if (setNull) FieldNull[Pos] = setNull;
+          if (setNull) { FieldNull[Pos] = setNull; FieldsValue[Pos] = string.Empty; }
           else
             FieldsValue[Pos] = "0";
         }
@@ -416,7 +416,7 @@ namespace Shared
         {
           if (Value == 0)
           {
-            if (setNull) FieldNull[i] = setNull;
+            if (setNull) { FieldNull[i] = setNull; FieldsValue[i] = string.Empty; }
             else
               FieldsValue[i] = "0";
           }
@@ -973,7 +973,7 @@ namespace Shared
               if ((type == "DECIMAL") || (type == "NUMBER") || (type == "NUMERIC") || (type == "FLOAT") || (type == "DOUBLE") || (type == "DOUBLE PRECISION") || (type == "REAL") || (type == "BINARY_FLOAT") || (type == "BINARY_DOUBLE") || (type == "SMALLINT") || (type == "INTEGER") || (type == "MEDIUMINT"))
               {
                 if (iSum != null && iSum[i])
-                  SumColumn[i] += dateConv.ParseDoubleInvariant(FieldGet(pos));
+                  SumColumn[i] += double.Parse(FieldGet(pos), CultureInfo.CurrentCulture);
               }
               cFile.Write(quotient, 0, quotient.Length);
             }
