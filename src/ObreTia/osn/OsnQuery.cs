@@ -48,7 +48,7 @@ public sealed partial class ReportBuilder
             update += StringTable.Get(-598145853);
          }
 
-         if (field2 != null)
+         if (field1 != null || field2 != null || field3 != null)
          {
             update = update.Substring(0, update.Length - 1);
             update += StringTable.Get(-598145815);
