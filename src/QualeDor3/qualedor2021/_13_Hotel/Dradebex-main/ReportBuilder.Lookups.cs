@@ -384,7 +384,7 @@ public sealed partial class ReportBuilder {
 
         lstResults.Add(new LookupItem { Item = string.Empty, Desc = dbDescription });
 
-        pointerCommand = connection.AddQuery(strCommand, new List<QueryParameter>(), true);
+        pointerCommand = connection.AddQuery(strCommand, dbParams, true);
         while (pointerCommand.Status) {
             lstResults.Add(new LookupItem { Item = pointerCommand.FieldGet(dbValueField[0]), Desc = pointerCommand.FieldGet(dbValueField[1]) });
             pointerCommand.Skip();
