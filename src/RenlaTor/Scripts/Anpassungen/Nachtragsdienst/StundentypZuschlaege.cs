@@ -45,6 +45,7 @@ internal sealed partial class AttendanceReport
     {
         var dDefaultRate = Dates.ParseDoubleInvariant(Resolver.LookupValue(StringTable.akd(-598121096), null));
         var dBaseValue = 0d;
+        var lOk = true;
         var sLineQuery = StringTable.akd(-598128266);
         var sTotalsQuery = StringTable.akd(-598191022);
         var sPeriodTotalsQuery = StringTable.akd(-598122109);
@@ -69,7 +70,7 @@ internal sealed partial class AttendanceReport
                 var oArchive = new Shared.MyConnect(connection.GetDatabaseType(), connection.GetServerAddress(), oController.nqc(StringTable.akd(-598128129)), connection.GetLoginName(), connection.GetPassword(), string.Empty);
                 if (oArchive.Connect(connection.GetLoginName(), connection.GetPassword(), string.Empty, string.Empty))
                 {
-                    var lOk = true;
+                    lOk = true;
                     if (ValidatePeriodMatch(oArchive))
                     {
                         var t_oLines = connection.AddQuery(string.Format(sLineQuery, sFilter), t_oLineParameters, true);
@@ -136,12 +137,16 @@ internal sealed partial class AttendanceReport
                         }
                         connection.FreeQuery(t_oLines);
                     }
+                    else
+                    {
+                        lOk = false;
+                    }
                 }
                 oArchive.Disconnect();
             }
             else
             {
-                var lOk = true;
+                lOk = true;
                 var t_oLines = connection.AddQuery(string.Format(sLineQuery, sFilter), t_oLineParameters, true);
                 if (t_oLines.Status)
                 {
@@ -192,7 +197,7 @@ internal sealed partial class AttendanceReport
             }
         }
         connection.FreeQuery(t_oTotals);
-        return true;
+        return lOk;
     }
 
     public bool RunMonthlyCalculation(Window oWin, string sFilter, string sYear, string sMonth, DateTime dFrom, DateTime dTo, LookupItem oPeriod, string sKind)
@@ -453,14 +458,14 @@ internal sealed partial class AttendanceReport
 
             dShare = dDayCount > 0d ? dHours6 / dDayCount : 0d;
             dShare = Math.Round(dShare, 2, MidpointRounding.AwayFromZero);
-            if (dShare >= 96d)
+            if (dShare >= 96d && dTarget > 0d)
             {
                 dRate += dValue6 / dTarget;
             }
 
             dShare = dDayCount > 0d ? dHours7 / dDayCount : 0d;
             dShare = Math.Round(dShare, 2, MidpointRounding.AwayFromZero);
-            if (dShare >= 96d)
+            if (dShare >= 96d && dTarget > 0d)
             {
                 dRate += dValue7 / dTarget;
             }
@@ -478,7 +483,7 @@ internal sealed partial class AttendanceReport
             {
                 case 1:
                 case 4:
-                    dRate = dFactor > 0d ? dAmount / (dBaseValue * dFactor / 8d) : 0d;
+                    dRate = dFactor > 0d && dBaseValue != 0d ? dAmount / (dBaseValue * dFactor / 8d) : 0d;
                     break;
                 case 2:
                 case 3:
@@ -553,6 +558,7 @@ internal sealed partial class AttendanceReport
             }
             dResult = Math.Round(dTotal / dMonths, 2, MidpointRounding.AwayFromZero);
         }
+        t_oQuery.FreeQuery();
         return dResult;
     }
 
