@@ -354,10 +354,10 @@ public sealed partial class ReportBuilder
         }
         secondRatio = previousSecond;
         secondRatio += currentSecond;
-        secondRatio /= totalDays;
+        secondRatio = totalDays != 0 ? secondRatio / totalDays : 0;
         firstRatio = previousFirst;
         firstRatio += currentFirst;
-        firstRatio /= totalDays;
+        firstRatio = totalDays != 0 ? firstRatio / totalDays : 0;
         if (previousFromMonth != string.Empty)
         {
             periodText = string.Format(
