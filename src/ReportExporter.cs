@@ -368,7 +368,7 @@ public sealed partial class ReportExporter
             if (upper.Substring(0, prefixes[i].Length <= upper.Length ? prefixes[i].Length : upper.Length).ToUpper() == prefixes[i])
             {
                 prefix = text.Substring(0, prefixes[i].Length <= upper.Length ? prefixes[i].Length : upper.Length);
-                start = (prefixes[i].Length <= upper.Length ? prefixes[i].Length : upper.Length) + 1;
+                start = Math.Min((prefixes[i].Length <= upper.Length ? prefixes[i].Length : upper.Length) + 1, text.Length);
                 break;
             }
         }
