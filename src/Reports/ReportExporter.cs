@@ -481,8 +481,8 @@ public sealed partial class ReportExporter
 
 						if (secondQuery.Status)
 						{
-							ApplyNumericOperation(fields, string.Format(fieldFormat, formatter.PadNumber(1, 4), StringTable.akd(-598177703)), numericOperation, query.FieldGetDouble(StringTable.akd(-598177381)), false);
-							ApplyNumericOperation(fields, string.Format(fieldFormat, formatter.PadNumber(1, 4), StringTable.akd(-598177705)), numericOperation, query.FieldGetDouble(StringTable.akd(-598177369)), false);
+							ApplyNumericOperation(fields, string.Format(fieldFormat, formatter.PadNumber(1, 4), StringTable.akd(-598177703)), numericOperation, secondQuery.FieldGetDouble(StringTable.akd(-598177381)), false);
+							ApplyNumericOperation(fields, string.Format(fieldFormat, formatter.PadNumber(1, 4), StringTable.akd(-598177705)), numericOperation, secondQuery.FieldGetDouble(StringTable.akd(-598177369)), false);
 						}
 
 						secondQuery.FreeQuery();
