@@ -27,13 +27,13 @@ public sealed partial class ReportExporter
             cellFormat = StringTable.akd(-598166900);
             recordNumber = 0;
             maxRecords = 4;
-            while (query.Status == true)
+            while (query.Status == true && recordNumber < maxRecords)
             {
                 recordNumber++;
                 string recordLabel = string.Format(StringTable.akd(-598166896), formatter.PadNumber(recordNumber, 4));
                 ApplyRowOperation(rows, recordLabel, sheet, formatter.FormatFixed((double)recordNumber, 0));
                 //----------
-                while (query.Status == true && recordNumber <= maxRecords)
+                if (query.Status == true && recordNumber <= maxRecords)
                 {
                     column = 0;
                     while (query.Status == true && (recordNumber <= maxRecords && column < 3))
