@@ -875,7 +875,7 @@ namespace Shared
           Skip();
         }
         worksheet.Columns.AutoFit();
-        oBook.SaveAs(FullFileName, ExcelFileFormat.xlWorkbookNormal, oMissing, oMissing, oMissing, oMissing, ExcelFlag.xlExclusive, oMissing, oMissing, oMissing, oMissing, oMissing);
+        oBook.SaveAs(FullFileName, FullFileName.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase) ? ExcelFileFormat.xlOpenXMLWorkbook : ExcelFileFormat.xlWorkbookNormal, oMissing, oMissing, oMissing, oMissing, ExcelFlag.xlExclusive, oMissing, oMissing, oMissing, oMissing, oMissing);
         oBook.Close(true, oMissing, oMissing); // close our workbook
         oExcel.Quit();
         Marshal.ReleaseComObject(worksheet);

@@ -74,6 +74,7 @@ namespace Microsoft.Office.Interop.Excel
         xlExcel5 = 39,
         xlHtml = 44,
         xlWorkbookNormal = -4143,
+        xlOpenXMLWorkbook = 51,
     }
 
     public enum XlSaveAsAccessMode

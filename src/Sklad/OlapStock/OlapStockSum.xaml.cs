@@ -240,11 +240,15 @@ namespace App.Records
                         }
                         else
                         {
-                            while (keys[index] != dataRows.FieldGet("P21VZOpUTyqIDTLxz36izg=="))
+                            while (keys.Count > index && keys[index] != dataRows.FieldGet("P21VZOpUTyqIDTLxz36izg=="))
                             {
                                 index++;
                             }
                         }
+                    }
+                    while (dataRows.Status && group == dataRows.FieldGet("f5wi0vIVGlxqGnDW5VOSlw=="))
+                    {
+                        dataRows.Skip();
                     }
                     sheet.Cells[row, totalColumn] = rowTotal.ToString("N2");
                     row++;
@@ -254,7 +258,7 @@ namespace App.Records
 
                 sheet.Columns.AutoFit();
 
-                workbook.SaveAs(filePath, Excel.XlFileFormat.xlWorkbookNormal, missing, missing, missing, missing, Excel.XlSaveAsAccessMode.xlExclusive, missing, missing, missing, missing, missing);
+                workbook.SaveAs(filePath, Excel.XlFileFormat.xlOpenXMLWorkbook, missing, missing, missing, missing, Excel.XlSaveAsAccessMode.xlExclusive, missing, missing, missing, missing, missing);
                 workbook.Close(true, missing, missing);
                 excel.Quit();
 
