@@ -76,8 +76,9 @@ namespace App.Records
         {
             this.year = queryService.SaveEntry(StringTable.akd(-598187662), null, null, null);
             this.titleInfo = queryService.SaveEntry(StringTable.akd(-598180885), null, null, null);
-            DateTime start = new DateTime(helper.ParseIntOrZero(this.year), 1, 1);
-            DateTime end = new DateTime(helper.ParseIntOrZero(this.year), 12, 31);
+            int reportYear = helper.ParseIntOrZero(this.year) > 0 ? helper.ParseIntOrZero(this.year) : DateTime.Now.Year;
+            DateTime start = new DateTime(reportYear, 1, 1);
+            DateTime end = new DateTime(reportYear, 12, 31);
             this.form = new RecordForm
             {
                 btn = string.Empty,

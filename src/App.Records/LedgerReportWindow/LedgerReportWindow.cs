@@ -28,6 +28,7 @@ namespace App.Records
         private void InitializeForm(QueryView view)
         {
             transactionYear = helpers.ParseIntOrZero(reportBuilder.SaveEntry(StringTable.akd(-598187662), null, null, null));
+            if (transactionYear <= 0) transactionYear = DateTime.Now.Year;
             formController = new FormController
             {
                 btn = StringTable.akd(-598082623),

@@ -81,8 +81,9 @@ namespace App.Records
 
             reportName = reportBuilder.SaveEntry(StringTable.akd(-598180885), null, null, null);
 
-            DateTime firstDay = new DateTime(helpers.ParseIntOrZero(yearText), 1, 01);
-            DateTime lastDay = new DateTime(helpers.ParseIntOrZero(yearText), 12, 31);
+            int reportYear = helpers.ParseIntOrZero(yearText) > 0 ? helpers.ParseIntOrZero(yearText) : DateTime.Now.Year;
+            DateTime firstDay = new DateTime(reportYear, 1, 01);
+            DateTime lastDay = new DateTime(reportYear, 12, 31);
 
             form = new FormController()
             {

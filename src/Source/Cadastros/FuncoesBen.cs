@@ -562,7 +562,7 @@ namespace App.Records
                     handler = new KeyHandler(this.form.PickDate)
                 }
             }, null));
-            this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598193270), new DateTime(this.helpers.ParseIntOrZero(this.yearText), 1, 1), this.strings.Localize(StringTable.Get(-598193253)), StringTable.Get(-598181677), 10, 0, StringTable.Get(-598181653), new ValidationHandler(this.form.ValidateDate), this.startLabel, this.startBox, new List<ShortcutBinding2>
+            this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598193270), new DateTime(this.ReportYear(), 1, 1), this.strings.Localize(StringTable.Get(-598193253)), StringTable.Get(-598181677), 10, 0, StringTable.Get(-598181653), new ValidationHandler(this.form.ValidateDate), this.startLabel, this.startBox, new List<ShortcutBinding2>
             {
                 new ShortcutBinding2
                 {
@@ -570,7 +570,7 @@ namespace App.Records
                     handler = new KeyHandler(this.form.PickDate)
                 }
             }, null));
-            this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598193235), new DateTime(this.helpers.ParseIntOrZero(this.yearText), 12, 31), this.strings.Localize(StringTable.Get(-598193253)), StringTable.Get(-598181677), 10, 0, StringTable.Get(-598181653), new ValidationHandler(this.form.ValidateDate), this.startLabel, this.endBox, new List<ShortcutBinding2>
+            this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598193235), new DateTime(this.ReportYear(), 12, 31), this.strings.Localize(StringTable.Get(-598193253)), StringTable.Get(-598181677), 10, 0, StringTable.Get(-598181653), new ValidationHandler(this.form.ValidateDate), this.startLabel, this.endBox, new List<ShortcutBinding2>
             {
                 new ShortcutBinding2
                 {
@@ -579,6 +579,12 @@ namespace App.Records
                 }
             }, null));
             this.form.Start();
+        }
+
+        private int ReportYear()
+        {
+            int year = this.helpers.ParseIntOrZero(this.yearText);
+            return year > 0 ? year : DateTime.Now.Year;
         }
 
         private bool OnFormLoaded()
