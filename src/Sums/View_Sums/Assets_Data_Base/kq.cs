@@ -348,10 +348,11 @@ public sealed partial class ReportExporter
             int rowNumber = 0;
             int index = 0;
             int recordIndex, firstIndex, secondIndex;
-            int firstTotalIndex = FindSortedIndex(records, string.Format(keyFormat, groupCode, code, subCode, itemKeys[index], StringTable.Get(-598170198)));
-            int secondTotalIndex = FindSortedIndex(records, string.Format(keyFormat, groupCode, code, subCode, itemKeys[index], StringTable.Get(-598170192)));
+            int firstTotalIndex, secondTotalIndex;
             for (index = 0; index <= 3; index++)
             {
+                firstTotalIndex = FindSortedIndex(records, string.Format(keyFormat, groupCode, code, subCode, itemKeys[index], StringTable.Get(-598170198)));
+                secondTotalIndex = FindSortedIndex(records, string.Format(keyFormat, groupCode, code, subCode, itemKeys[index], StringTable.Get(-598170192)));
                 if ((itemCodes[index] != string.Empty) && ((firstTotalIndex >= 0) || (secondTotalIndex >= 0)))
                 {
                     if ((formatter.ParseIntOrZero(itemQueries[index].FieldGet(StringTable.Get(-598156704))) != 46) && (itemCodes[index] != StringTable.Get(-598180484)) && (itemCodes[index] != StringTable.Get(-598194769)))
