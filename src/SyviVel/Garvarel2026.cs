@@ -148,7 +148,7 @@ public sealed partial class ReportBuilder
             double dV2 = 0;
             List<QueryParameter> par = new List<QueryParameter>();
             par.Add(CreateParameter("@DST", formatter.FormatDateSlashed(fyr)));
-            par.Add(CreateParameter("@DST", formatter.FormatDateSlashed(tlr)));
+            par.Add(CreateParameter("@DET", formatter.FormatDateSlashed(tlr)));
             par.Add(CreateParameter("@SIFRA", pbr));
             par.Add(CreateParameter("@GD", year));
             par.Add(CreateParameter("@POZ", mljesec));
@@ -163,7 +163,7 @@ public sealed partial class ReportBuilder
             {
                 par.Clear();
                 par.Add(CreateParameter("@DST", formatter.FormatDateSlashed(fyr)));
-                par.Add(CreateParameter("@DST", formatter.FormatDateSlashed(tlr)));
+                par.Add(CreateParameter("@DET", formatter.FormatDateSlashed(tlr)));
                 par.Add(CreateParameter("@SIFRA", pbr));
                 par.Add(CreateParameter("@GD", year));
                 par.Add(CreateParameter("@POZ", mljesec));
@@ -198,7 +198,7 @@ public sealed partial class ReportBuilder
             List<QueryParameter> par = new List<QueryParameter>();
             double dV2 = 0;
             par.Add(CreateParameter("@DST", formatter.FormatDateSlashed(fyr)));
-            par.Add(CreateParameter("@DST", formatter.FormatDateSlashed(tlr)));
+            par.Add(CreateParameter("@DET", formatter.FormatDateSlashed(tlr)));
             par.Add(CreateParameter("@SIFRA", pbr));
             par.Add(CreateParameter("@GD", year));
             par.Add(CreateParameter("@POZ", mljesec));
