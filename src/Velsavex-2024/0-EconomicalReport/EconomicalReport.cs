@@ -343,7 +343,7 @@ public sealed partial class ReportExporter
                         count++;
                         DateTime date = query.FieldGetDate(StringTable.Get(-598195187));
 
-                        while (query.Status && count <= 20)
+                        while (query.Status && rows <= 20)
                         {
                             rows++;
                             query.Skip();
