@@ -26,7 +26,7 @@ namespace App.Records
             InitializeComponent();
             this.Tag = null;
 
-            Point relativePoint = bt.TranslatePoint(new Point(0d, 0d), this);
+            Point relativePoint = new Point(0d, 0d);
             Point ptTree = bt.PointToScreen(relativePoint);
             //
             Top = ptTree.Y + bt.Height;
@@ -38,7 +38,7 @@ namespace App.Records
             InitializeComponent();
             this.Tag = null;
 
-            Point relativePoint = tb.TranslatePoint(new Point(0d, 0d), this);
+            Point relativePoint = new Point(0d, 0d);
             Point ptTree = tb.PointToScreen(relativePoint);
             //
             Top = ptTree.Y + tb.Height;
