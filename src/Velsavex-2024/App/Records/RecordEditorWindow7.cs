@@ -311,6 +311,10 @@ namespace App.Records
                                 conn.Rollback(transaction); // Закінчення транзакції
                             }
                         }
+                        else
+                        {
+                            conn.Rollback(transaction); // Закінчення транзакції
+                        }
                     }
                 }
             }
@@ -382,7 +386,7 @@ namespace App.Records
                     while (startIndex >= 0 && endIndex >= 0 && previousIndex >= 0)
                     {
                         output += cat.ScratchText1.Substring(previousIndex, startIndex - previousIndex);
-                        string field = cat.ScratchText1.Substring(startIndex + 2, endIndex - startIndex - 2);
+                        string field = cat.ScratchText1.Substring(startIndex + 3, endIndex - startIndex - 3);
                         string val = cat.GetSelectedValue(field);
 
                         if (field == "fldESR6" || field == "fldESR7" || field == "fldESYP" || field == "fldESYR" || field == "fldESZR")
@@ -425,7 +429,7 @@ namespace App.Records
                             output += val;
                         }
 
-                        previousIndex = endIndex + 2;
+                        previousIndex = endIndex + 3;
 
                         if (previousIndex < cat.ScratchText1.Length)
                         {
@@ -441,9 +445,9 @@ namespace App.Records
 
                     if (output.Length > 0)
                     {
-                        if (endIndex + 2 < cat.ScratchText1.Length)
+                        if (endIndex + 3 < cat.ScratchText1.Length)
                         {
-                            output += cat.ScratchText1.Substring(endIndex + 2);
+                            output += cat.ScratchText1.Substring(endIndex + 3);
                         }
 
                         using (MemoryStream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(output)))
