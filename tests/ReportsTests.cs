@@ -154,7 +154,7 @@ public class ReportsTests
 
         args = new object[] { new ReportRow { csr = 80 }, null, 50.0 };
         Call("ApplyLimit", args);
-        Assert.Equal(80.0, (double)args[2]);
+        Assert.Equal(50.0, (double)args[2]);
     }
 
     [Fact]

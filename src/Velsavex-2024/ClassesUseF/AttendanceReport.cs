@@ -6,7 +6,7 @@ internal sealed partial class AttendanceReport
 {
 	private void ApplyLimit(ReportRow row, ReportRow linkedRow, ref double amount)
 	{
-		if (row.csr > amount)
+		if (row.csr != 0.0 && row.csr < amount)
 		{
 			amount = row.csr;
 		}
@@ -253,7 +253,7 @@ internal sealed partial class AttendanceReport
 				{
 					if ((row.cqa.CompareTo(StringTable.akd(-598167529)) > 0 && row.cqa.CompareTo(StringTable.akd(-598193095)) <= 0) || (row.cqa.CompareTo(StringTable.akd(-598117993)) > 0 && row.cqa.CompareTo(StringTable.akd(-598117981)) <= 0))
 					{
-						if (row.csi == 0.0 && row.cry == 0.0)
+						if (!success || (row.csi == 0.0 && row.cry == 0.0))
 						{
 							continue;
 						}
