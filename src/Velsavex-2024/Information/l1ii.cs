@@ -62,10 +62,13 @@ namespace App.Records
                     MyQuery rangeQuery = reports.CreateDateRangeQuery(item.Id, date, endDate, groupId, null);
                     if (rangeQuery.Status && rangeQuery.FieldGetDouble(StringTable.Get(-598155123)) == (double)endDate.Day)
                     {
-                        success = PostMonth(item.Id, date, endDate, groupId, personQuery.FieldGetDouble(StringTable.Get(-598200968)));
-                        if (success)
+                        if (PostMonth(item.Id, date, endDate, groupId, personQuery.FieldGetDouble(StringTable.Get(-598200968))))
                         {
                             postedCount++;
+                        }
+                        else
+                        {
+                            success = false;
                         }
                     }
                     else
