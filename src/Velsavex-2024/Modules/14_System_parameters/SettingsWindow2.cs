@@ -260,6 +260,10 @@ namespace App.Records
 		{
 			MyConnect myConnect = (MyConnect)CommonHelpers.GetSharedValue("sql");
 			string text = (string)FolderComboBox.SelectedValue;
+			if (text == null)
+			{
+				return;
+			}
 			text = text.Substring(text.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 			DbTransaction transaction = myConnect.BeginTransaction();
 			reports.QueryTrimmedField(transaction, "万", FolderTextBox.Text);
