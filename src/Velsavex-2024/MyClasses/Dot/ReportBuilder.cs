@@ -175,7 +175,7 @@ public sealed partial class ReportBuilder
         if (flag && formatter.IsValidDateString(e.Text))
         {
             DateTime @do = formatter.ParseDateString(e.Text);
-            @do.AddDays(1.0);
+            @do = @do.AddDays(1.0);
             string text = (@do.Year - 1).ToString();
             string text2;
             string text3;
@@ -214,7 +214,7 @@ public sealed partial class ReportBuilder
             DateTime dateTime = new DateTime(@do.Year - 1, formatter.ParseIntOrZero(text2), 1);
             double let = 0.0;
             double msg = 0.0;
-            @do.AddDays(-1.0);
+            @do = @do.AddDays(-1.0);
             string path = lookup.FetchField(StringTable.akd(-598198938) + formatter.FormatFixed(formatter.ParseIntOrZero(SaveEntry(StringTable.akd(-598187662), null, null, null)) - 1, 0), out text5);
             if (FileSystemHelper.TryFileExists(path))
             {
