@@ -405,7 +405,7 @@ public sealed partial class ReportExporter
 						else if (tenant.FieldGet("TypVyuctovani") == "Neplátce DPH")
 						{
 							string[] headerFormats = new string[3] {"Vyhodnoceni za obdobi od {0} do ", "Rozpis plateb a plánu za obdobi od {0} do ", "Rozpis nákladů za objekt za obdobi od {0} do "};
-							periodStart = new DateTime(formatter.nov(year), formatter.nov(month) - 2, 1);
+							periodStart = new DateTime(formatter.nov(year), Math.Max(formatter.nov(month) - 2, 1), 1);
 							periodEnd = new DateTime(formatter.nov(year), formatter.nov(month), DateTime.DaysInMonth(periodStart.Year, formatter.nov(month)));
 							advanceTotal = 0;
 							dueTotal = 0;
@@ -535,7 +535,7 @@ public sealed partial class ReportExporter
 						}
 						else if (tenant.FieldGet("TypVyuctovani") == "PureRP" || tenant.FieldGet("TypVyuctovani") == "ExtdNaj")
 						{
-							fromMonth = formatter.brm(formatter.nov(month) - 2, 2);
+							fromMonth = formatter.brm(Math.Max(formatter.nov(month) - 2, 1), 2);
 							toMonth = month;
 							parameters.Clear();
 							parameter = new QueryParameter();
@@ -762,7 +762,7 @@ public sealed partial class ReportExporter
 						document.AddNode(compareNode, new TreeNode("Porovnavani_DatKonVyuctovani", formatter.brq(periodEnd), null));
 						if (tenant.FieldGet("TypVyuctovani") == "Neplátce DPH" || tenant.FieldGet("TypVyuctovani") == "PureRP" || tenant.FieldGet("TypVyuctovani") == "ExtdNaj")
 						{
-							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}-{4}.odt", new object[5] {documentName, year, formatter.brl(formatter.nov(month) - 2), formatter.brl(formatter.nov(month)), formatter.brr(removedPeriods)}).Replace(' ', '_'));
+							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}-{4}.odt", new object[5] {documentName, year, formatter.brl(Math.Max(formatter.nov(month) - 2, 1)), formatter.brl(formatter.nov(month)), formatter.brr(removedPeriods)}).Replace(' ', '_'));
 						}
 						else
 						{
