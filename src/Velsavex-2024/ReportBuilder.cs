@@ -17,7 +17,7 @@ public sealed partial class ReportBuilder
 
         AddRow("120", formatter.FormatDate(from) + " - " + formatter.FormatDate(to));
         AddRow("128", SaveEntry("Poměr", null, null, null));
-        AddRow("129", string.Format("P = (D1 + D2) / K", SaveEntry("Datum1", null, null, null), SaveEntry("Datum2", null, null, null), SaveEntry("Kapacita", null, null, null)));
+        AddRow("129", string.Format("P = ({0} + {1}) / {2}", SaveEntry("Datum1", null, null, null), SaveEntry("Datum2", null, null, null), SaveEntry("Kapacita", null, null, null)));
         AddRow("124", SaveEntry("Den2", null, null, null));
         AddRow("123", SaveEntry("Datum2", null, null, null));
         AddRow("125", SaveEntry("Datum2", null, null, null) + ", " + formatter.FormatDate(date));
