@@ -87,7 +87,7 @@ public sealed partial class ReportExporter
                             if (0 <= c && 0 < records[c].GetMinimum())
                             {
                                 c = FindSortedIndex(records, string.Format(keyFormat, new object[] { prefix, sectionCode, groupCode, itemCodes[d], StringTable.akd(-598198743) }));
-                                ApplyNumericOperation(rows, string.Format(rowFormat, formatter.PadNumber(index, 4), StringTable.akd(-598179499)), valueColumn, records[c].GetMinimum(), false);
+                                if (0 <= c) { ApplyNumericOperation(rows, string.Format(rowFormat, formatter.PadNumber(index, 4), StringTable.akd(-598179499)), valueColumn, records[c].GetMinimum(), false); }
 
                                 otherIndex = FindSortedIndex(records, string.Format(keyFormat, new object[] { prefix, sectionCode, groupCode, itemCodes[d], StringTable.akd(-598179560) }));
                                 if (otherIndex >= 0 & isMarked)
