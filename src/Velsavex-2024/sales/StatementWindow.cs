@@ -189,6 +189,12 @@ public sealed partial class StatementWindow : BaseWindow
                         string groupField = this.query.FieldGet(StringTable.Get(-598195073));
                         while (this.query.Status && groupField == this.query.FieldGet(StringTable.Get(-598195073)))
                         {
+                            if (this.currentY + this.lineHeight > this.footerTop)
+                            {
+                                this.printer.EndPage();
+                                this.currentY = 0;
+                                this.printer.NewPage();
+                            }
                             this.printer.DrawText(new Bounds
                             {
                                 Left = 0,
