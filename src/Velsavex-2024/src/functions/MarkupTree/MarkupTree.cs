@@ -164,7 +164,7 @@ public sealed class MarkupTree
 					{
 						if (this.bodySource != null)
 						{
-							var header = this.bodySource.Replace(this.GetCharset(), StringTable.akd(-598029135));
+							var header = this.GetCharset().Length > 0 ? this.bodySource.Replace(this.GetCharset(), StringTable.akd(-598029135)) : this.bodySource;
 							text = text + header;
 						}
 						tag = string.Format(rootFormat, node.ham(), this.title);
@@ -245,7 +245,7 @@ public sealed class MarkupTree
 					{
 						if (this.bodySource != null)
 						{
-							var header = this.bodySource.Replace(this.GetCharset(), StringTable.akd(-598029135));
+							var header = this.GetCharset().Length > 0 ? this.bodySource.Replace(this.GetCharset(), StringTable.akd(-598029135)) : this.bodySource;
 							writer.Write(header, 0, header.Length);
 						}
 						tag = string.Format(rootFormat, node.ham(), this.title);
@@ -303,7 +303,7 @@ public sealed class MarkupTree
 			if (reader.Open(FileMode.Open))
 			{
 				this.filePath = path;
-				var data = Encoding.UTF8.GetBytes(reader.ReadAll()); this.ParseBytes(data, 16);
+				var data = Encoding.UTF8.GetBytes(reader.ReadAll()); this.utf8 = true; this.ParseBytes(data, 16);
 			}
 			reader.Close();
 			return true;
@@ -334,6 +334,7 @@ public sealed class MarkupTree
 							end++;
 						}
 						if (end < length) i += end + 3 - i;
+						if (i >= length) break;
 					}
 					else if (data[i] == '<')
 					{
