@@ -141,7 +141,10 @@ namespace App.Records
 
             if (isValid && TagBox.Text == String.Empty && CodeBox.Text == String.Empty)
             {
-                Int32.TryParse(YearBox.Text, out Int32 year);
+                if (!Int32.TryParse(YearBox.Text, out Int32 year) || year < 1 || year > 9999)
+                {
+                    return false;
+                }
                 Int32.TryParse(MonthBox.Text, out Int32 month);
                 DateTime day = new DateTime(year, month, 1);
                 firstDayIndex = helpers.GetMondayBasedDayIndex(day);
