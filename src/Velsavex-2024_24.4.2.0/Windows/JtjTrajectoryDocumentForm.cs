@@ -30,7 +30,7 @@ internal sealed class FallbackCipherEngine : CipherEngine, IDisposable
 	{
 		this.forEncryption = forEncryption;
 		this.key = key;
-		this.managedOnly = true;
+		this.managedOnly = managedOnly;
 		int bitLength = key.GetFirst().GetBitLength();
 		inputBlockSize = ComputeInputBlockSize(bitLength, forEncryption);
 		outputBlockSize = ComputeOutputBlockSize(bitLength, forEncryption);
