@@ -452,7 +452,7 @@ public sealed class FormController
 			}
 			int.TryParse(limitText, out var limit);
 			string selectedText = field.Editor.SelectedText;
-			int selectionStart = text.IndexOf(selectedText);
+			int selectionStart = field.Editor.SelectionStart;
 			text = text.Remove(selectionStart, selectedText.Length);
 			if (limit <= text.Length)
 			{
@@ -519,7 +519,7 @@ public sealed class FormController
 			{
 				string formatted = string.Empty;
 				string selectedText = field.Editor.SelectedText;
-				int selectionStart = text.IndexOf(selectedText);
+				int selectionStart = field.Editor.SelectionStart;
 				text = text.Remove(selectionStart, selectedText.Length);
 				string decimalSeparator = helpers.GetLabelValue(20);
 				string groupSeparator = helpers.GetLabelValue(21);
@@ -567,7 +567,7 @@ public sealed class FormController
 			if (helpers.IsDigitChar(keyText[0]))
 			{
 				string selectedText = field.Editor.SelectedText;
-				int selectionStart = text.IndexOf(selectedText);
+				int selectionStart = field.Editor.SelectionStart;
 				text = text.Remove(selectionStart, selectedText.Length);
 				int i;
 				for (i = 0; i < caretIndex; i++)
@@ -625,7 +625,7 @@ public sealed class FormController
 				if (helpers.IsDigitChar(keyText[0]))
 				{
 					string selectedText = field.Editor.SelectedText;
-					int selectionStart = text.IndexOf(selectedText);
+					int selectionStart = field.Editor.SelectionStart;
 					text = text.Remove(selectionStart, selectedText.Length);
 					int i;
 					for (i = 0; i < caretIndex; i++)
