@@ -411,22 +411,22 @@ namespace Shared
                     {
                         if (this.databaseTypeLower == "sqldb")
                         {
-                            sql = string.Format("`{0}`,", item.Name);
+                            sql = string.Format("`{0}` DATETIME,", item.Name);
                         }
                         else
                         {
-                            sql = string.Format("`{0}`,", item.Name);
+                            sql = string.Format("`{0}` DATE,", item.Name);
                         }
                     }
                     else if (item.GetCaption() == "logical")
                     {
                         if (this.databaseTypeLower == "microsoft.jet.oledb.4.0")
                         {
-                            sql = string.Format("`{0}`,", item.Name);
+                            sql = string.Format("`{0}` YESNO,", item.Name);
                         }
                         else if (this.databaseTypeLower == "sqldb")
                         {
-                            sql = string.Format("`{0}`,", item.Name);
+                            sql = string.Format("`{0}` BIT,", item.Name);
                         }
                         else
                         {
@@ -454,7 +454,7 @@ namespace Shared
                     }
                     CreateSql += sql;
                 }
-                CreateSql = CreateSql.Substring(0, CreateSql.Length - 2);
+                CreateSql = CreateSql.Substring(0, CreateSql.Length - 1);
                 CreateSql += "); ";
 
                 CreateSql = CreateSql.Replace('`',this.Separator[this.DATABASE]);
