@@ -40,7 +40,7 @@ namespace App.Records
             base.Title = this.strings.Localize("Aidat Planı") + " : " + modeTitles[(int) this.mode];
             this.form = new FormController
             {
-                TableName = "HesapPlanlari",
+                TableName = "AidatPlanları",
                 OwnerWindow = this,
                 OnLoad =  new LoadHandler(this.LoadRecord),
                 Mode = this.mode,
