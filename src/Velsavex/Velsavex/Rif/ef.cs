@@ -238,6 +238,7 @@ namespace Velsavex
             MemoryStream memoryStream = new MemoryStream();
             TextRange textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
             textRange.Save(memoryStream, DataFormats.Xaml);
+            memoryStream.Seek(0, SeekOrigin.Begin);
             FlowDocument flowDocument = new FlowDocument();
             TextRange textRange2 = new TextRange(flowDocument.ContentStart, flowDocument.ContentEnd);
             textRange2.Load(memoryStream, DataFormats.Xaml);
@@ -429,7 +430,7 @@ namespace Velsavex
                 Top = top
             };
 
-            rect.Width = left * span;
+            rect.Width = paperWidth / columns * span;
             rect.Height = paperHeight / 72.0;
 
             AddTextBlock(rect, formatted, style, System.Windows.Media.Color.FromRgb(0x0, 0x0, 0x0), alignment);
