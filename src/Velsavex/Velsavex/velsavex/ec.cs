@@ -238,7 +238,7 @@ namespace Velsavex
                     {
                         if(view.ColumnDefinitions[columnIndex].FieldName[0] != '*' && view.ColumnDefinitions[columnIndex].DataType != StringTable.Get(-598200993))
                         {
-                            value = view.ReadColumnValue(record, fieldIndex);
+                            value = view.ReadColumnValue(record, columnIndex);
                             text = string.Empty;
 
                             if(view.ColumnDefinitions[columnIndex].DataType == StringTable.Get(-598201720))
@@ -250,9 +250,9 @@ namespace Velsavex
                             {
                                 alignment = TextAlignment.Left;
 
-                                if(!record.IsDBNull(fieldIndex))
+                                if(!record.IsDBNull(columnIndex))
                                 {
-                                    text = helpers.FormatDate(record.GetDateTime(fieldIndex));
+                                    text = helpers.FormatDate(record.GetDateTime(columnIndex));
                                 }
                                 else
                                 {
@@ -322,6 +322,11 @@ namespace Velsavex
 
             for (int index = 0; index < view.ColumnDefinitions.Count && currentColumn < lineChars; index++)
             {
+                if (view.ColumnDefinitions[index].FieldName[0] == '*' || view.ColumnDefinitions[index].DataType == StringTable.Get(-598200993))
+                {
+                    continue;
+                }
+
                 if (view.ColumnDefinitions[index].DataType == StringTable.Get(-598201720))
                 {
                     alignment = TextAlignment.Right;
