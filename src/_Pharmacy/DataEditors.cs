@@ -378,7 +378,7 @@ namespace App.Records
 					trigger = this.keyLookupButton
 				}
 			}, null));
-			this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598119163), this.reportBuilder.SaveEntry(StringTable.Get(-598187662), null, null, null), new ValidationHandler(this.form.AcceptValue), this.nameLabel, this.nameBox, null, null));
+			this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598119163), (view.PendingAction == EditMode.Insert) ? this.reportBuilder.SaveEntry(StringTable.Get(-598187662), null, null, null) : this.recordQuery.FieldGet(StringTable.Get(-598119163)), new ValidationHandler(this.form.AcceptValue), this.nameLabel, this.nameBox, null, null));
 			this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598119149), (view.PendingAction == EditMode.Insert) ? string.Empty : this.recordQuery.FieldGet(StringTable.Get(-598119149)), new ValidationHandler(this.ValidateCode), this.codeLabel, this.codeBox, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2

@@ -59,7 +59,7 @@ namespace App.Records {
             };
             form.Fields.Add(form.CreateField(StringTable.Get(-598192244), (queryView.PendingAction == EditMode.Add) ? string.Empty : record.FieldGet(StringTable.Get(-598192244)),
                 new ValidationHandler(ValidateKey), keyLabel, keyBox, new List<ShortcutBinding2>() { new ShortcutBinding2() {key = Key.F1, handler = new KeyHandler(ShowKeyLookup), trigger = keyLookupButton } }));
-            form.Fields.Add(form.CreateField(StringTable.Get(-598192216), reports.SaveEntry(StringTable.Get(-598187662), null, null, null), new ValidationHandler(form.ValidateNumber), nameLabel, nameBox));
+            form.Fields.Add(form.CreateField(StringTable.Get(-598192216), (queryView.PendingAction == EditMode.Add) ? reports.SaveEntry(StringTable.Get(-598187662), null, null, null) : record.FieldGet(StringTable.Get(-598192216)), new ValidationHandler(form.ValidateNumber), nameLabel, nameBox));
             form.Fields.Add(form.CreateField(StringTable.Get(-598193138), (queryView.PendingAction == EditMode.Add) ? string.Empty : record.FieldGet(StringTable.Get(-598193138)),
                 new ValidationHandler(ValidateYear), yearLabel, yearBox, new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(ShowYearLookup), trigger = yearLookupButton } }));
             form.Fields.Add(form.CreateField(StringTable.Get(-598115198), (queryView.PendingAction == EditMode.Add) ? string.Empty : record.FieldGet(StringTable.Get(-598115198)),
