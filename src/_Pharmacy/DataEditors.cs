@@ -288,7 +288,7 @@ namespace App.Records
 			else
 			{
 				mode = EditMode.Update;
-				myQuery.FieldPut(StringTable.Get(-598096614), string.Empty);
+				myQuery.FieldPut(StringTable.Get(-598096614), (string)this.sourceCombo.SelectedValue);
 			}
 			myQuery.FieldPut(StringTable.Get(-598056712), DialogService.GetRichText(this.firstField.Editor), true);
 			myQuery.FieldPut(StringTable.Get(-598056714), DialogService.GetRichText(this.secondField.Editor), true);
