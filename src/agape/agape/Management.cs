@@ -68,6 +68,7 @@ public sealed partial class ReportBuilder
         {
             result = StringTable.Get(-598129501);
         }
+        myQuery.FreeQuery();
         return result;
     }
 
@@ -100,7 +101,10 @@ public sealed partial class ReportBuilder
         }
         catch (Exception)
         {
-            connection.Rollback(transaction);
+            if (outerTransaction == null)
+            {
+                connection.Rollback(transaction);
+            }
         }
     }
 
