@@ -408,7 +408,7 @@ namespace App.Records
                             {
                                 if (exportFile)
                                 {
-                                    string fileName = Str(-598183691) + reportKey + Str(-598192204);
+                                    string fileName = Str(-598183691) + reportKey + helpers.ConvertSymbols(headerQuery.FieldGet(Str(-598192230))) + Str(-598192204);
 
                                     writer = new FileWriter(Path.Combine(outputPath, fileName), 512);
 
@@ -770,6 +770,15 @@ namespace App.Records
                                                 column++;
 
                                                 layout.Row = startRow;
+
+                                                if (column >= 4 && detailQuery.Status)
+                                                {
+                                                    printer.NewPage();
+
+                                                    column = 0;
+
+                                                    startRow = layout.Row;
+                                                }
                                             }
                                         }
 
