@@ -60,7 +60,7 @@ namespace App.Records
                     trigger = CodeHelpButton
                 }
             }, null));
-            form.Fields.Add(form.CreateField(StringTable.Get(-598116026), reportBuilder.SaveEntry(StringTable.Get(-598187662), null, null, null), new ValidationHandler(form.ValidateNotEmpty), NameLabel, NameBox, null, null));
+            form.Fields.Add(form.CreateField(StringTable.Get(-598116026), parent.PendingAction == EditMode.Add ? reportBuilder.SaveEntry(StringTable.Get(-598187662), null, null, null) : recordQuery.FieldGet(StringTable.Get(-598116026)), new ValidationHandler(form.ValidateNotEmpty), NameLabel, NameBox, null, null));
             form.Fields.Add(form.CreateField(StringTable.Get(-598116012), parent.PendingAction == EditMode.Add ? string.Empty : recordQuery.FieldGet(StringTable.Get(-598116012)), new ValidationHandler(ValidateType), TypeLabel, TypeBox, new List<ShortcutBinding2>
             {
                 new ShortcutBinding2
