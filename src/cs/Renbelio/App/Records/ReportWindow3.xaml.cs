@@ -109,8 +109,13 @@ namespace App.Records
 
             companyName = reportBuilder.SaveEntry(StringTable.Get(-598180885), null, null, null);
 
-            DateTime startDate = new DateTime(helpers.ParseIntOrZero(periodYear), 1, 1);
-            DateTime endDate = new DateTime(helpers.ParseIntOrZero(periodYear), 12, 31);
+            int windowYear = helpers.ParseIntOrZero(periodYear);
+            if (windowYear <= 0)
+            {
+                windowYear = year > 0 ? year : DateTime.Now.Year;
+            }
+            DateTime startDate = new DateTime(windowYear, 1, 1);
+            DateTime endDate = new DateTime(windowYear, 12, 31);
 
             form = new FormController
             {
