@@ -539,7 +539,7 @@ public sealed class CommonHelpers
         {
             if (dst.Length >= 2 && dst.Substring(0, 2).CompareTo(StringTable.Get(-598058740)) == 0)
             {
-                char ch = src[0];
+                char ch = src.Length > 0 ? src[0] : '\0';
                 switch (ch)
                 {
                     case ('1'):
