@@ -623,7 +623,7 @@ public sealed partial class ReportWindow6 : BaseWindow
                         }
                         detailQuery.Skip();
                     }
-                    if (firstAmount > 0.0 && secondAmount > 0.0 && currentTop >= pageHeight - lineHeight * 5)
+                    if (currentTop >= pageHeight - lineHeight * 5)
                     {
                         pageKind = 3;
                         printer.NewPage();
