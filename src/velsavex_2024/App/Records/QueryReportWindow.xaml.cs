@@ -133,6 +133,7 @@ namespace App.Records
         }
         private bool ScreenExecuteRec()
         {
+            FileWriter sw = null;
             try
             {
                 _ = (string)CommonHelpers.GetSharedValue("dec_server");
@@ -171,7 +172,6 @@ namespace App.Records
                 string fullPath = Path.Combine(absol, exportFilePath);
                 FileSystemHelper.TryCreateDirectory(absol);
                 string Zeile = string.Empty;
-                FileWriter sw = null;
                 if (Export)
                 {
                     sw = new FileWriter(fullPath, 512);
@@ -435,6 +435,7 @@ namespace App.Records
                     if (Export)
                     {
                         sw.Close();
+                        sw = null;
                     }
                     QueryG.FreeQuery();
                     Pci.EndPage();
@@ -481,6 +482,13 @@ namespace App.Records
             catch (Exception ex)
             {
                 DialogService.ShowMessage(this, Lng.Localize(StringTable.Get(-598180830)), ex.Message, MessageIcon.Error);
+            }
+            finally
+            {
+                if (sw != null)
+                {
+                    sw.Close();
+                }
             }
             return false;
         }
