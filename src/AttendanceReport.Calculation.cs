@@ -64,10 +64,10 @@ internal sealed partial class AttendanceReport
         var t_oTotals = connection.AddQuery(sTotalsQuery, t_oTotalsParameters, true);
         if (t_oTotals.Status)
         {
-            if (Dates.ParseIntOrZero(sMonth) <= 6 && FileSystemHelper.TryFileExists(oController.nqc(StringTable.akd(-598128129))))
+            if (Dates.ParseIntOrZero(sMonth) <= 6 && FileSystemHelper.TryFileExists(oController.GetText(StringTable.akd(-598128129))))
             {
                 // Archive of the previous year
-                var oArchive = new Shared.MyConnect(connection.GetDatabaseType(), connection.GetServerAddress(), oController.nqc(StringTable.akd(-598128129)), connection.GetLoginName(), connection.GetPassword(), string.Empty);
+                var oArchive = new Shared.MyConnect(connection.GetDatabaseType(), connection.GetServerAddress(), oController.GetText(StringTable.akd(-598128129)), connection.GetLoginName(), connection.GetPassword(), string.Empty);
                 if (oArchive.Connect(connection.GetLoginName(), connection.GetPassword(), string.Empty, string.Empty))
                 {
                     lOk = true;

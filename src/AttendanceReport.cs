@@ -64,8 +64,8 @@ internal sealed partial class AttendanceReport
 		firstLineAmount = 0.0;
 		secondLineAmount = 0.0;
 		weightedAmount = 0.0;
-		threshold = ValueConverter.ParseLocaleDouble(DbExecutor.nsi(StringTable.akd(-598169711), transaction));
-		specialRule = ValueConverter.ParseIntOrZero(DbExecutor.nsi(StringTable.akd(-598126609), transaction)) != 0;
+		threshold = ValueConverter.ParseLocaleDouble(DbExecutor.LookupValue(StringTable.akd(-598169711), transaction));
+		specialRule = ValueConverter.ParseIntOrZero(DbExecutor.LookupValue(StringTable.akd(-598126609), transaction)) != 0;
 		now = DateTime.Now;
 		lastCode = StringTable.akd(-598157229);
 		quarter = ValueConverter.ParseIntOrZero(month) / 3 + ((ValueConverter.ParseIntOrZero(month) % 3 != 0) ? 1 : 0);

@@ -20,7 +20,7 @@ internal sealed class ByteValue : TypedValue
     {
         ByteValue b = new ByteValue();
         b.SetValue(byteValue);
-        b.cdr(nsf());
+        b.cdr(GetFlags());
         return b;
     }
 
@@ -84,7 +84,7 @@ internal sealed class ByteValue : TypedValue
 
     public override TypedValue CopyFrom(TypedValue b)
     {
-        this.cdr(b.nsf());
+        this.cdr(b.GetFlags());
         switch (b.cdr())
         {
             case 19:
@@ -100,10 +100,10 @@ internal sealed class ByteValue : TypedValue
                 SetValue((byte)((Int32Value)b).GetValue());
                 break;
             case 26:
-                SetValue((byte)((ByteVariant)b).cpy());
+                SetValue((byte)((ByteVariant)b).GetValue());
                 break;
             case 18:
-                SetValue((byte)((DecimalVariant)b).ank());
+                SetValue((byte)((DecimalVariant)b).GetValue());
                 break;
             case 10:
                 SetValue(System.Convert.ToByte((object)((EnumValue)b).GetValue()));
@@ -127,10 +127,10 @@ internal sealed class ByteValue : TypedValue
                 SetValue((byte)((UIntValue)b).GetValue());
                 break;
             case 17:
-                SetValue((byte)((IntValue)b).so());
+                SetValue((byte)((IntValue)b).GetValue());
                 break;
             case 7:
-                SetValue(System.Convert.ToByte(((ArrayNode)b).cvl()));
+                SetValue(System.Convert.ToByte(((ArrayNode)b).GetValue()));
                 break;
             default:
                 throw new System.ArgumentOutOfRangeException();

@@ -1116,13 +1116,8 @@ public sealed class CommonHelpers
         return getValue;
     }
 
-    public int nov(string value) => ParseIntOrZero(value);
-    public double now(string value) => ParseLocaleDouble(value);
-    public string brm(int value, int size) => PadNumber(value, size);
     public string brl(double value, int decimalPlaces) => FormatFixed(value, decimalPlaces);
     public string brl(int value) => PadNumber(value, 2);
-    public string brq(DateTime info) => FormatDateDotted(info);
-    public string brr(string value) => ConvertSymbols(value);
 
     public double ParseDoubleInvariant(string value)
     {

@@ -45,7 +45,7 @@ internal sealed class EnumValue : TypedValue
 
     public override TypedValue CopyFrom(TypedValue item)
     {
-        this.cdr(item.nsf());
+        this.cdr(item.GetFlags());
         int id = item.cdr();
         switch (id)
         {
@@ -70,7 +70,7 @@ internal sealed class EnumValue : TypedValue
                 this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((Int32Value)item).GetValue()));
                 break;
             case 26:
-                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ByteVariant)item).cpy()));
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ByteVariant)item).GetValue()));
                 break;
             case 9:
                 this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((UnsignedShortValue)item).GetRawValue()));
@@ -79,16 +79,16 @@ internal sealed class EnumValue : TypedValue
                 this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((UIntValue)item).GetValue()));
                 break;
             case 17:
-                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((IntValue)item).so()));
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((IntValue)item).GetValue()));
                 break;
             case 18:
-                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((DecimalVariant)item).ank()));
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((DecimalVariant)item).GetValue()));
                 break;
             case 23:
                 this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ByteValue)item).GetValue()));
                 break;
             case 7:
-                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ArrayNode)item).cvl()));
+                this.SetValue((Enum)Enum.ToObject(this.enumValue.GetType(), ((ArrayNode)item).GetValue()));
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
@@ -99,7 +99,7 @@ internal sealed class EnumValue : TypedValue
     public override TypedValue Clone()
     {
         EnumValue copy = new EnumValue(this.enumValue);
-        copy.cdr(this.nsf());
+        copy.cdr(this.GetFlags());
         return copy;
     }
 }

@@ -1339,7 +1339,6 @@ public sealed class FormController
 
 	public string bui(string name) => GetText(name);
 
-	public string nqc(string name) => GetText(name);
 
 	public double GetDouble(string name) => GetNumber(name);
 
@@ -1349,13 +1348,11 @@ public sealed class FormController
 
 	public double GetNumberText(string name) => GetNumber(name);
 
-	public double nqd(string name) => GetNumber(name);
 
 	public DateTime GetDateValue(string name) => GetDate(name);
 
 	public DateTime GetFieldDate(string name) => GetDate(name);
 
-	public DateTime nqe(string name) => GetDate(name);
 
 	public int IndexOfField(string name) => IndexOf(name);
 
@@ -1363,7 +1360,6 @@ public sealed class FormController
 
 	public int FindField(string name) => IndexOf(name);
 
-	public int nqf(string name) => IndexOf(name);
 
 	public string GetFieldCaption(string name) => GetLabelText(name);
 
@@ -1379,7 +1375,6 @@ public sealed class FormController
 
 	public bool OnDatePickerKey() => PickDateForCurrent();
 
-	public bool npz() => PickDateForCurrent();
 
 	public bool ShowLookup() => PickDateForCurrent();
 
@@ -1387,15 +1382,10 @@ public sealed class FormController
 
 	public bool bui() => ValidateDate();
 
-	public bool buj() => ValidateOptionalDate();
 
-	public bool buk() => PadCurrentLeft();
 
-	public bool bun() => ValidateTime();
 
-	public bool bup() => AlwaysValid();
 
-	public bool bur() => ValidateRequired();
 
 	public bool ValidateClock() => ValidateTime();
 

@@ -36,5 +36,4 @@ public sealed class LocalizedStrings
         return result;
     }
 
-    public string col(string b) { return Localize(b); }
 }

@@ -27,7 +27,7 @@ public sealed class MarkupTree
 		//-------------------------------------------------------------
 		public List<TreeNode> AddNode(List<TreeNode> list, TreeNode node)
 		{
-			node.hak(list);
+			node.ReplaceParents(list);
 			// check if xml header
 			if (node.ham()[0] == '<')
 				this.NormalizeNode(node);	// normalize and decode
@@ -35,7 +35,7 @@ public sealed class MarkupTree
 			if (node.CheckLeaf())
 			{	// if container then create new list and return it, else return this list
 				var children = new List<TreeNode>();
-				node.haj(children);
+				node.SetChildren(children);
 				if (list == null)
 					this.rootNodes.Add(node);
 				else

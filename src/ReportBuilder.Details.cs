@@ -494,7 +494,7 @@ public sealed partial class ReportBuilder
     {
         for (int index = 6; index < rows.Count; index++)
         {
-            rows[index].cto(string.Empty);
+            rows[index].SetValue(string.Empty);
         }
     }
 
@@ -670,14 +670,14 @@ public sealed partial class ReportBuilder
                     || row.Id == StringTable.akd(-598138753)
                     || row.Id == StringTable.akd(-598138867))
                 {
-                    row.cto(
+                    row.SetValue(
                         formatter.FormatDate(
                             record.FieldGetDate(
                                 row.Id)));
                 }
                 else
                 {
-                    row.cto(
+                    row.SetValue(
                         record.FieldGet(
                             position));
                 }
@@ -984,7 +984,7 @@ public sealed partial class ReportBuilder
     {
         for (int index = 38; index < rows.Count; index++)
         {
-            rows[index].cto(string.Empty);
+            rows[index].SetValue(string.Empty);
         }
     }
     public void SetRowValue(
@@ -996,7 +996,7 @@ public sealed partial class ReportBuilder
         {
             if (row.Id == id)
             {
-                row.cto(value);
+                row.SetValue(value);
                 break;
             }
         }

@@ -7,7 +7,7 @@ public sealed partial class ReportBuilder
     {
         for (int i = 6; i < b.Count; i++)
         {
-            b[i].cto(string.Empty);
+            b[i].SetValue(string.Empty);
         }
     }
     public void PopulateRowsFromQuery(System.Collections.Generic.List<ReportRow2> ins, Shared.MyQuery dtr, string sifra)
@@ -35,7 +35,7 @@ public sealed partial class ReportBuilder
             {
                 if (ins2.Id == sSifUsl)
                 {
-                    ins2.cto(dtr2.FieldGet("FIRST").Trim());
+                    ins2.SetValue(dtr2.FieldGet("FIRST").Trim());
                     break;
                 }
             }
@@ -72,7 +72,7 @@ public sealed partial class ReportBuilder
     {
         for (int i = 6; i < ins.Count; i++)
         {
-            ins[i].cto(string.Empty);
+            ins[i].SetValue(string.Empty);
         }
     }
     public System.Collections.Generic.List<ReportRow2> CreateReportRows(System.DateTime dat, System.DateTime dfr, System.DateTime dto)
@@ -134,7 +134,7 @@ public sealed partial class ReportBuilder
     {
         for (int i = 8; i < ins.Count; i++)
         {
-            ins[i].cto(string.Empty);
+            ins[i].SetValue(string.Empty);
         }
     }
 
@@ -226,7 +226,7 @@ public sealed partial class ReportBuilder
     private static void AppendRow(System.Collections.Generic.List<ReportRow2> rows, string id, string value)
     {
         ReportRow2 row = new ReportRow2() { Id = id };
-        row.cto(value);
+        row.SetValue(value);
         rows.Add(row);
     }
 

@@ -111,9 +111,7 @@ public sealed partial class ReportBuilder
       return result;
    }
 
-   public string cfb(string field, string field1, string field2, string field3) => SaveEntry(field, field1, field2, field3);
 
-   public string nsi(string name, DbTransaction transaction) => LookupValue(name, transaction);
 
    public string LookupValue(string name, DbTransaction transaction)
    {

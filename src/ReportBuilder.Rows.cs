@@ -11,7 +11,7 @@ public sealed partial class ReportBuilder
         void AddRow(string id, string text)
         {
             ReportRow2 row = new ReportRow2 { Id = id };
-            row.cto(text);
+            row.SetValue(text);
             rows.Add(row);
         }
 
@@ -126,7 +126,7 @@ public sealed partial class ReportBuilder
     {
         for (int i1 = 7; i1 < rows.Count; i1 += 1)
         {
-            rows[i1].cto("");
+            rows[i1].SetValue("");
         }
     }
 

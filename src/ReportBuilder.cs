@@ -45,7 +45,7 @@ public sealed partial class ReportBuilder
         void AddRow(string id, string value)
         {
             var row = new ReportRow2 { Id = id };
-            row.cto(value);
+            row.SetValue(value);
             rows.Add(row);
         }
 
@@ -54,7 +54,7 @@ public sealed partial class ReportBuilder
         AddRow(StringTable.akd(-598125731), string.Format(StringTable.akd(-598203503), SaveEntry(StringTable.akd(-598188806), null, null, null), SaveEntry(StringTable.akd(-598192124), null, null, null)));  
         AddRow(StringTable.akd(-598125727), formatted);
         AddRow(StringTable.akd(-598125815), string.Format(StringTable.akd(-598203503), SaveEntry(StringTable.akd(-598188806), null, null, null), formatter.FormatDate(date)));
-        AddRow(StringTable.akd(-598195034), labels.col(StringTable.akd(-598195034)));
+        AddRow(StringTable.akd(-598195034), labels.Localize(StringTable.akd(-598195034)));
         AddRow(StringTable.akd(-598125797), string.Empty); 
         AddRow(StringTable.akd(-598125784), string.Empty);
         AddRow(StringTable.akd(-598125765), string.Empty);

@@ -47,7 +47,7 @@ public sealed partial class ReportExporter
 			sectionName = "Vyuctovani";
 			groupName = "Podnajemnik";
 			document = new MarkupTree();
-			configReader.cfb("CrtCentrum", null, null, null);
+			configReader.SaveEntry("CrtCentrum", null, null, null);
 			List <TreeNode> searchNode;
 			string rentQueryName;
 			string firstPart;
@@ -82,14 +82,14 @@ public sealed partial class ReportExporter
 			string compareQueryName = "Porovnavani";
 			fileName = string.Empty;
 			createdCount = 0;
-			removedPeriods = configReader.cfb("CrtOdstranenaNajemnaObdobi", null, null, null);
-			vatRate = formatter.now(configReader.nsi("CrtDPH", null));
+			removedPeriods = configReader.SaveEntry("CrtOdstranenaNajemnaObdobi", null, null, null);
+			vatRate = formatter.ParseLocaleDouble(configReader.LookupValue("CrtDPH", null));
 			parameters = new List <QueryParameter>();
-			periodStart = new DateTime(formatter.nov(year), formatter.nov(month), 1);
-			periodEnd = new DateTime(formatter.nov(year), formatter.nov(month), DateTime.DaysInMonth(periodStart.Year, periodStart.Month));
-			billingTitle = StripSeparators(configReader.cfb("CrtSlovyVyuctovani", null, null, null));
-			objectNameWithSeat = StripSeparators(configReader.cfb("CrtNazevObjektuSeSidlem", null, null, null));
-			debtMonths = configReader.cfb("CrtDluzneMesice", null, null, null);
+			periodStart = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(month), 1);
+			periodEnd = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(month), DateTime.DaysInMonth(periodStart.Year, periodStart.Month));
+			billingTitle = StripSeparators(configReader.SaveEntry("CrtSlovyVyuctovani", null, null, null));
+			objectNameWithSeat = StripSeparators(configReader.SaveEntry("CrtNazevObjektuSeSidlem", null, null, null));
+			debtMonths = configReader.SaveEntry("CrtDluzneMesice", null, null, null);
 			document.ParseCharset("ExisterDluzniMesice");
 			document.SetTitle("TiskVyuctovani");
 			rootNode = document.AddNode(null, new TreeNode("VlozPrazdnouKategorii", null));
@@ -153,7 +153,7 @@ public sealed partial class ReportExporter
 						document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_18", firstPart.Trim(), null));
 						document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_3", secondPart.Trim(), null));
 						document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_6", tenant.FieldGet("Dispozice").Trim(), null));
-						document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_20", formatter.brq(tenant.FieldGetDate("ZacatekPosledniObd")), null));
+						document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_20", formatter.FormatDateDotted(tenant.FieldGetDate("ZacatekPosledniObd")), null));
 						document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_19", tenant.FieldGet("UrcujiciBunka").Trim(), null));
 						document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_17", tenant.FieldGet("JmenoObyvatele").Trim(), null));
 						document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_5", tenant.FieldGet("EvC").Trim(), null));
@@ -190,23 +190,23 @@ public sealed partial class ReportExporter
 							rent = connection.AddQuery(rentQueryName, parameters, true);
 							if (rent.Status)
 							{
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_24", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_25", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_24", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_25", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_27", "Essential", null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_22", "analýzu projektu Essential", null));
-								if (configReader.cfb("TIS_VLASTNIK", null, null, null) == "Centrum")
+								if (configReader.SaveEntry("TIS_VLASTNIK", null, null, null) == "Centrum")
 								{
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_26", "analýzu projektu Essential", null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_28", StripSeparators(configReader.cfb("TIS_CENTRUM_WWW", null, null, null)), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_28", StripSeparators(configReader.SaveEntry("TIS_CENTRUM_WWW", null, null, null)), null));
 								}
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_29", billingTitle, null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_31", landlord, null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_33", "Plátce DPH", null));
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_35", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_37", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_35", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_37", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_39", rent.FieldGet("VyrobniCislo"), null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_41", rent.FieldGet("EvCislo"), null));
-								basePrice = formatter.nov(rent.FieldGet("VychoziCenaBezDPH"));
+								basePrice = formatter.ParseIntOrZero(rent.FieldGet("VychoziCenaBezDPH"));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_43", basePrice.ToString("C2"), null));
 								value1 = 0;
 								value2 = 0;
@@ -234,8 +234,8 @@ public sealed partial class ReportExporter
 								{
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_77", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohyPrepoctovani", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_80", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohyZaPrepoctovaniObd", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_97", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_92", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_97", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_92", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 								}
 								if (QueryRangeValues(year, month, "RozpisMesickyCelkemWD", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4) > 0)
 								{
@@ -297,81 +297,81 @@ public sealed partial class ReportExporter
 							{
 								if (readings.FieldGet("PredmetVyuctovani") != string.Empty || readings.FieldGet("CisloPLatby") != string.Empty)
 								{
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_138", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_137", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_138", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_137", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_136", rent.FieldGet("VyrobniCislo"), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_148", rent.FieldGet("EvCislo"), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_146", rent.FieldGet("VychoziCenaBezDPH"), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_140", readings.FieldGet("PredmetVyuctovani"), null));
 									if (readings.FieldGet("DatumZaplaceni").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumZaplaceni").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumZaplaceni").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_130", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumZaplaceni").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumZaplaceni").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_130", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									if (readings.FieldGet("DatumPoslednihoZa").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPoslednihoZa").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPoslednihoZa").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_128", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPoslednihoZa").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPoslednihoZa").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_128", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_134", readings.FieldGet("KolikaJenNovejsi"), null));
 									if (readings.FieldGet("DatumPocatMerPrUc").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPocatMerPrUc").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPocatMerPrUc").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_126", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPocatMerPrUc").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPocatMerPrUc").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_126", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									if (readings.FieldGet("DatumPostihnutiUb").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPostihnutiUb").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPostihnutiUb").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_120", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPostihnutiUb").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPostihnutiUb").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_120", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_132", readings.FieldGet("CisloPLatby")));
 									if (readings.FieldGet("DatumPlatby").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPlatby").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPlatby").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_124", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPlatby").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPlatby").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_124", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									if (readings.FieldGet("DatumPosledniUhrady").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPosledniUhrady").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPosledniUhrady").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_118", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPosledniUhrady").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPosledniUhrady").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_118", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_116", readings.FieldGet("CisloLeuRozp")));
 									if (readings.FieldGet("DatumVystaveniLeu").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumVystaveniLeu").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumVystaveniLeu").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_114", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumVystaveniLeu").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumVystaveniLeu").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_114", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									if (readings.FieldGet("DatumPreplatku").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPreplatku").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPreplatku").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_112", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPreplatku").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPreplatku").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_112", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_110", readings.FieldGet("DatumVybraniSesk"), null));
 									if (readings.FieldGet("DatumVymeny").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumVymeny").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumVymeny").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_108", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumVymeny").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumVymeny").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_108", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									if (readings.FieldGet("DatumPoslednihoCte").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPoslednihoCte").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPoslednihoCte").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_102", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPoslednihoCte").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPoslednihoCte").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_102", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_106", readings.FieldGet("KolikaJenNovejsiVc"), null));
 									if (readings.FieldGet("DatumPrvnihoZapo").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPrvnihoZapo").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPrvnihoZapo").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_100", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPrvnihoZapo").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPrvnihoZapo").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_100", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									if (readings.FieldGet("DatExpirLim1Datum").Length >= 4)
 									{
-										date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatExpirLim1Datum").Substring(0, 2)), formatter.nov(readings.FieldGet("DatExpirLim1Datum").Substring(2, 2)));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_122", date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+										date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatExpirLim1Datum").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatExpirLim1Datum").Substring(2, 2)));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_122", date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 									}
 									if (readings.FieldGet("CtiHpaKw") == "Ano")
 									{
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_126", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_106", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_126", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_106", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 									}
 								}
 							}
@@ -382,21 +382,21 @@ public sealed partial class ReportExporter
 								{
 									if (document.FindByKey(fieldsNode, "ExisterBojlery") == null)
 									{
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_138", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_137", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_138", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_137", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_136", rent.FieldGet("VyrobniCislo"), null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_148", rent.FieldGet("EvCislo"), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_146", formatter.nov(rent.FieldGet("VychoziCenaBezDPH")).ToString(), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_146", formatter.ParseIntOrZero(rent.FieldGet("VychoziCenaBezDPH")).ToString(), null));
 									}
 									if (rent.FieldGet("VyuctovaniTyp") == "FV")
 									{
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_142", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_138", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_142", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_138", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 									}
 									else if (rent.FieldGet("VyuctovaniTyp") == "VV")
 									{
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_154", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_150", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_154", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_150", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 									}
 								}
 							}
@@ -405,23 +405,23 @@ public sealed partial class ReportExporter
 						else if (tenant.FieldGet("TypVyuctovani") == "Neplátce DPH")
 						{
 							string[] headerFormats = new string[3] {"Vyhodnoceni za obdobi od {0} do ", "Rozpis plateb a plánu za obdobi od {0} do ", "Rozpis nákladů za objekt za obdobi od {0} do "};
-							periodStart = new DateTime(formatter.nov(year), Math.Max(formatter.nov(month) - 2, 1), 1);
-							periodEnd = new DateTime(formatter.nov(year), formatter.nov(month), DateTime.DaysInMonth(periodStart.Year, formatter.nov(month)));
+							periodStart = new DateTime(formatter.ParseIntOrZero(year), Math.Max(formatter.ParseIntOrZero(month) - 2, 1), 1);
+							periodEnd = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(month), DateTime.DaysInMonth(periodStart.Year, formatter.ParseIntOrZero(month)));
 							advanceTotal = 0;
 							dueTotal = 0;
 							value1 = 0;
 							value2 = 0;
 							value3 = 0;
 							value4 = 0;
-							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_24", formatter.brq(periodStart), null));
-							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_25", formatter.brq(periodEnd), null));
+							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_24", formatter.FormatDateDotted(periodStart), null));
+							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_25", formatter.FormatDateDotted(periodEnd), null));
 							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_27", "Ne", null));
 							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_191", "analýzu projektu Essential", null));
 							monthNumber = periodStart.Month;
 							for (; monthNumber <= periodEnd.Month; monthNumber++)
 							{
-								advanceTotal += QueryRangeValues(year, formatter.brm(monthNumber, 2), "RozpisMesickyCenaNaSrazky", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
-								dueTotal += QueryRangeValues(year, formatter.brm(monthNumber, 2), "RozpisMesickyCelkemKUhrade", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
+								advanceTotal += QueryRangeValues(year, formatter.PadNumber(monthNumber, 2), "RozpisMesickyCenaNaSrazky", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
+								dueTotal += QueryRangeValues(year, formatter.PadNumber(monthNumber, 2), "RozpisMesickyCelkemKUhrade", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 							}
 							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_192", formatter.brl(advanceTotal, 0), null));
 							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_160", formatter.brl(dueTotal, 0), null));
@@ -441,26 +441,26 @@ public sealed partial class ReportExporter
 								parameters.Add(parameter);
 								parameter = new QueryParameter();
 								parameter.Name = "ObdobiM";
-								parameter.Value = formatter.brm(monthNumber, 2);
+								parameter.Value = formatter.PadNumber(monthNumber, 2);
 								parameters.Add(parameter);
 								parameter = new QueryParameter();
 								parameter.Name = "ObdobiM";
-								parameter.Value = formatter.brm(monthNumber, 2);
+								parameter.Value = formatter.PadNumber(monthNumber, 2);
 								parameters.Add(parameter);
 								rent = connection.AddQuery(rentQueryName, parameters, true);
 								while (rent.Status)
 								{
 									rowNumber++;
-									prefix = string.Format(headerFormats[headerIndex], formatter.brm(rowNumber, 4));
-									monthText = formatter.brm(monthNumber, 2);
+									prefix = string.Format(headerFormats[headerIndex], formatter.PadNumber(rowNumber, 4));
+									monthText = formatter.PadNumber(monthNumber, 2);
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_6", billingTitle, null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_8", landlord, null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_10", "Plátce DPH", null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_12", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_14", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_12", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_14", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_16", rent.FieldGet("VyrobniCislo"), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_32", rent.FieldGet("EvCislo"), null));
-									basePrice = formatter.nov(rent.FieldGet("VychoziCenaBezDPH"));
+									basePrice = formatter.ParseIntOrZero(rent.FieldGet("VychoziCenaBezDPH"));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_42", basePrice.ToString("C2"), null));
 									hasWd = QueryTripleValues(year, monthText, "RozpisMesickyCelkemWD", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4) > 0;
 									hasNd = QueryTripleValues(year, monthText, "RozpisMesickyCelkemND", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4) > 0;
@@ -484,8 +484,8 @@ public sealed partial class ReportExporter
 									{
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_176", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohyPrepoctovani", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_112", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohyZaPrepoctovaniObd", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_98", formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_93", formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_98", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_93", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 									}
 									if (QueryTripleValues(year, monthText, "RozpisMesickyCelkemWD", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4) > 0)
 									{
@@ -535,7 +535,7 @@ public sealed partial class ReportExporter
 						}
 						else if (tenant.FieldGet("TypVyuctovani") == "PureRP" || tenant.FieldGet("TypVyuctovani") == "ExtdNaj")
 						{
-							fromMonth = formatter.brm(Math.Max(formatter.nov(month) - 2, 1), 2);
+							fromMonth = formatter.PadNumber(Math.Max(formatter.ParseIntOrZero(month) - 2, 1), 2);
 							toMonth = month;
 							parameters.Clear();
 							parameter = new QueryParameter();
@@ -561,15 +561,15 @@ public sealed partial class ReportExporter
 								periodEnd = rent.FieldGetDate("DatKonUcto");
 								serialNumber = rent.FieldGet("VyrobniCislo");
 								registryNumber = rent.FieldGet("EvCislo");
-								basePrice = formatter.nov(rent.FieldGet("VychoziCenaBezDPH"));
+								basePrice = formatter.ParseIntOrZero(rent.FieldGet("VychoziCenaBezDPH"));
 								basePriceText = basePrice.ToString("C2");
 								while (rent.Status)
 								{
 									periodEnd = rent.FieldGetDate("DatKonUcto");
 									rent.Skip();
 								}
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_24", formatter.brq(periodStart), null));
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_25", formatter.brq(periodEnd), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_24", formatter.FormatDateDotted(periodStart), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_25", formatter.FormatDateDotted(periodEnd), null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_27", "Ne", null));
 								if (tenant.FieldGet("TypVyuctovani") == "PureRP")
 								{
@@ -582,8 +582,8 @@ public sealed partial class ReportExporter
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_32", billingTitle, null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_8", landlord, null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_10", "Plátce DPH", null));
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_12", formatter.brq(periodStart), null));
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_14", formatter.brq(periodEnd), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_12", formatter.FormatDateDotted(periodStart), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_14", formatter.FormatDateDotted(periodEnd), null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_16", serialNumber, null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_42", registryNumber, null));
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_52", basePriceText, null));
@@ -667,85 +667,85 @@ public sealed partial class ReportExporter
 								{
 									if (readings.FieldGet("PredmetVyuctovani") != string.Empty || readings.FieldGet("CisloPLatby") != string.Empty)
 									{
-										index = formatter.brm(readingNumber, 4);
+										index = formatter.PadNumber(readingNumber, 4);
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_35.{0}", index), billingTitle, null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_34.{0}", index), landlord, null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_20.{0}", index), readingNumber.ToString(), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_19.{0}", index), formatter.brq(periodStart), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_18.{0}", index), formatter.brq(periodEnd), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_19.{0}", index), formatter.FormatDateDotted(periodStart), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_18.{0}", index), formatter.FormatDateDotted(periodEnd), null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_17.{0}", index), serialNumber, null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_16.{0}", index), registryNumber, null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_15.{0}", index), basePriceText, null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_14.{0}", index), readings.FieldGet("PredmetVyuctovani"), null));
 										if (readings.FieldGet("DatumZaplaceni").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumZaplaceni").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumZaplaceni").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_13.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumZaplaceni").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumZaplaceni").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_13.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										if (readings.FieldGet("DatumPoslednihoZa").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPoslednihoZa").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPoslednihoZa").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_12.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPoslednihoZa").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPoslednihoZa").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_12.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_11.{0}", index), readings.FieldGet("KolikaJenNovejsi"), null));
 										if (readings.FieldGet("DatumPocatMerPrUc").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPocatMerPrUc").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPocatMerPrUc").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_10.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPocatMerPrUc").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPocatMerPrUc").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_10.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										if (readings.FieldGet("DatumPostihnutiUb").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPostihnutiUb").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPostihnutiUb").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_21.{0}.2", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPostihnutiUb").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPostihnutiUb").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_21.{0}.2", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_9.{0}", index), readings.FieldGet("CisloPLatby")));
 										if (readings.FieldGet("DatumPlatby").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPlatby").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPlatby").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_8.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPlatby").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPlatby").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_8.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										if (readings.FieldGet("DatumPosledniUhrady").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPosledniUhrady").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPosledniUhrady").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_7.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPosledniUhrady").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPosledniUhrady").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_7.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_6.{0}", index), readings.FieldGet("CisloLeuRozp")));
 										if (readings.FieldGet("DatumVystaveniLeu").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumVystaveniLeu").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumVystaveniLeu").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_5.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumVystaveniLeu").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumVystaveniLeu").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_5.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										if (readings.FieldGet("DatumPreplatku").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPreplatku").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPreplatku").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_4.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPreplatku").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPreplatku").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_4.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_3.{0}", index), readings.FieldGet("DatumVybraniSesk"), null));
 										if (readings.FieldGet("DatumVymeny").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumVymeny").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumVymeny").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_2.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumVymeny").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumVymeny").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox_2.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										if (readings.FieldGet("DatumPoslednihoCte").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPoslednihoCte").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPoslednihoCte").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox13.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPoslednihoCte").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPoslednihoCte").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox13.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox11.{0}", index), readings.FieldGet("KolikaJenNovejsiVc"), null));
 										if (readings.FieldGet("DatumPrvnihoZapo").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatumPrvnihoZapo").Substring(0, 2)), formatter.nov(readings.FieldGet("DatumPrvnihoZapo").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox10.{0}", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatumPrvnihoZapo").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatumPrvnihoZapo").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox10.{0}", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										if (readings.FieldGet("DatExpirLim1Datum").Length >= 4)
 										{
-											date = new DateTime(formatter.nov(year), formatter.nov(readings.FieldGet("DatExpirLim1Datum").Substring(0, 2)), formatter.nov(readings.FieldGet("DatExpirLim1Datum").Substring(2, 2)));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox2.{0}.2", index), date.Year != 1 ? formatter.brq(date) : string.Empty, null));
+											date = new DateTime(formatter.ParseIntOrZero(year), formatter.ParseIntOrZero(readings.FieldGet("DatExpirLim1Datum").Substring(0, 2)), formatter.ParseIntOrZero(readings.FieldGet("DatExpirLim1Datum").Substring(2, 2)));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox2.{0}.2", index), date.Year != 1 ? formatter.FormatDateDotted(date) : string.Empty, null));
 										}
 										if (readings.FieldGet("CtiHpaKw") == "Ano")
 										{
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox13.{0}", index), formatter.brq(rent.FieldGetDate("DatZacUcto")), null));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox11.{0}", index), formatter.brq(rent.FieldGetDate("DatKonUcto")), null));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox13.{0}", index), formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, string.Format("webo:Textbox11.{0}", index), formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 										}
 									}
 									readingNumber++;
@@ -758,15 +758,15 @@ public sealed partial class ReportExporter
 						document.AddNode(searchNode, new TreeNode("MajetekID", tenant.FieldGet("NazevUhrazujiciho"), null));
 						document.AddNode(searchNode, new TreeNode("DatZacVyuctovani", billingTitle, null));
 						document.AddNode(searchNode, new TreeNode("Pronajimatel_RSJmenoAdresa", landlord, null));
-						document.AddNode(compareNode, new TreeNode("Porovnavani_DatZacVyuctovani", formatter.brq(periodStart), null));
-						document.AddNode(compareNode, new TreeNode("Porovnavani_DatKonVyuctovani", formatter.brq(periodEnd), null));
+						document.AddNode(compareNode, new TreeNode("Porovnavani_DatZacVyuctovani", formatter.FormatDateDotted(periodStart), null));
+						document.AddNode(compareNode, new TreeNode("Porovnavani_DatKonVyuctovani", formatter.FormatDateDotted(periodEnd), null));
 						if (tenant.FieldGet("TypVyuctovani") == "Neplátce DPH" || tenant.FieldGet("TypVyuctovani") == "PureRP" || tenant.FieldGet("TypVyuctovani") == "ExtdNaj")
 						{
-							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}-{4}.odt", new object[5] {documentName, year, formatter.brl(Math.Max(formatter.nov(month) - 2, 1)), formatter.brl(formatter.nov(month)), formatter.brr(removedPeriods)}).Replace(' ', '_'));
+							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}-{4}.odt", new object[5] {documentName, year, formatter.brl(Math.Max(formatter.ParseIntOrZero(month) - 2, 1)), formatter.brl(formatter.ParseIntOrZero(month)), formatter.ConvertSymbols(removedPeriods)}).Replace(' ', '_'));
 						}
 						else
 						{
-							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}.odt", documentName, year, formatter.brl(formatter.nov(month)), formatter.brr(removedPeriods)).Replace(' ', '_'));
+							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}.odt", documentName, year, formatter.brl(formatter.ParseIntOrZero(month)), formatter.ConvertSymbols(removedPeriods)).Replace(' ', '_'));
 						}
 						result = FileSystemHelper.TryDeleteFile(fileName);
 						if (result)
@@ -778,12 +778,12 @@ public sealed partial class ReportExporter
 							}
 							else
 							{
-								DialogService.ShowMessage(owner, messages.col("kInformace"), string.Format(messages.col("kZaznamVeDbaseNIelzeAktuaizovatUvedenimVytvorenehoSouboru"), fileName), MessageIcon.Chyba);
+								DialogService.ShowMessage(owner, messages.Localize("kInformace"), string.Format(messages.Localize("kZaznamVeDbaseNIelzeAktuaizovatUvedenimVytvorenehoSouboru"), fileName), MessageIcon.Chyba);
 							}
 						}
 						else
 						{
-							DialogService.ShowMessage(owner, messages.col("kInformace"), string.Format(messages.col("kDoNastaveniNeniUvedenaCestaKsouboruKterehoMaBytVlozenJehoNazevAbyloMozneUvestCestuAzaznam"), fileName), MessageIcon.Chyba);
+							DialogService.ShowMessage(owner, messages.Localize("kInformace"), string.Format(messages.Localize("kDoNastaveniNeniUvedenaCestaKsouboruKterehoMaBytVlozenJehoNazevAbyloMozneUvestCestuAzaznam"), fileName), MessageIcon.Chyba);
 						}
 					}
 					tenant.FreeQuery();
@@ -793,7 +793,7 @@ public sealed partial class ReportExporter
 			{
 				if (result)
 				{
-					if (DialogService.ConfirmMessage(owner, messages.col("kVypovedNahledQQQVytvorenychvyuctovanichU"), string.Format(messages.col("kVypovedNahledQQQVytvorenychvyuctovanichUv"), fileName), MessageIcon.Uzasvedomeni))
+					if (DialogService.ConfirmMessage(owner, messages.Localize("kVypovedNahledQQQVytvorenychvyuctovanichU"), string.Format(messages.Localize("kVypovedNahledQQQVytvorenychvyuctovanichUv"), fileName), MessageIcon.Uzasvedomeni))
 					{
 						string currentDirectory = Directory.GetCurrentDirectory();
 						fileUrl = string.Format("\"file:///{0}\"", fileName);
@@ -803,20 +803,20 @@ public sealed partial class ReportExporter
 						}
 						catch (Exception processError)
 						{
-							DialogService.ShowMessage(owner, messages.col("kInformace"), processError.Message + " " + fileUrl, MessageIcon.Chyba);
+							DialogService.ShowMessage(owner, messages.Localize("kInformace"), processError.Message + " " + fileUrl, MessageIcon.Chyba);
 						}
 						Directory.SetCurrentDirectory(currentDirectory);
 					}
 				}
 				else
 				{
-					DialogService.ShowMessage(owner, messages.col("kVypovedNahledQQQVytvorenychvyuctovanichU"), messages.col("kExportNelzeProvestNeboBylPrerusenUzivatelem"), MessageIcon.Uzasvedomeni);
+					DialogService.ShowMessage(owner, messages.Localize("kVypovedNahledQQQVytvorenychvyuctovanichU"), messages.Localize("kExportNelzeProvestNeboBylPrerusenUzivatelem"), MessageIcon.Uzasvedomeni);
 				}
 			}
 		}
 		catch (Exception ex)
 		{
-			DialogService.ShowMessage(owner, messages.col("kInformace"), ex.Message, MessageIcon.Chyba);
+			DialogService.ShowMessage(owner, messages.Localize("kInformace"), ex.Message, MessageIcon.Chyba);
 		}
 		return result;
 	}

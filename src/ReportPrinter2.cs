@@ -36,27 +36,27 @@ internal sealed class ReportPrinter2
             hp.sj((double)pPageInfo.GetRight());
             string fontName = dtc.SaveEntry(StringTable.akd(-598181303), null, null, null);
             fnLeterStyleHeader1b = new TextStyle() {Name = fontName, ccr = new System.Windows.Media.FontFamily(fontName)};
-            fnLeterStyleHeader1b.ccu(true);
-            fnLeterStyleHeader1b.cct(false);
-            fnLeterStyleHeader1b.ccv(false);
+            fnLeterStyleHeader1b.SetBold(true);
+            fnLeterStyleHeader1b.SetItalic(false);
+            fnLeterStyleHeader1b.SetUnderline(false);
             fnLeterStyleHeader1b.Size = hp.sj(14);
             fnLeterStyleHeader1b.ccs = hp.sj( fontName, false, true, false);
             fnLeterStyleHeader2 = new TextStyle() {Name = fontName, ccr = new System.Windows.Media.FontFamily(fontName)};
-            fnLeterStyleHeader2.ccu(false);
-            fnLeterStyleHeader2.cct(false);
-            fnLeterStyleHeader2.ccv(false);
+            fnLeterStyleHeader2.SetBold(false);
+            fnLeterStyleHeader2.SetItalic(false);
+            fnLeterStyleHeader2.SetUnderline(false);
             fnLeterStyleHeader2.Size = hp.sj(10);
             fnLeterStyleHeader2.ccs = hp.sj( fontName, false, false, false);
             fnLeterStyleHeader3 = new TextStyle() {Name = fontName, ccr = new System.Windows.Media.FontFamily(fontName)};
-            fnLeterStyleHeader3.ccu(true);
-            fnLeterStyleHeader3.cct(false);
-            fnLeterStyleHeader3.ccv(false);
+            fnLeterStyleHeader3.SetBold(true);
+            fnLeterStyleHeader3.SetItalic(false);
+            fnLeterStyleHeader3.SetUnderline(false);
             fnLeterStyleHeader3.Size = hp.sj(10);
             fnLeterStyleHeader3.ccs = hp.sj( fontName, false, true, false);
             fnLeterResultText = new TextStyle() {Name = fontName, ccr = new System.Windows.Media.FontFamily(fontName)};
-            fnLeterResultText.ccu(false);
-            fnLeterResultText.cct(false);
-            fnLeterResultText.ccv(false);
+            fnLeterResultText.SetBold(false);
+            fnLeterResultText.SetItalic(false);
+            fnLeterResultText.SetUnderline(false);
             fnLeterResultText.Size = hp.sj(7);
             fnLeterResultText.ccs = hp.sj( fontName, false, false, false);
             pPageInfo.Row = 999;
@@ -145,7 +145,7 @@ internal sealed class ReportPrinter2
                     }
                     temp = System.Math.Round(temp, 0, System.MidpointRounding.AwayFromZero);
                     temp3 += temp;
-                    if (pPageInfo.Row >= pPageInfo.GetTop() - 5) hp.nhu();
+                    if (pPageInfo.Row >= pPageInfo.GetTop() - 5) hp.BeginPage();
                     if (s4 == string.Empty)
                         hp.sj(new Bounds { Left = 1d, Top = pPageInfo.Row, Width = 20d, Height = pPageInfo.Row + pPageInfo.GetRight() }, cc.TrimTrailingZeros(f3),
                             fnLeterStyleHeader2, System.Windows.Media.Color.FromRgb(0, 0, 0), System.Windows.TextAlignment.Left);
@@ -164,22 +164,22 @@ internal sealed class ReportPrinter2
                     SumAmount += temp;
                     pPageInfo.Row += pPageInfo.GetRight();
                 }
-                if (pPageInfo.Row >= pPageInfo.GetTop() - 5) hp.nhu();
+                if (pPageInfo.Row >= pPageInfo.GetTop() - 5) hp.BeginPage();
                 hp.sj(new Bounds { Left = 61d, Top = pPageInfo.Row, Width = 160d, Height = pPageInfo.Row + pPageInfo.GetRight() }, s3t,
                     fnLeterStyleHeader3, System.Windows.Media.Color.FromRgb(0, 0, 255), System.Windows.TextAlignment.Left);
                 hp.sj(new Bounds { Left = 161d, Top = pPageInfo.Row, Width = pPageInfo.GetLeft() - 1, Height = pPageInfo.Row + pPageInfo.GetRight() }, temp3.ToString(StringTable.akd(-598181322)),
                     fnLeterStyleHeader3, System.Windows.Media.Color.FromRgb(0, 0, 255), System.Windows.TextAlignment.Right);
                 pPageInfo.Row += pPageInfo.GetRight();
             }
-            if (pPageInfo.Row >= pPageInfo.GetTop() - 5) hp.nhu();
+            if (pPageInfo.Row >= pPageInfo.GetTop() - 5) hp.BeginPage();
             hp.sj(new Bounds { Left = 61d, Top = pPageInfo.Row, Width = 160d, Height = pPageInfo.Row + pPageInfo.GetRight() }, lc.Localize(StringTable.akd(-598181183)),
                 fnLeterStyleHeader3, System.Windows.Media.Color.FromRgb(255, 0, 0), System.Windows.TextAlignment.Left);
             hp.sj(new Bounds { Left = 161d, Top = pPageInfo.Row, Width = pPageInfo.GetLeft() - 1, Height = pPageInfo.Row + pPageInfo.GetRight() }, SumAmount.ToString(StringTable.akd(-598181322)),
                 fnLeterStyleHeader3, System.Windows.Media.Color.FromRgb(255, 0, 0), System.Windows.TextAlignment.Right);
-            hp.nhz();
-            hp.nib();
-            hp.sm();
-            if ( hp.nhx() > 0 ) hp.nhv();
+            hp.EndPage();
+            hp.WriteDocument();
+            hp.CloseDocument();
+            if ( hp.GetPageCount() > 0 ) hp.ShowDocument();
         }
         query.FreeQuery();
     }

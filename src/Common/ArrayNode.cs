@@ -15,7 +15,6 @@ internal sealed class ArrayNode : TypedValue
         return value;
     }
 
-    public object cvl() => GetValue();
 
     public void SetValue(object value)
     {

@@ -15,7 +15,6 @@ internal sealed class ByteVariant : TypedValue
         return value;
     }
 
-    public sbyte cpy() => GetValue();
 
     public void SetValue(sbyte value)
     {

@@ -15,7 +15,6 @@ internal sealed class DecimalVariant : TypedValue
         return value;
     }
 
-    public decimal ank() => GetValue();
 
     public void SetValue(decimal value)
     {

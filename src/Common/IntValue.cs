@@ -15,7 +15,6 @@ internal sealed class IntValue : TypedValue
         return value;
     }
 
-    public long so() => GetValue();
 
     public void SetValue(long value)
     {

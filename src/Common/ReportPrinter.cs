@@ -382,7 +382,6 @@ public sealed class ReportPrinter
 
     public bool DrawRectangle(double left, double top, double right, double bottom, Color color, int thickness) => AddRectangleFromCorners(left, top, right, bottom, color, thickness);
 
-    public bool sk(double x1, double y1, double x2, double y2, Color color, int thickness = 1) => DrawLine(x1, y1, x2, y2, color, thickness);
 
     public Typeface LoadFont(string fontName, bool italic, bool bold, bool underline) => CreateFont(fontName, italic, bold, underline);
 
@@ -601,11 +600,8 @@ public sealed class ReportPrinter
 
     public void sj(string template, List<ReportRow2> rows, int start, int count) => AddRows(template, rows, start, count);
 
-    public void nia() => PrintRows();
 
-    public void nic() => PrintFooter();
 
-    public TextStyle nid(int index) => GetFont(index);
 
     public void Start(bool clip) => SetClipToPage(clip);
 
@@ -623,15 +619,9 @@ public sealed class ReportPrinter
 
     public void sj(GridRow page) => DrawHeader(page);
 
-    public bool nhu() => BeginPage();
 
-    public bool nhz() => EndPage();
 
-    public bool nib() => WriteDocument();
 
-    public bool sm() => CloseDocument();
 
-    public int nhx() => GetPageCount();
 
-    public void nhv() => ShowDocument();
 }

@@ -10,5 +10,4 @@ public sealed class ReportRow2
         Value = value ?? string.Empty;
     }
 
-    public void cto(string value) => SetValue(value);
 }

@@ -28,9 +28,6 @@ public sealed class TextStyle
 
     public void SetUnderline(bool value) => Underline = value;
 
-    public void ccu(bool value) => SetBold(value);
 
-    public void cct(bool value) => SetItalic(value);
 
-    public void ccv(bool value) => SetUnderline(value);
 }

@@ -48,7 +48,6 @@ internal abstract class TypedValue
 
     public void SetBeginIP(int value) => SetFlags(value);
 
-    public int nsf() => GetFlags();
 
     public void cdr(int value) => SetFlags(value);
 

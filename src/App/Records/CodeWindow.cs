@@ -79,7 +79,7 @@ namespace App.Records
             ehti.bud.Add(ehti.buh(StringTable.akd(-598109731),         // Wid_0002
                     dasFrm.PendingAction == EditMode.NEW ? string.Empty
                                                              : dasFrm.GetSelectedValue(StringTable.akd(-598109731)),
-                    new ValidationHandler(ehti.bur),
+                    new ValidationHandler(ehti.ValidateRequired),
                     NameLabel, NameBox, null, null));
 
             ehti.buh();
@@ -189,7 +189,7 @@ namespace App.Records
             if (ehti.buf == EditMode.MOD ||
                 ehti.buf == EditMode.DEL)
             {
-                ehti.bud[ehti.nqf(StringTable.akd(-598109902))].Editor.IsEnabled = false;
+                ehti.bud[ehti.IndexOf(StringTable.akd(-598109902))].Editor.IsEnabled = false;
 
                 if (ehti.buf == EditMode.DEL)
                 {

@@ -13,7 +13,7 @@ namespace App.Records
     {
         private void OnWindowLoaded(object sender, RoutedEventArgs e)
         {
-            mainView.RecordGrid.jum(0);
+            mainView.RecordGrid.SelectRow(0);
         }
 
         string firstSetting, secondSetting, thirdSetting;

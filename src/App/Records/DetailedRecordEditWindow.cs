@@ -66,7 +66,7 @@ namespace App.Records
 					trigger = this.codeLookupButton
 				}
 			}, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598122266), this.reports.SaveEntry(StringTable.akd(-598187662), null, null, null), new ValidationHandler(this.form.bup), this.nameLabel, this.nameBox, null, null));
+			this.form.bud.Add(this.form.buh(StringTable.akd(-598122266), this.reports.SaveEntry(StringTable.akd(-598187662), null, null, null), new ValidationHandler(this.form.AlwaysValid), this.nameLabel, this.nameBox, null, null));
 			this.form.bud.Add(this.form.buh(StringTable.akd(-598122252), (b.PendingAction == EditMode.Insert) ? string.Empty : b.GetSelectedValue(StringTable.akd(-598122252)), new ValidationHandler(this.ValidateDate), this.dateLabel, this.dateBox, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2
@@ -79,8 +79,8 @@ namespace App.Records
 			this.form.bud.Add(this.form.buh(StringTable.akd(-598114762), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598114762))), new ValidationHandler(this.ValidateBaseAmount), this.baseAmountLabel, this.baseAmountBox, null, null));
 			this.form.bud.Add(this.form.buh(StringTable.akd(-598115917), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598115917))), new ValidationHandler(this.ValidateRate), this.rateLabel, this.rateBox, null, null));
 			this.form.bud.Add(this.form.buh(StringTable.akd(-598061983), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598061983))), new ValidationHandler(this.ValidateNetAmount), this.netAmountLabel, this.netAmountBox, null, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598061953), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598061953))), new ValidationHandler(this.form.bup), this.paidAmountLabel, this.paidAmountBox, null, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598062067), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598062067))), new ValidationHandler(this.form.bup), this.balanceLabel, this.balanceBox, null, null));
+			this.form.bud.Add(this.form.buh(StringTable.akd(-598061953), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598061953))), new ValidationHandler(this.form.AlwaysValid), this.paidAmountLabel, this.paidAmountBox, null, null));
+			this.form.bud.Add(this.form.buh(StringTable.akd(-598062067), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598062067))), new ValidationHandler(this.form.AlwaysValid), this.balanceLabel, this.balanceBox, null, null));
 			this.form.buh();
 		}
 
@@ -176,7 +176,7 @@ namespace App.Records
 
 		private bool ValidateRate()
 		{
-			double num = this.form.nqd(StringTable.akd(-598114762)) - this.form.nqd(StringTable.akd(-598114762)) / 100.0 * this.form.nqd(StringTable.akd(-598115917));
+			double num = this.form.GetNumber(StringTable.akd(-598114762)) - this.form.GetNumber(StringTable.akd(-598114762)) / 100.0 * this.form.GetNumber(StringTable.akd(-598115917));
 			this.form.buh(StringTable.akd(-598061983), num, 0);
 			return true;
 		}
@@ -185,7 +185,7 @@ namespace App.Records
 		{
 			double num = this.helpers.ParseLocaleDouble(this.reports.LookupValue(StringTable.akd(-598169711), null)) * 12.0 / 2.0;
 			double num2 = 0.0;
-			double num3 = this.form.nqd(StringTable.akd(-598061983));
+			double num3 = this.form.GetNumber(StringTable.akd(-598061983));
 			MyConnect connection = this.connection;
 			string text = StringTable.akd(-598062035);
 			List<QueryParameter> info = new List<QueryParameter>
@@ -193,17 +193,17 @@ namespace App.Records
 				new QueryParameter
 				{
 					Name = StringTable.akd(-598122264),
-					Value = this.form.nqc(StringTable.akd(-598122264))
+					Value = this.form.GetText(StringTable.akd(-598122264))
 				},
 				new QueryParameter
 				{
 					Name = StringTable.akd(-598122266),
-					Value = this.form.nqc(StringTable.akd(-598122266))
+					Value = this.form.GetText(StringTable.akd(-598122266))
 				},
 				new QueryParameter
 				{
 					Name = StringTable.akd(-598122252),
-					Value = this.form.nqc(StringTable.akd(-598122252))
+					Value = this.form.GetText(StringTable.akd(-598122252))
 				}
 			};
 			MyQuery myQuery = connection.AddQuery(text, info, true);
@@ -291,11 +291,11 @@ namespace App.Records
 				myQuery.FieldPut(StringTable.akd(-598122266), this.nameBox.Text);
 				myQuery.FieldPut(StringTable.akd(-598122252), this.dateBox.Text);
 			}
-			myQuery.FieldPut(StringTable.akd(-598114762), this.form.nqd(StringTable.akd(-598114762)), 0, false);
-			myQuery.FieldPut(StringTable.akd(-598115917), this.form.nqd(StringTable.akd(-598115917)), 0, false);
-			myQuery.FieldPut(StringTable.akd(-598061983), this.form.nqd(StringTable.akd(-598061983)), 0, false);
-			myQuery.FieldPut(StringTable.akd(-598061953), this.form.nqd(StringTable.akd(-598061953)), 0, false);
-			myQuery.FieldPut(StringTable.akd(-598062067), this.form.nqd(StringTable.akd(-598062067)), 0, false);
+			myQuery.FieldPut(StringTable.akd(-598114762), this.form.GetNumber(StringTable.akd(-598114762)), 0, false);
+			myQuery.FieldPut(StringTable.akd(-598115917), this.form.GetNumber(StringTable.akd(-598115917)), 0, false);
+			myQuery.FieldPut(StringTable.akd(-598061983), this.form.GetNumber(StringTable.akd(-598061983)), 0, false);
+			myQuery.FieldPut(StringTable.akd(-598061953), this.form.GetNumber(StringTable.akd(-598061953)), 0, false);
+			myQuery.FieldPut(StringTable.akd(-598062067), this.form.GetNumber(StringTable.akd(-598062067)), 0, false);
 			bool flag2;
 			if (this.form.buf == EditMode.Insert)
 			{

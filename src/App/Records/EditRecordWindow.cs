@@ -48,10 +48,10 @@ namespace App.Records
 				buc = this.SaveButton
 			};
 			this.form.bud.Add(this.form.buh("LINE_CD", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LINE_CD"), new ValidationHandler(this.CheckUnique), this.IdLabel, this.IdBox, null, null));
-			this.form.bud.Add(this.form.buh("LINE_NM", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LINE_NM"), new ValidationHandler(this.form.bur), this.NameLabel, this.NameBox, null, null));
-			this.form.bud.Add(this.form.buh("LOT_QTY", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LOT_QTY"), new ValidationHandler(this.form.bup), this.CodeLabel, this.CodeBox, null, null));
-			this.form.bud.Add(this.form.buh("LOT_NO_RULE", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LOT_NO_RULE"), new ValidationHandler(this.form.bup), this.AmountLabel, this.AmountBox, null, null));
-			this.form.bud.Add(this.form.buh("MODEL_CD", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("MODEL_CD"), new ValidationHandler(this.form.bup), this.DateLabel, this.DateBox, null, null));
+			this.form.bud.Add(this.form.buh("LINE_NM", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LINE_NM"), new ValidationHandler(this.form.ValidateRequired), this.NameLabel, this.NameBox, null, null));
+			this.form.bud.Add(this.form.buh("LOT_QTY", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LOT_QTY"), new ValidationHandler(this.form.AlwaysValid), this.CodeLabel, this.CodeBox, null, null));
+			this.form.bud.Add(this.form.buh("LOT_NO_RULE", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LOT_NO_RULE"), new ValidationHandler(this.form.AlwaysValid), this.AmountLabel, this.AmountBox, null, null));
+			this.form.bud.Add(this.form.buh("MODEL_CD", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("MODEL_CD"), new ValidationHandler(this.form.AlwaysValid), this.DateLabel, this.DateBox, null, null));
 			this.form.buh();
 		}
 
@@ -129,7 +129,7 @@ namespace App.Records
 		{
 			if (this.form.buf == EditMode.Edit || this.form.buf == EditMode.Delete)
 			{
-				this.form.bud[this.form.nqf("LINE_CD")].Editor.IsEnabled = false;
+				this.form.bud[this.form.IndexOf("LINE_CD")].Editor.IsEnabled = false;
 				if (this.form.buf == EditMode.Delete)
 				{
 					foreach (InputField field in this.form.bud)

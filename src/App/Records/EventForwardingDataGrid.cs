@@ -86,6 +86,5 @@ namespace App.Records
       }
     }
 
-    public void jum(int index) => SelectRow(index);
   }
 }

@@ -108,7 +108,7 @@ namespace App.Records
             new ShortcutBinding2
             {
                key = Key.F1,
-               handler = form.npz,
+               handler = form.PickDateForCurrent,
             },
          }, null));
          form.buh();
@@ -139,7 +139,7 @@ namespace App.Records
                printDate = DateTime.Now;
                printer = new ReportPrinter(this, Title, PageOrientation3.Portrait, PageOrientation2.Landscape, null, Alignment.Portrait, (string)content.sourceBox.SelectedValue == "Velsavex.TrainTestInfo.2.nx1" ? Orientation2.Landscape : Orientation2.Portrait, pageRow.GetLeft(), folder, helpers.ConvertSymbols(Title) + "Velsavex.TrainTestInfo.2.ni10" + helpers.FormatDateTimeSeparated(DateTime.Now) + ((string)content.sourceBox.SelectedValue == "Velsavex.TrainTestInfo.2.nx1" ? "Velsavex.TrainTestInfo.2.ni11" : "Velsavex.TrainTestInfo.2.ni12"));
                string value = "Velsavex.TrainTestInfo.2.ni13";
-               List<ReportRow2> list = reportBuilder.BuildRecords(form.nqe("Velsavex.TrainTestInfo.2.ni2"));
+               List<ReportRow2> list = reportBuilder.BuildRecords(form.GetDate("Velsavex.TrainTestInfo.2.ni2"));
                QueryParameter parameter = new QueryParameter();
                parameter.Name = "Velsavex.TrainTestInfo.2.nx3";
                parameter.Value = reportBuilder.SaveEntry("Velsavex.TrainTestInfo.2.ni1i", null, null, null);
@@ -156,47 +156,47 @@ namespace App.Records
                   if (selected.Item == "Velsavex.TrainTestInfo.2.nx2" || selected.Item == "Velsavex.TrainTestInfo.2.nx4")
                   {
                      printer.sj(firstLayout, list, 0, list.Count);
-                     printer.nhu();
-                     printer.nia();
+                     printer.BeginPage();
+                     printer.PrintRows();
                      if (selected.Item == "Velsavex.TrainTestInfo.2.nx2")
                      {
-                        printer.nic();
+                        printer.PrintFooter();
                      }
-                     printer.nhz();
+                     printer.EndPage();
                   }
 
                   if (selected.Item == "Velsavex.TrainTestInfo.2.nx2" || selected.Item == "Velsavex.TrainTestInfo.2.nx3")
                   {
                      printer.sj(secondLayout, list, 0, list.Count);
-                     printer.nhu();
-                     printer.nia();
+                     printer.BeginPage();
+                     printer.PrintRows();
                      if (selected.Item == "Velsavex.TrainTestInfo.2.nx2")
                      {
-                        printer.nic();
+                        printer.PrintFooter();
                      }
-                     printer.nhz();
+                     printer.EndPage();
                   }
 
                   if (selected.Item == "Velsavex.TrainTestInfo.2.nx2" || selected.Item == "Velsavex.TrainTestInfo.2.nx5")
                   {
                      printer.sj(thirdLayout, list, 0, list.Count);
-                     printer.nhu();
-                     printer.nia();
+                     printer.BeginPage();
+                     printer.PrintRows();
                      if (selected.Item == "Velsavex.TrainTestInfo.2.nx2")
                      {
-                        printer.nic();
+                        printer.PrintFooter();
                      }
-                     printer.nhz();
+                     printer.EndPage();
                   }
 
                   myQuery.Skip();
                }
                myQuery.FreeQuery();
-               printer.nib();
-               printer.sm();
-               if (printer.nhx() > 0)
+               printer.WriteDocument();
+               printer.CloseDocument();
+               if (printer.GetPageCount() > 0)
                {
-                  printer.nhv();
+                  printer.ShowDocument();
                }
             }
          }

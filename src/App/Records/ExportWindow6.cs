@@ -668,10 +668,10 @@ namespace App.Records
 				bub = ExtraOptionControl,
 				buc = SaveButton
 			};
-			form.bud.Add(form.buh(StringTable.akd(-598121586), key, new ValidationHandler(form.bup), KeyLabel, KeyBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598121572), code, new ValidationHandler(form.bur), CodeLabel, CodeBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598121558), (view.PendingAction == EditMode.New) ? string.Empty : view.GetSelectedValue(StringTable.akd(-598121558)), new ValidationHandler(form.bup), DescriptionLabel, DescriptionBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598121544), (view.PendingAction == EditMode.New) ? string.Empty : view.GetSelectedValue(StringTable.akd(-598121544)), new ValidationHandler(form.bur), NoteLabel, NoteBox, null, null));
+			form.bud.Add(form.buh(StringTable.akd(-598121586), key, new ValidationHandler(form.AlwaysValid), KeyLabel, KeyBox, null, null));
+			form.bud.Add(form.buh(StringTable.akd(-598121572), code, new ValidationHandler(form.ValidateRequired), CodeLabel, CodeBox, null, null));
+			form.bud.Add(form.buh(StringTable.akd(-598121558), (view.PendingAction == EditMode.New) ? string.Empty : view.GetSelectedValue(StringTable.akd(-598121558)), new ValidationHandler(form.AlwaysValid), DescriptionLabel, DescriptionBox, null, null));
+			form.bud.Add(form.buh(StringTable.akd(-598121544), (view.PendingAction == EditMode.New) ? string.Empty : view.GetSelectedValue(StringTable.akd(-598121544)), new ValidationHandler(form.ValidateRequired), NoteLabel, NoteBox, null, null));
 			form.buh();
 		}
 
@@ -752,8 +752,8 @@ namespace App.Records
 		{
 			if (form.buf == EditMode.Edit || form.buf == EditMode.Delete)
 			{
-				form.bud[form.nqf(StringTable.akd(-598121586))].Editor.IsEnabled = false;
-				form.bud[form.nqf(StringTable.akd(-598121572))].Editor.IsEnabled = false;
+				form.bud[form.IndexOf(StringTable.akd(-598121586))].Editor.IsEnabled = false;
+				form.bud[form.IndexOf(StringTable.akd(-598121572))].Editor.IsEnabled = false;
 				if (form.buf == EditMode.Delete)
 				{
 					foreach (InputField field in form.bud)

@@ -97,7 +97,7 @@ namespace App.Records
 
         private void OnWindowLoaded(object sender, RoutedEventArgs e)
         {
-            firstGrid.RecordGrid.jum(0);
+            firstGrid.RecordGrid.SelectRow(0);
         } // proc.
 
         public static string InsertRecord(QueryView sender)

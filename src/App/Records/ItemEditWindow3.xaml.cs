@@ -72,14 +72,14 @@ namespace App.Records
                 , null));
             form.bud.Add(form.buh(StringTable.akd(-598048910)
                 , (view.PendingAction == EditMode.InsertOper ? helpers.FormatDate(now) : view.GetSelectedValue(StringTable.akd(-598048910)))
-                , new ValidationHandler(form.bup)
+                , new ValidationHandler(form.AlwaysValid)
                 , dateLabel
                 , dateTextBox
                 , null
                 , null));
             form.bud.Add(form.buh(StringTable.akd(-598049024)
                 , (view.PendingAction == EditMode.InsertOper ? helpers.FormatTime(now) : view.GetSelectedValue(StringTable.akd(-598049024)))
-                , new ValidationHandler(form.bup)
+                , new ValidationHandler(form.AlwaysValid)
                 , descriptionLabel
                 , descriptionTextBox
                 , null
@@ -87,7 +87,7 @@ namespace App.Records
 
             form.bud.Add(form.buh(StringTable.akd(-598048994)
                 , (view.PendingAction == EditMode.InsertOper ? string.Empty : view.GetSelectedValue(StringTable.akd(-598048994)))
-                , new ValidationHandler(form.bup)
+                , new ValidationHandler(form.AlwaysValid)
                 , noteLabel
                 , noteTextBox
                 , null
@@ -96,7 +96,7 @@ namespace App.Records
 
             form.bud.Add(form.buh(StringTable.akd(-598048980)
                 , (view.PendingAction == EditMode.InsertOper ? string.Empty : view.GetSelectedValue(StringTable.akd(-598048980)))
-                , new ValidationHandler(form.bup)
+                , new ValidationHandler(form.AlwaysValid)
                 , referenceLabel
                 , referenceTextBox
                 , new List<ShortcutBinding2>()
@@ -198,12 +198,12 @@ namespace App.Records
         private bool OnFormLoaded()
         {
 
-            form.bud[form.nqf(StringTable.akd(-598048910))].Editor.IsEnabled = false;
-            form.bud[form.nqf(StringTable.akd(-598049024))].Editor.IsEnabled = false;
+            form.bud[form.IndexOf(StringTable.akd(-598048910))].Editor.IsEnabled = false;
+            form.bud[form.IndexOf(StringTable.akd(-598049024))].Editor.IsEnabled = false;
             if (form.buf == EditMode.UpdateOper || form.buf == EditMode.DeleteXOper)
             {
                 validationTextBox.Text = reportBuilder.ReadQueryValue(StringTable.akd(-598204694), StringTable.akd(-598192960), idTextBox.Text, StringTable.akd(-598180562), null);
-                form.bud[form.nqf(StringTable.akd(-598096557))].Editor.IsEnabled = false;
+                form.bud[form.IndexOf(StringTable.akd(-598096557))].Editor.IsEnabled = false;
                 lookupButton.IsEnabled = false;
                 if (form.buf == EditMode.DeleteXOper)
                 {

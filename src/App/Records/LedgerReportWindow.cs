@@ -58,7 +58,7 @@ namespace App.Records
                 new ValidationHandler(formController.bui),
                 DateLabel,
                 StartDateBox,
-                new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(formController.npz), }, },
+                new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(formController.PickDateForCurrent), }, },
                 (TextBox)null));
             formController.bud.Add(formController.buh(
                 StringTable.akd(-598111209),
@@ -71,7 +71,7 @@ namespace App.Records
                 new ValidationHandler(formController.bui),
                 DateLabel,
                 EndDateBox,
-                new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(formController.npz), }, },
+                new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(formController.PickDateForCurrent), }, },
                 (TextBox)null));
             formController.buh();
         }
@@ -126,8 +126,8 @@ namespace App.Records
             string year = reportBuilder.SaveEntry(StringTable.akd(-598187662), null, null, null);
             bool includeEmpty = IncludeEmptyCheck.IsChecked.GetValueOrDefault();
             string partnerCode = CodeBox.Text;
-            DateTime startDate = formController.nqe(StringTable.akd(-598111119)),
-                endDate = formController.nqe(StringTable.akd(-598111209));
+            DateTime startDate = formController.GetDate(StringTable.akd(-598111119)),
+                endDate = formController.GetDate(StringTable.akd(-598111209));
 
             parameters = new List<QueryParameter>();
             double yearTotal = 0d, yearTax = 0d, yearOther = 0d, yearExtra = 0d;

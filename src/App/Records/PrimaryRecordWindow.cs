@@ -82,7 +82,7 @@ namespace App.Records
 
             ehti.bud.Add(ehti.buh(StringTable.akd(-598114388),         // Wid_0002
                     lookupTables.SaveEntry(StringTable.akd(-598187662), null, null, null),
-                    new ValidationHandler(ehti.bup),
+                    new ValidationHandler(ehti.AlwaysValid),
                     NameLabel, NameBox, null, null));
 
             ehti.bud.Add(ehti.buh(StringTable.akd(-598114374),         // Wid_0003
@@ -97,17 +97,17 @@ namespace App.Records
 
             ehti.bud.Add(ehti.buh(StringTable.akd(-598115416),         // Wid_0004
                     dasFrm.PendingAction == EditMode.NEW ? 0d : recordQuery.FieldGetDouble(StringTable.akd(-598115416)),
-                    new ValidationHandler(ehti.bur),
+                    new ValidationHandler(ehti.ValidateRequired),
                     QuantityLabel, AmountBox, null, null));
 
             ehti.bud.Add(ehti.buh(StringTable.akd(-598115372),         // Wid_0005
                     dasFrm.PendingAction == EditMode.NEW ? 0d : recordQuery.FieldGetDouble(StringTable.akd(-598115372)),
-                    new ValidationHandler(ehti.bup),
+                    new ValidationHandler(ehti.AlwaysValid),
                     QuantityLabel, PriceBox, null, null));
 
             ehti.bud.Add(ehti.buh(StringTable.akd(-598114620),         // Wid_0006
                     dasFrm.PendingAction == EditMode.NEW ? 0d : recordQuery.FieldGetDouble(StringTable.akd(-598114620)),
-                    new ValidationHandler(ehti.bup),
+                    new ValidationHandler(ehti.AlwaysValid),
                     TotalLabel, TotalBox, null, null));
 
             ehti.buh();
@@ -226,10 +226,10 @@ namespace App.Records
                 myQuery.FieldPut(StringTable.akd(-598114744), (string)CategoryCombo.SelectedValue);
             }
 
-            myQuery.FieldPut(StringTable.akd(-598115416), ehti.nqd(StringTable.akd(-598115416)), 0, false);
-            myQuery.FieldPut(StringTable.akd(-598115372), ehti.nqd(StringTable.akd(-598115372)), 0, false);
+            myQuery.FieldPut(StringTable.akd(-598115416), ehti.GetNumber(StringTable.akd(-598115416)), 0, false);
+            myQuery.FieldPut(StringTable.akd(-598115372), ehti.GetNumber(StringTable.akd(-598115372)), 0, false);
             myQuery.FieldPut(StringTable.akd(-598115714), dasHelpers.CheckBoxToFlag(ActiveCheckBox));
-            myQuery.FieldPut(StringTable.akd(-598114620), ehti.nqd(StringTable.akd(-598114620)), 0, false);
+            myQuery.FieldPut(StringTable.akd(-598114620), ehti.GetNumber(StringTable.akd(-598114620)), 0, false);
 
             if (ehti.buf == EditMode.NEW) // INSERT
             { sqlResult = myQuery.Insert(ehti.btn, myTransaction); }

@@ -75,7 +75,7 @@ namespace App.Records {
                 bub = null,
                 buc = searchPanel.closeButton
             };
-            form.bud.Add(form.buh(StringTable.akd(-598193154), DateTime.Now, localizer.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ValidationHandler(form.bui), queryLabel, queryTextBox, new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(form.npz) } }));
+            form.bud.Add(form.buh(StringTable.akd(-598193154), DateTime.Now, localizer.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ValidationHandler(form.bui), queryLabel, queryTextBox, new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }));
             form.buh();
         }
         #endregion
@@ -99,7 +99,7 @@ namespace App.Records {
                         mfilter.sj(true);
                         String query01 = StringTable.akd(-598198409);
                         String query99 = StringTable.akd(-598199103);
-                        var flistvalue = reports.BuildMonthlySummaryRows(form.nqe(StringTable.akd(-598193154)));
+                        var flistvalue = reports.BuildMonthlySummaryRows(form.GetDate(StringTable.akd(-598193154)));
                         var records = connection.AddQuery(string.Format(query01, mselect), new List<QueryParameter>(), true);
                         var qrauy = new int[,] { { 1, 40 }, { 41, 100 }, { 101, 140 }, { 141, 180 } };
                         string[] htitle = new string[] { StringTable.akd(-598199481), StringTable.akd(-598199443), StringTable.akd(-598199430), StringTable.akd(-598199551) };
@@ -107,31 +107,31 @@ namespace App.Records {
                             reports.ClearRowsFromIndex6(flistvalue);
                             reports.FillDetailRow(flistvalue, records, detailSetting, includeIdCheck.IsChecked.GetValueOrDefault(), exportCheck.IsChecked.GetValueOrDefault(), includeTotalsCheck.IsChecked.GetValueOrDefault(), includeNotesCheck.IsChecked.GetValueOrDefault(), filterTextBox.Text);
                             mfilter.sj(sectionHeader, flistvalue, 0, flistvalue.Count);
-                            mfilter.nhu();
-                            mfilter.nia();
-                            mfilter.nic();
+                            mfilter.BeginPage();
+                            mfilter.PrintRows();
+                            mfilter.PrintFooter();
                             int my = 0;
                             if(exportCheck.IsChecked == false && sendCopyCheck.IsChecked.GetValueOrDefault()) {
                                 var montsdate01 = connection.AddQuery(query99, new List<QueryParameter> { new QueryParameter { Name = StringTable.akd(-598199479), Value = records.FieldGet(StringTable.akd(-598192960)) } }, true);
                                 if(montsdate01.Status) {
                                     for(int i = 0; i < htitle.Length; i++) {
-                                        mfilter.sj(new Bounds { Left = qrauy[i, 0], Top = x + my * b, Width = qrauy[i, 1], Height = x + my * b + b }, htitle[i], mfilter.nid(3), Color.FromRgb(0, 0, 0), i != 3 ? TextAlignment.Left : TextAlignment.Right);
+                                        mfilter.sj(new Bounds { Left = qrauy[i, 0], Top = x + my * b, Width = qrauy[i, 1], Height = x + my * b + b }, htitle[i], mfilter.GetFont(3), Color.FromRgb(0, 0, 0), i != 3 ? TextAlignment.Left : TextAlignment.Right);
                                     }
-                                    mfilter.sk(0, x + b, 190, x + b, Color.FromRgb(0, 0, 0));
+                                    mfilter.DrawLine(0, x + b, 190, x + b, Color.FromRgb(0, 0, 0));
                                     while(montsdate01.Status && my < 240) {
                                         my++;
-                                        mfilter.sj(new Bounds { Left = qrauy[0, 0], Top = x + my * b, Width = qrauy[0, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598180097)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
-                                        mfilter.sj(new Bounds { Left = qrauy[1, 0], Top = x + my * b, Width = qrauy[1, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199533)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
-                                        mfilter.sj(new Bounds { Left = qrauy[2, 0], Top = x + my * b, Width = qrauy[2, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199519)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
-                                        mfilter.sj(new Bounds { Left = qrauy[3, 0], Top = x + my * b, Width = qrauy[3, 1], Height = x + my * b + b }, montsdate01.FieldGetDouble(StringTable.akd(-598199489)).ToString(StringTable.akd(-598192888)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Right);
+                                        mfilter.sj(new Bounds { Left = qrauy[0, 0], Top = x + my * b, Width = qrauy[0, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598180097)), mfilter.GetFont(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
+                                        mfilter.sj(new Bounds { Left = qrauy[1, 0], Top = x + my * b, Width = qrauy[1, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199533)), mfilter.GetFont(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
+                                        mfilter.sj(new Bounds { Left = qrauy[2, 0], Top = x + my * b, Width = qrauy[2, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199519)), mfilter.GetFont(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
+                                        mfilter.sj(new Bounds { Left = qrauy[3, 0], Top = x + my * b, Width = qrauy[3, 1], Height = x + my * b + b }, montsdate01.FieldGetDouble(StringTable.akd(-598199489)).ToString(StringTable.akd(-598192888)), mfilter.GetFont(2), Color.FromRgb(0, 0, 0), TextAlignment.Right);
                                         if(montsdate01.FieldGet(StringTable.akd(-598199347)) == StringTable.akd(-598180542)) {
                                             {
                                                 my++;
                                                 string amon = reports.ReadQueryValue(StringTable.akd(-598199333), StringTable.akd(-598203769), montsdate01.FieldGet(StringTable.akd(-598199340)), StringTable.akd(-598180097), null);
-                                                mfilter.sj(new Bounds { Left = qrauy[0, 0], Top = x + my * b, Width = qrauy[0, 1], Height = x + my * b + b }, amon, mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
-                                                mfilter.sj(new Bounds { Left = qrauy[1, 0], Top = x + my * b, Width = qrauy[1, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199326)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
-                                                mfilter.sj(new Bounds { Left = qrauy[2, 0], Top = x + my * b, Width = qrauy[2, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199312)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
-                                                mfilter.sj(new Bounds { Left = qrauy[3, 0], Top = x + my * b, Width = qrauy[3, 1], Height = x + my * b + b }, montsdate01.FieldGetDouble(StringTable.akd(-598199410)).ToString(StringTable.akd(-598192888)), mfilter.nid(2), Color.FromRgb(0, 0, 0), TextAlignment.Right);
+                                                mfilter.sj(new Bounds { Left = qrauy[0, 0], Top = x + my * b, Width = qrauy[0, 1], Height = x + my * b + b }, amon, mfilter.GetFont(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
+                                                mfilter.sj(new Bounds { Left = qrauy[1, 0], Top = x + my * b, Width = qrauy[1, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199326)), mfilter.GetFont(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
+                                                mfilter.sj(new Bounds { Left = qrauy[2, 0], Top = x + my * b, Width = qrauy[2, 1], Height = x + my * b + b }, montsdate01.FieldGet(StringTable.akd(-598199312)), mfilter.GetFont(2), Color.FromRgb(0, 0, 0), TextAlignment.Left);
+                                                mfilter.sj(new Bounds { Left = qrauy[3, 0], Top = x + my * b, Width = qrauy[3, 1], Height = x + my * b + b }, montsdate01.FieldGetDouble(StringTable.akd(-598199410)).ToString(StringTable.akd(-598192888)), mfilter.GetFont(2), Color.FromRgb(0, 0, 0), TextAlignment.Right);
                                             }
                                         }
                                         montsdate01.Skip();
@@ -139,14 +139,14 @@ namespace App.Records {
                                 }
                                 montsdate01.FreeQuery();
                             }
-                            mfilter.nhz();
+                            mfilter.EndPage();
                             records.Skip();
                         }
                         records.FreeQuery();
-                        mfilter.nib();
-                        mfilter.sm();
-                        if(mfilter.nhx() > 0) {
-                            mfilter.nhv();
+                        mfilter.WriteDocument();
+                        mfilter.CloseDocument();
+                        if(mfilter.GetPageCount() > 0) {
+                            mfilter.ShowDocument();
                         }
                     }
                 }

@@ -79,7 +79,7 @@ namespace App.Records
                     }
                 },null));
             this.form.bud.Add(this.form.buh(StringTable.akd(-598110005), second, this.ValidateSecond, this.SecondLabel, this.SecondBox));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598109998), arg.PendingAction == EditMode.please_insert ? string.Empty : arg.GetSelectedValue(StringTable.akd(-598109998)), this.form.bur, this.ThirdLabel, this.ThirdBox));
+            this.form.bud.Add(this.form.buh(StringTable.akd(-598109998), arg.PendingAction == EditMode.please_insert ? string.Empty : arg.GetSelectedValue(StringTable.akd(-598109998)), this.form.ValidateRequired, this.ThirdLabel, this.ThirdBox));
             this.form.buh();
         }
         private bool OnIdentityKey()
@@ -246,8 +246,8 @@ namespace App.Records
             this.MessageBox.Text = this.view.ParentView.GetSelectedValue(StringTable.akd(-598109731));
             this.PickButton.IsEnabled = false;
             this.BrowseButton.IsEnabled = false;
-            this.form.bud[this.form.nqf(StringTable.akd(-598109783))].Editor.IsEnabled = false;
-            this.form.bud[this.form.nqf(StringTable.akd(-598110005))].Editor.IsEnabled = false;
+            this.form.bud[this.form.IndexOf(StringTable.akd(-598109783))].Editor.IsEnabled = false;
+            this.form.bud[this.form.IndexOf(StringTable.akd(-598110005))].Editor.IsEnabled = false;
             if (this.form.buf != EditMode.please_delete)
             {
                 return true;

@@ -83,33 +83,33 @@ namespace App.Records
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupId}
                 }));
-            frmContext.bud.Add(frmContext.buh("ID3", adding ? string.Empty : qry.FieldGet("ID3"), frmContext.bur, NameLabel, NameBox));
-            frmContext.bud.Add(frmContext.buh("ID2", adding ? string.Empty : qry.FieldGet("ID2"), frmContext.bur, CodeLabel, CodeBox));
-            frmContext.bud.Add(frmContext.buh("ID1", adding ? xml.Localize(StringTable.akd(-598095074)) : qry.FieldGet("ID1"), frmContext.bup, TitleLabel, TitleBox));
-            frmContext.bud.Add(frmContext.buh("ID0", adding ? string.Empty : qry.FieldGet("ID0"), frmContext.bur, DescriptionLabel, DescriptionBox));
+            frmContext.bud.Add(frmContext.buh("ID3", adding ? string.Empty : qry.FieldGet("ID3"), frmContext.ValidateRequired, NameLabel, NameBox));
+            frmContext.bud.Add(frmContext.buh("ID2", adding ? string.Empty : qry.FieldGet("ID2"), frmContext.ValidateRequired, CodeLabel, CodeBox));
+            frmContext.bud.Add(frmContext.buh("ID1", adding ? xml.Localize(StringTable.akd(-598095074)) : qry.FieldGet("ID1"), frmContext.AlwaysValid, TitleLabel, TitleBox));
+            frmContext.bud.Add(frmContext.buh("ID0", adding ? string.Empty : qry.FieldGet("ID0"), frmContext.ValidateRequired, DescriptionLabel, DescriptionBox));
             frmContext.bud.Add(frmContext.buh("BIRTHDAY", adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate("BIRTHDAY")), frmContext.bui, DateLabel, DateBox));
-            frmContext.bud.Add(frmContext.buh("FILES", adding ? string.Empty : qry.FieldGet("FILES"), frmContext.bur, OwnerLabel, OwnerBox));
+            frmContext.bud.Add(frmContext.buh("FILES", adding ? string.Empty : qry.FieldGet("FILES"), frmContext.ValidateRequired, OwnerLabel, OwnerBox));
             frmContext.bud.Add(frmContext.buh("CHKSYS", adding ? string.Empty : qry.FieldGet("CHKSYS"), ValidateContact, ContactLabel, ContactBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupContact, trigger = ContactLookupButton}
                 }));
-            frmContext.bud.Add(frmContext.buh("NAME", adding ? string.Empty : qry.FieldGet("NAME"), frmContext.bur, Address1Label, Address1Box));
-            frmContext.bud.Add(frmContext.buh("CHILD0", adding ? string.Empty : qry.FieldGet("CHILD0"), frmContext.bur, Address2Label, Address2Box));
-            frmContext.bud.Add(frmContext.buh("CHILD1", adding ? string.Empty : qry.FieldGet("CHILD1"), frmContext.bur, CityLabel, CombinedCodeBox));
+            frmContext.bud.Add(frmContext.buh("NAME", adding ? string.Empty : qry.FieldGet("NAME"), frmContext.ValidateRequired, Address1Label, Address1Box));
+            frmContext.bud.Add(frmContext.buh("CHILD0", adding ? string.Empty : qry.FieldGet("CHILD0"), frmContext.ValidateRequired, Address2Label, Address2Box));
+            frmContext.bud.Add(frmContext.buh("CHILD1", adding ? string.Empty : qry.FieldGet("CHILD1"), frmContext.ValidateRequired, CityLabel, CombinedCodeBox));
             frmContext.bud.Add(frmContext.buh("MOBILE", adding ? string.Empty : qry.FieldGet("MOBILE"), CombineCodeParts, PartOneLabel, PartOneBox));
             frmContext.bud.Add(frmContext.buh("PHONE1", adding ? string.Empty : qry.FieldGet("PHONE1"), CombineCodeParts, PartTwoLabel, PartTwoBox));
             frmContext.bud.Add(frmContext.buh("PHONE", adding ? string.Empty : qry.FieldGet("PHONE"), CombineCodeParts, PartThreeLabel, PartThreeBox));
-            frmContext.bud.Add(frmContext.buh("EMAIL", adding ? string.Empty : qry.FieldGet("EMAIL"), frmContext.bup, ReferenceLabel, ReferenceBox));
+            frmContext.bud.Add(frmContext.buh("EMAIL", adding ? string.Empty : qry.FieldGet("EMAIL"), frmContext.AlwaysValid, ReferenceLabel, ReferenceBox));
             frmContext.bud.Add(frmContext.buh(StringTable.akd(-598193081), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598193081)), ValidateStart, StartLabel, StartDateBox));
             frmContext.bud.Add(frmContext.buh(StringTable.akd(-598191976), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598191976)), ValidateEnd, EndLabel, EndDateBox));
             frmContext.bud.Add(frmContext.buh(StringTable.akd(-598192643), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598192643)), ValidatePhone, PhoneLabel, PhoneBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131350), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131350)), frmContext.bur, ValueLabel, ValueBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131336), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131336)), frmContext.bup, LimitLabel, LimitBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131338), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131338)), frmContext.bup, RateLabel, RateBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155777), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155777)), frmContext.bup, ScaleLabel, ScaleBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155821), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155821)), frmContext.bup, WidthLabel, WidthBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155807), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155807)), frmContext.bup, HeightLabel, HeightBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598167193), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598167193)), frmContext.bup, DepthLabel, DepthBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131350), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131350)), frmContext.ValidateRequired, ValueLabel, ValueBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131336), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131336)), frmContext.AlwaysValid, LimitLabel, LimitBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131338), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131338)), frmContext.AlwaysValid, RateLabel, RateBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155777), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155777)), frmContext.AlwaysValid, ScaleLabel, ScaleBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155821), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155821)), frmContext.AlwaysValid, WidthLabel, WidthBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155807), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155807)), frmContext.AlwaysValid, HeightLabel, HeightBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598167193), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598167193)), frmContext.AlwaysValid, DepthLabel, DepthBox));
             frmContext.bud.Add(frmContext.buh(StringTable.akd(-598114948), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598114948)), ValidateItemCode, ListLabel, ItemCodeBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupItemCode, trigger = ItemCodeButton}
@@ -122,7 +122,7 @@ namespace App.Records
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = OpenPostalSearch, trigger = PostalCodeButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598115048), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598115048)), frmContext.buk, ListLabel, RegionBox,
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598115048), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598115048)), frmContext.PadCurrentLeft, ListLabel, RegionBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = OpenRegionSearch, trigger = RegionButton}
                 }));
@@ -146,7 +146,7 @@ namespace App.Records
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupOwnerName, trigger = OwnerNameButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598192743), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598192743)), frmContext.bup, TotalLabel, TotalBox,
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598192743), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598192743)), frmContext.AlwaysValid, TotalLabel, TotalBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = FillTotal, trigger = TotalButton},
                     new KeyBinding {key = Key.F2, handler = FillTotalSecond, trigger = TotalSecondButton}
@@ -167,15 +167,15 @@ namespace App.Records
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupHandling, trigger = HandlingButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131212), adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate(StringTable.akd(-598131212))), frmContext.buj, ExpiryLabel, ExpiryBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598135498), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598135498)), frmContext.bup, ReviewLabel, ReviewBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131212), adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate(StringTable.akd(-598131212))), frmContext.ValidateOptionalDate, ExpiryLabel, ExpiryBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598135498), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598135498)), frmContext.AlwaysValid, ReviewLabel, ReviewBox));
             frmContext.bud.Add(frmContext.buh(StringTable.akd(-598138753), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598138753)), ValidateClosed, ClosedLabel, ClosedBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = PickClosed}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131224), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598131224)), frmContext.bup, ApprovedLabel, ApprovedBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131224), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598131224)), frmContext.AlwaysValid, ApprovedLabel, ApprovedBox));
             frmContext.bud.Add(frmContext.buh(StringTable.akd(-598202092), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598202092)), ValidateShip, ShipLabel, ShipBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131238), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598131238)), frmContext.bup, RefundLabel, RefundBox));
+            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131238), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598131238)), frmContext.AlwaysValid, RefundLabel, RefundBox));
             frmContext.buh();
         }
 

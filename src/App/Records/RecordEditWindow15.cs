@@ -59,9 +59,9 @@ namespace App.Records
 				buc = saveButton
 			};
 			form.bud.Add(form.buh(StringTable.akd(-598091461), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598091461)), new ValidationHandler(ValidateId), idLabel, idBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598091319), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598091319)), new ValidationHandler(form.bur), nameLabel, nameBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598049435), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598049435)), new ValidationHandler(form.bup), priceLabel, priceBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598049421), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598049421)), new ValidationHandler(form.bup), quantityLabel, quantityBox, null, null));
+			form.bud.Add(form.buh(StringTable.akd(-598091319), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598091319)), new ValidationHandler(form.ValidateRequired), nameLabel, nameBox, null, null));
+			form.bud.Add(form.buh(StringTable.akd(-598049435), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598049435)), new ValidationHandler(form.AlwaysValid), priceLabel, priceBox, null, null));
+			form.bud.Add(form.buh(StringTable.akd(-598049421), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598049421)), new ValidationHandler(form.AlwaysValid), quantityLabel, quantityBox, null, null));
 			form.buh();
 		}
 
@@ -126,7 +126,7 @@ namespace App.Records
 		{
 			if (form.buf == EditMode.Edit || form.buf == EditMode.Delete)
 			{
-				form.bud[form.nqf(StringTable.akd(-598091461))].Editor.IsEnabled = false;
+				form.bud[form.IndexOf(StringTable.akd(-598091461))].Editor.IsEnabled = false;
 				if (form.buf == EditMode.Delete)
 				{
 					foreach (InputField item in form.bud)

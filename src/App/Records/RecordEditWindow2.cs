@@ -59,7 +59,7 @@ namespace App.Records
                     handler = new KeyHandler(ShowLookup)
                 }
             }, null));
-            form.bud.Add(form.buh("Descrição", queryView.PendingAction == EditMode.nvModel ? string.Empty : queryView.GetSelectedValue("Descrição"), new ValidationHandler(form.bur), ValueLabel, ValueBox, null, null));
+            form.bud.Add(form.buh("Descrição", queryView.PendingAction == EditMode.nvModel ? string.Empty : queryView.GetSelectedValue("Descrição"), new ValidationHandler(form.ValidateRequired), ValueLabel, ValueBox, null, null));
             form.buh();
         }
 
@@ -140,7 +140,7 @@ namespace App.Records
         {
             if (form.buf == EditMode.nvEdit || form.buf == EditMode.nvDelete)
             {
-                form.bud[form.nqf("Código")].Editor.IsEnabled = false;
+                form.bud[form.IndexOf("Código")].Editor.IsEnabled = false;
             }
 
             if (form.buf == EditMode.nvDelete)

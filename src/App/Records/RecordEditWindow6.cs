@@ -76,7 +76,7 @@ namespace App.Records {
 					handler = new KeyHandler(this.ShowCodeLookup)
 				}
 			}, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598053151), (strartupInfo.PendingAction == EditMode.Insert) ? string.Empty : strartupInfo.GetSelectedValue(StringTable.akd(-598053151)), new ValidationHandler(this.form.bur), this.nameLabel, this.nameBox, null, null));
+			this.form.bud.Add(this.form.buh(StringTable.akd(-598053151), (strartupInfo.PendingAction == EditMode.Insert) ? string.Empty : strartupInfo.GetSelectedValue(StringTable.akd(-598053151)), new ValidationHandler(this.form.ValidateRequired), this.nameLabel, this.nameBox, null, null));
 			this.form.buh();
 		}
 
@@ -180,7 +180,7 @@ namespace App.Records {
 		{
 			if (this.form.buf == EditMode.Update || this.form.buf == EditMode.Delete)
 			{
-				this.form.bud[this.form.nqf(StringTable.akd(-598053178))].Editor.IsEnabled = false;
+				this.form.bud[this.form.IndexOf(StringTable.akd(-598053178))].Editor.IsEnabled = false;
 				if (this.form.buf == EditMode.Delete)
 				{
 					foreach (InputField current in this.form.bud)

@@ -55,11 +55,11 @@ namespace App.Records {
                 buc = saveButton
             };
             #region "Parameters Group"
-            fmm.bud.Add(fmm.buh(StringTable.akd(-598121917), id, new ValidationHandler(fmm.bup), firstLabel, firstTextBox));
-            fmm.bud.Add(fmm.buh(StringTable.akd(-598121903), desc, new ValidationHandler(fmm.bur), secondLabel, secondTextBox));
+            fmm.bud.Add(fmm.buh(StringTable.akd(-598121917), id, new ValidationHandler(fmm.AlwaysValid), firstLabel, firstTextBox));
+            fmm.bud.Add(fmm.buh(StringTable.akd(-598121903), desc, new ValidationHandler(fmm.ValidateRequired), secondLabel, secondTextBox));
             #endregion
             #region "Parameters Single"
-            fmm.bud.Add(fmm.buh(StringTable.akd(-598121873), parentForm.PendingAction == EditMode.Insert ? string.Empty : parentForm.GetSelectedValue(StringTable.akd(-598121873)), new ValidationHandler(fmm.bup), thirdLabel, thirdTextBox));
+            fmm.bud.Add(fmm.buh(StringTable.akd(-598121873), parentForm.PendingAction == EditMode.Insert ? string.Empty : parentForm.GetSelectedValue(StringTable.akd(-598121873)), new ValidationHandler(fmm.AlwaysValid), thirdLabel, thirdTextBox));
             #endregion
             fmm.buh();
         }
@@ -98,8 +98,8 @@ namespace App.Records {
         }
         private bool PrepareFields() {
             if(fmm.buf == EditMode.Edit || fmm.buf == EditMode.Delete) {
-                fmm.bud[fmm.nqf(StringTable.akd(-598121917))].Editor.IsEnabled = false;
-                fmm.bud[fmm.nqf(StringTable.akd(-598121903))].Editor.IsEnabled = false;
+                fmm.bud[fmm.IndexOf(StringTable.akd(-598121917))].Editor.IsEnabled = false;
+                fmm.bud[fmm.IndexOf(StringTable.akd(-598121903))].Editor.IsEnabled = false;
                 if(fmm.buf == EditMode.Delete) {
                     foreach(InputField order in fmm.bud) {
                         order.Editor.IsEnabled = false;

@@ -96,7 +96,7 @@ namespace App.Records {
 
         #region "Events"
         private void OnWindowLoaded(object sender, RoutedEventArgs e) {
-            primaryGrid.RecordGrid.jum(0);
+            primaryGrid.RecordGrid.SelectRow(0);
         }
 
         public static string OpenFilterWindow(QueryView sender) {

@@ -156,7 +156,7 @@ namespace App.Records
             this.placeValue = this.queries.SaveEntry(StringTable.akd(-598180885), null, null, null);
             this.footerValue = this.queries.SaveEntry(StringTable.akd(-598188806), null, null, null);
             this.form = new RecordForm { btn = string.Empty, btw = this, bua = new RefreshHandler(this.RefreshOptions), buf = EditMode.Report, btz = new SaveHandler(this.PrintReport), bub = null, buc = this.OptionsPanel.closeButton };
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598188918), System.DateTime.Now, this.localizer.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.bui), this.queryLabel, this.QueryBox, new System.Collections.Generic.List<KeyBinding>() { new KeyBinding() { key = System.Windows.Input.Key.F1, handler = new KeyHandler(this.form.npz) } }, null));
+            this.form.bud.Add(this.form.buh(StringTable.akd(-598188918), System.DateTime.Now, this.localizer.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.bui), this.queryLabel, this.QueryBox, new System.Collections.Generic.List<KeyBinding>() { new KeyBinding() { key = System.Windows.Input.Key.F1, handler = new KeyHandler(this.form.PickDateForCurrent) } }, null));
             this.form.buh();
         }
 
@@ -212,7 +212,7 @@ namespace App.Records
                     double firstTotal;
                     double secondTotal;
                     string filePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName), string.Format(StringTable.akd(-598188902), this.helper.ConvertSymbols(this.placeValue)));
-                    this.reportDate = this.form.nqe(StringTable.akd(-598188918));
+                    this.reportDate = this.form.GetDate(StringTable.akd(-598188918));
                     fontName = this.queries.SaveEntry(StringTable.akd(-598189237), null, null, null);
                     this.page.Row = 999;
                     this.page.SetBottom(0);
@@ -228,27 +228,27 @@ namespace App.Records
                     {
                         this.writer = new PageWriter(this, this.localizer.Localize(StringTable.akd(-598189177)), PageFormat.Default, PageOrientation2.Portrait, new System.Action(this.OnNewPage), PaperSize.A4, ((string)(this.OptionsPanel.sourceBox.SelectedValue) == StringTable.akd(-598183685)) ? Alignment.Landscape : Alignment.Portrait, this.page.GetLeft(), filePath, StringTable.akd(-598189168) + this.headerValue + (((string)(this.OptionsPanel.sourceBox.SelectedValue) == StringTable.akd(-598183685)) ? StringTable.akd(-598183804) : StringTable.akd(-598180932)));
                         this.titleStyle = new TextStyle { Name = fontName, ccr = new System.Windows.Media.FontFamily(fontName) };
-                        this.titleStyle.ccu(true);
-                        this.titleStyle.cct(false);
-                        this.titleStyle.ccv(false);
+                        this.titleStyle.SetBold(true);
+                        this.titleStyle.SetItalic(false);
+                        this.titleStyle.SetUnderline(false);
                         this.titleStyle.Size = this.writer.sj(14);
                         this.titleStyle.ccs = this.writer.sj(fontName, false, true, false);
                         this.normalStyle = new TextStyle { Name = fontName, ccr = new System.Windows.Media.FontFamily(fontName) };
-                        this.normalStyle.ccu(false);
-                        this.normalStyle.cct(false);
-                        this.normalStyle.ccv(false);
+                        this.normalStyle.SetBold(false);
+                        this.normalStyle.SetItalic(false);
+                        this.normalStyle.SetUnderline(false);
                         this.normalStyle.Size = this.writer.sj(9);
                         this.normalStyle.ccs = this.writer.sj(fontName, false, false, false);
                         this.boldStyle = new TextStyle { Name = fontName, ccr = new System.Windows.Media.FontFamily(fontName) };
-                        this.boldStyle.ccu(true);
-                        this.boldStyle.cct(false);
-                        this.boldStyle.ccv(false);
+                        this.boldStyle.SetBold(true);
+                        this.boldStyle.SetItalic(false);
+                        this.boldStyle.SetUnderline(false);
                         this.boldStyle.Size = this.writer.sj(9);
                         this.boldStyle.ccs = this.writer.sj(fontName, false, true, false);
                         this.smallStyle = new TextStyle { Name = fontName, ccr = new System.Windows.Media.FontFamily(fontName) };
-                        this.smallStyle.ccu(false);
-                        this.smallStyle.cct(false);
-                        this.smallStyle.ccv(false);
+                        this.smallStyle.SetBold(false);
+                        this.smallStyle.SetItalic(false);
+                        this.smallStyle.SetUnderline(false);
                         this.smallStyle.Size = this.writer.sj(7);
                         this.smallStyle.ccs = this.writer.sj(fontName, false, false, false);
                         this.page.Row = 999;
@@ -327,9 +327,9 @@ namespace App.Records
                             this.AddCell(StringTable.akd(-598192519), System.Windows.TextAlignment.Center, 39.0, 42.0, this.normalStyle);
                             this.AddCell(query.FieldGet(StringTable.akd(-598193081)), System.Windows.TextAlignment.Left, 42.0, 110.0, this.boldStyle);
                             this.page.SetPriority(this.page.GetPriority() + 1);
-                            this.writer.nhu();
-                            this.writer.sk(65, this.page.Row, 65, this.page.GetTop() - 30, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
-                            this.writer.sk(130, this.page.Row, 130, this.page.GetTop() - 30, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
+                            this.writer.BeginPage();
+                            this.writer.DrawLine(65, this.page.Row, 65, this.page.GetTop() - 30, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
+                            this.writer.DrawLine(130, this.page.Row, 130, this.page.GetTop() - 30, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
                             string groupKey;
                             int startRow = this.page.Row;
                             groupKey = query.FieldGet(StringTable.akd(-598195073));
@@ -360,28 +360,28 @@ namespace App.Records
                             }
 
                             this.page.Row = this.page.GetTop() - 30;
-                            this.writer.sk(0, this.page.Row, this.page.GetLeft(), this.page.Row, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
+                            this.writer.DrawLine(0, this.page.Row, this.page.GetLeft(), this.page.Row, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
                             this.writer.sj(this.CreateRect(1, this.page.Row, 20, this.page.Row + this.page.GetRight()), count.ToString(StringTable.akd(-598192888)) + StringTable.akd(-598193052) + this.localizer.Localize(StringTable.akd(-598189403)), this.boldStyle, System.Windows.Media.Color.FromRgb(0, 0, 0), System.Windows.TextAlignment.Left);
                             this.writer.sj(this.CreateRect(35 + (column * 65), this.page.Row, 50 + (column * 65), this.page.Row + this.page.GetRight()), firstTotal.ToString(StringTable.akd(-598192888)), this.boldStyle, System.Windows.Media.Color.FromRgb(0, 0, 0), System.Windows.TextAlignment.Right);
                             this.writer.sj(this.CreateRect(50 + (column * 65), this.page.Row, 64 + (column * 65), this.page.Row + this.page.GetRight()), secondTotal.ToString(StringTable.akd(-598192888)), this.boldStyle, System.Windows.Media.Color.FromRgb(0, 0, 0), System.Windows.TextAlignment.Right);
                             this.page.Row += this.page.GetRight() * 2;
-                            this.writer.sk(0, this.page.Row, this.page.GetLeft(), this.page.Row, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
+                            this.writer.DrawLine(0, this.page.Row, this.page.GetLeft(), this.page.Row, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
                             this.page.Row += this.page.GetRight() * 2;
                             this.writer.sj(this.CreateRect(1, this.page.Row, this.page.GetLeft(), this.page.Row + this.page.GetRight()), this.footerValue + StringTable.akd(-598184856) + this.QueryBox.Text, this.normalStyle, System.Windows.Media.Color.FromRgb(0, 0, 0), System.Windows.TextAlignment.Left);
                             this.page.Row += this.page.GetRight() * 4;
-                            this.writer.sk(0, this.page.Row, 35, this.page.Row, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
-                            this.writer.sk(150, this.page.Row, this.page.GetLeft(), this.page.Row, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
+                            this.writer.DrawLine(0, this.page.Row, 35, this.page.Row, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
+                            this.writer.DrawLine(150, this.page.Row, this.page.GetLeft(), this.page.Row, System.Windows.Media.Color.FromRgb(0, 0, 0), 1);
                             this.writer.sj(this.CreateRect(1, this.page.Row, 35, this.page.Row + this.page.GetRight()), this.localizer.Localize(StringTable.akd(-598189377)), this.normalStyle, System.Windows.Media.Color.FromRgb(0, 0, 0), System.Windows.TextAlignment.Center);
                             this.writer.sj(this.CreateRect(150, this.page.Row, this.page.GetLeft(), this.page.Row + this.page.GetRight()), this.localizer.Localize(StringTable.akd(-598189755)), this.normalStyle, System.Windows.Media.Color.FromRgb(0, 0, 0), System.Windows.TextAlignment.Center);
                             this.writer.sj(this.CreateRect(0, this.page.GetTop() + 1, this.page.GetLeft() - 1, this.page.GetTop() + 1 + this.page.GetRight()), this.localizer.Localize(StringTable.akd(-598195034)), this.smallStyle, System.Windows.Media.Color.FromRgb(0, 0, 0), System.Windows.TextAlignment.Right);
-                            this.writer.nhz();
+                            this.writer.EndPage();
                         }
 
-                        this.writer.nib();
-                        this.writer.sm();
-                        if (this.writer.nhx() > 0)
+                        this.writer.WriteDocument();
+                        this.writer.CloseDocument();
+                        if (this.writer.GetPageCount() > 0)
                         {
-                            this.writer.nhv();
+                            this.writer.ShowDocument();
                         }
                     }
 

@@ -139,7 +139,7 @@ namespace App.Records
 				new ShortcutBinding2
 				{
 					key = Key.F1,
-					handler = form.npz
+					handler = form.PickDateForCurrent
 				}
 			}, null));
 			form.buh();
@@ -228,7 +228,7 @@ namespace App.Records
 				if (text != string.Empty)
 				{
 					string text2 = Path.Combine(Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName), string.Format(StringTable.akd(-598212401), helpers.ConvertSymbols(reportName)));
-					reportDate = form.nqe(StringTable.akd(-598188918));
+					reportDate = form.GetDate(StringTable.akd(-598188918));
 					string fontName = builder.SaveEntry(StringTable.akd(-598211774), null, null, null);
 					page.Row = 999;
 					page.SetBottom(0);
@@ -259,9 +259,9 @@ namespace App.Records
 							Name = fontName,
 							ccr = new FontFamily(fontName)
 						};
-						titleStyle.ccu(true);
-						titleStyle.cct(false);
-						titleStyle.ccv(false);
+						titleStyle.SetBold(true);
+						titleStyle.SetItalic(false);
+						titleStyle.SetUnderline(false);
 						titleStyle.Size = printer.sj(14);
 						titleStyle.ccs = printer.sj(fontName, false, true, false);
 						textStyle = new TextStyle
@@ -269,9 +269,9 @@ namespace App.Records
 							Name = fontName,
 							ccr = new FontFamily(fontName)
 						};
-						textStyle.ccu(false);
-						textStyle.cct(false);
-						textStyle.ccv(false);
+						textStyle.SetBold(false);
+						textStyle.SetItalic(false);
+						textStyle.SetUnderline(false);
 						textStyle.Size = printer.sj(10);
 						textStyle.ccs = printer.sj(fontName, false, false, false);
 						boldStyle = new TextStyle
@@ -279,9 +279,9 @@ namespace App.Records
 							Name = fontName,
 							ccr = new FontFamily(fontName)
 						};
-						boldStyle.ccu(true);
-						boldStyle.cct(false);
-						boldStyle.ccv(false);
+						boldStyle.SetBold(true);
+						boldStyle.SetItalic(false);
+						boldStyle.SetUnderline(false);
 						boldStyle.Size = printer.sj(10);
 						boldStyle.ccs = printer.sj(fontName, false, true, false);
 						smallStyle = new TextStyle
@@ -289,9 +289,9 @@ namespace App.Records
 							Name = fontName,
 							ccr = new FontFamily(fontName)
 						};
-						smallStyle.ccu(false);
-						smallStyle.cct(false);
-						smallStyle.ccv(false);
+						smallStyle.SetBold(false);
+						smallStyle.SetItalic(false);
+						smallStyle.SetUnderline(false);
 						smallStyle.Size = printer.sj(7);
 						smallStyle.ccs = printer.sj(fontName, false, false, false);
 						page.Row = 999;
@@ -358,7 +358,7 @@ namespace App.Records
 						{
 							if (page.Row > page.GetTop() - page.GetRight())
 							{
-								printer.nhu();
+								printer.BeginPage();
 							}
 							string text3 = myQuery.FieldGet(StringTable.akd(-598192960));
 							string text4 = myQuery.FieldGet(StringTable.akd(-598180562));
@@ -381,7 +381,7 @@ namespace App.Records
 								page.Row += page.GetRight();
 								if (page.Row > page.GetTop() - page.GetRight())
 								{
-									printer.nhu();
+									printer.BeginPage();
 								}
 								printer.sj(new Bounds
 								{
@@ -428,14 +428,14 @@ namespace App.Records
 								myQuery.Skip();
 							}
 							page.Row += page.GetRight() + 1;
-							printer.sk(0.0, (double)page.Row, (double)page.GetLeft(), (double)page.Row, Color.FromRgb(0, 0, 0), 1);
+							printer.DrawLine(0.0, (double)page.Row, (double)page.GetLeft(), (double)page.Row, Color.FromRgb(0, 0, 0), 1);
 						}
-						printer.nhz();
-						printer.nib();
-						printer.sm();
-						if (printer.nhx() > 0)
+						printer.EndPage();
+						printer.WriteDocument();
+						printer.CloseDocument();
+						if (printer.GetPageCount() > 0)
 						{
-							printer.nhv();
+							printer.ShowDocument();
 						}
 						if (printCheckBox.IsChecked == true)
 						{

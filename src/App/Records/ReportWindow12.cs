@@ -91,25 +91,25 @@ namespace App.Records
             };
             this.form.bud.Add(this.form.buh(StringTable.akd(-598193270), start, localizer.Localize(StringTable.akd(-598203806)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.bui), startLabel, startYearBox, new List<KeyBinding>
             {
-                new KeyBinding {key = Key.F1, trigger = startHelpButton, handler = new KeyHandler(this.form.npz)}
+                new KeyBinding {key = Key.F1, trigger = startHelpButton, handler = new KeyHandler(this.form.PickDateForCurrent)}
             }, null));
             this.form.bud.Add(this.form.buh(StringTable.akd(-598193235), end, localizer.Localize(StringTable.akd(-598203806)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.bui), startLabel, endYearBox, new List<KeyBinding>
             {
-                new KeyBinding {key = Key.F1, trigger = endHelpButton, handler = new KeyHandler(this.form.npz)}
+                new KeyBinding {key = Key.F1, trigger = endHelpButton, handler = new KeyHandler(this.form.PickDateForCurrent)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598203788), StringTable.akd(-598187976), this.localizer.Localize(StringTable.akd(-598203898)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ActionHandler(this.form.buk), secondLabel, secondStartBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.buh(StringTable.akd(-598203788), StringTable.akd(-598187976), this.localizer.Localize(StringTable.akd(-598203898)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ActionHandler(this.form.PadCurrentLeft), secondLabel, secondStartBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = secondStartHelpButton, handler = new KeyHandler(OpenSecondStartLookup)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598203866), StringTable.akd(-598187979), this.localizer.Localize(StringTable.akd(-598203898)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ActionHandler(this.form.buk), secondLabel, secondEndBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.buh(StringTable.akd(-598203866), StringTable.akd(-598187979), this.localizer.Localize(StringTable.akd(-598203898)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ActionHandler(this.form.PadCurrentLeft), secondLabel, secondEndBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = secondEndHelpButton, handler = new KeyHandler(OpenSecondEndLookup)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598203850), StringTable.akd(-598195545), this.localizer.Localize(StringTable.akd(-598203705)), StringTable.akd(-598187740), 3, 0, StringTable.akd(-598203690), new ActionHandler(this.form.buk), thirdLabel, thirdFromBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.buh(StringTable.akd(-598203850), StringTable.akd(-598195545), this.localizer.Localize(StringTable.akd(-598203705)), StringTable.akd(-598187740), 3, 0, StringTable.akd(-598203690), new ActionHandler(this.form.PadCurrentLeft), thirdLabel, thirdFromBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = thirdFromHelpButton, handler = new KeyHandler(OpenThirdFromLookup)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598203676), StringTable.akd(-598203661), this.localizer.Localize(StringTable.akd(-598203705)), StringTable.akd(-598187740), 3, 0, StringTable.akd(-598203690), new ActionHandler(this.form.buk), thirdLabel, thirdToBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.buh(StringTable.akd(-598203676), StringTable.akd(-598203661), this.localizer.Localize(StringTable.akd(-598203705)), StringTable.akd(-598187740), 3, 0, StringTable.akd(-598203690), new ActionHandler(this.form.PadCurrentLeft), thirdLabel, thirdToBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = thirdToHelpButton, handler = new KeyHandler(OpenThirdToLookup)}
             }, null));
@@ -231,16 +231,16 @@ namespace App.Records
                     this.page.SetBottom(0);
 
                     AddParameter(parameters, StringTable.akd(-598179845), this.year);
-                    AddParameter(parameters, StringTable.akd(-598200347), this.helper.FormatDateSlashed(this.form.nqe(StringTable.akd(-598193270))));
-                    AddParameter(parameters, StringTable.akd(-598200347), this.helper.FormatDateSlashed(this.form.nqe(StringTable.akd(-598193235))));
-                    AddParameter(parameters, StringTable.akd(-598180127), this.form.nqc(StringTable.akd(-598203788)));
-                    AddParameter(parameters, StringTable.akd(-598180127), this.form.nqc(StringTable.akd(-598203866)));
+                    AddParameter(parameters, StringTable.akd(-598200347), this.helper.FormatDateSlashed(this.form.GetDate(StringTable.akd(-598193270))));
+                    AddParameter(parameters, StringTable.akd(-598200347), this.helper.FormatDateSlashed(this.form.GetDate(StringTable.akd(-598193235))));
+                    AddParameter(parameters, StringTable.akd(-598180127), this.form.GetText(StringTable.akd(-598203788)));
+                    AddParameter(parameters, StringTable.akd(-598180127), this.form.GetText(StringTable.akd(-598203866)));
 
                     AddParameter(parameters, StringTable.akd(-598179859), typeFrom);
                     AddParameter(parameters, StringTable.akd(-598179859), typeTo);
 
-                    AddParameter(parameters, StringTable.akd(-598196626), detailed == false && this.form.nqc(StringTable.akd(-598203850)) == StringTable.akd(-598195545) ? StringTable.akd(-598196612) : this.form.nqc(StringTable.akd(-598203850)));
-                    AddParameter(parameters, StringTable.akd(-598196626), this.form.nqc(StringTable.akd(-598203676)));
+                    AddParameter(parameters, StringTable.akd(-598196626), detailed == false && this.form.GetText(StringTable.akd(-598203850)) == StringTable.akd(-598195545) ? StringTable.akd(-598196612) : this.form.GetText(StringTable.akd(-598203850)));
+                    AddParameter(parameters, StringTable.akd(-598196626), this.form.GetText(StringTable.akd(-598203676)));
 
                     if (detailed)
                     {
@@ -258,30 +258,30 @@ namespace App.Records
                     {
                         this.writer = new PageWriter(this, detailed ? localizer.Localize(StringTable.akd(-598196708)) : localizer.Localize(StringTable.akd(-598196618)), PageFormat.A4, PageOrientation2.Portrait, new Action(this.PrintPageHeader), PaperSize.A4, (string)this.parameterPanel.sourceBox.SelectedValue == StringTable.akd(-598183685) ? Alignment.Landscape : Alignment.Portrait, this.page.GetLeft(), fileName, (detailed ? StringTable.akd(-598196686) : StringTable.akd(-598196714)) + this.startYearBox.Text.Replace('.', '-') + StringTable.akd(-598180956) + this.endYearBox.Text.Replace('.', '-') + ((string)this.parameterPanel.sourceBox.SelectedValue == StringTable.akd(-598183685) ? StringTable.akd(-598183804) : StringTable.akd(-598180932)));
                         this.titleStyle = new TextStyle { Name = fontName, ccr = new FontFamily(fontName) };
-                        this.titleStyle.ccu(true);
-                        this.titleStyle.cct(false);
-                        this.titleStyle.ccv(false);
+                        this.titleStyle.SetBold(true);
+                        this.titleStyle.SetItalic(false);
+                        this.titleStyle.SetUnderline(false);
                         this.titleStyle.Size = this.writer.sj(14);
                         this.titleStyle.ccs = this.writer.sj(fontName, false, true, false);
 
                         this.textStyle = new TextStyle { Name = fontName, ccr = new FontFamily(fontName) };
-                        this.textStyle.ccu(false);
-                        this.textStyle.cct(false);
-                        this.textStyle.ccv(false);
+                        this.textStyle.SetBold(false);
+                        this.textStyle.SetItalic(false);
+                        this.textStyle.SetUnderline(false);
                         this.textStyle.Size = this.writer.sj(9);
                         this.textStyle.ccs = this.writer.sj(fontName, false, false, false);
 
                         this.boldStyle = new TextStyle { Name = fontName, ccr = new FontFamily(fontName) };
-                        this.boldStyle.ccu(true);
-                        this.boldStyle.cct(false);
-                        this.boldStyle.ccv(false);
+                        this.boldStyle.SetBold(true);
+                        this.boldStyle.SetItalic(false);
+                        this.boldStyle.SetUnderline(false);
                         this.boldStyle.Size = this.writer.sj(9);
                         this.boldStyle.ccs = this.writer.sj(fontName, false, true, false);
 
                         this.smallStyle = new TextStyle { Name = fontName, ccr = new FontFamily(fontName) };
-                        this.smallStyle.ccu(false);
-                        this.smallStyle.cct(false);
-                        this.smallStyle.ccv(false);
+                        this.smallStyle.SetBold(false);
+                        this.smallStyle.SetItalic(false);
+                        this.smallStyle.SetUnderline(false);
                         this.smallStyle.Size = this.writer.sj(7);
                         this.smallStyle.ccs = this.writer.sj(fontName, false, false, false);
                         this.page.Row = 999;
@@ -324,7 +324,7 @@ namespace App.Records
                         {
                             if (this.page.Row > this.page.GetTop() - this.page.GetRight())
                             {
-                                this.writer.nhu();
+                                this.writer.BeginPage();
                             }
 
                             text = query.FieldGet(detailed ? StringTable.akd(-598180127) : StringTable.akd(-598196548)) + StringTable.akd(-598193052) + query.FieldGet(detailed ? StringTable.akd(-598180097) : StringTable.akd(-598196918));
@@ -388,13 +388,13 @@ namespace App.Records
                             query.Skip();
                         }
 
-                        this.writer.nhz();
-                        this.writer.nib();
-                        this.writer.sm();
+                        this.writer.EndPage();
+                        this.writer.WriteDocument();
+                        this.writer.CloseDocument();
 
-                        if (this.writer.nhx() > 0)
+                        if (this.writer.GetPageCount() > 0)
                         {
-                            this.writer.nhv();
+                            this.writer.ShowDocument();
                         }
                     }
                 }

@@ -76,7 +76,7 @@ namespace App.Records
 
             form.bud.Add(form.buh(StringTable.akd(-598200805)
             , (view.PendingAction == EditMode.InsertOper ? String.Empty : view.GetSelectedValue(StringTable.akd(-598200805)))
-                , new ValidationHandler(form.bur)
+                , new ValidationHandler(form.ValidateRequired)
                 , descriptionLabel
                 , descriptionTextBox
                 , null
@@ -84,7 +84,7 @@ namespace App.Records
 
             form.bud.Add(form.buh(StringTable.akd(-598055656)
             , (view.PendingAction == EditMode.InsertOper ? String.Empty : view.GetSelectedValue(StringTable.akd(-598055656)))
-                , new ValidationHandler(form.bup)
+                , new ValidationHandler(form.AlwaysValid)
                 , dateLabel
                 , dateTextBox
                 , null
@@ -178,7 +178,7 @@ namespace App.Records
         {
             if (form.buf == EditMode.UpdateOper || form.buf == EditMode.DeleteXOper)
             {
-                form.bud[form.nqf(StringTable.akd(-598055567))].Editor.IsEnabled = false;
+                form.bud[form.IndexOf(StringTable.akd(-598055567))].Editor.IsEnabled = false;
                 if (form.buf == EditMode.DeleteXOper)
                 {
                     foreach (InputField field in form.bud)

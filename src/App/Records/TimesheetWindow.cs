@@ -62,7 +62,7 @@ namespace App.Records {
                 buc = SaveButton
             };
             _form.bud.Add(_form.buh(StringTable.akd(-598099277),
-                _reports.SaveEntry(StringTable.akd(-598187662), null, null, null), _strings.Localize(StringTable.akd(-598191386)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ValidationHandler(_form.bup), YearLabel, YearBox, null, null));
+                _reports.SaveEntry(StringTable.akd(-598187662), null, null, null), _strings.Localize(StringTable.akd(-598191386)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ValidationHandler(_form.AlwaysValid), YearLabel, YearBox, null, null));
             _form.bud.Add(_form.buh(StringTable.akd(-598195073),
                 view.PendingAction == EditMode.Add ? string.Empty : view.GetSelectedValue(_prefix + StringTable.akd(-598180521)), _strings.Localize(StringTable.akd(-598195073)), StringTable.akd(-598187740), 5, 0, StringTable.akd(-598099644), new ValidationHandler(ValidatePerson), NameLabel, PersonNameBox, new List<ShortcutBinding2>() { new ShortcutBinding2() {
                 key = Key.F1,
@@ -78,11 +78,11 @@ namespace App.Records {
             }, null));
             foreach (DayRow row in _rows) {
                 _form.bud.Add(_form.buh(StringTable.akd(-598099592) + _helpers.PadNumber(number, 2),
-                    string.Empty, string.Empty, StringTable.akd(-598187740), 5, 0, StringTable.akd(-598099703), new ValidationHandler(_form.bun), TotalsLabel, row.ss, null, null));
+                    string.Empty, string.Empty, StringTable.akd(-598187740), 5, 0, StringTable.akd(-598099703), new ValidationHandler(_form.ValidateTime), TotalsLabel, row.ss, null, null));
                 _form.bud.Add(_form.buh(StringTable.akd(-598099712) + _helpers.PadNumber(number, 2),
                     string.Empty, string.Empty, StringTable.akd(-598187740), 5, 0, StringTable.akd(-598099703), new ValidationHandler(CalculateHours), TotalsLabel, row.st, null, null));
                 _form.bud.Add(_form.buh(StringTable.akd(-598099695) + _helpers.PadNumber(number, 2),
-                    string.Empty, string.Empty, StringTable.akd(-598201720), 5, 0, StringTable.akd(-598205184), new ValidationHandler(_form.bup), TotalsLabel, row.su, null, null));
+                    string.Empty, string.Empty, StringTable.akd(-598201720), 5, 0, StringTable.akd(-598205184), new ValidationHandler(_form.AlwaysValid), TotalsLabel, row.su, null, null));
                 number++;
             }
 
@@ -94,7 +94,7 @@ namespace App.Records {
         /// </summary>
         /// <returns>Винаги истина</returns>
         private bool CalculateHours() {
-            if (_form.bun()) {
+            if (_form.ValidateTime()) {
                 int index, next;
                 string breakText, startText, endText;
                 double startHours, endHours;
@@ -118,10 +118,10 @@ namespace App.Records {
                 }
 
                 // Изчисляване на часовете между началото и края на смяната
-                index = _form.nqf(_form.bud[_form.btx].Name);
+                index = _form.IndexOf(_form.bud[_form.btx].Name);
                 if (index > 0) {
-                    startText = _form.nqc(_form.bud[index - 1].Name);
-                    endText = _form.nqc(_form.bud[_form.btx].Name);
+                    startText = _form.GetText(_form.bud[index - 1].Name);
+                    endText = _form.GetText(_form.bud[_form.btx].Name);
                     startHours = _helpers.ParseClockToHours(startText);
                     endHours = _helpers.ParseClockToHours(endText);
                     double breakHours = _helpers.ParseDoubleInvariant(breakText) / 60.0;
@@ -132,7 +132,7 @@ namespace App.Records {
                     }
 
                     next = index + 1;
-                    if (_form.nqc(_form.bud[next].Name).Length == 0) {
+                    if (_form.GetText(_form.bud[next].Name).Length == 0) {
                         if (startHours > 0 || endHours > 0) {
                             _form.buh(_form.bud[next].Name, hours);
                         } else {

@@ -224,8 +224,6 @@ namespace App.Records
 
         public string ham() { return this.GetName(); }
         public void ham(string b) { this.SetName(b); }
-        public void haj(List<TreeNode> subFolders) { this.SetChildren(subFolders); }
-        public void hak(List<TreeNode> subFolders) { this.ReplaceParents(subFolders); }
 
         public List<TreeNode> GetParents()
         {

@@ -105,7 +105,7 @@ namespace App.Records
                 , new ValidationHandler(form.bui)
                 , fromYearLabel
                 , fromYearTextBox
-                , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.npz) } }
+                , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }
                 , null));
             form.bud.Add(form.buh(StringTable.akd(-598193235)
             , lastDay
@@ -117,7 +117,7 @@ namespace App.Records
                 , new ValidationHandler(form.bui)
                 , fromYearLabel
                 , toYearTextBox
-                , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.npz) } }
+                , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }
                 , null));
             form.bud.Add(form.buh(StringTable.akd(-598188918)
             , DateTime.Now
@@ -129,7 +129,7 @@ namespace App.Records
                 , new ValidationHandler(form.bui)
                 , dateLabel
                 , dateTextBox
-                , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.npz) } }
+                , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }
                 , null));
             form.buh();
         }
@@ -180,24 +180,24 @@ namespace App.Records
                         query = connection.AddQuery(String.Format(StringTable.akd(-598148003), selection), new List<QueryParameter>(), true);
                         if (query.Status)
                         {
-                            rows = reportBuilder.BuildSummaryRows(form.nqe(StringTable.akd(-598188918)), form.nqe(StringTable.akd(-598193270)), form.nqe(StringTable.akd(-598193235)));
+                            rows = reportBuilder.BuildSummaryRows(form.GetDate(StringTable.akd(-598188918)), form.GetDate(StringTable.akd(-598193270)), form.GetDate(StringTable.akd(-598193235)));
                             while (query.Status)
                             {
                                 reportBuilder.ClearRowsFromIndex9(rows);
-                                reportBuilder.FillSummaryRows(rows, query, yearText, form.nqe(StringTable.akd(-598193270)), form.nqe(StringTable.akd(-598193235)), option.Item);
+                                reportBuilder.FillSummaryRows(rows, query, yearText, form.GetDate(StringTable.akd(-598193270)), form.GetDate(StringTable.akd(-598193235)), option.Item);
                                 printer.sj(templatePath, rows, 0, rows.Count);
-                                printer.nhu();
-                                printer.nia();
-                                printer.nic();
-                                printer.nhz();
+                                printer.BeginPage();
+                                printer.PrintRows();
+                                printer.PrintFooter();
+                                printer.EndPage();
 
                                 query.Skip();
                             }
                         }
                         query.FreeQuery();
-                        printer.nib();
-                        printer.sm();
-                        if (printer.nhx() > 0) printer.nhv();
+                        printer.WriteDocument();
+                        printer.CloseDocument();
+                        if (printer.GetPageCount() > 0) printer.ShowDocument();
                     }
                 }
             }

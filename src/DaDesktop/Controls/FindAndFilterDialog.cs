@@ -282,7 +282,7 @@ namespace App.Records
 
 		private void OnUnloaded(object sender, RoutedEventArgs e)
 		{
-			view.Grid.jum(0);
+			view.Grid.SelectRow(0);
 		}
 
 		[System.Diagnostics.DebuggerNonUserCode]
@@ -508,8 +508,8 @@ namespace App.Records
 			if (form.buf == EditMode.Delete)
 			{
 				ResultBox.Text = reports.ReadQueryValue(StringTable.akd(-598204694), StringTable.akd(-598192960), KeyBox.Text, StringTable.akd(-598180562), null);
-				form.bud[form.nqf(StringTable.akd(-598115758))].aim.IsEnabled = false;
-				form.bud[form.nqf(StringTable.akd(-598115744))].aim.IsEnabled = false;
+				form.bud[form.IndexOf(StringTable.akd(-598115758))].aim.IsEnabled = false;
+				form.bud[form.IndexOf(StringTable.akd(-598115744))].aim.IsEnabled = false;
 				LookupButton.IsEnabled = false;
 			}
 			return true;
