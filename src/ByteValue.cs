@@ -20,7 +20,7 @@ internal sealed class ByteValue : TypedValue
     {
         ByteValue b = new ByteValue();
         b.SetValue(byteValue);
-        b.cdr(GetFlags());
+        b.SetFlags(GetFlags());
         return b;
     }
 
@@ -84,8 +84,8 @@ internal sealed class ByteValue : TypedValue
 
     public override TypedValue CopyFrom(TypedValue b)
     {
-        this.cdr(b.GetFlags());
-        switch (b.cdr())
+        this.SetFlags(b.GetFlags());
+        switch (b.GetKind())
         {
             case 19:
                 SetValue(System.Convert.ToByte(((BoolVariant)b).Value()));

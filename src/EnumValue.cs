@@ -45,8 +45,8 @@ internal sealed class EnumValue : TypedValue
 
     public override TypedValue CopyFrom(TypedValue item)
     {
-        this.cdr(item.GetFlags());
-        int id = item.cdr();
+        this.SetFlags(item.GetFlags());
+        int id = item.GetKind();
         switch (id)
         {
             case 10:
@@ -99,7 +99,7 @@ internal sealed class EnumValue : TypedValue
     public override TypedValue Clone()
     {
         EnumValue copy = new EnumValue(this.enumValue);
-        copy.cdr(this.GetFlags());
+        copy.SetFlags(this.GetFlags());
         return copy;
     }
 }

@@ -1283,25 +1283,16 @@ public sealed class FormController
 
 	public void CreateField() => Initialize();
 
-	public void buh() => Initialize();
 
-	public void buh(string name, string value) => SetValue(name, value);
 
-	public void buh(string name, double value, int decimals) => SetValue(name, value, decimals);
 
 	public void SetFieldValue(string name, string value) => SetValue(name, value);
 
-	public InputField buh(string name, string value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, validator, label, editor, rules, hint);
 
-	public InputField buh(string name, double value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, validator, label, editor, rules, hint);
 
-	public InputField buh(string name, DateTime value, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, validator, label, editor, rules, hint);
 
-	public InputField buh(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
-	public InputField buh(string name, double value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
-	public InputField buh(string name, DateTime value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
 	public InputField Build(string name, string value, string description, string caption, int minLength, int maxLength, string prompt, ValidationHandler validator, TextBlock label, TextBox editor, List<ShortcutBinding2> rules = null, TextBox hint = null) => CreateField(name, value, description, caption, minLength, maxLength, prompt, validator, label, editor, rules, hint);
 
@@ -1337,7 +1328,6 @@ public sealed class FormController
 
 	public string GetOriginalValue(string name) => GetText(name);
 
-	public string bui(string name) => GetText(name);
 
 
 	public double GetDouble(string name) => GetNumber(name);
@@ -1380,7 +1370,6 @@ public sealed class FormController
 
 	public bool HandleKey() => PickDateForCurrent();
 
-	public bool bui() => ValidateDate();
 
 
 

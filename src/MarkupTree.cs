@@ -29,7 +29,7 @@ public sealed class MarkupTree
 		{
 			node.ReplaceParents(list);
 			// check if xml header
-			if (node.ham()[0] == '<')
+			if (node.GetName()[0] == '<')
 				this.NormalizeNode(node);	// normalize and decode
 			
 			if (node.CheckLeaf())
@@ -93,7 +93,7 @@ public sealed class MarkupTree
 			{
 				if (found == null)
 				{
-					if (node.CheckLeaf() && node.GetChildren() != null && node.ham() == name)
+					if (node.CheckLeaf() && node.GetChildren() != null && node.GetName() == name)
 						return node.GetChildren();
 					else if (node.CheckLeaf() && node.GetChildren() != null)
 						found = this.FindChildren(node.GetChildren(), name);
@@ -105,7 +105,7 @@ public sealed class MarkupTree
 		{	// find item by text
 			foreach (var node in list ?? this.rootNodes)
 			{
-				if (!node.CheckLeaf() && node.GetChildren() == null && node.ham() == name)
+				if (!node.CheckLeaf() && node.GetChildren() == null && node.GetName() == name)
 					return node;
 			}
 			return null;
@@ -115,7 +115,7 @@ public sealed class MarkupTree
 			TreeNode found = null;
 			foreach (var node in list)
 			{
-				if (node.ham() == sample.ham())
+				if (node.GetName() == sample.GetName())
 				{
 					if (sample.GetPath() != null)
 					{
@@ -136,7 +136,7 @@ public sealed class MarkupTree
 		public TreeNode FindByKey(List<TreeNode> list, string key)
 		{	// find node without template <? and <! like Name and includes [Name] 
 			foreach (var node in list)
-				if (node.GetHint() == key || node.ham().Contains(key))
+				if (node.GetHint() == key || node.GetName().Contains(key))
 				  return node;
 			return null;
 		}
@@ -167,11 +167,11 @@ public sealed class MarkupTree
 							var header = this.GetCharset().Length > 0 ? this.bodySource.Replace(this.GetCharset(), StringTable.akd(-598029135)) : this.bodySource;
 							text = text + header;
 						}
-						tag = string.Format(rootFormat, node.ham(), this.title);
+						tag = string.Format(rootFormat, node.GetName(), this.title);
 						headerDone = true;
 					}
-					else if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.ham());
-					else tag = string.Format(openFormat, node.ham());
+					else if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.GetName());
+					else tag = string.Format(openFormat, node.GetName());
 					line = line + tag + newLine; text = text + line;
 					//----------------------
 					depth++;
@@ -181,8 +181,8 @@ public sealed class MarkupTree
 					//-----------------------
 					line = string.Format(lineFormat, depth == 0 ? string.Empty : pad.PadLeft(depth * 2, ' '));
 					// add end container
-					if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), node.ham());
-					else tag = string.Format(closeFormat, node.ham());
+					if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), node.GetName());
+					else tag = string.Format(closeFormat, node.GetName());
 					line = line + tag + newLine; text = text + line;
 				}
 				else
@@ -191,17 +191,17 @@ public sealed class MarkupTree
 					if (node.GetLabel() != null && node.GetHint() != null)
 					{
 						if (node.GetValue() != null)
-							tag = string.Format(attrPrefixFormat, node.GetValue(), node.ham(), node.GetLabel(), node.GetHint(), EscapeText(node.GetPath()), node.GetValue(), node.ham());
-						else tag = string.Format(attrFormat, node.ham(), node.GetLabel(), node.GetHint(), EscapeText(node.GetPath()), node.ham());
+							tag = string.Format(attrPrefixFormat, node.GetValue(), node.GetName(), node.GetLabel(), node.GetHint(), EscapeText(node.GetPath()), node.GetValue(), node.GetName());
+						else tag = string.Format(attrFormat, node.GetName(), node.GetLabel(), node.GetHint(), EscapeText(node.GetPath()), node.GetName());
 					}
 					else if (node.GetLabel() != null && node.GetHint() == null) tag = string.Empty;
 					else
 					{
-						if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.ham()); else tag = string.Format(openFormat, node.ham());
+						if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.GetName()); else tag = string.Format(openFormat, node.GetName());
 						line += tag;
 						line += EscapeText(node.GetPath());
-						if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), this.TrimAtMarker(node.ham()));
-						else tag = string.Format(closeFormat, this.TrimAtMarker(node.ham()));
+						if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), this.TrimAtMarker(node.GetName()));
+						else tag = string.Format(closeFormat, this.TrimAtMarker(node.GetName()));
 					}
 					line = line + tag + newLine; text = text + line;
 				}
@@ -248,11 +248,11 @@ public sealed class MarkupTree
 							var header = this.GetCharset().Length > 0 ? this.bodySource.Replace(this.GetCharset(), StringTable.akd(-598029135)) : this.bodySource;
 							writer.Write(header, 0, header.Length);
 						}
-						tag = string.Format(rootFormat, node.ham(), this.title);
+						tag = string.Format(rootFormat, node.GetName(), this.title);
 						headerDone = true;
 					}
-					else if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.ham());
-					else tag = string.Format(openFormat, node.ham());
+					else if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.GetName());
+					else tag = string.Format(openFormat, node.GetName());
 					line = line + tag + newLine;
 					writer.Write(line, 0, line.Length);
 					//----------------------
@@ -263,8 +263,8 @@ public sealed class MarkupTree
 					//-----------------------
 					line = string.Format(lineFormat, depth == 0 ? string.Empty : pad.PadLeft(depth * 2, ' '));
 					// add end container
-					if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), node.ham());
-					else tag = string.Format(closeFormat, node.ham());
+					if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), node.GetName());
+					else tag = string.Format(closeFormat, node.GetName());
 					line = line + tag + newLine;
 					writer.Write(line, 0, line.Length);
 				}
@@ -274,18 +274,18 @@ public sealed class MarkupTree
 					if (node.GetLabel() != null && node.GetHint() != null)
 					{
 						if (node.GetValue() != null)
-							tag = string.Format(attrPrefixFormat, node.GetValue(), node.ham(), node.GetLabel(), node.GetHint(), this.EscapeText(node.GetPath()), node.GetValue(), node.ham());
+							tag = string.Format(attrPrefixFormat, node.GetValue(), node.GetName(), node.GetLabel(), node.GetHint(), this.EscapeText(node.GetPath()), node.GetValue(), node.GetName());
 						else
-							tag = string.Format(attrFormat, node.ham(), node.GetLabel(), node.GetHint(), this.EscapeText(node.GetPath()), node.ham());
+							tag = string.Format(attrFormat, node.GetName(), node.GetLabel(), node.GetHint(), this.EscapeText(node.GetPath()), node.GetName());
 					}
 					else if (node.GetLabel() != null && node.GetHint() == null) tag = string.Empty;
 					else
 					{
-						if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.ham()); else tag = string.Format(openFormat, node.ham());
+						if (node.GetValue() != null) tag = string.Format(openPrefixFormat, node.GetValue(), node.GetName()); else tag = string.Format(openFormat, node.GetName());
 						line += tag;
 						line += this.EscapeText(node.GetPath());
-						if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), this.TrimAtMarker(node.ham()));
-						else tag = string.Format(closeFormat, this.TrimAtMarker(node.ham()));
+						if (node.GetValue() != null) tag = string.Format(closePrefixFormat, node.GetValue(), this.TrimAtMarker(node.GetName()));
+						else tag = string.Format(closeFormat, this.TrimAtMarker(node.GetName()));
 					}
 					// encode all xml
 					line = line + tag + newLine;
@@ -560,7 +560,7 @@ public sealed class MarkupTree
 		}
 		private void NormalizeNode(TreeNode node)
 		{	// update old "<?" and "<!" formats
-			var name = node.ham();
+			var name = node.GetName();
 			string cleaned = string.Empty; int i;
 			for (i=0; i< name.Length; i++)
 			{	// normalize line
@@ -571,9 +571,9 @@ public sealed class MarkupTree
 			if (pos >= 0)
 			{	// update old format <? </? and <! </!
 				var rest = cleaned.Substring(pos).Trim();
-				this.SetTitle(rest); node.ham(cleaned.Substring(0, pos).Trim());
+				this.SetTitle(rest); node.SetName(cleaned.Substring(0, pos).Trim());
 			}
-			else node.ham(cleaned);
+			else node.SetName(cleaned);
 		}
 		public string EscapeText(string text)
 		{	// encode all string

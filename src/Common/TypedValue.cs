@@ -24,7 +24,6 @@ internal abstract class TypedValue
 
     public int GetEnumType() => GetKind();
 
-    public int cdr() => GetKind();
 
     public int GetFlags()
     {
@@ -49,7 +48,6 @@ internal abstract class TypedValue
     public void SetBeginIP(int value) => SetFlags(value);
 
 
-    public void cdr(int value) => SetFlags(value);
 
     public abstract object ObjectValue();
 

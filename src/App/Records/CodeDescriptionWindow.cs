@@ -67,7 +67,7 @@ namespace App.Records
                 buc = SaveButton
             };
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598094916),        // Wid_0001
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598094916),        // Wid_0001
                     supplierId, new ValidationHandler(DataCheckWid0001),
                     CodeLabel, CodeBox,
                     new List<ShortcutBinding2>()
@@ -76,13 +76,13 @@ namespace App.Records
                     },
                     null));
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598095289),         // Wid_0002
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598095289),         // Wid_0002
                     dasFrm.PendingAction == EditMode.NEW ? string.Empty
                                                              : dasFrm.GetSelectedValue(StringTable.akd(-598095289)),
                     new ValidationHandler(ehti.ValidateRequired),
                     DescriptionLabel, DescriptionBox, null, null));
 
-            ehti.buh();
+            ehti.Initialize();
         }
 
         private bool Wid0001ToSearchEng()
@@ -101,7 +101,7 @@ namespace App.Records
 
             bindData.Add(new QueryParameter() { Name = StringTable.akd(-598094916), Value = string.Empty });
 
-            return dasFormSupp.ExecuteUpdate(ehti, StringTable.akd(-598094916), ehti.bui(StringTable.akd(-598094916)), 2,
+            return dasFormSupp.ExecuteUpdate(ehti, StringTable.akd(-598094916), ehti.GetText(StringTable.akd(-598094916)), 2,
                                 ValidationMode.MustBeUnique, ehti.btn, bindData);
         }
 
@@ -138,7 +138,7 @@ namespace App.Records
             }
             else
             {
-                string whereClause = ehti.bui(StringTable.akd(-598094916)) + StringTable.akd(-598181267) + CodeBox.Text;
+                string whereClause = ehti.GetText(StringTable.akd(-598094916)) + StringTable.akd(-598181267) + CodeBox.Text;
                 List<QueryParameter> refParams = new List<QueryParameter>();
                 refParams.Add(new QueryParameter() { Name = StringTable.akd(-598114948), Value = CodeBox.Text });
 

@@ -67,7 +67,7 @@ namespace App.Records
                 buc = SaveButton
             };
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598109902),        // Wid_0001
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598109902),        // Wid_0001
                     shopId, new ValidationHandler(DataCheckWid0001),
                     CodeLabel, CodeBox,
                     new List<ShortcutBinding2>()
@@ -76,13 +76,13 @@ namespace App.Records
                     },
                     null));
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598109731),         // Wid_0002
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598109731),         // Wid_0002
                     dasFrm.PendingAction == EditMode.NEW ? string.Empty
                                                              : dasFrm.GetSelectedValue(StringTable.akd(-598109731)),
                     new ValidationHandler(ehti.ValidateRequired),
                     NameLabel, NameBox, null, null));
 
-            ehti.buh();
+            ehti.Initialize();
         }
 
         private bool Wid0001ToSearchEng()
@@ -101,7 +101,7 @@ namespace App.Records
 
             bindData.Add(new QueryParameter() { Name = StringTable.akd(-598109902), Value = string.Empty });
 
-            return dasFormShop.ExecuteUpdate(ehti, StringTable.akd(-598109902), ehti.bui(StringTable.akd(-598109902)), 10,
+            return dasFormShop.ExecuteUpdate(ehti, StringTable.akd(-598109902), ehti.GetText(StringTable.akd(-598109902)), 10,
                                 ValidationMode.MustBeUnique, ehti.btn, bindData);
         }
 

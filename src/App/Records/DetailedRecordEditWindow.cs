@@ -57,7 +57,7 @@ namespace App.Records
 				bub = this.messagePanel,
 				buc = this.actionButton
 			};
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598122264), (b.PendingAction == EditMode.Insert) ? string.Empty : b.GetSelectedValue(StringTable.akd(-598122264)), new ValidationHandler(this.ValidateCode), this.codeLabel, this.codeBox, new List<ShortcutBinding2>
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598122264), (b.PendingAction == EditMode.Insert) ? string.Empty : b.GetSelectedValue(StringTable.akd(-598122264)), new ValidationHandler(this.ValidateCode), this.codeLabel, this.codeBox, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2
 				{
@@ -66,8 +66,8 @@ namespace App.Records
 					trigger = this.codeLookupButton
 				}
 			}, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598122266), this.reports.SaveEntry(StringTable.akd(-598187662), null, null, null), new ValidationHandler(this.form.AlwaysValid), this.nameLabel, this.nameBox, null, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598122252), (b.PendingAction == EditMode.Insert) ? string.Empty : b.GetSelectedValue(StringTable.akd(-598122252)), new ValidationHandler(this.ValidateDate), this.dateLabel, this.dateBox, new List<ShortcutBinding2>
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598122266), this.reports.SaveEntry(StringTable.akd(-598187662), null, null, null), new ValidationHandler(this.form.AlwaysValid), this.nameLabel, this.nameBox, null, null));
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598122252), (b.PendingAction == EditMode.Insert) ? string.Empty : b.GetSelectedValue(StringTable.akd(-598122252)), new ValidationHandler(this.ValidateDate), this.dateLabel, this.dateBox, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2
 				{
@@ -76,12 +76,12 @@ namespace App.Records
 					trigger = this.dateLookupButton
 				}
 			}, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598114762), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598114762))), new ValidationHandler(this.ValidateBaseAmount), this.baseAmountLabel, this.baseAmountBox, null, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598115917), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598115917))), new ValidationHandler(this.ValidateRate), this.rateLabel, this.rateBox, null, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598061983), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598061983))), new ValidationHandler(this.ValidateNetAmount), this.netAmountLabel, this.netAmountBox, null, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598061953), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598061953))), new ValidationHandler(this.form.AlwaysValid), this.paidAmountLabel, this.paidAmountBox, null, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598062067), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598062067))), new ValidationHandler(this.form.AlwaysValid), this.balanceLabel, this.balanceBox, null, null));
-			this.form.buh();
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598114762), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598114762))), new ValidationHandler(this.ValidateBaseAmount), this.baseAmountLabel, this.baseAmountBox, null, null));
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598115917), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598115917))), new ValidationHandler(this.ValidateRate), this.rateLabel, this.rateBox, null, null));
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598061983), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598061983))), new ValidationHandler(this.ValidateNetAmount), this.netAmountLabel, this.netAmountBox, null, null));
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598061953), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598061953))), new ValidationHandler(this.form.AlwaysValid), this.paidAmountLabel, this.paidAmountBox, null, null));
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598062067), (b.PendingAction == EditMode.Insert) ? 0.0 : this.helpers.ParseLocaleDouble(b.GetSelectedValue(StringTable.akd(-598062067))), new ValidationHandler(this.form.AlwaysValid), this.balanceLabel, this.balanceBox, null, null));
+			this.form.Initialize();
 		}
 
 		private bool ShowCodeLookup()
@@ -115,7 +115,7 @@ namespace App.Records
 				}
 			};
 			string description;
-			bool result = this.lookup.ExecuteLookupValue(this.form, StringTable.akd(-598122264), this.form.bui(StringTable.akd(-598122264)), 5, ValidationMode.MustExist, StringTable.akd(-598204694), info, StringTable.akd(-598180562), out description);
+			bool result = this.lookup.ExecuteLookupValue(this.form, StringTable.akd(-598122264), this.form.GetText(StringTable.akd(-598122264)), 5, ValidationMode.MustExist, StringTable.akd(-598204694), info, StringTable.akd(-598180562), out description);
 			this.codeDescriptionBox.Text = description;
 			if (result)
 			{
@@ -164,7 +164,7 @@ namespace App.Records
 				}
 			};
 			string text;
-			bool result = this.lookup.ExecuteLookupValue(this.form, StringTable.akd(-598122252), this.form.bui(StringTable.akd(-598122252)), 2, ValidationMode.MustExist, StringTable.akd(-598187644), info, StringTable.akd(-598187530), out text);
+			bool result = this.lookup.ExecuteLookupValue(this.form, StringTable.akd(-598122252), this.form.GetText(StringTable.akd(-598122252)), 2, ValidationMode.MustExist, StringTable.akd(-598187644), info, StringTable.akd(-598187530), out text);
 			this.dateDescriptionBox.Text = text;
 			return result;
 		}
@@ -177,7 +177,7 @@ namespace App.Records
 		private bool ValidateRate()
 		{
 			double num = this.form.GetNumber(StringTable.akd(-598114762)) - this.form.GetNumber(StringTable.akd(-598114762)) / 100.0 * this.form.GetNumber(StringTable.akd(-598115917));
-			this.form.buh(StringTable.akd(-598061983), num, 0);
+			this.form.SetValue(StringTable.akd(-598061983), num, 0);
 			return true;
 		}
 
@@ -213,18 +213,18 @@ namespace App.Records
 			}
 			if (num > num2 + num3)
 			{
-				this.form.buh(StringTable.akd(-598061953), 0.0, 0);
-				this.form.buh(StringTable.akd(-598062067), num3, 0);
+				this.form.SetValue(StringTable.akd(-598061953), 0.0, 0);
+				this.form.SetValue(StringTable.akd(-598062067), num3, 0);
 			}
 			else if (num2 >= num)
 			{
-				this.form.buh(StringTable.akd(-598061953), num3, 0);
-				this.form.buh(StringTable.akd(-598062067), 0.0, 0);
+				this.form.SetValue(StringTable.akd(-598061953), num3, 0);
+				this.form.SetValue(StringTable.akd(-598062067), 0.0, 0);
 			}
 			else
 			{
-				this.form.buh(StringTable.akd(-598061953), num3 + num2 - num, 0);
-				this.form.buh(StringTable.akd(-598062067), num3 - (num3 + num2 - num), 0);
+				this.form.SetValue(StringTable.akd(-598061953), num3 + num2 - num, 0);
+				this.form.SetValue(StringTable.akd(-598062067), num3 - (num3 + num2 - num), 0);
 			}
 			myQuery.FreeQuery();
 			return true;

@@ -47,12 +47,12 @@ namespace App.Records
 				bub = this.Lookup,
 				buc = this.SaveButton
 			};
-			this.form.bud.Add(this.form.buh("LINE_CD", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LINE_CD"), new ValidationHandler(this.CheckUnique), this.IdLabel, this.IdBox, null, null));
-			this.form.bud.Add(this.form.buh("LINE_NM", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LINE_NM"), new ValidationHandler(this.form.ValidateRequired), this.NameLabel, this.NameBox, null, null));
-			this.form.bud.Add(this.form.buh("LOT_QTY", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LOT_QTY"), new ValidationHandler(this.form.AlwaysValid), this.CodeLabel, this.CodeBox, null, null));
-			this.form.bud.Add(this.form.buh("LOT_NO_RULE", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LOT_NO_RULE"), new ValidationHandler(this.form.AlwaysValid), this.AmountLabel, this.AmountBox, null, null));
-			this.form.bud.Add(this.form.buh("MODEL_CD", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("MODEL_CD"), new ValidationHandler(this.form.AlwaysValid), this.DateLabel, this.DateBox, null, null));
-			this.form.buh();
+			this.form.bud.Add(this.form.CreateField("LINE_CD", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LINE_CD"), new ValidationHandler(this.CheckUnique), this.IdLabel, this.IdBox, null, null));
+			this.form.bud.Add(this.form.CreateField("LINE_NM", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LINE_NM"), new ValidationHandler(this.form.ValidateRequired), this.NameLabel, this.NameBox, null, null));
+			this.form.bud.Add(this.form.CreateField("LOT_QTY", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LOT_QTY"), new ValidationHandler(this.form.AlwaysValid), this.CodeLabel, this.CodeBox, null, null));
+			this.form.bud.Add(this.form.CreateField("LOT_NO_RULE", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("LOT_NO_RULE"), new ValidationHandler(this.form.AlwaysValid), this.AmountLabel, this.AmountBox, null, null));
+			this.form.bud.Add(this.form.CreateField("MODEL_CD", (view.PendingAction == EditMode.AddNew) ? string.Empty : view.GetSelectedValue("MODEL_CD"), new ValidationHandler(this.form.AlwaysValid), this.DateLabel, this.DateBox, null, null));
+			this.form.Initialize();
 		}
 
 		private bool CheckUnique()
@@ -62,7 +62,7 @@ namespace App.Records
 			parameter.Name = "LINE_CD";
 			parameter.Value = string.Empty;
 			list.Add(parameter);
-			return this.lookup.ExecuteUpdate(this.form, "LINE_CD", this.form.bui("LINE_CD"), 1, ValidationMode.Unique, this.form.btn, list);
+			return this.lookup.ExecuteUpdate(this.form, "LINE_CD", this.form.GetText("LINE_CD"), 1, ValidationMode.Unique, this.form.btn, list);
 		}
 
 		private bool SaveRecord()

@@ -103,7 +103,7 @@ namespace App.Records
             bub = null,
             buc = content.closeButton,
          };
-         form.bud.Add(form.buh("Velsavex.TrainTestInfo.2.ni2", DateTime.Now, strings.Localize("Velsavex.TrainTestInfo.2.ni3"), "Velsavex.TrainTestInfo.2.ni4", 10, 0, "Velsavex.TrainTestInfo.2.ni5", new ValidationHandler(form.bui), infoLabel, pathTextBox, new List<ShortcutBinding2>
+         form.bud.Add(form.CreateField("Velsavex.TrainTestInfo.2.ni2", DateTime.Now, strings.Localize("Velsavex.TrainTestInfo.2.ni3"), "Velsavex.TrainTestInfo.2.ni4", 10, 0, "Velsavex.TrainTestInfo.2.ni5", new ValidationHandler(form.ValidateDate), infoLabel, pathTextBox, new List<ShortcutBinding2>
          {
             new ShortcutBinding2
             {
@@ -111,7 +111,7 @@ namespace App.Records
                handler = form.PickDateForCurrent,
             },
          }, null));
-         form.buh();
+         form.Initialize();
       }
 
       private bool LoadData()

@@ -668,11 +668,11 @@ namespace App.Records
 				bub = ExtraOptionControl,
 				buc = SaveButton
 			};
-			form.bud.Add(form.buh(StringTable.akd(-598121586), key, new ValidationHandler(form.AlwaysValid), KeyLabel, KeyBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598121572), code, new ValidationHandler(form.ValidateRequired), CodeLabel, CodeBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598121558), (view.PendingAction == EditMode.New) ? string.Empty : view.GetSelectedValue(StringTable.akd(-598121558)), new ValidationHandler(form.AlwaysValid), DescriptionLabel, DescriptionBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598121544), (view.PendingAction == EditMode.New) ? string.Empty : view.GetSelectedValue(StringTable.akd(-598121544)), new ValidationHandler(form.ValidateRequired), NoteLabel, NoteBox, null, null));
-			form.buh();
+			form.bud.Add(form.CreateField(StringTable.akd(-598121586), key, new ValidationHandler(form.AlwaysValid), KeyLabel, KeyBox, null, null));
+			form.bud.Add(form.CreateField(StringTable.akd(-598121572), code, new ValidationHandler(form.ValidateRequired), CodeLabel, CodeBox, null, null));
+			form.bud.Add(form.CreateField(StringTable.akd(-598121558), (view.PendingAction == EditMode.New) ? string.Empty : view.GetSelectedValue(StringTable.akd(-598121558)), new ValidationHandler(form.AlwaysValid), DescriptionLabel, DescriptionBox, null, null));
+			form.bud.Add(form.CreateField(StringTable.akd(-598121544), (view.PendingAction == EditMode.New) ? string.Empty : view.GetSelectedValue(StringTable.akd(-598121544)), new ValidationHandler(form.ValidateRequired), NoteLabel, NoteBox, null, null));
+			form.Initialize();
 		}
 
 		/// <summary>   Inserts, updates or deletes the record. </summary>

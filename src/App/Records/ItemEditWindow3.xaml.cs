@@ -61,7 +61,7 @@ namespace App.Records
             };
 
 
-            form.bud.Add(form.buh(StringTable.akd(-598096557)
+            form.bud.Add(form.CreateField(StringTable.akd(-598096557)
                 , (view.PendingAction == EditMode.InsertOper ? String.Empty : view.GetSelectedValue(StringTable.akd(-598096557)))
                 , new ValidationHandler(ValidateId)
                 , idLabel
@@ -70,14 +70,14 @@ namespace App.Records
                     { new ShortcutBinding2()
                     { key = Key.F1, handler =  new KeyHandler(ShowLookup), trigger = lookupButton } }
                 , null));
-            form.bud.Add(form.buh(StringTable.akd(-598048910)
+            form.bud.Add(form.CreateField(StringTable.akd(-598048910)
                 , (view.PendingAction == EditMode.InsertOper ? helpers.FormatDate(now) : view.GetSelectedValue(StringTable.akd(-598048910)))
                 , new ValidationHandler(form.AlwaysValid)
                 , dateLabel
                 , dateTextBox
                 , null
                 , null));
-            form.bud.Add(form.buh(StringTable.akd(-598049024)
+            form.bud.Add(form.CreateField(StringTable.akd(-598049024)
                 , (view.PendingAction == EditMode.InsertOper ? helpers.FormatTime(now) : view.GetSelectedValue(StringTable.akd(-598049024)))
                 , new ValidationHandler(form.AlwaysValid)
                 , descriptionLabel
@@ -85,7 +85,7 @@ namespace App.Records
                 , null
                 , null));
 
-            form.bud.Add(form.buh(StringTable.akd(-598048994)
+            form.bud.Add(form.CreateField(StringTable.akd(-598048994)
                 , (view.PendingAction == EditMode.InsertOper ? string.Empty : view.GetSelectedValue(StringTable.akd(-598048994)))
                 , new ValidationHandler(form.AlwaysValid)
                 , noteLabel
@@ -94,7 +94,7 @@ namespace App.Records
                 , null));
 
 
-            form.bud.Add(form.buh(StringTable.akd(-598048980)
+            form.bud.Add(form.CreateField(StringTable.akd(-598048980)
                 , (view.PendingAction == EditMode.InsertOper ? string.Empty : view.GetSelectedValue(StringTable.akd(-598048980)))
                 , new ValidationHandler(form.AlwaysValid)
                 , referenceLabel
@@ -103,7 +103,7 @@ namespace App.Records
                     { new ShortcutBinding2()
                     { key = Key.F1, handler =  new KeyHandler(ShowReferenceLookup), trigger = referenceLookupButton}}, null));
 
-            form.buh();
+            form.Initialize();
         }
 
         private bool ShowLookup()
@@ -125,7 +125,7 @@ namespace App.Records
             List<QueryParameter> filter = new List<QueryParameter>();
             filter.Add(new QueryParameter() { Name = StringTable.akd(-598192960), Value = String.Empty });
             string validationText;
-            bool isValid = lookup.ExecuteLookupValue(form, StringTable.akd(-598096557), form.bui(StringTable.akd(-598096557)), 5, ValidationMode.None, StringTable.akd(-598204694), filter, StringTable.akd(-598180562), out validationText);
+            bool isValid = lookup.ExecuteLookupValue(form, StringTable.akd(-598096557), form.GetText(StringTable.akd(-598096557)), 5, ValidationMode.None, StringTable.akd(-598204694), filter, StringTable.akd(-598180562), out validationText);
             validationTextBox.Text = validationText;
             return isValid;
 

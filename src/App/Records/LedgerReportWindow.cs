@@ -39,7 +39,7 @@ namespace App.Records
                 bub = PeriodPicker,
                 buc = RunButton,
             };
-            formController.bud.Add(formController.buh(
+            formController.bud.Add(formController.CreateField(
                 StringTable.akd(-598161910),
                 view.GetSelectedValue(StringTable.akd(-598192960)),
                 new ValidationHandler(ValidatePartner),
@@ -47,7 +47,7 @@ namespace App.Records
                 CodeBox,
                 new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(OpenPartnerLookup), trigger = LookupButton }, },
                 (TextBox)null));
-            formController.bud.Add(formController.buh(
+            formController.bud.Add(formController.CreateField(
                 StringTable.akd(-598111119),
                 new DateTime(transactionYear, 1, 1),
                 strings.Localize(StringTable.akd(-598111230)),
@@ -55,12 +55,12 @@ namespace App.Records
                 10,
                 0,
                 StringTable.akd(-598181653),
-                new ValidationHandler(formController.bui),
+                new ValidationHandler(formController.ValidateDate),
                 DateLabel,
                 StartDateBox,
                 new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(formController.PickDateForCurrent), }, },
                 (TextBox)null));
-            formController.bud.Add(formController.buh(
+            formController.bud.Add(formController.CreateField(
                 StringTable.akd(-598111209),
                 new DateTime(transactionYear, 12, 31),
                 strings.Localize(StringTable.akd(-598111230)),
@@ -68,12 +68,12 @@ namespace App.Records
                 10,
                 0,
                 StringTable.akd(-598181653),
-                new ValidationHandler(formController.bui),
+                new ValidationHandler(formController.ValidateDate),
                 DateLabel,
                 EndDateBox,
                 new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(formController.PickDateForCurrent), }, },
                 (TextBox)null));
-            formController.buh();
+            formController.Initialize();
         }
 
         //Event
@@ -106,7 +106,7 @@ namespace App.Records
                 CreateParameter(StringTable.akd(-598192960), string.Empty)
             };
 
-            bool valid = dataLookup.ExecuteLookupValue(formController, StringTable.akd(-598161910), formController.bui(StringTable.akd(-598161910)), 5, default(ValidationMode), StringTable.akd(-598204694), parameters, StringTable.akd(-598180562), out string partnerName);
+            bool valid = dataLookup.ExecuteLookupValue(formController, StringTable.akd(-598161910), formController.GetText(StringTable.akd(-598161910)), 5, default(ValidationMode), StringTable.akd(-598204694), parameters, StringTable.akd(-598180562), out string partnerName);
 
             ResultBox.Text = partnerName;
 

@@ -70,7 +70,7 @@ namespace App.Records
                 buc = SaveButton
             };
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598114402),         // Wid_0001
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598114402),         // Wid_0001
                     dasFrm.PendingAction == EditMode.NEW ? string.Empty : recordQuery.FieldGet(StringTable.akd(-598114402)),
                     new ValidationHandler(DataCheckWid0001),
                     CodeLabel, CodeBox,
@@ -80,12 +80,12 @@ namespace App.Records
                     },
                     null));
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598114388),         // Wid_0002
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598114388),         // Wid_0002
                     lookupTables.SaveEntry(StringTable.akd(-598187662), null, null, null),
                     new ValidationHandler(ehti.AlwaysValid),
                     NameLabel, NameBox, null, null));
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598114374),         // Wid_0003
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598114374),         // Wid_0003
                     dasFrm.PendingAction == EditMode.NEW ? string.Empty : recordQuery.FieldGet(StringTable.akd(-598114374)),
                     new ValidationHandler(DataCheckWid0003),
                     ItemLabel, ItemCodeBox,
@@ -95,22 +95,22 @@ namespace App.Records
                     },
                     null));
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598115416),         // Wid_0004
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598115416),         // Wid_0004
                     dasFrm.PendingAction == EditMode.NEW ? 0d : recordQuery.FieldGetDouble(StringTable.akd(-598115416)),
                     new ValidationHandler(ehti.ValidateRequired),
                     QuantityLabel, AmountBox, null, null));
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598115372),         // Wid_0005
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598115372),         // Wid_0005
                     dasFrm.PendingAction == EditMode.NEW ? 0d : recordQuery.FieldGetDouble(StringTable.akd(-598115372)),
                     new ValidationHandler(ehti.AlwaysValid),
                     QuantityLabel, PriceBox, null, null));
 
-            ehti.bud.Add(ehti.buh(StringTable.akd(-598114620),         // Wid_0006
+            ehti.bud.Add(ehti.CreateField(StringTable.akd(-598114620),         // Wid_0006
                     dasFrm.PendingAction == EditMode.NEW ? 0d : recordQuery.FieldGetDouble(StringTable.akd(-598114620)),
                     new ValidationHandler(ehti.AlwaysValid),
                     TotalLabel, TotalBox, null, null));
 
-            ehti.buh();
+            ehti.Initialize();
 
             if (dasFrm.PendingAction != EditMode.NEW)
             {
@@ -140,7 +140,7 @@ namespace App.Records
 
             bindData.Add(new QueryParameter() { Name = StringTable.akd(-598192960), Value = string.Empty });
 
-            bool isValid = dataLookup.ExecuteLookupValue(ehti, StringTable.akd(-598114402), ehti.bui(StringTable.akd(-598114402)), 5,
+            bool isValid = dataLookup.ExecuteLookupValue(ehti, StringTable.akd(-598114402), ehti.GetText(StringTable.akd(-598114402)), 5,
                                 ValidationMode.MustExist, StringTable.akd(-598204694), bindData, StringTable.akd(-598180562), out detail);
             CodeDetailBox.Text = detail;
             return isValid;
@@ -168,7 +168,7 @@ namespace App.Records
 
             bindData.Add(new QueryParameter() { Name = StringTable.akd(-598187528), Value = string.Empty });
 
-            bool isValid = dataLookup.ExecuteLookupValue(ehti, StringTable.akd(-598114374), ehti.bui(StringTable.akd(-598114374)), 2,
+            bool isValid = dataLookup.ExecuteLookupValue(ehti, StringTable.akd(-598114374), ehti.GetText(StringTable.akd(-598114374)), 2,
                                 ValidationMode.MustExist, StringTable.akd(-598187644), bindData, StringTable.akd(-598187530), out detail);
             ItemDetailBox.Text = detail;
             return isValid;

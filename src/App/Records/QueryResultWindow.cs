@@ -75,8 +75,8 @@ namespace App.Records {
                 bub = null,
                 buc = searchPanel.closeButton
             };
-            form.bud.Add(form.buh(StringTable.akd(-598193154), DateTime.Now, localizer.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ValidationHandler(form.bui), queryLabel, queryTextBox, new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }));
-            form.buh();
+            form.bud.Add(form.CreateField(StringTable.akd(-598193154), DateTime.Now, localizer.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ValidationHandler(form.ValidateDate), queryLabel, queryTextBox, new List<ShortcutBinding2>() { new ShortcutBinding2 { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }));
+            form.Initialize();
         }
         #endregion
 

@@ -69,7 +69,7 @@ namespace App.Records
                 buc = this.ActionButton
             };
             // Field List
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598109783), identity, this.ValidateIdentity, this.IdentityLabel, this.IdentityBox,
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598109783), identity, this.ValidateIdentity, this.IdentityLabel, this.IdentityBox,
                 new System.Collections.Generic.List<ShortcutBinding2>
                 {
                     new ShortcutBinding2
@@ -78,9 +78,9 @@ namespace App.Records
                         handler = new KeyHandler(this.OnIdentityKey)
                     }
                 },null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598110005), second, this.ValidateSecond, this.SecondLabel, this.SecondBox));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598109998), arg.PendingAction == EditMode.please_insert ? string.Empty : arg.GetSelectedValue(StringTable.akd(-598109998)), this.form.ValidateRequired, this.ThirdLabel, this.ThirdBox));
-            this.form.buh();
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598110005), second, this.ValidateSecond, this.SecondLabel, this.SecondBox));
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598109998), arg.PendingAction == EditMode.please_insert ? string.Empty : arg.GetSelectedValue(StringTable.akd(-598109998)), this.form.ValidateRequired, this.ThirdLabel, this.ThirdBox));
+            this.form.Initialize();
         }
         private bool OnIdentityKey()
         {
@@ -141,7 +141,7 @@ namespace App.Records
             {
                 nameParameter
             };
-            var check = this.lookup.ExecuteLookupValue(this.form, StringTable.akd(-598109783), this.form.bui(StringTable.akd(-598109783)), 10, ValidationMode.Digits,StringTable.akd(-598109760), field, StringTable.akd(-598109731), out string name2);
+            var check = this.lookup.ExecuteLookupValue(this.form, StringTable.akd(-598109783), this.form.GetText(StringTable.akd(-598109783)), 10, ValidationMode.Digits,StringTable.akd(-598109760), field, StringTable.akd(-598109731), out string name2);
             this.MessageBox.Text = name2;
             return check;
         }

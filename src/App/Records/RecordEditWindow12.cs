@@ -79,104 +79,104 @@ namespace App.Records
             };
 
             bool adding = context.PendingAction == EditMode.Add;
-            frmContext.bud.Add(frmContext.buh("IID", adding ? nextCode : qry.FieldGet("IID"), ValidateId, IdLabel, IdBox,
+            frmContext.bud.Add(frmContext.CreateField("IID", adding ? nextCode : qry.FieldGet("IID"), ValidateId, IdLabel, IdBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupId}
                 }));
-            frmContext.bud.Add(frmContext.buh("ID3", adding ? string.Empty : qry.FieldGet("ID3"), frmContext.ValidateRequired, NameLabel, NameBox));
-            frmContext.bud.Add(frmContext.buh("ID2", adding ? string.Empty : qry.FieldGet("ID2"), frmContext.ValidateRequired, CodeLabel, CodeBox));
-            frmContext.bud.Add(frmContext.buh("ID1", adding ? xml.Localize(StringTable.akd(-598095074)) : qry.FieldGet("ID1"), frmContext.AlwaysValid, TitleLabel, TitleBox));
-            frmContext.bud.Add(frmContext.buh("ID0", adding ? string.Empty : qry.FieldGet("ID0"), frmContext.ValidateRequired, DescriptionLabel, DescriptionBox));
-            frmContext.bud.Add(frmContext.buh("BIRTHDAY", adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate("BIRTHDAY")), frmContext.bui, DateLabel, DateBox));
-            frmContext.bud.Add(frmContext.buh("FILES", adding ? string.Empty : qry.FieldGet("FILES"), frmContext.ValidateRequired, OwnerLabel, OwnerBox));
-            frmContext.bud.Add(frmContext.buh("CHKSYS", adding ? string.Empty : qry.FieldGet("CHKSYS"), ValidateContact, ContactLabel, ContactBox,
+            frmContext.bud.Add(frmContext.CreateField("ID3", adding ? string.Empty : qry.FieldGet("ID3"), frmContext.ValidateRequired, NameLabel, NameBox));
+            frmContext.bud.Add(frmContext.CreateField("ID2", adding ? string.Empty : qry.FieldGet("ID2"), frmContext.ValidateRequired, CodeLabel, CodeBox));
+            frmContext.bud.Add(frmContext.CreateField("ID1", adding ? xml.Localize(StringTable.akd(-598095074)) : qry.FieldGet("ID1"), frmContext.AlwaysValid, TitleLabel, TitleBox));
+            frmContext.bud.Add(frmContext.CreateField("ID0", adding ? string.Empty : qry.FieldGet("ID0"), frmContext.ValidateRequired, DescriptionLabel, DescriptionBox));
+            frmContext.bud.Add(frmContext.CreateField("BIRTHDAY", adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate("BIRTHDAY")), frmContext.ValidateDate, DateLabel, DateBox));
+            frmContext.bud.Add(frmContext.CreateField("FILES", adding ? string.Empty : qry.FieldGet("FILES"), frmContext.ValidateRequired, OwnerLabel, OwnerBox));
+            frmContext.bud.Add(frmContext.CreateField("CHKSYS", adding ? string.Empty : qry.FieldGet("CHKSYS"), ValidateContact, ContactLabel, ContactBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupContact, trigger = ContactLookupButton}
                 }));
-            frmContext.bud.Add(frmContext.buh("NAME", adding ? string.Empty : qry.FieldGet("NAME"), frmContext.ValidateRequired, Address1Label, Address1Box));
-            frmContext.bud.Add(frmContext.buh("CHILD0", adding ? string.Empty : qry.FieldGet("CHILD0"), frmContext.ValidateRequired, Address2Label, Address2Box));
-            frmContext.bud.Add(frmContext.buh("CHILD1", adding ? string.Empty : qry.FieldGet("CHILD1"), frmContext.ValidateRequired, CityLabel, CombinedCodeBox));
-            frmContext.bud.Add(frmContext.buh("MOBILE", adding ? string.Empty : qry.FieldGet("MOBILE"), CombineCodeParts, PartOneLabel, PartOneBox));
-            frmContext.bud.Add(frmContext.buh("PHONE1", adding ? string.Empty : qry.FieldGet("PHONE1"), CombineCodeParts, PartTwoLabel, PartTwoBox));
-            frmContext.bud.Add(frmContext.buh("PHONE", adding ? string.Empty : qry.FieldGet("PHONE"), CombineCodeParts, PartThreeLabel, PartThreeBox));
-            frmContext.bud.Add(frmContext.buh("EMAIL", adding ? string.Empty : qry.FieldGet("EMAIL"), frmContext.AlwaysValid, ReferenceLabel, ReferenceBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598193081), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598193081)), ValidateStart, StartLabel, StartDateBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598191976), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598191976)), ValidateEnd, EndLabel, EndDateBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598192643), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598192643)), ValidatePhone, PhoneLabel, PhoneBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131350), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131350)), frmContext.ValidateRequired, ValueLabel, ValueBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131336), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131336)), frmContext.AlwaysValid, LimitLabel, LimitBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131338), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131338)), frmContext.AlwaysValid, RateLabel, RateBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155777), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155777)), frmContext.AlwaysValid, ScaleLabel, ScaleBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155821), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155821)), frmContext.AlwaysValid, WidthLabel, WidthBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598155807), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155807)), frmContext.AlwaysValid, HeightLabel, HeightBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598167193), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598167193)), frmContext.AlwaysValid, DepthLabel, DepthBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598114948), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598114948)), ValidateItemCode, ListLabel, ItemCodeBox,
+            frmContext.bud.Add(frmContext.CreateField("NAME", adding ? string.Empty : qry.FieldGet("NAME"), frmContext.ValidateRequired, Address1Label, Address1Box));
+            frmContext.bud.Add(frmContext.CreateField("CHILD0", adding ? string.Empty : qry.FieldGet("CHILD0"), frmContext.ValidateRequired, Address2Label, Address2Box));
+            frmContext.bud.Add(frmContext.CreateField("CHILD1", adding ? string.Empty : qry.FieldGet("CHILD1"), frmContext.ValidateRequired, CityLabel, CombinedCodeBox));
+            frmContext.bud.Add(frmContext.CreateField("MOBILE", adding ? string.Empty : qry.FieldGet("MOBILE"), CombineCodeParts, PartOneLabel, PartOneBox));
+            frmContext.bud.Add(frmContext.CreateField("PHONE1", adding ? string.Empty : qry.FieldGet("PHONE1"), CombineCodeParts, PartTwoLabel, PartTwoBox));
+            frmContext.bud.Add(frmContext.CreateField("PHONE", adding ? string.Empty : qry.FieldGet("PHONE"), CombineCodeParts, PartThreeLabel, PartThreeBox));
+            frmContext.bud.Add(frmContext.CreateField("EMAIL", adding ? string.Empty : qry.FieldGet("EMAIL"), frmContext.AlwaysValid, ReferenceLabel, ReferenceBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598193081), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598193081)), ValidateStart, StartLabel, StartDateBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598191976), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598191976)), ValidateEnd, EndLabel, EndDateBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598192643), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598192643)), ValidatePhone, PhoneLabel, PhoneBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598131350), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131350)), frmContext.ValidateRequired, ValueLabel, ValueBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598131336), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131336)), frmContext.AlwaysValid, LimitLabel, LimitBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598131338), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598131338)), frmContext.AlwaysValid, RateLabel, RateBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598155777), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155777)), frmContext.AlwaysValid, ScaleLabel, ScaleBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598155821), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155821)), frmContext.AlwaysValid, WidthLabel, WidthBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598155807), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598155807)), frmContext.AlwaysValid, HeightLabel, HeightBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598167193), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598167193)), frmContext.AlwaysValid, DepthLabel, DepthBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598114948), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598114948)), ValidateItemCode, ListLabel, ItemCodeBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupItemCode, trigger = ItemCodeButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598118918), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598118918)), ValidateItemNote, ListLabel, ItemNoteBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598118918), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598118918)), ValidateItemNote, ListLabel, ItemNoteBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupItemNote, trigger = ItemNoteButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598115062), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598115062)), ValidatePostalCode, ListLabel, PostalCodeBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598115062), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598115062)), ValidatePostalCode, ListLabel, PostalCodeBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = OpenPostalSearch, trigger = PostalCodeButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598115048), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598115048)), frmContext.PadCurrentLeft, ListLabel, RegionBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598115048), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598115048)), frmContext.PadCurrentLeft, ListLabel, RegionBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = OpenRegionSearch, trigger = RegionButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598192626), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598192626)), ValidateCategory, CategoryLabel, CategoryBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598192626), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598192626)), ValidateCategory, CategoryLabel, CategoryBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupCategory, trigger = CategoryButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598192418), adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate(StringTable.akd(-598192418))), ValidateIssued, IssuedLabel, IssuedBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598192418), adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate(StringTable.akd(-598192418))), ValidateIssued, IssuedLabel, IssuedBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = PickIssued, trigger = IssuedButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598205231), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598205231)), ValidateNumberFile, NumberLabel, NumberBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598205231), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598205231)), ValidateNumberFile, NumberLabel, NumberBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = PickNumberFile, trigger = NumberButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598114962), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598114962)), ValidateNote, NoteLabel, NoteBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598114962), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598114962)), ValidateNote, NoteLabel, NoteBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupNote, trigger = NoteButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598200428), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598200428)), ValidateOwnerName, OwnerNameLabel, OwnerNameBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598200428), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598200428)), ValidateOwnerName, OwnerNameLabel, OwnerNameBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupOwnerName, trigger = OwnerNameButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598192743), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598192743)), frmContext.AlwaysValid, TotalLabel, TotalBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598192743), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598192743)), frmContext.AlwaysValid, TotalLabel, TotalBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = FillTotal, trigger = TotalButton},
                     new KeyBinding {key = Key.F2, handler = FillTotalSecond, trigger = TotalSecondButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598201656), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598201656)), ValidateTax, TaxLabel, TaxBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598201656), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598201656)), ValidateTax, TaxLabel, TaxBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupTax, trigger = TaxButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598167205), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598167205)), ValidateDiscount, DiscountLabel, DiscountBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598167205), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598167205)), ValidateDiscount, DiscountLabel, DiscountBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = PickDiscount, trigger = DiscountButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598118187), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598118187)), ValidateShipping, ShippingLabel, ShippingBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598118187), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598118187)), ValidateShipping, ShippingLabel, ShippingBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupShipping, trigger = ShippingButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598118369), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598118369)), ValidateHandling, HandlingLabel, HandlingBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598118369), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598118369)), ValidateHandling, HandlingLabel, HandlingBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = LookupHandling, trigger = HandlingButton}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131212), adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate(StringTable.akd(-598131212))), frmContext.ValidateOptionalDate, ExpiryLabel, ExpiryBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598135498), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598135498)), frmContext.AlwaysValid, ReviewLabel, ReviewBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598138753), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598138753)), ValidateClosed, ClosedLabel, ClosedBox,
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598131212), adding ? string.Empty : fnc.FormatDate(qry.FieldGetDate(StringTable.akd(-598131212))), frmContext.ValidateOptionalDate, ExpiryLabel, ExpiryBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598135498), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598135498)), frmContext.AlwaysValid, ReviewLabel, ReviewBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598138753), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598138753)), ValidateClosed, ClosedLabel, ClosedBox,
                 new List<KeyBinding>() {
                     new KeyBinding {key = Key.F1, handler = PickClosed}
                 }));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131224), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598131224)), frmContext.AlwaysValid, ApprovedLabel, ApprovedBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598202092), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598202092)), ValidateShip, ShipLabel, ShipBox));
-            frmContext.bud.Add(frmContext.buh(StringTable.akd(-598131238), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598131238)), frmContext.AlwaysValid, RefundLabel, RefundBox));
-            frmContext.buh();
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598131224), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598131224)), frmContext.AlwaysValid, ApprovedLabel, ApprovedBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598202092), adding ? string.Empty : qry.FieldGet(StringTable.akd(-598202092)), ValidateShip, ShipLabel, ShipBox));
+            frmContext.bud.Add(frmContext.CreateField(StringTable.akd(-598131238), adding ? 0d : qry.FieldGetDouble(StringTable.akd(-598131238)), frmContext.AlwaysValid, RefundLabel, RefundBox));
+            frmContext.Initialize();
         }
 
         private bool LookupId()
@@ -195,7 +195,7 @@ namespace App.Records
                 new QueryParameter {Name = "IID", Value = string.Empty}
             };
             return frm.ExecuteUpdate(frmContext, "IID",
-                frmContext.bui("IID"),
+                frmContext.GetText("IID"),
                 5, ValidationMode.Required,
                 frmContext.btn,
                 lst);
@@ -207,7 +207,7 @@ namespace App.Records
                 new QueryParameter {Name = "", Value = string.Empty}
             };
             return frm.ExecuteLookupValue(frmContext, "CHKSYS",
-                frmContext.bui("CHKSYS"),
+                frmContext.GetText("CHKSYS"),
                 2, ValidationMode.Optional, "SP_IDDC1",
                 lst, "TXTID1", out _);
         }
@@ -274,7 +274,7 @@ namespace App.Records
             {
                 new QueryParameter {Name = StringTable.akd(-598094916), Value = string.Empty}
             };
-            return frm.ExecuteLookupValue(frmContext, StringTable.akd(-598114948), frmContext.bui(StringTable.akd(-598114948)),
+            return frm.ExecuteLookupValue(frmContext, StringTable.akd(-598114948), frmContext.GetText(StringTable.akd(-598114948)),
                 2, ValidationMode.Optional, StringTable.akd(-598095286), lst,
                 StringTable.akd(-598095289), out _);
         }
@@ -293,7 +293,7 @@ namespace App.Records
             {
                 new QueryParameter {Name = StringTable.akd(-598095249), Value = string.Empty}
             };
-            return frm.ExecuteLookupValue(frmContext, StringTable.akd(-598118918), frmContext.bui(StringTable.akd(-598118918)),
+            return frm.ExecuteLookupValue(frmContext, StringTable.akd(-598118918), frmContext.GetText(StringTable.akd(-598118918)),
                 3, ValidationMode.Optional, StringTable.akd(-598095235), lst,
                 StringTable.akd(-598135411), out _);
         }
@@ -332,7 +332,7 @@ namespace App.Records
             {
                 new QueryParameter {Name = StringTable.akd(-598204997), Value = string.Empty}
             };
-            return frm.ExecuteLookupValue(frmContext, StringTable.akd(-598192626), frmContext.bui(StringTable.akd(-598192626)),
+            return frm.ExecuteLookupValue(frmContext, StringTable.akd(-598192626), frmContext.GetText(StringTable.akd(-598192626)),
                 4, ValidationMode.Required, StringTable.akd(-598205360), lst,
                 StringTable.akd(-598205331), out _);
         }
@@ -383,7 +383,7 @@ namespace App.Records
             {
                 new QueryParameter {Name = "CITYID", Value = string.Empty}
             };
-            bool b = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598114962), frmContext.bui(StringTable.akd(-598114962)),
+            bool b = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598114962), frmContext.GetText(StringTable.akd(-598114962)),
                 2, ValidationMode.Required, StringTable.akd(-598170137), lst,
                 "LOCATION_ARE", out string aOut);
             StatusBox.Text = aOut;
@@ -429,7 +429,7 @@ namespace App.Records
             {
                 new QueryParameter {Name = StringTable.akd(-598205882), Value = string.Empty}
             };
-            bool oResult = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598200428), frmContext.bui(StringTable.akd(-598200428)),
+            bool oResult = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598200428), frmContext.GetText(StringTable.akd(-598200428)),
                 2, ValidationMode.Required, StringTable.akd(-598205875), lst,
                 StringTable.akd(-598192843), out string aOut);
             OwnerRefBox.Text = aOut;
@@ -460,7 +460,7 @@ namespace App.Records
         }
         private bool ValidateTax()
         {
-            var oResult = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598201656), frmContext.bui(StringTable.akd(-598201656)),
+            var oResult = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598201656), frmContext.GetText(StringTable.akd(-598201656)),
                 2, ValidationMode.Required, StringTable.akd(-598193834),
                 new List<QueryParameter>
                 {
@@ -501,7 +501,7 @@ namespace App.Records
             {
                 new QueryParameter {Name = StringTable.akd(-598084930), Value = string.Empty}
             };
-            bool oResult = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598118187), frmContext.bui(StringTable.akd(-598118187)),
+            bool oResult = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598118187), frmContext.GetText(StringTable.akd(-598118187)),
                 8, ValidationMode.Unique,
                 StringTable.akd(-598086793),
                 lst, StringTable.akd(-598085300),
@@ -526,7 +526,7 @@ namespace App.Records
         {
             if (fnc.ParseIntOrZero(HandlingBox.Text) != 0)
             {
-                var oResult = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598118369), frmContext.bui(StringTable.akd(-598118369)),
+                var oResult = frm.ExecuteLookupValue(frmContext, StringTable.akd(-598118369), frmContext.GetText(StringTable.akd(-598118369)),
                     4, ValidationMode.Required,
                     StringTable.akd(-598086689),
                     new List<QueryParameter>

@@ -58,11 +58,11 @@ namespace App.Records
 				bub = itemListPanel,
 				buc = saveButton
 			};
-			form.bud.Add(form.buh(StringTable.akd(-598091461), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598091461)), new ValidationHandler(ValidateId), idLabel, idBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598091319), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598091319)), new ValidationHandler(form.ValidateRequired), nameLabel, nameBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598049435), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598049435)), new ValidationHandler(form.AlwaysValid), priceLabel, priceBox, null, null));
-			form.bud.Add(form.buh(StringTable.akd(-598049421), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598049421)), new ValidationHandler(form.AlwaysValid), quantityLabel, quantityBox, null, null));
-			form.buh();
+			form.bud.Add(form.CreateField(StringTable.akd(-598091461), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598091461)), new ValidationHandler(ValidateId), idLabel, idBox, null, null));
+			form.bud.Add(form.CreateField(StringTable.akd(-598091319), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598091319)), new ValidationHandler(form.ValidateRequired), nameLabel, nameBox, null, null));
+			form.bud.Add(form.CreateField(StringTable.akd(-598049435), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598049435)), new ValidationHandler(form.AlwaysValid), priceLabel, priceBox, null, null));
+			form.bud.Add(form.CreateField(StringTable.akd(-598049421), (source.PendingAction == EditMode.Insert) ? string.Empty : source.GetSelectedValue(StringTable.akd(-598049421)), new ValidationHandler(form.AlwaysValid), quantityLabel, quantityBox, null, null));
+			form.Initialize();
 		}
 
 		private bool ValidateId()
@@ -73,7 +73,7 @@ namespace App.Records
 				Name = StringTable.akd(-598091461),
 				Value = string.Empty
 			});
-			return lookup.ExecuteUpdate(form, StringTable.akd(-598091461), form.bui(StringTable.akd(-598091461)), 3, ValidationMode.Normal, form.btn, list);
+			return lookup.ExecuteUpdate(form, StringTable.akd(-598091461), form.GetText(StringTable.akd(-598091461)), 3, ValidationMode.Normal, form.btn, list);
 		}
 
 		private bool Save()

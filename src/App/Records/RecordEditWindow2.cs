@@ -51,7 +51,7 @@ namespace App.Records
                 buc = SaveButton
             };
 
-            form.bud.Add(form.buh("Código", code, new ValidationHandler(ValidateId), IdLabel, IdBox, new List<ShortcutBinding2>()
+            form.bud.Add(form.CreateField("Código", code, new ValidationHandler(ValidateId), IdLabel, IdBox, new List<ShortcutBinding2>()
             {
                 new ShortcutBinding2()
                 {
@@ -59,8 +59,8 @@ namespace App.Records
                     handler = new KeyHandler(ShowLookup)
                 }
             }, null));
-            form.bud.Add(form.buh("Descrição", queryView.PendingAction == EditMode.nvModel ? string.Empty : queryView.GetSelectedValue("Descrição"), new ValidationHandler(form.ValidateRequired), ValueLabel, ValueBox, null, null));
-            form.buh();
+            form.bud.Add(form.CreateField("Descrição", queryView.PendingAction == EditMode.nvModel ? string.Empty : queryView.GetSelectedValue("Descrição"), new ValidationHandler(form.ValidateRequired), ValueLabel, ValueBox, null, null));
+            form.Initialize();
         }
 
         bool ShowLookup()
@@ -75,7 +75,7 @@ namespace App.Records
         {
             List<QueryParameter> parameters = new List<QueryParameter>();
             parameters.Add(new QueryParameter() { Name = "Código", Value = string.Empty });
-            return lookup.ExecuteUpdate(form, "Código", form.bui("Código"), 6, ValidationMode.atInOut, form.btn, parameters);
+            return lookup.ExecuteUpdate(form, "Código", form.GetText("Código"), 6, ValidationMode.atInOut, form.btn, parameters);
         }
 
         bool SaveRecord()

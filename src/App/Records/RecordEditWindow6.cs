@@ -68,7 +68,7 @@ namespace App.Records {
 				bub = this.messagePanel,
 				buc = this.actionButton
 			};
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598053178), empty, new ValidationHandler(this.ValidateCode), this.codeLabel, this.codeBox, new List<ShortcutBinding2>
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598053178), empty, new ValidationHandler(this.ValidateCode), this.codeLabel, this.codeBox, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2
 				{
@@ -76,8 +76,8 @@ namespace App.Records {
 					handler = new KeyHandler(this.ShowCodeLookup)
 				}
 			}, null));
-			this.form.bud.Add(this.form.buh(StringTable.akd(-598053151), (strartupInfo.PendingAction == EditMode.Insert) ? string.Empty : strartupInfo.GetSelectedValue(StringTable.akd(-598053151)), new ValidationHandler(this.form.ValidateRequired), this.nameLabel, this.nameBox, null, null));
-			this.form.buh();
+			this.form.bud.Add(this.form.CreateField(StringTable.akd(-598053151), (strartupInfo.PendingAction == EditMode.Insert) ? string.Empty : strartupInfo.GetSelectedValue(StringTable.akd(-598053151)), new ValidationHandler(this.form.ValidateRequired), this.nameLabel, this.nameBox, null, null));
+			this.form.Initialize();
 		}
 
 		private bool ShowCodeLookup()
@@ -101,7 +101,7 @@ namespace App.Records {
 					Value = string.Empty
 				}
 			};
-			return this.lookup.ExecuteUpdate(this.form, StringTable.akd(-598053178), this.form.bui(StringTable.akd(-598053178)), 5, ValidationMode.MustNotExist, this.form.btn, info);
+			return this.lookup.ExecuteUpdate(this.form, StringTable.akd(-598053178), this.form.GetText(StringTable.akd(-598053178)), 5, ValidationMode.MustNotExist, this.form.btn, info);
 		}
 
 		private bool SaveRecord()
@@ -133,7 +133,7 @@ namespace App.Records {
 			{
 				num = myQuery.Update(this.form.btn, text, info, transaction);
 			}
-			else if (this.lookup.ExecuteDelete(transaction, this.form, this.form.bui(StringTable.akd(-598053178)) + StringTable.akd(-598181267) + this.codeBox.Text, StringTable.akd(-598204694), new List<QueryParameter>
+			else if (this.lookup.ExecuteDelete(transaction, this.form, this.form.GetText(StringTable.akd(-598053178)) + StringTable.akd(-598181267) + this.codeBox.Text, StringTable.akd(-598204694), new List<QueryParameter>
 			{
 				new QueryParameter
 				{

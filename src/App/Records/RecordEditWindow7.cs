@@ -55,13 +55,13 @@ namespace App.Records {
                 buc = saveButton
             };
             #region "Parameters Group"
-            fmm.bud.Add(fmm.buh(StringTable.akd(-598121917), id, new ValidationHandler(fmm.AlwaysValid), firstLabel, firstTextBox));
-            fmm.bud.Add(fmm.buh(StringTable.akd(-598121903), desc, new ValidationHandler(fmm.ValidateRequired), secondLabel, secondTextBox));
+            fmm.bud.Add(fmm.CreateField(StringTable.akd(-598121917), id, new ValidationHandler(fmm.AlwaysValid), firstLabel, firstTextBox));
+            fmm.bud.Add(fmm.CreateField(StringTable.akd(-598121903), desc, new ValidationHandler(fmm.ValidateRequired), secondLabel, secondTextBox));
             #endregion
             #region "Parameters Single"
-            fmm.bud.Add(fmm.buh(StringTable.akd(-598121873), parentForm.PendingAction == EditMode.Insert ? string.Empty : parentForm.GetSelectedValue(StringTable.akd(-598121873)), new ValidationHandler(fmm.AlwaysValid), thirdLabel, thirdTextBox));
+            fmm.bud.Add(fmm.CreateField(StringTable.akd(-598121873), parentForm.PendingAction == EditMode.Insert ? string.Empty : parentForm.GetSelectedValue(StringTable.akd(-598121873)), new ValidationHandler(fmm.AlwaysValid), thirdLabel, thirdTextBox));
             #endregion
-            fmm.buh();
+            fmm.Initialize();
         }
         #endregion
 

@@ -156,8 +156,8 @@ namespace App.Records
             this.placeValue = this.queries.SaveEntry(StringTable.akd(-598180885), null, null, null);
             this.footerValue = this.queries.SaveEntry(StringTable.akd(-598188806), null, null, null);
             this.form = new RecordForm { btn = string.Empty, btw = this, bua = new RefreshHandler(this.RefreshOptions), buf = EditMode.Report, btz = new SaveHandler(this.PrintReport), bub = null, buc = this.OptionsPanel.closeButton };
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598188918), System.DateTime.Now, this.localizer.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.bui), this.queryLabel, this.QueryBox, new System.Collections.Generic.List<KeyBinding>() { new KeyBinding() { key = System.Windows.Input.Key.F1, handler = new KeyHandler(this.form.PickDateForCurrent) } }, null));
-            this.form.buh();
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598188918), System.DateTime.Now, this.localizer.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.ValidateDate), this.queryLabel, this.QueryBox, new System.Collections.Generic.List<KeyBinding>() { new KeyBinding() { key = System.Windows.Input.Key.F1, handler = new KeyHandler(this.form.PickDateForCurrent) } }, null));
+            this.form.Initialize();
         }
 
         private bool RefreshOptions()

@@ -116,7 +116,7 @@ namespace App.Records
 				bub = null,
 				buc = optionsPanel.closeButton
 			};
-			form.bud.Add(form.buh(StringTable.akd(-598187763), StringTable.akd(-598180521), strings.Localize(StringTable.akd(-598212575)), StringTable.akd(-598187740), 2, 0, StringTable.akd(-598187716), new ValidationHandler(ValidateFrom), fromLabel, fromCode, new List<ShortcutBinding2>
+			form.bud.Add(form.CreateField(StringTable.akd(-598187763), StringTable.akd(-598180521), strings.Localize(StringTable.akd(-598212575)), StringTable.akd(-598187740), 2, 0, StringTable.akd(-598187716), new ValidationHandler(ValidateFrom), fromLabel, fromCode, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2
 				{
@@ -125,7 +125,7 @@ namespace App.Records
 					handler = ShowFromLookup
 				}
 			}, null));
-			form.bud.Add(form.buh(StringTable.akd(-598187573), StringTable.akd(-598196934), strings.Localize(StringTable.akd(-598212559)), StringTable.akd(-598187740), 2, 0, StringTable.akd(-598187716), new ValidationHandler(ValidateTo), toLabel, toCode, new List<ShortcutBinding2>
+			form.bud.Add(form.CreateField(StringTable.akd(-598187573), StringTable.akd(-598196934), strings.Localize(StringTable.akd(-598212559)), StringTable.akd(-598187740), 2, 0, StringTable.akd(-598187716), new ValidationHandler(ValidateTo), toLabel, toCode, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2
 				{
@@ -134,7 +134,7 @@ namespace App.Records
 					handler = ShowToLookup
 				}
 			}, null));
-			form.bud.Add(form.buh(StringTable.akd(-598188918), DateTime.Now, strings.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ValidationHandler(form.bui), dateLabel, dateBox, new List<ShortcutBinding2>
+			form.bud.Add(form.CreateField(StringTable.akd(-598188918), DateTime.Now, strings.Localize(StringTable.akd(-598181696)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ValidationHandler(form.ValidateDate), dateLabel, dateBox, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2
 				{
@@ -142,7 +142,7 @@ namespace App.Records
 					handler = form.PickDateForCurrent
 				}
 			}, null));
-			form.buh();
+			form.Initialize();
 		}
 
 		private bool ShowFromLookup()
@@ -174,7 +174,7 @@ namespace App.Records
 				Value = string.Empty
 			});
 			string value;
-			bool result = lookup.ExecuteLookupValue(form, StringTable.akd(-598187763), form.bui(StringTable.akd(-598187763)), 2, ValidationMode.Normal, StringTable.akd(-598187644), list, StringTable.akd(-598187530), out value);
+			bool result = lookup.ExecuteLookupValue(form, StringTable.akd(-598187763), form.GetText(StringTable.akd(-598187763)), 2, ValidationMode.Normal, StringTable.akd(-598187644), list, StringTable.akd(-598187530), out value);
 			fromName.Text = value;
 			return result;
 		}
@@ -208,7 +208,7 @@ namespace App.Records
 				Value = string.Empty
 			});
 			string value;
-			bool result = lookup.ExecuteLookupValue(form, StringTable.akd(-598187573), form.bui(StringTable.akd(-598187573)), 2, ValidationMode.Normal, StringTable.akd(-598187644), list, StringTable.akd(-598187530), out value);
+			bool result = lookup.ExecuteLookupValue(form, StringTable.akd(-598187573), form.GetText(StringTable.akd(-598187573)), 2, ValidationMode.Normal, StringTable.akd(-598187644), list, StringTable.akd(-598187530), out value);
 			toName.Text = value;
 			return result;
 		}

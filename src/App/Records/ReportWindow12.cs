@@ -89,31 +89,31 @@ namespace App.Records
                 bub = null,
                 buc = this.parameterPanel.closeButton
             };
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598193270), start, localizer.Localize(StringTable.akd(-598203806)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.bui), startLabel, startYearBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598193270), start, localizer.Localize(StringTable.akd(-598203806)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.ValidateDate), startLabel, startYearBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = startHelpButton, handler = new KeyHandler(this.form.PickDateForCurrent)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598193235), end, localizer.Localize(StringTable.akd(-598203806)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.bui), startLabel, endYearBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598193235), end, localizer.Localize(StringTable.akd(-598203806)), StringTable.akd(-598181677), 10, 0, StringTable.akd(-598181653), new ActionHandler(this.form.ValidateDate), startLabel, endYearBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = endHelpButton, handler = new KeyHandler(this.form.PickDateForCurrent)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598203788), StringTable.akd(-598187976), this.localizer.Localize(StringTable.akd(-598203898)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ActionHandler(this.form.PadCurrentLeft), secondLabel, secondStartBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598203788), StringTable.akd(-598187976), this.localizer.Localize(StringTable.akd(-598203898)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ActionHandler(this.form.PadCurrentLeft), secondLabel, secondStartBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = secondStartHelpButton, handler = new KeyHandler(OpenSecondStartLookup)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598203866), StringTable.akd(-598187979), this.localizer.Localize(StringTable.akd(-598203898)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ActionHandler(this.form.PadCurrentLeft), secondLabel, secondEndBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598203866), StringTable.akd(-598187979), this.localizer.Localize(StringTable.akd(-598203898)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ActionHandler(this.form.PadCurrentLeft), secondLabel, secondEndBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = secondEndHelpButton, handler = new KeyHandler(OpenSecondEndLookup)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598203850), StringTable.akd(-598195545), this.localizer.Localize(StringTable.akd(-598203705)), StringTable.akd(-598187740), 3, 0, StringTable.akd(-598203690), new ActionHandler(this.form.PadCurrentLeft), thirdLabel, thirdFromBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598203850), StringTable.akd(-598195545), this.localizer.Localize(StringTable.akd(-598203705)), StringTable.akd(-598187740), 3, 0, StringTable.akd(-598203690), new ActionHandler(this.form.PadCurrentLeft), thirdLabel, thirdFromBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = thirdFromHelpButton, handler = new KeyHandler(OpenThirdFromLookup)}
             }, null));
-            this.form.bud.Add(this.form.buh(StringTable.akd(-598203676), StringTable.akd(-598203661), this.localizer.Localize(StringTable.akd(-598203705)), StringTable.akd(-598187740), 3, 0, StringTable.akd(-598203690), new ActionHandler(this.form.PadCurrentLeft), thirdLabel, thirdToBox, new List<KeyBinding>
+            this.form.bud.Add(this.form.CreateField(StringTable.akd(-598203676), StringTable.akd(-598203661), this.localizer.Localize(StringTable.akd(-598203705)), StringTable.akd(-598187740), 3, 0, StringTable.akd(-598203690), new ActionHandler(this.form.PadCurrentLeft), thirdLabel, thirdToBox, new List<KeyBinding>
             {
                 new KeyBinding {key = Key.F1, trigger = thirdToHelpButton, handler = new KeyHandler(OpenThirdToLookup)}
             }, null));
-            this.form.buh();
+            this.form.Initialize();
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace App.Records
                 buc = cancelButton
             };
 
-            form.bud.Add(form.buh(StringTable.akd(-598055567)
+            form.bud.Add(form.CreateField(StringTable.akd(-598055567)
             , initialId
             , new ValidationHandler(ValidateId)
                 , idLabel
@@ -74,7 +74,7 @@ namespace App.Records
                 }
                 , null));
 
-            form.bud.Add(form.buh(StringTable.akd(-598200805)
+            form.bud.Add(form.CreateField(StringTable.akd(-598200805)
             , (view.PendingAction == EditMode.InsertOper ? String.Empty : view.GetSelectedValue(StringTable.akd(-598200805)))
                 , new ValidationHandler(form.ValidateRequired)
                 , descriptionLabel
@@ -82,14 +82,14 @@ namespace App.Records
                 , null
                 , null));
 
-            form.bud.Add(form.buh(StringTable.akd(-598055656)
+            form.bud.Add(form.CreateField(StringTable.akd(-598055656)
             , (view.PendingAction == EditMode.InsertOper ? String.Empty : view.GetSelectedValue(StringTable.akd(-598055656)))
                 , new ValidationHandler(form.AlwaysValid)
                 , dateLabel
                 , dateTextBox
                 , null
                 , null));
-            form.buh();
+            form.Initialize();
         }
 
         #region Delegate
@@ -109,7 +109,7 @@ namespace App.Records
         {
             List<QueryParameter> filter = new List<QueryParameter>();
             filter.Add(new QueryParameter() { Name = StringTable.akd(-598055567), Value = String.Empty });
-            return lookup.ExecuteUpdate(form, StringTable.akd(-598055567), form.bui(StringTable.akd(-598055567)), 3, ValidationMode.None, form.btn, filter);
+            return lookup.ExecuteUpdate(form, StringTable.akd(-598055567), form.GetText(StringTable.akd(-598055567)), 3, ValidationMode.None, form.btn, filter);
         }
 
         private bool SaveRecord()
@@ -141,7 +141,7 @@ namespace App.Records
             {
                 List<QueryParameter> deleteFilter = new List<QueryParameter>();
                 deleteFilter.Add(new QueryParameter() { Name = StringTable.akd(-598139275), Value = idTextBox.Text });
-                if (lookup.ExecuteDelete(transaction, form, form.bui(StringTable.akd(-598055567)) + StringTable.akd(-598181267) + idTextBox.Text, StringTable.akd(-598082685), deleteFilter))
+                if (lookup.ExecuteDelete(transaction, form, form.GetText(StringTable.akd(-598055567)) + StringTable.akd(-598181267) + idTextBox.Text, StringTable.akd(-598082685), deleteFilter))
                     result = query.Delete(form.btn, condition, filter, transaction);
                 else
                     result = -1;

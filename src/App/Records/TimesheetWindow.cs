@@ -61,32 +61,32 @@ namespace App.Records {
                 bub = DetailsPanel,
                 buc = SaveButton
             };
-            _form.bud.Add(_form.buh(StringTable.akd(-598099277),
+            _form.bud.Add(_form.CreateField(StringTable.akd(-598099277),
                 _reports.SaveEntry(StringTable.akd(-598187662), null, null, null), _strings.Localize(StringTable.akd(-598191386)), StringTable.akd(-598187740), 4, 0, StringTable.akd(-598203863), new ValidationHandler(_form.AlwaysValid), YearLabel, YearBox, null, null));
-            _form.bud.Add(_form.buh(StringTable.akd(-598195073),
+            _form.bud.Add(_form.CreateField(StringTable.akd(-598195073),
                 view.PendingAction == EditMode.Add ? string.Empty : view.GetSelectedValue(_prefix + StringTable.akd(-598180521)), _strings.Localize(StringTable.akd(-598195073)), StringTable.akd(-598187740), 5, 0, StringTable.akd(-598099644), new ValidationHandler(ValidatePerson), NameLabel, PersonNameBox, new List<ShortcutBinding2>() { new ShortcutBinding2() {
                 key = Key.F1,
                 trigger = HelpButton,
                 handler = new KeyHandler(PickPerson)
             }
             }, null));
-            _form.bud.Add(_form.buh(StringTable.akd(-598099628),
+            _form.bud.Add(_form.CreateField(StringTable.akd(-598099628),
                 view.PendingAction == EditMode.Add ? string.Empty : _helpers.PadLeftZeros(view.GetSelectedValue(StringTable.akd(-598193830)), 2), _strings.Localize(StringTable.akd(-598191372)), StringTable.akd(-598187740), 2, 0, StringTable.akd(-598187716), new ValidationHandler(ValidateMonth), PeriodLabel, MonthBox, new List<ShortcutBinding2>() { new ShortcutBinding2() {
                 key = Key.F1,
                 handler = new KeyHandler(PickMonth)
             }
             }, null));
             foreach (DayRow row in _rows) {
-                _form.bud.Add(_form.buh(StringTable.akd(-598099592) + _helpers.PadNumber(number, 2),
+                _form.bud.Add(_form.CreateField(StringTable.akd(-598099592) + _helpers.PadNumber(number, 2),
                     string.Empty, string.Empty, StringTable.akd(-598187740), 5, 0, StringTable.akd(-598099703), new ValidationHandler(_form.ValidateTime), TotalsLabel, row.ss, null, null));
-                _form.bud.Add(_form.buh(StringTable.akd(-598099712) + _helpers.PadNumber(number, 2),
+                _form.bud.Add(_form.CreateField(StringTable.akd(-598099712) + _helpers.PadNumber(number, 2),
                     string.Empty, string.Empty, StringTable.akd(-598187740), 5, 0, StringTable.akd(-598099703), new ValidationHandler(CalculateHours), TotalsLabel, row.st, null, null));
-                _form.bud.Add(_form.buh(StringTable.akd(-598099695) + _helpers.PadNumber(number, 2),
+                _form.bud.Add(_form.CreateField(StringTable.akd(-598099695) + _helpers.PadNumber(number, 2),
                     string.Empty, string.Empty, StringTable.akd(-598201720), 5, 0, StringTable.akd(-598205184), new ValidationHandler(_form.AlwaysValid), TotalsLabel, row.su, null, null));
                 number++;
             }
 
-            _form.buh();
+            _form.Initialize();
         }
 
         /// <summary>
@@ -134,9 +134,9 @@ namespace App.Records {
                     next = index + 1;
                     if (_form.GetText(_form.bud[next].Name).Length == 0) {
                         if (startHours > 0 || endHours > 0) {
-                            _form.buh(_form.bud[next].Name, hours);
+                            _form.SetValue(_form.bud[next].Name, hours);
                         } else {
-                            _form.buh(_form.bud[next].Name, string.Empty);
+                            _form.SetValue(_form.bud[next].Name, string.Empty);
                         }
                     }
                 }
@@ -380,11 +380,11 @@ namespace App.Records {
             parameters.Add(personParameter);
 
             bool found;
-            found = _lookup.ExecuteLookupValue(_form, StringTable.akd(-598195073), _form.bui(StringTable.akd(-598195073)), 5, ValidationMode.Normal, StringTable.akd(-598204694), parameters, StringTable.akd(-598180562), out string personName);
+            found = _lookup.ExecuteLookupValue(_form, StringTable.akd(-598195073), _form.GetText(StringTable.akd(-598195073)), 5, ValidationMode.Normal, StringTable.akd(-598204694), parameters, StringTable.akd(-598180562), out string personName);
             if (found) {
                 string shift = string.Empty;
                 if (_tableName == StringTable.akd(-598142416)) {
-                    found = _lookup.ExecuteLookupValue(_form, StringTable.akd(-598195073), _form.bui(StringTable.akd(-598195073)), 5, ValidationMode.Normal, StringTable.akd(-598204694), parameters, StringTable.akd(-598200428), out shift);
+                    found = _lookup.ExecuteLookupValue(_form, StringTable.akd(-598195073), _form.GetText(StringTable.akd(-598195073)), 5, ValidationMode.Normal, StringTable.akd(-598204694), parameters, StringTable.akd(-598200428), out shift);
                     if (shift == StringTable.akd(-598201774) || shift == StringTable.akd(-598201737)) {
                         _shiftMode = StringTable.akd(-598176883);
                     } else {

@@ -222,8 +222,6 @@ namespace App.Records
             this.Children = subFolders;
         }
 
-        public string ham() { return this.GetName(); }
-        public void ham(string b) { this.SetName(b); }
 
         public List<TreeNode> GetParents()
         {

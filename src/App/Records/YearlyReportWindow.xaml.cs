@@ -95,43 +95,43 @@ namespace App.Records
                 bub = null,
                 buc = reportGrid.closeButton
             };
-            form.bud.Add(form.buh(StringTable.akd(-598193270)
+            form.bud.Add(form.CreateField(StringTable.akd(-598193270)
             , firstDay
             , localizer.Localize(StringTable.akd(-598153180))
                 , StringTable.akd(-598181677)
                 , 10
                 , 0
                 , StringTable.akd(-598181653)
-                , new ValidationHandler(form.bui)
+                , new ValidationHandler(form.ValidateDate)
                 , fromYearLabel
                 , fromYearTextBox
                 , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }
                 , null));
-            form.bud.Add(form.buh(StringTable.akd(-598193235)
+            form.bud.Add(form.CreateField(StringTable.akd(-598193235)
             , lastDay
             , localizer.Localize(StringTable.akd(-598153180))
                 , StringTable.akd(-598181677)
                 , 10
                 , 0
                 , StringTable.akd(-598181653)
-                , new ValidationHandler(form.bui)
+                , new ValidationHandler(form.ValidateDate)
                 , fromYearLabel
                 , toYearTextBox
                 , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }
                 , null));
-            form.bud.Add(form.buh(StringTable.akd(-598188918)
+            form.bud.Add(form.CreateField(StringTable.akd(-598188918)
             , DateTime.Now
             , localizer.Localize(StringTable.akd(-598181696))
                 , StringTable.akd(-598181677)
                 , 10
                 , 0
                 , StringTable.akd(-598181653)
-                , new ValidationHandler(form.bui)
+                , new ValidationHandler(form.ValidateDate)
                 , dateLabel
                 , dateTextBox
                 , new List<ShortcutBinding2>() { new ShortcutBinding2() { key = Key.F1, handler = new KeyHandler(form.PickDateForCurrent) } }
                 , null));
-            form.buh();
+            form.Initialize();
         }
 
 

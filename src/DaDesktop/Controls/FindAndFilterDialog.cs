@@ -404,7 +404,7 @@ namespace App.Records
 				bub = ErrorBar,
 				buc = SaveButton
 			};
-			form.bud.Add(form.buh(StringTable.akd(-598115758), (queryView.PendingAction == EditMode.Insert) ? string.Empty : queryView.GetSelectedValue(StringTable.akd(-598115758)), new ValidationHandler(ValidateKey), KeyLabel, KeyBox, new List<ShortcutBinding2>
+			form.bud.Add(form.CreateField(StringTable.akd(-598115758), (queryView.PendingAction == EditMode.Insert) ? string.Empty : queryView.GetSelectedValue(StringTable.akd(-598115758)), new ValidationHandler(ValidateKey), KeyLabel, KeyBox, new List<ShortcutBinding2>
 			{
 				new ShortcutBinding2
 				{
@@ -413,8 +413,8 @@ namespace App.Records
 					trigger = LookupButton
 				}
 			}, null));
-			form.bud.Add(form.buh(StringTable.akd(-598115744), (queryView.PendingAction == EditMode.Insert) ? string.Empty : helpers.FormatDate(helpers.ParseDateString(queryView.GetSelectedValue(StringTable.akd(-598115744)))), new ValidationHandler(form.bui), DateLabel, DateBox, null, null));
-			form.buh();
+			form.bud.Add(form.CreateField(StringTable.akd(-598115744), (queryView.PendingAction == EditMode.Insert) ? string.Empty : helpers.FormatDate(helpers.ParseDateString(queryView.GetSelectedValue(StringTable.akd(-598115744)))), new ValidationHandler(form.ValidateDate), DateLabel, DateBox, null, null));
+			form.Initialize();
 		}
 
 		private bool ShowLookup()
@@ -448,7 +448,7 @@ namespace App.Records
 				}
 			};
 			string result;
-			bool valid = lookup.ExecuteLookupValue(form, StringTable.akd(-598115758), form.bui(StringTable.akd(-598115758)), 5, ValidationMode.None, StringTable.akd(-598204694), list, StringTable.akd(-598180562), out result);
+			bool valid = lookup.ExecuteLookupValue(form, StringTable.akd(-598115758), form.GetText(StringTable.akd(-598115758)), 5, ValidationMode.None, StringTable.akd(-598204694), list, StringTable.akd(-598180562), out result);
 			ResultBox.Text = result;
 			return valid;
 		}
@@ -770,10 +770,10 @@ namespace App.Records
 				bub = ErrorBar,
 				buc = OkButton
 			};
-			form.bud.Add(form.buh(StringTable.akd(-598030428), queryView.FilterValues[0], new ValidationHandler(ValidateFirst), ValueLabel, FirstValueBox, new List<ShortcutBinding2>(), null));
-			form.bud.Add(form.buh(StringTable.akd(-598101230), queryView.FilterValues[1], new ValidationHandler(ValidateSecond), ValueLabel, SecondValueBox, new List<ShortcutBinding2>(), null));
-			form.bud.Add(form.buh(StringTable.akd(-598100845), queryView.FilterValues[2], new ValidationHandler(ValidateThird), ValueLabel, ThirdValueBox, new List<ShortcutBinding2>(), null));
-			form.buh();
+			form.bud.Add(form.CreateField(StringTable.akd(-598030428), queryView.FilterValues[0], new ValidationHandler(ValidateFirst), ValueLabel, FirstValueBox, new List<ShortcutBinding2>(), null));
+			form.bud.Add(form.CreateField(StringTable.akd(-598101230), queryView.FilterValues[1], new ValidationHandler(ValidateSecond), ValueLabel, SecondValueBox, new List<ShortcutBinding2>(), null));
+			form.bud.Add(form.CreateField(StringTable.akd(-598100845), queryView.FilterValues[2], new ValidationHandler(ValidateThird), ValueLabel, ThirdValueBox, new List<ShortcutBinding2>(), null));
+			form.Initialize();
 		}
 
 		private bool ValidateValue(string value, string type)
