@@ -1116,8 +1116,6 @@ public sealed class CommonHelpers
         return getValue;
     }
 
-    public string brl(double value, int decimalPlaces) => FormatFixed(value, decimalPlaces);
-    public string brl(int value) => PadNumber(value, 2);
 
     public double ParseDoubleInvariant(string value)
     {

@@ -227,30 +227,30 @@ public sealed partial class ReportExporter
 								}
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_53", tenant.FieldGet("PPV") == "Ano" ? "Ano" : "Ne", null));
 								amount = QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohy", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_55", formatter.brl(amount, 0), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_55", formatter.FormatFixed(amount, 0), null));
 								amount = amount / 100 * vatRate;
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_75", formatter.brl(amount, 0), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_75", formatter.FormatFixed(amount, 0), null));
 								if (rent.FieldGetDouble("PrepocetovaniMezi") > 0)
 								{
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_77", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohyPrepoctovani", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_80", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohyZaPrepoctovaniObd", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_77", formatter.FormatFixed(QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohyPrepoctovani", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_80", formatter.FormatFixed(QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohyZaPrepoctovaniObd", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_97", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_92", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 								}
 								if (QueryRangeValues(year, month, "RozpisMesickyCelkemWD", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4) > 0)
 								{
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_90", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyCenaNaSrazky", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_90", formatter.FormatFixed(QueryRangeValues(year, month, "RozpisMesickyCenaNaSrazky", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 									sumRent = amount = QueryRangeValues(year, month, "RozpisMesickyCelkemND", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_88", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_88", formatter.FormatFixed(amount, 0), null));
 									amount = QueryRangeValues(year, month, "RozpisMesickyCelkemSD", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 									sumRent += amount;
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_86", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_86", formatter.FormatFixed(amount, 0), null));
 									amount = QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohyPrSazby", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 									sumRent += amount;
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_84", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_84", formatter.FormatFixed(amount, 0), null));
 									amount = QueryRangeValues(year, month, "RozpisMesickyCenaNaZalohyPrSazbyPocetRoku", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 									sumRent += amount;
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_82", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_82", formatter.FormatFixed(amount, 0), null));
 									if (hasWd)
 									{
 										sumRent += QueryRangeValues(year, month, "RozpisMesickyRodDumPrSum", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
@@ -260,20 +260,20 @@ public sealed partial class ReportExporter
 										{
 											amount = 0;
 										}
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_68", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyRodDumPrSum2", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_66", formatter.brl(amount, 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_68", formatter.FormatFixed(QueryRangeValues(year, month, "RozpisMesickyRodDumPrSum2", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_66", formatter.FormatFixed(amount, 0), null));
 									}
 								}
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_64", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyCelkemPlatby", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_64", formatter.FormatFixed(QueryRangeValues(year, month, "RozpisMesickyCelkemPlatby", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 								amount = QueryRangeValues(year, month, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 								if (amount > 0)
 								{
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_60", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_61", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyDluzneMesice2", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_60", formatter.FormatFixed(QueryRangeValues(year, month, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_61", formatter.FormatFixed(QueryRangeValues(year, month, "RozpisMesickyDluzneMesice2", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 								}
 								else
 								{
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_60", formatter.brl(QueryRangeValues(year, month, "RozpisMesickyDluzneMesiceDoNtez", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_60", formatter.FormatFixed(QueryRangeValues(year, month, "RozpisMesickyDluzneMesiceDoNtez", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 								}
 							}
 							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_63", billingTitle, null));
@@ -423,8 +423,8 @@ public sealed partial class ReportExporter
 								advanceTotal += QueryRangeValues(year, formatter.PadNumber(monthNumber, 2), "RozpisMesickyCenaNaSrazky", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 								dueTotal += QueryRangeValues(year, formatter.PadNumber(monthNumber, 2), "RozpisMesickyCelkemKUhrade", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 							}
-							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_192", formatter.brl(advanceTotal, 0), null));
-							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_160", formatter.brl(dueTotal, 0), null));
+							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_192", formatter.FormatFixed(advanceTotal, 0), null));
+							document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_160", formatter.FormatFixed(dueTotal, 0), null));
 							headerIndex = 0;
 							monthNumber = periodStart.Month;
 							while (monthNumber <= periodEnd.Month)
@@ -477,31 +477,31 @@ public sealed partial class ReportExporter
 									}
 									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_164", tenant.FieldGet("PPV") == "Ano" ? "Ano" : "Ne", null));
 									amount = QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohy", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4);
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_172", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_172", formatter.FormatFixed(amount, 0), null));
 									amount = amount / 100 * vatRate;
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_174", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_174", formatter.FormatFixed(amount, 0), null));
 									if (rent.FieldGetDouble("PrepocetovaniMezi") > 0)
 									{
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_176", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohyPrepoctovani", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_112", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohyZaPrepoctovaniObd", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_176", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohyPrepoctovani", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_112", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohyZaPrepoctovaniObd", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_98", formatter.FormatDateDotted(rent.FieldGetDate("DatZacUcto")), null));
 										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_93", formatter.FormatDateDotted(rent.FieldGetDate("DatKonUcto")), null));
 									}
 									if (QueryTripleValues(year, monthText, "RozpisMesickyCelkemWD", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4) > 0)
 									{
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_91", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyCelkemKUhrade", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_114", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyCenaNaSrazky", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_91", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyCelkemKUhrade", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_114", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyCenaNaSrazky", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 										sumCompare = amount = QueryTripleValues(year, monthText, "RozpisMesickyCelkemND", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4);
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_116", formatter.brl(amount, 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_116", formatter.FormatFixed(amount, 0), null));
 										amount = QueryTripleValues(year, monthText, "RozpisMesickyCelkemSD", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4);
 										sumCompare += amount;
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_102", formatter.brl(amount, 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_102", formatter.FormatFixed(amount, 0), null));
 										amount = QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohyPrSazby", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4);
 										sumCompare += amount;
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_118", formatter.brl(amount, 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_118", formatter.FormatFixed(amount, 0), null));
 										amount = QueryTripleValues(year, monthText, "RozpisMesickyCenaNaZalohyPrSazbyPocetRoku", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4);
 										sumCompare += amount;
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_104", formatter.brl(amount, 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_104", formatter.FormatFixed(amount, 0), null));
 										if (hasWd)
 										{
 											sumCompare += QueryTripleValues(year, monthText, "RozpisMesickyRodDumPrSum", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4);
@@ -511,20 +511,20 @@ public sealed partial class ReportExporter
 											{
 												amount = 0;
 											}
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_106", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyRodDumPrSum2", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_108", formatter.brl(amount, 0), null));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_106", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyRodDumPrSum2", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+											document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_108", formatter.FormatFixed(amount, 0), null));
 										}
 									}
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_110", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyCelkemPlatby", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_110", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyCelkemPlatby", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 									amount = QueryTripleValues(year, monthText, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4);
 									if (amount > 0)
 									{
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_112", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_114", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyDluzneMesice2", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_112", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_114", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyDluzneMesice2", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 									}
 									else
 									{
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_112", formatter.brl(QueryTripleValues(year, monthText, "RozpisMesickyDluzneMesiceDoNtez", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, prefix + "webo:Textbox_112", formatter.FormatFixed(QueryTripleValues(year, monthText, "RozpisMesickyDluzneMesiceDoNtez", tenant.FieldGet("MajetekID"), rent.FieldGet("RozpisyME_MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 									}
 									rent.Skip();
 								}
@@ -606,20 +606,20 @@ public sealed partial class ReportExporter
 								}
 								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_56", tenant.FieldGet("PPV") == "Ano" ? "Ano" : "Ne", null));
 								amount = QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCenaNaSrazky", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_68", formatter.brl(amount, 0), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_68", formatter.FormatFixed(amount, 0), null));
 								if (QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCelkemWD", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4) > 0)
 								{
 									sumRange = amount = QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCelkemND", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_70", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_70", formatter.FormatFixed(amount, 0), null));
 									amount = QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCelkemSD", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 									sumRange += amount;
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_66", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_66", formatter.FormatFixed(amount, 0), null));
 									amount = QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCenaNaZalohyPrSazby", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 									sumRange += amount;
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_62", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_62", formatter.FormatFixed(amount, 0), null));
 									amount = QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCenaNaZalohyPrSazbyPocetRoku", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 									sumRange += amount;
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_60", formatter.brl(amount, 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_60", formatter.FormatFixed(amount, 0), null));
 									if (hasWd)
 									{
 										sumRange += QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyRodDumPrSum", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
@@ -629,20 +629,20 @@ public sealed partial class ReportExporter
 										{
 											amount = 0;
 										}
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_44", formatter.brl(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyRodDumPrSum2", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_36", formatter.brl(amount, 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_44", formatter.FormatFixed(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyRodDumPrSum2", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+										document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_36", formatter.FormatFixed(amount, 0), null));
 									}
 								}
-								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_38", formatter.brl(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCelkemPlatby", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+								document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_38", formatter.FormatFixed(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCelkemPlatby", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 								amount = QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4);
 								if (amount > 0)
 								{
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_38", formatter.brl(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_40", formatter.brl(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyDluzneMesice2", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_38", formatter.FormatFixed(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyCelkemZaplaceno", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_40", formatter.FormatFixed(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyDluzneMesice2", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 								}
 								else
 								{
-									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_38", formatter.brl(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyDluzneMesiceDoNtez", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
+									document.AddNode(fieldsNode, new TreeNode(sectionName, groupName, "webo:Textbox_38", formatter.FormatFixed(QueryPairValues(year, fromMonth, toMonth, "RozpisMesickyDluzneMesiceDoNtez", tenant.FieldGet("MajetekID"), ref value1, ref value2, ref value3, ref value4), 0), null));
 								}
 								readingNumber = 1;
 								parameters.Clear();
@@ -762,11 +762,11 @@ public sealed partial class ReportExporter
 						document.AddNode(compareNode, new TreeNode("Porovnavani_DatKonVyuctovani", formatter.FormatDateDotted(periodEnd), null));
 						if (tenant.FieldGet("TypVyuctovani") == "Neplátce DPH" || tenant.FieldGet("TypVyuctovani") == "PureRP" || tenant.FieldGet("TypVyuctovani") == "ExtdNaj")
 						{
-							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}-{4}.odt", new object[5] {documentName, year, formatter.brl(Math.Max(formatter.ParseIntOrZero(month) - 2, 1)), formatter.brl(formatter.ParseIntOrZero(month)), formatter.ConvertSymbols(removedPeriods)}).Replace(' ', '_'));
+							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}-{4}.odt", new object[5] {documentName, year, formatter.PadNumber(Math.Max(formatter.ParseIntOrZero(month) - 2, 1), 2), formatter.PadNumber(formatter.ParseIntOrZero(month), 2), formatter.ConvertSymbols(removedPeriods)}).Replace(' ', '_'));
 						}
 						else
 						{
-							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}.odt", documentName, year, formatter.brl(formatter.ParseIntOrZero(month)), formatter.ConvertSymbols(removedPeriods)).Replace(' ', '_'));
+							fileName = Path.Combine(outputFolder, string.Format("{0}-{1}-{2}-{3}.odt", documentName, year, formatter.PadNumber(formatter.ParseIntOrZero(month), 2), formatter.ConvertSymbols(removedPeriods)).Replace(' ', '_'));
 						}
 						result = FileSystemHelper.TryDeleteFile(fileName);
 						if (result)
