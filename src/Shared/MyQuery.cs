@@ -972,7 +972,7 @@ namespace Shared
                 quotient = string.Format(strMsgTTTT, FieldGet(pos));
               if ((type == "DECIMAL") || (type == "NUMBER") || (type == "NUMERIC") || (type == "FLOAT") || (type == "DOUBLE") || (type == "DOUBLE PRECISION") || (type == "REAL") || (type == "BINARY_FLOAT") || (type == "BINARY_DOUBLE") || (type == "SMALLINT") || (type == "INTEGER") || (type == "MEDIUMINT"))
               {
-                if (iSum != null && iSum[i])
+                if (iSum != null && iSum[i] && FieldGet(pos).Length > 0)
                   SumColumn[i] += double.Parse(FieldGet(pos), CultureInfo.CurrentCulture);
               }
               cFile.Write(quotient, 0, quotient.Length);
