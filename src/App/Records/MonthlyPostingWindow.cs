@@ -48,7 +48,8 @@ namespace App.Records
             bool success = true;
             postedCount = 0;
             string groupId = (string)categoryComboBox.SelectedValue;
-            DateTime date = new DateTime(helpers.ParseIntOrZero(reports.SaveEntry(StringTable.Get(-598187662), null, null, null)), helpers.ParseIntOrZero((string)monthComboBox.SelectedValue), 1);
+            int year = helpers.ParseIntOrZero(reports.SaveEntry(StringTable.Get(-598187662), null, null, null));
+            DateTime date = new DateTime(year > 0 ? year : DateTime.Now.Year, helpers.ParseIntOrZero((string)monthComboBox.SelectedValue), 1);
             DateTime endDate = new DateTime(date.Year, date.Month, DateTime.DaysInMonth(date.Year, date.Month));
             foreach (ProbeResult item in itemGrid.GetItems())
             {

@@ -57,7 +57,7 @@ public sealed partial class RecordEditWindow37 : BaseWindow
                     trigger = this.IdLookupButton
                 }
             ]));
-        this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598052465), this.reports.SaveEntry(StringTable.Get(-598187662), null, null, null), this.form.ValidateYear, this.NameLabel, this.NameBox));
+        this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598052465), reportFILTERS.PendingAction == EditMode.Get ? this.reports.SaveEntry(StringTable.Get(-598187662), null, null, null) : reportFILTERS.GetSelectedValue(StringTable.Get(-598052465)), this.form.ValidateYear, this.NameLabel, this.NameBox));
         this.form.Fields.Add(this.form.CreateField(StringTable.Get(-598052451), reportFILTERS.PendingAction == EditMode.Get ? string.Empty : reportFILTERS.GetSelectedValue(StringTable.Get(-598052451)), this.ValidateCode, this.CodeLabel, this.CodeBox,
             [
                 new ShortcutBinding2

@@ -104,7 +104,10 @@ namespace App.Records
 			{
 				rootPath = rootPath.Substring(0, rootPath.Length - 1);
 			}
-			rootPath = rootPath.Substring(0, rootPath.LastIndexOf(Path.DirectorySeparatorChar));
+			if (rootPath.LastIndexOf(Path.DirectorySeparatorChar) >= 0)
+			{
+				rootPath = rootPath.Substring(0, rootPath.LastIndexOf(Path.DirectorySeparatorChar));
+			}
 			folderItems = reports.ListDirectoryEntries(rootPath);
 			FolderComboBox.ItemsSource = folderItems;
 			if (folderItems.Count > 0)
