@@ -930,7 +930,7 @@ internal sealed partial class AttendanceReport
 							else if (remainingFirst > 0.0 && rows[i].ctd < remainingFirst)
 							{
 								rows[i].ctf = rows[i].ctd;
-								break;
+								remainingFirst -= rows[i].ctd;
 							}
 						}
 						i++;
@@ -953,7 +953,7 @@ internal sealed partial class AttendanceReport
 							else if (remainingSecond > 0.0 && rows[j].ctd < remainingSecond)
 							{
 								rows[j].ctg = rows[j].ctd;
-								break;
+								remainingSecond -= rows[j].ctd;
 							}
 						}
 						j++;
