@@ -221,7 +221,7 @@ namespace App.Records
                                 childQuery.FieldPut("code_name", row.I1iIil1Il1II);
                                 childQuery.FieldPut("code", loginBox.Text);
                                 childQuery.FieldPut("auto_backup", autoBackup);
-                                childQuery.FieldPut("pathname", row.ii1i1i1IIlll);
+                                childQuery.FieldPut("pathname", row.l1lilliIililI);
                                 result = childQuery.Insert("child_properties", transaction);
                                 if (result < 0)
                                 {
