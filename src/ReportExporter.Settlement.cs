@@ -105,6 +105,9 @@ public sealed partial class ReportExporter
 				if (item.Checked)
 				{
 					parameters.Clear();
+					fieldsNode.Clear();
+					searchNode.Clear();
+					compareNode.Clear();
 					parameter = new QueryParameter();
 					parameter.Name = "MajetekID";
 					parameter.Value = item.Id;
