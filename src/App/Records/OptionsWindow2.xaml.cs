@@ -227,20 +227,28 @@ namespace App.Records
             {
                 string StringToSave = string.Empty;
                 var trans = connection.BeginTransaction();
-                foreach (InputField field in this.e_ToProcess.Fields)
+                try
                 {
-                    field.Editor.IsEnabled = false;
-                    if (field.Name.Substring(0, 3) == StringTable.Get(-598082390))
+                    foreach (InputField field in this.e_ToProcess.Fields)
                     {
-                        StringToSave = field.Editor.Text;
+                        field.Editor.IsEnabled = false;
+                        if (field.Name.Substring(0, 3) == StringTable.Get(-598082390))
+                        {
+                            StringToSave = field.Editor.Text;
+                        }
+                        else
+                        {
+                            StringToSave = helpers.ApplyFormatMask(ref StringToSave, field.Editor.Text, StringTable.Get(-598082396), true);
+                        }
+                        reportBuilder.ExecuteUpdate(trans, field.Name, StringToSave);
                     }
-                    else
-                    {
-                        StringToSave = helpers.ApplyFormatMask(ref StringToSave, field.Editor.Text, StringTable.Get(-598082396), true);
-                    }
-                    reportBuilder.ExecuteUpdate(trans, field.Name, StringToSave);
+                    connection.Commit(trans);
                 }
-                connection.Commit(trans);
+                catch
+                {
+                    connection.Rollback(trans);
+                    return false;
+                }
             }
             return true;
         }
