@@ -182,13 +182,12 @@ namespace App.Records
                         queryService.InsertLogEntry(localizer.Localize("AtomafterAfter5"), null);
 
                         DialogResult = ret;
+                        Close();
                     }
                     else
                     {
                         sql.Disconnect();
                     }
-
-                    Close();
                 }
 
             }
