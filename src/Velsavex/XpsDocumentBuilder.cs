@@ -486,7 +486,7 @@ namespace Velsavex
                     {
                         if(rect.Left*scale + rect.Width*scale - leftOffset * mmToPixels > contentLimit)
                         {
-                            width = contentLimit - (rect.Left*scale);
+                            width = contentLimit - (rect.Left*scale - leftOffset * mmToPixels);
                         }
                         else
                         {
